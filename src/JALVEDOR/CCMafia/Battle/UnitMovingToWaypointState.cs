@@ -1,0 +1,47 @@
+using JALVEDOR.StateMachine;
+using UnityEngine;
+
+namespace JALVEDOR.CCMafia.Battle
+{
+    // -----------------------------------------------------------------------------------------------------------------------
+    // -----------------------------------------------------------------------------------------------------------------------
+    public class UnitMovingToWaypointState : UnitMovingToTargetState
+    {
+        // -----------------------------------------------------------------------------------------------------------------------
+        private Point2D WaypointPosition;
+
+        // -----------------------------------------------------------------------------------------------------------------------
+        public UnitMovingToWaypointState(BattleController pController, AbstractBattleMobileUnit pMobileUnit, StateMachine<int> pMachine)
+            : base(pController, pMobileUnit, pMachine)
+        {
+        }
+
+        // -----------------------------------------------------------------------------------------------------------------------
+        protected override void OnTargetReachedEventHandler()
+        {
+            // Waypoint reached, go back to idle
+            Machine.ChangeToState(BattleStateID.IDLE);
+        }
+
+        // -----------------------------------------------------------------------------------------------------------------------
+        public void Initialize(Point2D pWaypointPosition)
+        {
+            // Must be called before entering the state, because OnEnter paths to this value.
+            this.WaypointPosition = pWaypointPosition;
+        }
+
+        // -----------------------------------------------------------------------------------------------------------------------
+        public override void OnEnter()
+        {
+            // Never removed in this class. The base OnExit only stops the unit and the job.
+            Unit.PathFollower.OnTargetReached += OnTargetReachedEventHandler;
+
+            RecalculatePathToTarget(WaypointPosition);
+        }
+
+        // -----------------------------------------------------------------------------------------------------------------------
+    }
+
+    // -----------------------------------------------------------------------------------------------------------------------
+    // -----------------------------------------------------------------------------------------------------------------------
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+using JALVEDOR.UI;
+using JALVEDOR.NC;
+
+namespace JALVEDOR.CCMafia.UI
+{
+	public class PromptBackWindow : MonoBehaviour {
+
+		public UILabel			TitleLabel;
+
+		public void SetTitle(string pTitle)
+		{
+			TitleLabel.text = pTitle;
+		}
+		
+		public void OnCloseButton()
+		{
+			// Exit is announced before the dialog is popped.
+			NotificationCenter.Instance.Notify (Manager.UI.POPUP_EXIT);
+
+			WindowManager.Instance.PopDialog();
+		}
+	}
+}
