@@ -50,6 +50,14 @@ namespace UnityEngine
 			return new List<GameObject>(all);
 		}
 
+		/// <summary>A prefab asset: kept out of the scene, so it is not found, run or unloaded with it.</summary>
+		internal static GameObject NewAsset(string name)
+		{
+			GameObject go = new GameObject(name, false);
+			all.Remove(go);
+			return go;
+		}
+
 		#region Properties
 
 		public Transform transform

@@ -1,0 +1,110 @@
+// Stand-in for UnityEngine.Resources: Load reads a text asset from src/Resources (a file named
+// after the asset with a text extension: .txt, .json, .xml, .bytes, ...). Art is not in the
+// repository, so any other asset loads as a blank placeholder of the asked type: an empty
+// prefab (an object outside the scene) for GameObject or no type, a prefab holding the asked
+// component, or an empty asset. A load gives the same object each time.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly string[] textExtensions = { ".txt", ".json", ".xml", ".bytes", ".csv", ".html", ".htm", ".yaml", ".fnt" };
+		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)Load(path, typeof(T));
+		}
+
+		/// <summary>The text asset at pPath when pSystemTypeInstance allows one, else a blank asset
+		/// of that type; null only for a text asset that is not there.</summary>
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			return Cached(path + "|" + systemTypeInstance.FullName, () =>
+			{
+				TextAsset text = systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset) ? ReadTextAsset(path) : null;
+				if (text != null || systemTypeInstance == typeof(TextAsset))
+				{
+					return text;
+				}
+				return Blank(systemTypeInstance, Path.GetFileName(path));
+			});
+		}
+
+		/// <summary>An asset built into the engine (a font, a shader): a blank one of that type.</summary>
+		public static Object GetBuiltinResource(Type type, string path)
+		{
+			return Cached("builtin|" + path + "|" + type.FullName, () => Blank(type, path));
+		}
+
+		static Object Cached(string key, Func<Object> load)
+		{
+			Object asset;
+			if (!loaded.TryGetValue(key, out asset) || asset == null)
+			{
+				asset = load();
+				loaded[key] = asset;
+			}
+			return asset;
+		}
+
+		/// <summary>Unloads the assets no one uses. Blank assets hold nothing, so they are kept.</summary>
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			AsyncOperation op = new AsyncOperation();
+			PlayerLoop.NextFrame(op.Complete);
+			return op;
+		}
+
+		static TextAsset ReadTextAsset(string path)
+		{
+			string dir = Path.Combine(Application.dataPath, "Resources", Path.GetDirectoryName(path) ?? "");
+			if (!Directory.Exists(dir))
+			{
+				return null;
+			}
+			string file = Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path)
+				&& textExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()));
+			if (file == null)
+			{
+				return null;
+			}
+			TextAsset asset = new TextAsset(File.ReadAllBytes(file));
+			asset.name = Path.GetFileName(path);
+			return asset;
+		}
+
+		/// <summary>A blank asset of pType named pName, standing in for art that is not there.</summary>
+		internal static Object Blank(Type type, string name)
+		{
+			Object asset;
+			if (type == typeof(Object) || type == typeof(GameObject))
+			{
+				asset = GameObject.NewAsset(name);
+			}
+			else if (typeof(Component).IsAssignableFrom(type))
+			{
+				return GameObject.NewAsset(name).AddComponent(type);
+			}
+			else if (typeof(ScriptableObject).IsAssignableFrom(type))
+			{
+				asset = ScriptableObject.CreateInstance(type);
+			}
+			else
+			{
+				asset = (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
+			}
+			asset.name = name;
+			return asset;
+		}
+	}
+}

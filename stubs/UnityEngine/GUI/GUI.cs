@@ -1,0 +1,161 @@
+// Stand-in for UnityEngine.GUI, GUILayout, GUILayoutOption, GUISkin, GUIStyle, GUIElement and
+// GUIText (the immediate-mode debug interface): the player draws nothing and takes no clicks, so
+// no button is ever pressed, fields keep their text and selections stay as they are.
+namespace UnityEngine
+{
+	public static class GUI
+	{
+		static GUISkin currentSkin;
+
+		public delegate void WindowFunction(int id);
+
+		/// <summary>The skin in use; set to null, the default one.</summary>
+		public static GUISkin skin
+		{
+			get
+			{
+				if (currentSkin == null)
+				{
+					currentSkin = ScriptableObject.CreateInstance<GUISkin>();
+				}
+				return currentSkin;
+			}
+			set { currentSkin = value; }
+		}
+
+		public static bool enabled { get; set; } = true;
+
+		public static Color backgroundColor { get; set; } = Color.white;
+
+		public static bool Button(Rect position, string text)
+		{
+			return false;
+		}
+
+		/// <summary>A window is drawn only in a GUI pass, which never comes: pFunc is not called.</summary>
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
+		{
+			return clientRect;
+		}
+
+		public static void DragWindow(Rect position)
+		{
+		}
+
+		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
+		{
+			return scrollPosition;
+		}
+
+		public static void EndScrollView()
+		{
+		}
+
+		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style)
+		{
+			return selected;
+		}
+	}
+
+	public static class GUILayout
+	{
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			return false;
+		}
+
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
+		{
+			return false;
+		}
+
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
+		{
+		}
+
+		public static string TextField(string text, params GUILayoutOption[] options)
+		{
+			return text;
+		}
+
+		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options)
+		{
+			return text;
+		}
+
+		public static void Space(float pixels)
+		{
+		}
+
+		public static void FlexibleSpace()
+		{
+		}
+
+		public static void BeginHorizontal(params GUILayoutOption[] options)
+		{
+		}
+
+		public static void EndHorizontal()
+		{
+		}
+
+		public static void BeginVertical(params GUILayoutOption[] options)
+		{
+		}
+
+		public static void EndVertical()
+		{
+		}
+
+		public static GUILayoutOption Width(float width)
+		{
+			return new GUILayoutOption();
+		}
+
+		public static GUILayoutOption Height(float height)
+		{
+			return new GUILayoutOption();
+		}
+	}
+
+	public sealed class GUILayoutOption
+	{
+		internal GUILayoutOption()
+		{
+		}
+	}
+
+	public sealed class GUISkin : ScriptableObject
+	{
+		public GUIStyle label { get; set; } = new GUIStyle();
+
+		public GUIStyle button { get; set; } = new GUIStyle();
+
+		public GUIStyle textField { get; set; } = new GUIStyle();
+
+		public GUIStyle toggle { get; set; } = new GUIStyle();
+	}
+
+	public class GUIStyle
+	{
+		internal GUIStyle()
+		{
+		}
+
+		public GUIStyle(GUIStyle other)
+		{
+			fontSize = other.fontSize;
+		}
+
+		public int fontSize { get; set; }
+	}
+
+	public class GUIElement : Behaviour
+	{
+	}
+
+	public sealed class GUIText : GUIElement
+	{
+		public string text { get; set; }
+	}
+}

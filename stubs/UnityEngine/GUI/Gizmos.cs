@@ -1,0 +1,27 @@
+// Stand-in for UnityEngine.Gizmos (editor scene-view drawing): the player draws nothing; the
+// colour and matrix are kept as set.
+namespace UnityEngine
+{
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+
+		public static void DrawLine(Vector3 from, Vector3 to)
+		{
+		}
+
+		public static void DrawSphere(Vector3 center, float radius)
+		{
+		}
+
+		public static void DrawCube(Vector3 center, Vector3 size)
+		{
+		}
+
+		public static void DrawWireCube(Vector3 center, Vector3 size)
+		{
+		}
+	}
+}
