@@ -5,7 +5,6 @@ using JALVEDOR.Animation;
 using JALVEDOR.Asset;
 using JALVEDOR.Util;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using JALVEDOR.CCMafia.Data;
 
 
