@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW and WWWForm: a download that a coroutine can wait on. file:// URLs
-// are read from disk on the next frame; http:// and https:// go through HttpClient (so the
-// HTTP_PROXY setting applies), a form is posted url-encoded. Asset bundles are art and not in the
+// are read from disk on the next frame; http:// and https:// go through a new HttpClient each
+// (so the HTTP_PROXY setting, or HttpClient.DefaultProxy as last set, applies), a form is posted
+// url-encoded. Asset bundles are art and not in the
 // repository: LoadFromCacheOrDownload and assetBundle give a blank bundle.
 using System;
 using System.Collections.Generic;
@@ -16,8 +17,6 @@ namespace UnityEngine
 {
 	public sealed class WWW : IDisposable, IYieldWait
 	{
-		static readonly HttpClient client = new HttpClient();
-
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		byte[] data = new byte[0];
 		string failure;
@@ -112,7 +111,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (bundle == null && done && failure == null)
+				if (ReferenceEquals(bundle, null) && done && failure == null)
 				{
 					bundle = new AssetBundle(Path.GetFileNameWithoutExtension(url));
 				}
@@ -151,6 +150,7 @@ namespace UnityEngine
 					request.Content = new ByteArrayContent(form.data);
 					request.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
 				}
+				using (HttpClient client = new HttpClient())
 				using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
 				{
 					data = await response.Content.ReadAsByteArrayAsync(cancel.Token);

@@ -35,7 +35,7 @@ namespace UnityEngine
 		/// <summary>Bytes of the managed heap.</summary>
 		public static uint GetMonoHeapSize()
 		{
-			return Clamp(GC.GetGCMemoryInfo().HeapSizeBytes);
+			return Clamp(Math.Max(GC.GetGCMemoryInfo().HeapSizeBytes, GC.GetTotalMemory(false)));
 		}
 
 		/// <summary>Bytes in use on the managed heap.</summary>
@@ -50,12 +50,12 @@ namespace UnityEngine
 			return Clamp(Environment.WorkingSet);
 		}
 
-		/// <summary>Bytes the process has reserved.</summary>
+		/// <summary>Bytes the process has reserved for itself.</summary>
 		public static uint GetTotalReservedMemory()
 		{
 			using (Process process = Process.GetCurrentProcess())
 			{
-				return Clamp(process.VirtualMemorySize64);
+				return Clamp(process.PrivateMemorySize64);
 			}
 		}
 
