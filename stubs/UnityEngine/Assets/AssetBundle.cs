@@ -34,7 +34,7 @@ namespace UnityEngine
 			return request;
 		}
 
-		/// <summary>Unloads the bundle; with pUnloadAllLoadedObjects the assets loaded from it are destroyed too.</summary>
+		/// <summary>Unloads the bundle; with unloadAllLoadedObjects the assets loaded from it are destroyed too.</summary>
 		public void Unload(bool unloadAllLoadedObjects)
 		{
 			if (unloadAllLoadedObjects)

@@ -14,7 +14,7 @@ namespace UnityEngine
 			properties = new Dictionary<string, object>();
 		}
 
-		/// <summary>A copy of pSource: its shader, render queue and properties.</summary>
+		/// <summary>A copy of source: its shader, render queue and properties.</summary>
 		public Material(Material source)
 		{
 			name = source.name;

@@ -25,7 +25,7 @@ namespace UnityEngine
 			return (T)Load(path, typeof(T));
 		}
 
-		/// <summary>The text asset at pPath when pSystemTypeInstance allows one, else a blank asset
+		/// <summary>The text asset at path when systemTypeInstance allows one, else a blank asset
 		/// of that type; null only for a text asset that is not there.</summary>
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -83,7 +83,7 @@ namespace UnityEngine
 			return asset;
 		}
 
-		/// <summary>A blank asset of pType named pName, standing in for art that is not there.</summary>
+		/// <summary>A blank asset of type named name, standing in for art that is not there.</summary>
 		internal static Object Blank(Type type, string name)
 		{
 			Object asset;

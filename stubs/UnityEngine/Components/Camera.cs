@@ -65,10 +65,10 @@ namespace UnityEngine
 			get { return (float)pixelWidth / pixelHeight; }
 		}
 
-		/// <summary>Half the height of the view at distance pDistance along the camera's forward.</summary>
-		float HalfHeight(float pDistance)
+		/// <summary>Half the height of the view at distance along the camera's forward.</summary>
+		float HalfHeight(float distance)
 		{
-			return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * pDistance;
+			return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * distance;
 		}
 
 		/// <summary>A world point in the viewport: x, y from 0 to 1 across the view, z its distance

@@ -11,7 +11,7 @@ namespace UnityEngine
 			Play(true);
 		}
 
-		/// <summary>Plays this system, and with pWithChildren the systems below it too.</summary>
+		/// <summary>Plays this system, and with withChildren the systems below it too.</summary>
 		public void Play(bool withChildren)
 		{
 			foreach (ParticleSystem p in Affected(withChildren))

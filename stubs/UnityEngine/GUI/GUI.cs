@@ -32,7 +32,7 @@ namespace UnityEngine
 			return false;
 		}
 
-		/// <summary>A window is drawn only in a GUI pass, which never comes: pFunc is not called.</summary>
+		/// <summary>A window is drawn only in a GUI pass, which never comes: func is not called.</summary>
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
 		{
 			return clientRect;

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.WWW and WWWForm: a download that a coroutine can wait on. file:// URLs
 // are read from disk on the next frame; http:// and https:// go through a new HttpClient each
 // (so the HTTP_PROXY setting, or HttpClient.DefaultProxy as last set, applies), a form is posted
-// url-encoded. Asset bundles are art and not in the
-// repository: LoadFromCacheOrDownload and assetBundle give a blank bundle.
+// url-encoded. Asset bundles are art and not in the repository: LoadFromCacheOrDownload and
+// assetBundle give a blank bundle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,12 +23,12 @@ namespace UnityEngine
 		volatile bool done;
 		AssetBundle bundle;
 
-		/// <summary>Starts downloading pUrl.</summary>
+		/// <summary>Starts downloading url.</summary>
 		public WWW(string url) : this(url, (WWWForm)null)
 		{
 		}
 
-		/// <summary>Starts posting pForm to pUrl.</summary>
+		/// <summary>Starts posting form to url.</summary>
 		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
@@ -63,7 +63,7 @@ namespace UnityEngine
 			return new WWW(url, new AssetBundle(Path.GetFileNameWithoutExtension(url)));
 		}
 
-		/// <summary>pS escaped for a URL: spaces as '+', other reserved characters as %xx of UTF-8.</summary>
+		/// <summary>s escaped for a URL: spaces as '+', other reserved characters as %xx of UTF-8.</summary>
 		public static string EscapeURL(string s)
 		{
 			return HttpUtility.UrlEncode(s, Encoding.UTF8);

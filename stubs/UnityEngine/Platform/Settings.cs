@@ -22,7 +22,7 @@ namespace UnityEngine
 
 	public static class StaticBatchingUtility
 	{
-		/// <summary>Joins the meshes under pStaticBatchRoot for drawing; nothing is drawn.</summary>
+		/// <summary>Joins the meshes under staticBatchRoot for drawing; nothing is drawn.</summary>
 		public static void Combine(GameObject[] gos, GameObject staticBatchRoot)
 		{
 		}
