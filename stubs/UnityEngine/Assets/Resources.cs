@@ -83,7 +83,7 @@ namespace UnityEngine
 			return asset;
 		}
 
-		/// <summary>A blank asset of type named name, standing in for art that is not there.</summary>
+		/// <summary>A blank asset of the given type and name, standing in for art that is not there.</summary>
 		internal static Object Blank(Type type, string name)
 		{
 			Object asset;

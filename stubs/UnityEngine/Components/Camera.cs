@@ -65,7 +65,7 @@ namespace UnityEngine
 			get { return (float)pixelWidth / pixelHeight; }
 		}
 
-		/// <summary>Half the height of the view at distance along the camera's forward.</summary>
+		/// <summary>Half the height of the view at a distance along the camera's forward.</summary>
 		float HalfHeight(float distance)
 		{
 			return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * distance;
