@@ -2,8 +2,6 @@ using UnityEngine;
 using JALVEDOR.CCMafia;
 using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.Shop;
-using JALVEDOR.CJSUtil;
-using JALVEDOR.CJSUtil.JSEngine;
 using JALVEDOR.DC;
 using JALVEDOR.CCMafia.SharedData;
 

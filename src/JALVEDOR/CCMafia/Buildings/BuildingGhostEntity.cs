@@ -1,5 +1,4 @@
 using System;
-using UniRx;
 using JALVEDOR.CCMafia.SharedData;
 using UnityEngine;
 using JALVEDOR.CCMafia.Manager;

@@ -1,7 +1,6 @@
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Data;
 using UnityEngine;
-using NGUITools= JALVEDOR.UILib.NGUITools;
 using System.Collections;
 using JALVEDOR.UI;
 using JALVEDOR.UIUtil;

@@ -11,7 +11,6 @@ using JALVEDOR.UI;
 using JALVEDOR.UIUtil;
 
 using S2C_HeroProtocol = JALVEDOR.CCMafia.Network.Serializer.Runtime.S2C_HeroProtocol;
-using NGUITools = JALVEDOR.UILib.NGUITools;
 
 using System;
 using UnityEngine;

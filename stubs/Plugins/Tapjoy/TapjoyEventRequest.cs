@@ -1,0 +1,4 @@
+// Stand-in for the Tapjoy plugin's TapjoyEventRequest (an action an ad asks for). None is ever made.
+public class TapjoyEventRequest
+{
+}

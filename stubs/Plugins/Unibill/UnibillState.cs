@@ -1,0 +1,5 @@
+// Stand-in for Unibill's UnibillState: how the store's initialisation ended.
+public enum UnibillState
+{
+	SUCCESS
+}
