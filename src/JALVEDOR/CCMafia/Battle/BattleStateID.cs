@@ -1,0 +1,15 @@
+namespace JALVEDOR.CCMafia.Battle
+{
+	/// <summary>
+	/// State ids the shared unit states change to, with the numbers of BattleState.GeneralState.
+	/// Following a unit uses the moving-to-unit state.
+	/// </summary>
+	public static class BattleStateID
+	{
+		public const int FOLLOW_UNIT = 100;
+		public const int ATTACKING_UNIT = 200;
+		public const int DYING = 300;
+		public const int DEAD = 400;
+		public const int IDLE = 500;
+	}
+}
