@@ -4,7 +4,6 @@ using JALVEDOR.Network;
 
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Battle;
-using JALVEDOR.CCMafia.Manager;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
 

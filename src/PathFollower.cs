@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using JALVEDOR;
 using JALVEDOR.AI;
 using JALVEDOR.CCMafia.AI;
 using JALVEDOR.Util;

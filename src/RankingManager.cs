@@ -8,7 +8,6 @@ using JALVEDOR.DC;
 using JALVEDOR.Log;
 using JALVEDOR.NC;
 using JALVEDOR.Network;
-using JALVEDOR.SopCoding;
 using JALVEDOR.SopUnity.CCMafia;
 using UnityEngine;
 

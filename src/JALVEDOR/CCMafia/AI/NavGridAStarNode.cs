@@ -15,7 +15,7 @@ namespace JALVEDOR.CCMafia.AI
             MapNode = new Point2D(0, 0);
         }
 
-        public Core.Point2D MapNode
+        public Point2D MapNode
         {
             get; set;
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Skill;
 using JALVEDOR.AI;
-using JALVEDOR.CCMafia.Manager;
 
 namespace JALVEDOR.CCMafia.Battle
 {

@@ -2,7 +2,6 @@ using System;
 using UniRx;
 using JALVEDOR.CCMafia.SharedData;
 using UnityEngine;
-using JALVEDOR.CCMafia.Manager;
 
 namespace JALVEDOR.CCMafia.Buildings
 {

@@ -1,6 +1,6 @@
 using System;
 using JALVEDOR.NC;
-using JALVEDOR.NC.Manager.BuildingManagerNotification;
+using static JALVEDOR.NC.Manager.BuildingManagerNotification;
 using UnityEngine;
 
 namespace JALVEDOR.CCMafia.Buildings

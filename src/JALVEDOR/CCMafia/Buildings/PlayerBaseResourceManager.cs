@@ -3,7 +3,7 @@ namespace JALVEDOR.CCMafia.Buildings {
     using JALVEDOR.CCMafia.Network;
     using JALVEDOR.CCMafia.SharedData;
     using JALVEDOR.DC;
-    using JALVEDOR.NC.Manager.BuildingManagerNotification;
+    using static JALVEDOR.NC.Manager.BuildingManagerNotification;
     using JALVEDOR.Timers;
     using System.Collections.Generic;
 
@@ -45,8 +45,8 @@ namespace JALVEDOR.CCMafia.Buildings {
 
             CCMafiaServerConnection.Instance.RegisterOnMessageReceivedDelegate<MSG_RESP_GAINRESBUILDING>(OnMessageReceived_MSG_RESP_GAINRESBUILDING, CCMafiaServerConnection.StateGame);
 
-            NC.NotificationCenter.Instance.AddListener<int>(Consts.Notification.Manager.Building.FACTORY_RESOURCES_COLLECTION_REQUEST, OnCollectingResourcesRequestedNotification);
-            NC.NotificationCenter.Instance.AddListener(Consts.Notification.Manager.Building.REFRESH_DATA_FACTORIES_READY_TO_COLLECT, OnRefreshReadyToCollectFactories);
+            NC.NotificationCenter.Instance.AddListener<int>(NC.Manager.BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, OnCollectingResourcesRequestedNotification);
+            NC.NotificationCenter.Instance.AddListener(NC.Manager.BuildingManagerNotification.REFRESH_DATA_FACTORIES_READY_TO_COLLECT, OnRefreshReadyToCollectFactories);
 
             ResourcesBuildingSharedData data = new ResourcesBuildingSharedData();
 
@@ -245,7 +245,7 @@ namespace JALVEDOR.CCMafia.Buildings {
             FactoryBuildingInfo info = new FactoryBuildingInfo();
             GetFactoryNotificationInfo(pEntity, ref info);
 
-            NC.NotificationCenter.Instance.Notify(Consts.Notification.Manager.Building.FACTORY_RESOURCES_COLLECTED, info);
+            NC.NotificationCenter.Instance.Notify(NC.Manager.BuildingManagerNotification.FACTORY_RESOURCES_COLLECTED, info);
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace JALVEDOR.CCMafia.Buildings {
             FactoryBuildingInfo info = new FactoryBuildingInfo();
             GetFactoryNotificationInfo(pEntity, ref info);
 
-            NC.NotificationCenter.Instance.Notify(Consts.Notification.Manager.Building.FACTORY_READY_TO_COLLECT, info);
+            NC.NotificationCenter.Instance.Notify(NC.Manager.BuildingManagerNotification.FACTORY_READY_TO_COLLECT, info);
         }
 
         private void OnRefreshReadyToCollectFactories() {

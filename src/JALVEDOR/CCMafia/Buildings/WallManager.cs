@@ -24,12 +24,12 @@ namespace JALVEDOR.CCMafia.Buildings {
         }
 
         public virtual void Init() {
-            NotificationCenter.Instance.AddListener<int, Transform>(Consts.Notification.Manager.Building.BUILDING_MODEL_CHANGED, ModelChangeHandler);
+            NotificationCenter.Instance.AddListener<int, Transform>(NC.Manager.BuildingManagerNotification.BUILDING_MODEL_CHANGED, ModelChangeHandler);
             hs.BuildingCreatedEvent += OnBuildingCreated;
         }
 
         public virtual void Dispose() {
-            NotificationCenter.Instance.RemoveListener<int, Transform>(Consts.Notification.Manager.Building.BUILDING_MODEL_CHANGED, ModelChangeHandler);
+            NotificationCenter.Instance.RemoveListener<int, Transform>(NC.Manager.BuildingManagerNotification.BUILDING_MODEL_CHANGED, ModelChangeHandler);
             hs.BuildingCreatedEvent -= OnBuildingCreated;
         }
 
@@ -117,7 +117,7 @@ namespace JALVEDOR.CCMafia.Buildings {
             bool spaceAvailable = hs.Grid.CanPlaceGridEntity(newPoint, pEntity.Size, WALL_GRID_TYPE);
 
             if (spaceAvailable) {
-                NotificationCenter.Instance.Notify(Consts.Notification.Manager.Building.DO_CREATE_GHOST_BUILDING_WITH_POSITION, pEntity.EntityData.ID, newPoint);
+                NotificationCenter.Instance.Notify(NC.Manager.BuildingManagerNotification.DO_CREATE_GHOST_BUILDING_WITH_POSITION, pEntity.EntityData.ID, newPoint);
                 lastWall = pEntity;
             }
             else {
@@ -127,7 +127,7 @@ namespace JALVEDOR.CCMafia.Buildings {
                         spaceAvailable = hs.Grid.CanPlaceGridEntity(newPoint, pEntity.Size, WALL_GRID_TYPE);
                         if (spaceAvailable) {
                             lastAdjacency = adjacency;
-                            NotificationCenter.Instance.Notify(Consts.Notification.Manager.Building.DO_CREATE_GHOST_BUILDING_WITH_POSITION, pEntity.EntityData.ID, newPoint);
+                            NotificationCenter.Instance.Notify(NC.Manager.BuildingManagerNotification.DO_CREATE_GHOST_BUILDING_WITH_POSITION, pEntity.EntityData.ID, newPoint);
                             lastWall = pEntity;
                             break;
                         }

@@ -2,6 +2,7 @@ using JALVEDOR.CCMafia.FightClub;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
+using JALVEDOR.NC.Context;
 using JALVEDOR.UI;
 using UnityEngine;
 
@@ -51,9 +52,9 @@ namespace JALVEDOR.CCMafia.Context {
         /// Registers notification events
         /// </summary>
         private void Init() {
-            NotificationCenter.Instance.AddListener<long, uint>(FightClubConsts.FightClubContextNotifications.ENTER, this.OnEnterNotification);
-            NotificationCenter.Instance.AddListener(FightClubConsts.FightClubContextNotifications.EXIT, this.OnExitNotification);
-            NotificationCenter.Instance.AddListener(FightClubConsts.FightClubContextNotifications.LOADED, this.OnLoaded);
+            NotificationCenter.Instance.AddListener<long, uint>(FightClubContextNotification.ENTER, this.OnEnterNotification);
+            NotificationCenter.Instance.AddListener(FightClubContextNotification.EXIT, this.OnExitNotification);
+            NotificationCenter.Instance.AddListener(FightClubContextNotification.LOADED, this.OnLoaded);
         }
 
         /// <summary>
@@ -91,7 +92,7 @@ namespace JALVEDOR.CCMafia.Context {
         /// </summary>
         private static void OnLoadingWindowClosed(DialogInfo info) {
             if (info.state == DialogInfo.DialogState.HideAnimationFinished) {
-                NotificationCenter.Instance.Notify(FightClubConsts.FightClubContextNotifications.VISIBLE);
+                NotificationCenter.Instance.Notify(FightClubContextNotification.VISIBLE);
             }
         }
 

@@ -2,6 +2,7 @@ namespace JALVEDOR.CCMafia.FightClub
 {
     using UnityEngine;
     using NC;
+    using NC.Context;
     using JALVEDOR.Util;
     using JALVEDOR.CCMafia.SharedData;
     using JALVEDOR.CCMafia.Buildings;
@@ -34,12 +35,12 @@ namespace JALVEDOR.CCMafia.FightClub
         public FightClubBattleController(GameObject pParent, FightClubConsts.Team pPlayerTeam, Grid pOverrideGrid)
             : base(pParent, pOverrideGrid)
         {
-            NotificationCenter.Instance.AddListener<int, FightClubConsts.DeploymentPosition, FightClubConsts.SubPosition>(FightClubContext.DEPLOY, OnHeroDeploy);
-            NotificationCenter.Instance.AddListener<GameObject>(FightClubContext.ENVIRONMENT_LOADED, OnEnvironmentLoaded);
-            NotificationCenter.Instance.AddListener(FightClubContext.CLEAR_DEPLOYMENT, OnPlayerHeroReset);
-            NotificationCenter.Instance.AddListener(FightClubContext.START_BATTLE, StartBattle);
-            NotificationCenter.Instance.AddListener(FightClubContext.EXIT_BATTLE, OnExitBattle);
-            NotificationCenter.Instance.AddListener(FightClubContext.END_BATTLE_CAMERA_FOCUSED, OnCameraFocused);
+            NotificationCenter.Instance.AddListener<int, FightClubConsts.DeploymentPosition, FightClubConsts.SubPosition>(FightClubContextNotification.DEPLOY, OnHeroDeploy);
+            NotificationCenter.Instance.AddListener<GameObject>(FightClubContextNotification.ENVIRONMENT_LOADED, OnEnvironmentLoaded);
+            NotificationCenter.Instance.AddListener(FightClubContextNotification.CLEAR_DEPLOYMENT, OnPlayerHeroReset);
+            NotificationCenter.Instance.AddListener(FightClubContextNotification.START_BATTLE, StartBattle);
+            NotificationCenter.Instance.AddListener(FightClubContextNotification.EXIT_BATTLE, OnExitBattle);
+            NotificationCenter.Instance.AddListener(FightClubContextNotification.END_BATTLE_CAMERA_FOCUSED, OnCameraFocused);
             BuildingManager.BuildingDestroyed += OnBattleEnd;
             playerTeam = pPlayerTeam;
             deployedHeroCount = 0;
@@ -61,13 +62,13 @@ namespace JALVEDOR.CCMafia.FightClub
         /// </summary>
         public override void Dispose()
         {
-            NotificationCenter.Instance.RemoveListener<int, FightClubConsts.DeploymentPosition, FightClubConsts.SubPosition> (FightClubContext.DEPLOY, OnHeroDeploy);
-            NotificationCenter.Instance.RemoveListener<GameObject>(FightClubContext.ENVIRONMENT_LOADED, OnEnvironmentLoaded);
-            NotificationCenter.Instance.RemoveListener(FightClubContext.CLEAR_DEPLOYMENT, OnPlayerHeroReset);
-            NotificationCenter.Instance.RemoveListener(FightClubContext.START_BATTLE, StartBattle);
-            NotificationCenter.Instance.RemoveListener(FightClubContext.EXIT_BATTLE, OnExitBattle);
-            NotificationCenter.Instance.RemoveListener(FightClubContext.END_BATTLE_CAMERA_FOCUSED, OnCameraFocused);
-            NotificationCenter.Instance.RemoveListener(FightClubContext.EXIT_BATTLE, OnExitBattle);
+            NotificationCenter.Instance.RemoveListener<int, FightClubConsts.DeploymentPosition, FightClubConsts.SubPosition> (FightClubContextNotification.DEPLOY, OnHeroDeploy);
+            NotificationCenter.Instance.RemoveListener<GameObject>(FightClubContextNotification.ENVIRONMENT_LOADED, OnEnvironmentLoaded);
+            NotificationCenter.Instance.RemoveListener(FightClubContextNotification.CLEAR_DEPLOYMENT, OnPlayerHeroReset);
+            NotificationCenter.Instance.RemoveListener(FightClubContextNotification.START_BATTLE, StartBattle);
+            NotificationCenter.Instance.RemoveListener(FightClubContextNotification.EXIT_BATTLE, OnExitBattle);
+            NotificationCenter.Instance.RemoveListener(FightClubContextNotification.END_BATTLE_CAMERA_FOCUSED, OnCameraFocused);
+            NotificationCenter.Instance.RemoveListener(FightClubContextNotification.EXIT_BATTLE, OnExitBattle);
             foreach(List<FightClubMobileUnit> heroes in heroUnitsBySpawnLocation)
             {
                 if (heroes != null)
@@ -164,7 +165,7 @@ namespace JALVEDOR.CCMafia.FightClub
 
             // DEPLOY_SUCCESS is sent before the hero info lookup. If the index is unknown, the
             // notice still goes out but no hero spawns.
-            NotificationCenter.Instance.Notify(FightClubContext.DEPLOY_SUCCESS, pIndexId, pPosition);
+            NotificationCenter.Instance.Notify(FightClubContextNotification.DEPLOY_SUCCESS, pIndexId, pPosition);
             FightClubHeroesData heroInfo = GetHeroInfo(pIndexId);
             if(heroInfo != null)
             {
@@ -422,7 +423,7 @@ namespace JALVEDOR.CCMafia.FightClub
                     // This value is stored for OnCameraFocused, which hands it to the building
                     // manager once the camera has reached it.
                     firstDestroyedBase = pBuildingEntity;
-                    NotificationCenter.Instance.Notify(FightClubContext.PRE_END_BATTLE, IsPlayerWonBattle(pBuildingEntity) ? FightClubBattleResult.Won : FightClubBattleResult.Lost);
+                    NotificationCenter.Instance.Notify(FightClubContextNotification.PRE_END_BATTLE, IsPlayerWonBattle(pBuildingEntity) ? FightClubBattleResult.Won : FightClubBattleResult.Lost);
                 }
             }
         }
@@ -448,7 +449,7 @@ namespace JALVEDOR.CCMafia.FightClub
 
             // The win check runs twice with the same base and gives the same answer both times. A
             // null base counts as a loss.
-            NotificationCenter.Instance.Notify(FightClubContext.END_BATTLE, IsPlayerWonBattle(pBuildingEntity) ? FightClubBattleResult.Won : FightClubBattleResult.Lost);
+            NotificationCenter.Instance.Notify(FightClubContextNotification.END_BATTLE, IsPlayerWonBattle(pBuildingEntity) ? FightClubBattleResult.Won : FightClubBattleResult.Lost);
             MonoBehaviourUtility.Instance.StartCoroutine(ShowFightClubBattleResult(IsPlayerWonBattle(pBuildingEntity)));
         }
 
@@ -459,7 +460,7 @@ namespace JALVEDOR.CCMafia.FightClub
             if (IsBattleStarted)
             {
                 FinishBattle();
-                NotificationCenter.Instance.Notify(FightClubContext.END_BATTLE, FightClubBattleResult.Lost);
+                NotificationCenter.Instance.Notify(FightClubContextNotification.END_BATTLE, FightClubBattleResult.Lost);
                 MonoBehaviourUtility.Instance.StartCoroutine(ShowFightClubBattleResult(false));
             }
         }

@@ -8,6 +8,7 @@ using JALVEDOR.GameContext;
 using JALVEDOR.Versioning;
 using JALVEDOR.UI;
 using JALVEDOR.NC;
+using JALVEDOR.NC.Context;
 using JALVEDOR.DC;
 using JALVEDOR.Network;
 
@@ -101,7 +102,7 @@ namespace JALVEDOR.CCMafia.FightClub
 
             // Removed here as well because the attacker's listener stays registered if the battle
             // ends without a PRE_END_BATTLE notification.
-            NotificationCenter.Instance.RemoveListener<FightClubBattleResult>(FightClubConsts.FightClubContextNotifications.PRE_END_BATTLE, this.BattlePreEndedEventHandler);
+            NotificationCenter.Instance.RemoveListener<FightClubBattleResult>(FightClubContextNotification.PRE_END_BATTLE, this.BattlePreEndedEventHandler);
 
             base.OnFinish();
         }
@@ -113,26 +114,26 @@ namespace JALVEDOR.CCMafia.FightClub
         /// </summary>
         public void LoadScene()
         {
-            NotificationCenter.Instance.AddSingleListener<GameObject>(FightClubConsts.FightClubContextNotifications.ENVIRONMENT_LOADED, this.OnGameSceneObjectLoaded);
-            NotificationCenter.Instance.AddSingleListener<GameObject>(FightClubConsts.FightClubContextNotifications.LOGIC_SCENE_LOADED, this.OnGameSceneObjectLoaded);
-            NotificationCenter.Instance.AddSingleListener<GameObject>(FightClubConsts.FightClubContextNotifications.LOGIC_SCENE_GROUND_COLLIDER_LOADED, this.OnGroundColliderGameLogicSceneLoaded);
-			NotificationCenter.Instance.AddSingleListener<GameObject>(FightClubConsts.FightClubContextNotifications.MENU_LOADED, this.OnGameSceneObjectLoaded);
-            NotificationCenter.Instance.AddSingleListener<Camera>(FightClubConsts.FightClubContextNotifications.LOGIC_SCENE_CAMERA_LOADED, this.OnCameraSceneLoaded);
+            NotificationCenter.Instance.AddSingleListener<GameObject>(FightClubContextNotification.ENVIRONMENT_LOADED, this.OnGameSceneObjectLoaded);
+            NotificationCenter.Instance.AddSingleListener<GameObject>(FightClubContextNotification.LOGIC_SCENE_LOADED, this.OnGameSceneObjectLoaded);
+            NotificationCenter.Instance.AddSingleListener<GameObject>(FightClubContextNotification.LOGIC_SCENE_GROUND_COLLIDER_LOADED, this.OnGroundColliderGameLogicSceneLoaded);
+			NotificationCenter.Instance.AddSingleListener<GameObject>(FightClubContextNotification.MENU_LOADED, this.OnGameSceneObjectLoaded);
+            NotificationCenter.Instance.AddSingleListener<Camera>(FightClubContextNotification.LOGIC_SCENE_CAMERA_LOADED, this.OnCameraSceneLoaded);
 
             // LOADED is sent only once all five scene notifications and
             // ALL_HEROES_IN_LOADING_QUEUE have arrived.
             JointNotification everythingLoadedJoint = new JointNotification();
             everythingLoadedJoint.ListenTo<GameObject>(new string[] {
-                FightClubConsts.FightClubContextNotifications.ENVIRONMENT_LOADED
-                , FightClubConsts.FightClubContextNotifications.LOGIC_SCENE_LOADED
-                , FightClubConsts.FightClubContextNotifications.LOGIC_SCENE_GROUND_COLLIDER_LOADED
-				, FightClubConsts.FightClubContextNotifications.MENU_LOADED
+                FightClubContextNotification.ENVIRONMENT_LOADED
+                , FightClubContextNotification.LOGIC_SCENE_LOADED
+                , FightClubContextNotification.LOGIC_SCENE_GROUND_COLLIDER_LOADED
+				, FightClubContextNotification.MENU_LOADED
             });
             everythingLoadedJoint.ListenTo<Camera>(new string[] {
-                FightClubConsts.FightClubContextNotifications.LOGIC_SCENE_CAMERA_LOADED
+                FightClubContextNotification.LOGIC_SCENE_CAMERA_LOADED
             });
             everythingLoadedJoint.ListenTo(new string[] {
-                FightClubConsts.FightClubContextNotifications.ALL_HEROES_IN_LOADING_QUEUE
+                FightClubContextNotification.ALL_HEROES_IN_LOADING_QUEUE
             });
             everythingLoadedJoint.Callback += this.OnEverythingInLoadingQueue;
 
@@ -159,7 +160,7 @@ namespace JALVEDOR.CCMafia.FightClub
         {
             LoadingManager.Instance.SetAllInfoReceived();
 
-            NotificationCenter.Instance.Notify(FightClubConsts.FightClubContextNotifications.LOADED);
+            NotificationCenter.Instance.Notify(FightClubContextNotification.LOADED);
         }
 
         private void OnGroundColliderGameLogicSceneLoaded(GameObject pParentObject)
@@ -188,8 +189,8 @@ namespace JALVEDOR.CCMafia.FightClub
             if (this.BattleManager.PlayerTeam == FightClubConsts.Team.Attacker)
             {
                 resourceToLoad = "FightClub/camera_setup_attack";
-                NotificationCenter.Instance.AddSingleListener(FightClubConsts.FightClubContextNotifications.START_BATTLE, this.BattleStartedEventHandler);
-                NotificationCenter.Instance.AddListener<FightClubBattleResult>(FightClubConsts.FightClubContextNotifications.PRE_END_BATTLE, this.BattlePreEndedEventHandler);
+                NotificationCenter.Instance.AddSingleListener(FightClubContextNotification.START_BATTLE, this.BattleStartedEventHandler);
+                NotificationCenter.Instance.AddListener<FightClubBattleResult>(FightClubContextNotification.PRE_END_BATTLE, this.BattlePreEndedEventHandler);
             }
             else
             {
@@ -240,7 +241,7 @@ namespace JALVEDOR.CCMafia.FightClub
                 {
                     // Other parts wait for this notification so the end screen shows only after
                     // the camera has settled.
-                    NotificationCenter.Instance.Notify(FightClubConsts.FightClubContextNotifications.END_BATTLE_CAMERA_FOCUSED);
+                    NotificationCenter.Instance.Notify(FightClubContextNotification.END_BATTLE_CAMERA_FOCUSED);
                 }
             );
 
@@ -250,7 +251,7 @@ namespace JALVEDOR.CCMafia.FightClub
 
             // Removed after the first call so a second PRE_END_BATTLE does not tween the camera
             // again.
-            NotificationCenter.Instance.RemoveListener<FightClubBattleResult>(FightClubConsts.FightClubContextNotifications.PRE_END_BATTLE, this.BattlePreEndedEventHandler);
+            NotificationCenter.Instance.RemoveListener<FightClubBattleResult>(FightClubContextNotification.PRE_END_BATTLE, this.BattlePreEndedEventHandler);
         }
 
         public void InitializeManagers()

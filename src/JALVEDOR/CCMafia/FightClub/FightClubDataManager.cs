@@ -10,6 +10,7 @@ using com.jalvedor.e101;
 
 using JALVEDOR.DC;
 using JALVEDOR.NC;
+using JALVEDOR.NC.Context;
 
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Data;
@@ -66,11 +67,11 @@ namespace JALVEDOR.CCMafia.FightClub {
                 this.OnMessageReceived_MSG_RESP_RACINGBATTLE,
                 CCMafiaServerConnection.StateGame);
 
-            NotificationCenter.Instance.AddListener<int, JALVEDOR.CCMafia.FightClub.FightClubConsts.DeploymentPosition>(FightClubConsts.FightClubContextNotifications.DEPLOY_SUCCESS, this.OnHeroDeploy);
-            NotificationCenter.Instance.AddListener(FightClubConsts.FightClubContextNotifications.CLEAR_DEPLOYMENT, this.OnClearDeployment);
-            NotificationCenter.Instance.AddListener<int, bool>(FightClubConsts.FightClubContextNotifications.DEPLOY_ITEM, this.OnSelectItem);
-            NotificationCenter.Instance.AddListener(FightClubConsts.FightClubContextNotifications.REQUEST_RACING_INFO, this.OnRequestInfo);
-            NotificationCenter.Instance.AddListener<long>(FightClubConsts.FightClubContextNotifications.REQUEST_RACING_BATTLE, this.OnRequestRacingBattle);
+            NotificationCenter.Instance.AddListener<int, JALVEDOR.CCMafia.FightClub.FightClubConsts.DeploymentPosition>(FightClubContextNotification.DEPLOY_SUCCESS, this.OnHeroDeploy);
+            NotificationCenter.Instance.AddListener(FightClubContextNotification.CLEAR_DEPLOYMENT, this.OnClearDeployment);
+            NotificationCenter.Instance.AddListener<int, bool>(FightClubContextNotification.SELECT_ITEM, this.OnSelectItem);
+            NotificationCenter.Instance.AddListener(FightClubContextNotification.REQUEST_RACING_INFO, this.OnRequestInfo);
+            NotificationCenter.Instance.AddListener<long>(FightClubContextNotification.REQUEST_RACING_BATTLE, this.OnRequestRacingBattle);
             this.fightClubBattleHudData = new SharedData.FightClubBattleHudData();
             this.fightClubBattleHudDataContainer = DataCenter.Instance.CreateData("JALVEDOR.SharedData.FightClubBattleHudData", this.fightClubBattleHudData);
             this.fightClubData = new JALVEDOR.CCMafia.SharedData.FightClubData();
@@ -150,7 +151,7 @@ namespace JALVEDOR.CCMafia.FightClub {
                 }
                 // OpponentId is sent first and only then reset, so a later reply without a new
                 // request sends -1.
-                NotificationCenter.Instance.Notify(FightClubConsts.FightClubContextNotifications.ENTER, this.OpponentId, respRacingbattle.ReportId);
+                NotificationCenter.Instance.Notify(FightClubContextNotification.ENTER, this.OpponentId, respRacingbattle.ReportId);
                 this.OpponentId = INVALID_ID;
             }
         }

@@ -699,7 +699,7 @@ namespace JALVEDOR.CCMafia.PVP
 
             battleController.StartBattle();
 
-            battleBeginTimestamp = global::Time.GetCurrentTimeStampSec();
+            battleBeginTimestamp = JALVEDOR.Time.GetCurrentTimeStampSec();
             battlePreparationTimer.Start();
 
             state = InternalState.Preparing;

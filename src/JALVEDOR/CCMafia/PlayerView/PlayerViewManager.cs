@@ -108,7 +108,7 @@ namespace JALVEDOR.CCMafia.PlayerView
             {
                 // The name arrives as a fixed byte buffer, and only the bytes before the C-string
                 // end are decoded as UTF-8.
-                string name = System.Text.Encoding.UTF8.GetString(message.Name, 0, SopCoding.Encoding.Text.GetCStringSize(message.Name));
+                string name = System.Text.Encoding.UTF8.GetString(message.Name, 0, Text.GetCStringSize(message.Name));
                 playerViewedDataContainer.Data.UpdatePlayerInfo(name
                                                               , message.Money
                                                               , message.Crystal

@@ -7,6 +7,7 @@ using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
 using JALVEDOR.GameContext;
 using JALVEDOR.CCMafia.PVP;
 
@@ -171,7 +172,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResource)
 			{
-				NotificationCenter.Instance.Notify(Manager.Player.DO_INCREASE_WORKERS);
+				NotificationCenter.Instance.Notify(PlayerManagerNotification.DO_INCREASE_WORKERS);
 				WindowManager.Instance.PopAllDialogs ();
 			}
 			else
@@ -196,7 +197,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify(Manager.WallRowManager.DO_UPGRADE_WALL_ROW);
+				NotificationCenter.Instance.Notify(WallRowManagerNotification.DO_UPGRADE_WALL_ROW);
 			}
 			else
 			{
@@ -305,7 +306,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify<int>(Manager.Building.DO_SPEED_BUILDING, (int)dataCache[DATA_BUILDING_FINISH_ID]);
+				NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_SPEED_BUILDING, (int)dataCache[DATA_BUILDING_FINISH_ID]);
 			}
 			else
 			{
@@ -332,7 +333,7 @@ namespace JALVEDOR.CCMafia.UI
 			
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify<int>(Manager.ArmyCamp.ARMY_CAMP_SPEED_SOLDIERS, (int)dataCache[DATA_BUILDING_ID]);
+				NotificationCenter.Instance.Notify<int>(ArmyCampManagerNotification.ARMY_CAMP_SPEED_SOLDIERS, (int)dataCache[DATA_BUILDING_ID]);
 			}
 			else
 			{
@@ -353,7 +354,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify<int, int>(Manager.ArmyCamp.ARMY_CAMP_CREATE_SOLDIER_WITH_GEMS, (int)dataCache[DATA_BUILDING_ID], (int)dataCache[DATA_SOLDIER_ID]);
+				NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CREATE_SOLDIER_WITH_GEMS, (int)dataCache[DATA_BUILDING_ID], (int)dataCache[DATA_SOLDIER_ID]);
 			}
 			else
 			{
@@ -374,7 +375,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify<int>(Manager.TrainingCenter.TRAINING_CENTER_UPGRADE_SOLDIER, (int)dataCache[DATA_SOLDIER_ID]);
+				NotificationCenter.Instance.Notify<int>(TrainingCenterManagerNotification.TRAINING_CENTER_UPGRADE_SOLDIER, (int)dataCache[DATA_SOLDIER_ID]);
 			}
 			else
 			{
@@ -391,7 +392,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify(Manager.TrainingCenter.TRAINING_CENTER_SPEED_UPGRADE_SOLDIER);
+				NotificationCenter.Instance.Notify(TrainingCenterManagerNotification.TRAINING_CENTER_SPEED_UPGRADE_SOLDIER);
 			}
 			else
 			{
@@ -410,7 +411,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify(Manager.MissionManager.MISSION_MANAGER_RESET_MISSION_COUNT);    
+				NotificationCenter.Instance.Notify(MissionManagerNotification.MISSION_MANAGER_RESET_MISSION_COUNT);    
 			}
 			else
 			{
@@ -428,7 +429,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify(Manager.Magic.MAGIC_SPEED_UPGRADE_MAGIC);
+				NotificationCenter.Instance.Notify(MagicManagerNotification.MAGIC_SPEED_UPGRADE_MAGIC);
 			}
 			else
 			{
@@ -454,7 +455,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify<int>(Manager.Player.DO_BUY_PROTECTION, (int)dataCache[DATA_SHIELD_ID]);
+				NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_PROTECTION, (int)dataCache[DATA_SHIELD_ID]);
 			}
 			else
 			{
@@ -473,7 +474,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify<int>(Manager.Player.DO_BUY_GOLD_WITH_GEMS, (int)dataCache[DATA_RESOURCE_AMOUNT]);
+				NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_GOLD_WITH_GEMS, (int)dataCache[DATA_RESOURCE_AMOUNT]);
 				JALVEDOR.UI.WindowManager.Instance.PopAllDialogs();
 			}
 			else
@@ -493,7 +494,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify<int>(Manager.Player.DO_BUY_MANA_WITH_GEMS, (int)dataCache[DATA_RESOURCE_AMOUNT]);
+				NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_MANA_WITH_GEMS, (int)dataCache[DATA_RESOURCE_AMOUNT]);
 				JALVEDOR.UI.WindowManager.Instance.PopAllDialogs();
 			}
 			else
@@ -513,7 +514,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (hasResources)
 			{
-				NotificationCenter.Instance.Notify<int>(Manager.HeroManager.HERO_REQUEST_REVIVE_HERO, (int)dataCache[DATA_HERO_ID]);
+				NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_REQUEST_REVIVE_HERO, (int)dataCache[DATA_HERO_ID]);
 			}
 			else
 			{

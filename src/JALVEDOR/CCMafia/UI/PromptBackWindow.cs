@@ -2,6 +2,7 @@ using UnityEngine;
 
 using JALVEDOR.UI;
 using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
 
 namespace JALVEDOR.CCMafia.UI
 {
@@ -17,7 +18,7 @@ namespace JALVEDOR.CCMafia.UI
 		public void OnCloseButton()
 		{
 			// Exit is announced before the dialog is popped.
-			NotificationCenter.Instance.Notify (Manager.UI.POPUP_EXIT);
+			NotificationCenter.Instance.Notify (UIManagerNotification.POPUP_EXIT);
 
 			WindowManager.Instance.PopDialog();
 		}

@@ -88,7 +88,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			Instance = this;
 			
-			playerDataContainer = DataCenter.Instance.GetData<PlayerData>(DataKeys.PLAYER_DATA_KEY);
+			playerDataContainer = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID);
 			
 			RankingItemList     = new List<RankingItem>();
 			ArenaItemList       = new List<RankingItem>();
@@ -103,10 +103,10 @@ namespace JALVEDOR.CCMafia.UI
 			// the right grid active and old rows hidden.
 			ResetUI();
 
-			rankingDataContainer = DataCenter.Instance.GetData<RankingData>(DataKeys.RANKING_DATA_KEY);
+			rankingDataContainer = DataCenter.Instance.GetData<RankingData>(RankingData.RANKING_DATA_ID);
 			rankingDataContainer.OnDataChanged += OnRankingDataGetChanged;
 
-			missionDataContainer = DataCenter.Instance.GetData<MissionSharedData>(DataKeys.MISSION_SHARED_DATA);
+			missionDataContainer = DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.SHARED_DATA);
 			missionDataContainer.OnDataChanged += OnMissionDataGetChanged;
 			// Fills the star label at once from cached data instead of waiting for the next change
 			// event.

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using JALVEDOR.UI;
-using JALVEDOR.CCMafia.Commands;
 using JALVEDOR.NC;
 using JALVEDOR.DC;
 
@@ -40,7 +39,7 @@ namespace JALVEDOR.CCMafia.UI
 
 		public override void SetupDialog(Dictionary<string, object> parameters, System.Action onSetupDone)
 		{
-			battleReportDataContainer = DataCenter.Instance.GetData<BattleReportData>(DataKeys.BATTLE_REPORT_DATA_KEY);
+			battleReportDataContainer = DataCenter.Instance.GetData<BattleReportData>(BattleReportData.BATTLEREPORT_DATA_ID);
 			battleReportDataContainer.OnDataChanged += OnBattleReportDataGetChanged;
 
 			NotificationCenter.Instance.AddListener("JALVEDOR.NC.Manager.BattleReport.BATTLE_REPORT_FINISHED_VIEWING_RESULTS", new NotifyDelegate(OnFinishViewingBattleNotification));

@@ -34,8 +34,8 @@ namespace JALVEDOR.CCMafia.UI
             // change.
             BattleDataChangeHandler(battleDataContainer.Data);
 
-			NotificationCenter.Instance.AddListener<BattleResultData>(PVPBattleManagerNotification.PVP_BATTLE_HAS_FINISHED, BattleFinishedNotificationHandler);
-			NotificationCenter.Instance.AddListener<BattleResultData>(MissionBattleManagerNotification.MISSION_BATTLE_HAS_FINISHED, BattleFinishedNotificationHandler);
+			NotificationCenter.Instance.AddListener<BattleResultData>(PVPBattleNotification.PVP_BATTLE_HAS_FINISHED, BattleFinishedNotificationHandler);
+			NotificationCenter.Instance.AddListener<BattleResultData>(MissionBattleNotification.MISSION_BATTLE_HAS_FINISHED, BattleFinishedNotificationHandler);
         }
 
         private void BattleDataChangeHandler(BattleData pData)
@@ -150,8 +150,8 @@ namespace JALVEDOR.CCMafia.UI
         {
             battleDataContainer.OnDataChanged -= BattleDataChangeHandler;
 
-            NotificationCenter.Instance.RemoveListener<BattleResultData>(PVPBattleManagerNotification.PVP_BATTLE_HAS_FINISHED, BattleFinishedNotificationHandler);
-            NotificationCenter.Instance.RemoveListener<BattleResultData>(MissionBattleManagerNotification.MISSION_BATTLE_HAS_FINISHED, BattleFinishedNotificationHandler);
+            NotificationCenter.Instance.RemoveListener<BattleResultData>(PVPBattleNotification.PVP_BATTLE_HAS_FINISHED, BattleFinishedNotificationHandler);
+            NotificationCenter.Instance.RemoveListener<BattleResultData>(MissionBattleNotification.MISSION_BATTLE_HAS_FINISHED, BattleFinishedNotificationHandler);
 
             base.OnDestroy();
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
-using JALVEDOR.NC.Manager.BuildingManagerNotification;
+using static JALVEDOR.NC.Manager.BuildingManagerNotification;
 
 using JALVEDOR.Core;
 using JALVEDOR.DC;

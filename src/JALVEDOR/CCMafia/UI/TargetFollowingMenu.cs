@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
-using JALVEDOR.NC.Manager.BuildingManagerNotification;
-using JALVEDOR.NC.Manager.WallRowManagerNotification;
+using static JALVEDOR.NC.Manager.BuildingManagerNotification;
+using static JALVEDOR.NC.Manager.WallRowManagerNotification;
 
 using JALVEDOR.Core;
 using JALVEDOR.DC;

@@ -154,7 +154,7 @@ namespace JALVEDOR.CCMafia.UI
             string iconName = pType == 0 ? COLLECT_MONEY_ICON : COLLECT_BOOZE_ICON;
 			button.SetupButton(iconName, () =>
 			                             {
-				NotificationCenter.Instance.Notify(Manager.Building.FACTORY_RESOURCES_COLLECTION_REQUEST, uniqueID);
+				NotificationCenter.Instance.Notify(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, uniqueID);
 			});
 
             return button;
@@ -209,10 +209,10 @@ namespace JALVEDOR.CCMafia.UI
             TargetFollowingMenuButton button = CreateButton();
 			button.SetupButton(GARRISON_ICON, () =>
 			                                  {
-                NotificationCenter.Instance.Notify(FightClubContext.REQUEST_RACING_INFO);                                  
+                NotificationCenter.Instance.Notify(FightClubContextNotification.REQUEST_RACING_INFO);                                  
 				// The info request is sent before the enter message, with -1L and 0U passed as the
 				// enter arguments.
-				NotificationCenter.Instance.Notify(FightClubContext.ENTER, -1L, 0U );
+				NotificationCenter.Instance.Notify(FightClubContextNotification.ENTER, -1L, 0U );
 			});
 
             return button;
@@ -250,10 +250,10 @@ namespace JALVEDOR.CCMafia.UI
                 // held passes 400.
                 if(QueueHasRoom() && playerResource >= cost.Amount)
                 {
-                    Manager.BuildingManagerNotification.TransactionInfo info = new Manager.BuildingManagerNotification.TransactionInfo();
+                    BuildingManagerNotification.TransactionInfo info = new BuildingManagerNotification.TransactionInfo();
                     info.buildingId = uniqueID;
                     info.useGems = false;
-                    NotificationCenter.Instance.Notify(Manager.Building.DO_DELETE_BUILDING, info);
+                    NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DELETE_BUILDING, info);
                 }
                 else if(!QueueHasRoom() && playerResource < cost.Amount)
                 {
@@ -361,7 +361,7 @@ namespace JALVEDOR.CCMafia.UI
 
         private void CancelCallback()
         {
-            NotificationCenter.Instance.Notify<int>(Manager.Building.DO_CANCEL_BUILDING, uniqueID);
+            NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CANCEL_BUILDING, uniqueID);
         }
 
         /// <summary>
@@ -369,10 +369,10 @@ namespace JALVEDOR.CCMafia.UI
         /// </summary>
         private void OnRemoveGems(int id)
         {
-            Manager.BuildingManagerNotification.TransactionInfo info = new Manager.BuildingManagerNotification.TransactionInfo();
+            BuildingManagerNotification.TransactionInfo info = new BuildingManagerNotification.TransactionInfo();
             info.buildingId = id;
             info.useGems = true;
-            NotificationCenter.Instance.Notify(Manager.Building.DO_DELETE_BUILDING, info);
+            NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DELETE_BUILDING, info);
         }
 
         /// <summary>

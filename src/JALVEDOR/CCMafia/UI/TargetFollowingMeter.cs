@@ -56,10 +56,10 @@ namespace JALVEDOR.CCMafia.UI
             // arrives.
             Show(false);
 
-            NotificationCenter.Instance.AddListener<int, Transform>(Manager.Building.BUILDING_MODEL_CHANGED,   ModelChangeHandler);
-            NotificationCenter.Instance.AddListener<Manager.BuildingManagerNotification.BuildingInfo>(Manager.Building.BUILDING_COMPLETED, BuildCompleteHandler);
-            NotificationCenter.Instance.AddListener<Manager.BuildingManagerNotification.BuildingInfo>(Manager.Building.BUILDING_SELECTED, BuildingSelectHandler);
-            NotificationCenter.Instance.AddListener<Manager.BuildingManagerNotification.BuildingInfo>(Manager.Building.BUILDING_DESELECTED, BuildingDeselectHandler);
+            NotificationCenter.Instance.AddListener<int, Transform>(BuildingManagerNotification.BUILDING_MODEL_CHANGED,   ModelChangeHandler);
+            NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, BuildCompleteHandler);
+            NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_SELECTED, BuildingSelectHandler);
+            NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DESELECTED, BuildingDeselectHandler);
             // On a game reload the meter destroys itself, and OnDestroy then drops every
             // subscription.
             NotificationCenter.Instance.AddListener(GameConnectManagerNotification.MSG_REQUEST_RELOAD_GAME, GameReloadHandler);
@@ -122,7 +122,7 @@ namespace JALVEDOR.CCMafia.UI
             NGUITools.SetActive(Icon.gameObject, pIsShow);
         }
 
-        private void BuildingSelectHandler(Manager.BuildingManagerNotification.BuildingInfo pInfo)
+        private void BuildingSelectHandler(BuildingManagerNotification.BuildingInfo pInfo)
 		{
 			if(uniqueID == pInfo.indexId)
 			{
@@ -130,7 +130,7 @@ namespace JALVEDOR.CCMafia.UI
 			}
         }
 
-		private void BuildingDeselectHandler(Manager.BuildingManagerNotification.BuildingInfo pInfo)
+		private void BuildingDeselectHandler(BuildingManagerNotification.BuildingInfo pInfo)
 		{
 			if(uniqueID == pInfo.indexId)
             {
@@ -178,7 +178,7 @@ namespace JALVEDOR.CCMafia.UI
             UpdateBar();
         }
 
-        private void BuildCompleteHandler(Manager.BuildingManagerNotification.BuildingInfo pInfo)
+        private void BuildCompleteHandler(BuildingManagerNotification.BuildingInfo pInfo)
         {
             if(uniqueID == pInfo.indexId)
             {
@@ -244,10 +244,10 @@ namespace JALVEDOR.CCMafia.UI
                 resourceBuildingDataContainer.OnDataChanged -= ResourceBuildingDataChangeHandler;
             }
 
-            NotificationCenter.Instance.RemoveListener<int, Transform>(Manager.Building.BUILDING_MODEL_CHANGED,   ModelChangeHandler);
-            NotificationCenter.Instance.RemoveListener<Manager.BuildingManagerNotification.BuildingInfo>(Manager.Building.BUILDING_COMPLETED, BuildCompleteHandler);
-            NotificationCenter.Instance.RemoveListener<Manager.BuildingManagerNotification.BuildingInfo>(Manager.Building.BUILDING_SELECTED, BuildingSelectHandler);
-            NotificationCenter.Instance.RemoveListener<Manager.BuildingManagerNotification.BuildingInfo>(Manager.Building.BUILDING_DESELECTED, BuildingDeselectHandler);
+            NotificationCenter.Instance.RemoveListener<int, Transform>(BuildingManagerNotification.BUILDING_MODEL_CHANGED,   ModelChangeHandler);
+            NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, BuildCompleteHandler);
+            NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_SELECTED, BuildingSelectHandler);
+            NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DESELECTED, BuildingDeselectHandler);
             NotificationCenter.Instance.RemoveListener(GameConnectManagerNotification.MSG_REQUEST_RELOAD_GAME, GameReloadHandler);
             base.OnDestroy();
         }

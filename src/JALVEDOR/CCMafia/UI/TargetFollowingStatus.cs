@@ -95,7 +95,7 @@ namespace JALVEDOR.CCMafia.UI
                 UIFX = NGUITools.AddChild(TalentSprite.gameObject, UIFXPrefab).GetComponent<UnityEngine.ParticleSystem>();
 
             // The talent listener is added on every hero init and removed in Remove and OnDestroy.
-            NotificationCenter.Instance.AddListener<int, int>(JALVEDOR.NC.Manager.BattleSystem.HERO_FIRED_TALENT, OnTalentFired);
+            NotificationCenter.Instance.AddListener<int, int>(JALVEDOR.NC.Battle.BattleSystemNotification.HERO_FIRED_TALENT, OnTalentFired);
 
             Init(pID, StatusType.Hero, pCallBack);
         }
@@ -191,7 +191,7 @@ namespace JALVEDOR.CCMafia.UI
             {
                 battleDataContainer.OnDataChanged -= BattleDataChangeHandler;
             }
-            NotificationCenter.Instance.RemoveListener<int, int>(JALVEDOR.NC.Manager.BattleSystem.HERO_FIRED_TALENT, OnTalentFired);
+            NotificationCenter.Instance.RemoveListener<int, int>(JALVEDOR.NC.Battle.BattleSystemNotification.HERO_FIRED_TALENT, OnTalentFired);
             followingData.Dispose();
             BattlePool.Instance.Despawn(gameObject);
         }
@@ -243,7 +243,7 @@ namespace JALVEDOR.CCMafia.UI
             {
                 battleDataContainer.OnDataChanged -= BattleDataChangeHandler;
             }
-            NotificationCenter.Instance.RemoveListener<int, int>(JALVEDOR.NC.Manager.BattleSystem.HERO_FIRED_TALENT, OnTalentFired);
+            NotificationCenter.Instance.RemoveListener<int, int>(JALVEDOR.NC.Battle.BattleSystemNotification.HERO_FIRED_TALENT, OnTalentFired);
             base.OnDestroy();
         }
     }

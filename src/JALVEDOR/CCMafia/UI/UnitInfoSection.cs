@@ -337,7 +337,7 @@ namespace JALVEDOR.CCMafia.UI
 			// With enough gold the upgrade is requested directly; otherwise only the missing gold
 			// goes to the gem prompt.
 			if(levelData.UpgradeMoney <= UIUtil.getPlayerGold()) {
-				NotificationCenter.Instance.Notify<int>(TrainingCenterNotification.TRAINING_CENTER_UPGRADE_SOLDIER, soldierData.Id);
+				NotificationCenter.Instance.Notify<int>(NC.Manager.TrainingCenterManagerNotification.TRAINING_CENTER_UPGRADE_SOLDIER, soldierData.Id);
 
 			} else {
 				

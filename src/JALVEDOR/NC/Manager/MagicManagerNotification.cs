@@ -1,8 +1,5 @@
 using JALVEDOR.Core;
-using ProgressCallback = JALVEDOR.Graphics.TextureManager.ProgressCallback;
 using JALVEDOR.CCMafia.SharedData;
-using ConstructArmyData = JALVEDOR.CCMafia.SharedData.HeroesSharedData.ConstructArmyData;
-using JALVEDOR.IGGSDK;
 using JALVEDOR.NC;
 using JALVEDOR.CCMafia;
 
