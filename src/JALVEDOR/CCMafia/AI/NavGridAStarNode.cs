@@ -1,4 +1,3 @@
-using JALVEDOR.Core;
 using JALVEDOR.AI;
 using JALVEDOR.CCMafia.Buildings;
 

@@ -1,0 +1,24 @@
+namespace JALVEDOR.NC
+{
+	/// <summary>
+	/// A handle on one notification key of the NotificationCenter, got from GetNotification; the
+	/// key's entry exists from then on.
+	/// </summary>
+	public class Notification
+	{
+		internal Notification(string pKey, NotificationData pData)
+		{
+			Key = pKey;
+		}
+
+		public string Key { get; private set; }
+
+		/// <summary>
+		/// Notifies the key's listeners that take no parameter, as NotificationCenter.Notify does.
+		/// </summary>
+		public void Notify()
+		{
+			NotificationCenter.Instance.Notify(Key);
+		}
+	}
+}
