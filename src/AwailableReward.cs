@@ -1,7 +1,6 @@
 using UnityEngine;
 using JALVEDOR.CCMafia;
 using JALVEDOR.CCMafia.Tutorial;
-using JALVEDOR.CCMafia.Shop;
 using JALVEDOR.DC;
 using JALVEDOR.CCMafia.SharedData;
 

@@ -2,12 +2,9 @@ using UnityEngine;
 
 using JALVEDOR.Network;
 using JALVEDOR.CCMafia.Soldier;
-using JALVEDOR.GameConnect;
 using JALVEDOR.CCMafia.Network;
-using JALVEDOR.CCMafia.Popups;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
-using JALVEDOR.SharedData;
 using JALVEDOR.CCMafia;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using JALVEDOR.InputMapping;
 using UnityEngine;
 
 /// <summary>

@@ -3,12 +3,10 @@ using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
-using JALVEDOR.CCMafia.User;
 using JALVEDOR.DC;
 using JALVEDOR.Log;
 using JALVEDOR.NC;
 using JALVEDOR.Network;
-using JALVEDOR.SopUnity.CCMafia;
 using UnityEngine;
 
 /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine;
 using JALVEDOR.Asset;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Asset;
-using JALVEDOR.CCMafia.Builder;
 
 namespace JALVEDOR {
 	using BuildingAssetManager = JALVEDOR.CCMafia.Asset.BuildingAssetManager;

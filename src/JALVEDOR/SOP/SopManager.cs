@@ -4,9 +4,7 @@ using UnityEngine;
 using JALVEDOR.CCMafia.Model;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
-using JALVEDOR.CCMafia.Processor;
 using JALVEDOR.NC;
-using JALVEDOR.CCMafia.Statistics;
 
 namespace JALVEDOR.SOP
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using JALVEDOR.CCMafia.Processor;
 using JALVEDOR.NC;
 
 namespace JALVEDOR.SOP

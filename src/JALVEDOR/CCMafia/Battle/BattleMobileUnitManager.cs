@@ -4,7 +4,6 @@ namespace JALVEDOR.CCMafia.Battle
     using System.Collections.Generic;
     using System.IO;
     using JALVEDOR.GameContext;
-    using JALVEDOR.CCMafia.AssetManagement;
     using JALVEDOR.CCMafia.Buildings;
     using JALVEDOR.CCMafia.Data;
     using JALVEDOR.CCMafia.SharedData;

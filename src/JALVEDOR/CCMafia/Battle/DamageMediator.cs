@@ -4,7 +4,6 @@ using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.StateMachine;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
-using JALVEDOR.Core.Util;
 using System.Collections.Generic;
 using JALVEDOR.Util;
 using UnityEngine;

@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Asset;
-using JALVEDOR.CCMafia.States;
 using JALVEDOR.CCMafia.Skill;
 using JALVEDOR.NC;
 using UnityEngine;
 using JALVEDOR.Utility;
 using JALVEDOR.DC;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.Events;
-using JALVEDOR.CCMafia.Managers;
-using JALVEDOR.CCMafia.Data.Building;
 
 namespace JALVEDOR.CCMafia.Battle
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.Animation;
 using JALVEDOR.CCMafia.StateMachine;
-using JALVEDOR.Core.Util;
 
 
 namespace JALVEDOR.CCMafia.Battle

@@ -1,4 +1,3 @@
-using JALVEDOR.CCMafia.Managers;
 using UnityEngine;
 
 namespace JALVEDOR.CCMafia.Buildings

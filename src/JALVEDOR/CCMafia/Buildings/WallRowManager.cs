@@ -9,15 +9,10 @@ namespace JALVEDOR.CCMafia.Buildings
 	using JALVEDOR.CCMafia.Network;
 	using JALVEDOR.Log;
 	using JALVEDOR.UI;
-	using JALVEDOR.CCMafia.Identifiers;
 
 	using PlayerDefensiveBuildingManager = JALVEDOR.CCMafia.Buildings.DefendableBuildingManager<JALVEDOR.CCMafia.Buildings.PlayerBuildingEntity>;
 	using JALVEDOR.NC;
 	using JALVEDOR.NC.Manager;
-	using JALVEDOR.CCMafia.Common.DataModels.Input;
-	using JALVEDOR.CCMafia.Common.DataModels.Output;
-	using JALVEDOR.CCMafia.Data.Source;
-	using JALVEDOR.CCMafia.Common.BusinessModels;
 
 /// <summary>
 /// Keeps the walls of a straight row selected as one unit, redraws their connecting meshes while

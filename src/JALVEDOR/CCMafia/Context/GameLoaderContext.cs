@@ -1,10 +1,8 @@
 using UnityEngine;
 using JALVEDOR.CCMafia.Audio;
-using JALVEDOR.CCMafia.Managers;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using JALVEDOR.DC;
-using JALVEDOR.SharedData;
 
 namespace JALVEDOR.CCMafia.Context
 {

@@ -7,7 +7,6 @@ using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Magic;
 using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.UI;
-using JALVEDOR.CCMafia.Popups;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.Log;
 using JALVEDOR.NC;

@@ -2,10 +2,8 @@ using System;
 
 using UnityEngine;
 
-using com.jalvedor.util;
 
 using JALVEDOR.GameContext;
-using JALVEDOR.Versioning;
 using JALVEDOR.UI;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Context;
@@ -15,17 +13,11 @@ using JALVEDOR.Network;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.Context;
-using JALVEDOR.CCMafia.Environment.Stage.Shader;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.Environment;
-using JALVEDOR.CCMafia.WorldCameraSetups;
-using JALVEDOR.CCMafia.Environment.Stage;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.UI;
-using JALVEDOR.CCMafia.UI.Arena;
 
-using FightClubEntityLib;
 
 namespace JALVEDOR.CCMafia.FightClub
 {

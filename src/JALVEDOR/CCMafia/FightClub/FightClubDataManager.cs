@@ -4,9 +4,6 @@ using System.Text;
 
 using UnityEngine;
 
-using com.jalvedor.core;
-using com.jalvedor.util;
-using com.jalvedor.e101;
 
 using JALVEDOR.DC;
 using JALVEDOR.NC;
@@ -21,8 +18,6 @@ using JALVEDOR.GameContext;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.Network;
 
-using KingdomEntityLib;
-using JALVEDOR.CCMafia.UI.Arena;
 using JALVEDOR.UI;
 using JALVEDOR.CCMafia.Audio;
 using System.Linq;

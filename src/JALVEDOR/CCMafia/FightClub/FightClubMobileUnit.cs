@@ -1,8 +1,6 @@
-using KingdomEntityLib;
 using JALVEDOR.CCMafia.AI;
 using JALVEDOR.CCMafia.Battle;
 using JALVEDOR.CCMafia.Buildings;
-using InformationLib;
 using JALVEDOR.CCMafia.Data;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using JALVEDOR.SOP;
 using System.Collections;
 using JALVEDOR.CCMafia.UI;
-using JALVEDOR.CCMafia.IAP;
 using JALVEDOR.NC;
 using JALVEDOR.CCMafia.Network;
 

@@ -5,15 +5,10 @@ using JALVEDOR.Log;
 using JALVEDOR.NC;
 using JALVEDOR.Utility;
 using JALVEDOR.DC;
-using JALVEDOR.Game;
-using JALVEDOR.Common.Debug;
 
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.UIData;
 using JALVEDOR.CCMafia.Network;
-using JALVEDOR.CCMafia.Configuration;
-using JALVEDOR.CCMafia.AITypes;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Authentication;
 

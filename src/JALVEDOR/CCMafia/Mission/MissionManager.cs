@@ -2,10 +2,8 @@ using System.Linq;
 
 using UnityEngine;
 
-using JALVEDOR.CCMafia.Database;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.Configs.Database;
 
 using JALVEDOR.NC;
 using JALVEDOR.DC;

@@ -1,6 +1,5 @@
 namespace JALVEDOR.CCMafia.PVP
 {
-    using JALVEDOR.CC.Manager;
     using JALVEDOR.CCMafia.Authentication;
     using JALVEDOR.CCMafia.Battle;
     using JALVEDOR.CCMafia.Buildings;

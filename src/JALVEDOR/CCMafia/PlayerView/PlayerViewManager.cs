@@ -3,7 +3,6 @@ using JALVEDOR.CCMafia.Asset;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
-using JALVEDOR.CCMafia.DataAccess;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;

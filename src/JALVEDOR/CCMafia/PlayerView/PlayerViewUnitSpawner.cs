@@ -5,7 +5,6 @@ using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Units;
 using JALVEDOR.GameContext;
-using JALVEDOR.SopUnity.GameObjectExtended.Movement2D;
 using UnityEngine;
 
 namespace JALVEDOR.CCMafia.PlayerView

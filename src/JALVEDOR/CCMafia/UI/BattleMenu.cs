@@ -6,7 +6,6 @@ using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.PVP;
 using JALVEDOR.CCMafia.Tutorial;
-using JALVEDOR.Context;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.Network;

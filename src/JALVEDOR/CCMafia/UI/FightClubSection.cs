@@ -6,7 +6,6 @@ using JALVEDOR.UI;
 using JALVEDOR.NC;
 using JALVEDOR.DC;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.Networking;
 
 namespace JALVEDOR.CCMafia.UI
 {

@@ -1,7 +1,4 @@
-using JALVEDOR.CCMafia.Assets;
-using JALVEDOR.CCMafia.Core;
 using JALVEDOR.CCMafia.Data;
-using JALVEDOR.CCMafia.Sound;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Tutorial;
 

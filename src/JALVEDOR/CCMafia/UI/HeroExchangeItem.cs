@@ -1,14 +1,10 @@
 using UnityEngine;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.DC;
-using JALVEDOR.CCMafia.Core;
 using JALVEDOR.UI;
-using JALVEDOR.UILib;
 using JALVEDOR.NC;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.UIUtil;
-using JALVEDOR.CCMafia.Mafia;
-using JALVEDOR.CCMafia.Item;
 using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.Hero;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using JALVEDOR.UI;
 using JALVEDOR.DC;
-using JALVEDOR.CCMafia.Datas;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.SharedData;

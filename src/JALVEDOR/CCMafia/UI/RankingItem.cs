@@ -1,11 +1,9 @@
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.UI.Communication;
 using JALVEDOR.UI;
 using UnityEngine;
 using System.Text;
-using JALVEDOR.CCMafia.Communication;
 
 namespace JALVEDOR.CCMafia.UI
 {

@@ -5,7 +5,6 @@ using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.NC;
 using JALVEDOR.UI;
-using JALVEDOR.CCMafia.Utilities;
 
 namespace JALVEDOR.CCMafia.UI
 {

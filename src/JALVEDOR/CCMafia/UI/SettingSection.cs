@@ -1,4 +1,3 @@
-using Helper;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Tutorial;

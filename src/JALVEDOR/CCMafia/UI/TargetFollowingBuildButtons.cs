@@ -8,7 +8,6 @@ using JALVEDOR.DC;
 
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.Server;
 
 namespace JALVEDOR.CCMafia.UI
 {

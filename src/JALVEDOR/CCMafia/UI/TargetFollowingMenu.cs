@@ -8,12 +8,10 @@ using static JALVEDOR.NC.Manager.WallRowManagerNotification;
 
 using JALVEDOR.Core;
 using JALVEDOR.DC;
-using JALVEDOR.AH;
 
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.Server;
 using JALVEDOR.CCMafia.Tutorial;
 
 namespace JALVEDOR.CCMafia.UI

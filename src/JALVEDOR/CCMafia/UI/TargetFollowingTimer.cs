@@ -1,8 +1,6 @@
 using UnityEngine;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Data;
-using JALVEDOR.CCMafia.LocalDataUtility;
-using JALVEDOR.CCMafia.ConfigurationData;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;

@@ -3,10 +3,8 @@ using UnityEngine;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
 using JALVEDOR.CCMafia.Buildings;
-using JALVEDOR.CCMafia.Tools.MissionEditor.AI;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
-using JALVEDOR.CCMafia.Scene;
 
 
 namespace JALVEDOR.CCMafia.Tools.MissionEditor
