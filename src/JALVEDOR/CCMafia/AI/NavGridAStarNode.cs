@@ -1,4 +1,3 @@
-using JALVEDOR.Core;
 using JALVEDOR.AI;
 using JALVEDOR.CCMafia.Buildings;
 
@@ -15,7 +14,7 @@ namespace JALVEDOR.CCMafia.AI
             MapNode = new Point2D(0, 0);
         }
 
-        public Core.Point2D MapNode
+        public Point2D MapNode
         {
             get; set;
         }
