@@ -1,5 +1,4 @@
 using JALVEDOR.Animation.Data;
-using JALVEDOR.Animation.Model;
 using JALVEDOR.Animation.Serializer;
 using JALVEDOR.Asset;
 using JALVEDOR.Util;

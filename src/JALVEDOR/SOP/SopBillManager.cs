@@ -302,11 +302,11 @@ namespace JALVEDOR.SOP
 
         public void ResponseProductsInfo (object obj)
 		{
-            StoreManager.Instance.HandleSOPProductsInfo();
+            SopBillManager.Instance.HandleSOPProductsInfo();
 
             DebugLog("StoreManager.ResponseProductsInfo()>>> Got ResponseProductsInfo!");
             
-            StoreManager.Instance.RequestProductData();
+            SopBillManager.Instance.RequestProductData();
 		}
 
 

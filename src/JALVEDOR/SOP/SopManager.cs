@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using JALVEDOR.CCMafia.Model;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
 using JALVEDOR.CCMafia.Processor;
@@ -189,7 +188,7 @@ namespace JALVEDOR.SOP
 		{
 			this.DebugLog("LoadLocalShopPromotionFromStoreManager():url");
 			pShopStashData.Clear();
-			var data = StoreManager.Instance.GetStoreItemList();
+			var data = SopBillManager.Instance.GetStoreItemList();
 			for(int i=0;i<data.Count;i++)
 			{
 				ShopPromotionEntity entity = new ShopPromotionEntity();
@@ -213,7 +212,7 @@ namespace JALVEDOR.SOP
 				this.LoadLocalShopPromotionFromStoreManager();
 				return;
 			}
-			ArrayList cardInfoList = (ArrayList)JALVEDOR.CCMafia.Model.MiniJSON.jsonDecode(result);
+			ArrayList cardInfoList = (ArrayList)MiniJSON.jsonDecode(result);
 			if(cardInfoList == null)
 			{
 				this.LoadLocalShopPromotionFromStoreManager();

@@ -3,11 +3,11 @@ using JALVEDOR.CCMafia.Data;
 namespace JALVEDOR.CCMafia.Data
 {
     /// <summary>
-    /// Zero is an unknown value, so an unset field matches no real splash type.
+    /// Zero is Single: one target, no splash.
     /// </summary>
     public enum AOEType
     {
-        Unknown0 = 0,
+        Single = 0,
         IndividualProjectiles = 1,
         TargetCenteredSplash = 2,
     }

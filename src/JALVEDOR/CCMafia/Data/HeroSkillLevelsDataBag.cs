@@ -90,7 +90,7 @@ namespace JALVEDOR.CCMafia.Data
 			{
 				int lExp = 0;
 
-				if (pQuality == HeroQuality.White)
+				if (pQuality == HeroQuality.Green)
 				{
 					lExp = lHeroSkillLevelsData.GetSkillLevelsDataByIndex(lLv).Exp;
 				}

@@ -105,14 +105,14 @@ namespace JALVEDOR.CCMafia.Data
 			this.AOERange = XmlHelper.ReadIntegerAttribute(pElem, "AOE_Range", 0);
 			//load projectile's data
 			this.ProjectileAsset = XmlHelper.ReadStringAttribute(pElem, "Projectile", string.Empty);
-			this.Projectile_Type = (ProjectileType)XmlHelper.ReadIntegerAttribute(pElem, "Projectile_Type", (int)ProjectileType.Normal);
+			this.Projectile_Type = (ProjectileType)XmlHelper.ReadIntegerAttribute(pElem, "Projectile_Type", (int)ProjectileType.Unguided);
 			
 			// An empty Projectile on the level row falls back to the parent element's Projectile
 			// and Projectile_Type, so shared values can sit on the table element.
 			if (this.ProjectileAsset.Length == 0)
 			{
 				this.ProjectileAsset = XmlHelper.ReadStringAttribute((pElem.ParentNode as XmlElement), "Projectile", string.Empty);
-				this.Projectile_Type = (ProjectileType)XmlHelper.ReadIntegerAttribute((pElem.ParentNode as XmlElement), "Projectile_Type", (int)ProjectileType.Normal);
+				this.Projectile_Type = (ProjectileType)XmlHelper.ReadIntegerAttribute((pElem.ParentNode as XmlElement), "Projectile_Type", (int)ProjectileType.Unguided);
 			}
 
 			// Each evolution pair is a building id and a level; unlike the upgrade condition, the
