@@ -34,7 +34,6 @@ namespace JALVEDOR.Animation
 				mesh.vertices = pData.FrameVertices[i];
 				mesh.uv = pUV;
 				mesh.triangles = pTriangles;
-				mesh.RecalculateNormals();
 				frames[i] = mesh;
 			}
 		}
