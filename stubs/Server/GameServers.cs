@@ -1,0 +1,92 @@
+// Stand-in for the game's servers, all on 127.0.0.1: the login server and the game server over TCP
+// and the publisher platform (SOP) over HTTP, sharing one in-memory state. Used by Program and,
+// in-process, by the tests.
+using System.IO;
+using System.Text;
+
+namespace Server
+{
+	/// <summary>
+	/// Starts and stops the three servers; their state is open to the caller.
+	/// </summary>
+	public class GameServers
+	{
+		#region Constants
+
+		/// <summary>
+		/// The address every server listens on and names.
+		/// </summary>
+		public const string HOST = "127.0.0.1";
+
+		#endregion
+
+		#region Variables
+
+		private MessageListener loginListener;
+		private MessageListener gameListener;
+		private PlatformServer platformServer;
+
+		#endregion
+
+		#region Properties
+
+		/// <summary>
+		/// The users the game server keeps; lock it while the servers run.
+		/// </summary>
+		public GameState State { get; private set; }
+
+		/// <summary>
+		/// The platform's accounts; lock State while the servers run.
+		/// </summary>
+		public PlatformAccounts Accounts { get; private set; }
+
+		public int LoginPort
+		{
+			get { return loginListener.Port; }
+		}
+
+		public int GamePort
+		{
+			get { return gameListener.Port; }
+		}
+
+		public int HttpPort
+		{
+			get { return platformServer.Port; }
+		}
+
+		#endregion
+
+		#region Public Methods
+
+		/// <summary>
+		/// Reads the game's tables and starts listening; a port of 0 takes a free one.
+		/// </summary>
+		public void Start(int pLoginPort, int pGamePort, int pHttpPort)
+		{
+			string aTableFolder = Path.Combine(UnityEngine.Application.streamingAssetsPath, "GameData", "Xmls");
+			State = new GameState(aTableFolder);
+			Accounts = new PlatformAccounts();
+			gameListener = new MessageListener(pGamePort, new GameServer(State).Handlers, State);
+			loginListener = new MessageListener(pLoginPort, new LoginServer(State, Accounts, GamePort).Handlers, State);
+			platformServer = new PlatformServer(pHttpPort, Accounts, State, LoginPort, aTableFolder);
+		}
+
+		public void Stop()
+		{
+			platformServer.Stop();
+			loginListener.Stop();
+			gameListener.Stop();
+		}
+
+		/// <summary>
+		/// The text of a zero-terminated byte field of a message.
+		/// </summary>
+		public static string CString(byte[] pBytes)
+		{
+			return Encoding.UTF8.GetString(pBytes, 0, JALVEDOR.Text.GetCStringSize(pBytes));
+		}
+
+		#endregion
+	}
+}

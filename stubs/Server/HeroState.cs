@@ -1,0 +1,20 @@
+// Stand-in for the game's servers: what the game server keeps of one hero.
+
+namespace Server
+{
+	/// <summary>
+	/// One hired hero.
+	/// </summary>
+	public class HeroState
+	{
+		public int IndexId;
+		public int HeroId;
+		public uint Exp;
+		public uint SkillExp;
+		public int TalentId;
+		/// <summary>
+		/// Server time in seconds when a fallen hero is back; 0 when alive.
+		/// </summary>
+		public long DeathEnd;
+	}
+}

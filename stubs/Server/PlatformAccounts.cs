@@ -1,0 +1,98 @@
+// Stand-in for the publisher platform (SOP): its guest accounts and their access keys, in memory.
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Server
+{
+	/// <summary>
+	/// One account per guest device. Each sign-in issues a fresh access key, valid for the time the
+	/// client asks for; the previous key of that account stops working.
+	/// </summary>
+	public class PlatformAccounts
+	{
+		#region Constants
+
+		/// <summary>
+		/// The secret a guest sign-in is signed with: m_data = md5(m_guest + this + m_key), the
+		/// public_key_login the game carries.
+		/// </summary>
+		public const string LOGIN_PUBLIC_KEY = "YOUR_LOGIN_PUBLIC_KEY";
+
+		#endregion
+
+		#region Variables
+
+		private readonly Dictionary<string, long> idsByGuest = new Dictionary<string, long>();
+		private readonly Dictionary<long, string> keysById = new Dictionary<long, string>();
+		private readonly Dictionary<string, (long Id, long End)> keys = new Dictionary<string, (long Id, long End)>();
+		private long lastId;
+
+		#endregion
+
+		#region Public Methods
+
+		/// <summary>
+		/// Signs a guest device in: its account id (a new one for a new device) and a new key, or
+		/// -1 with no key when pSignature does not match.
+		/// </summary>
+		public long SignInGuest(string pGuest, string pSalt, string pSignature, long pKeepTime, out string pKey)
+		{
+			pKey = null;
+			if (Md5Hex(pGuest + LOGIN_PUBLIC_KEY + pSalt) != pSignature)
+			{
+				return -1;
+			}
+			long aId;
+			if (!idsByGuest.TryGetValue(pGuest, out aId))
+			{
+				aId = ++lastId;
+				idsByGuest[pGuest] = aId;
+			}
+			string aOldKey;
+			if (keysById.TryGetValue(aId, out aOldKey))
+			{
+				keys.Remove(aOldKey);
+			}
+			pKey = Guid.NewGuid().ToString("N");
+			keysById[aId] = pKey;
+			keys[pKey] = (aId, GameState.Now() + pKeepTime);
+			return aId;
+		}
+
+		/// <summary>
+		/// The account of a key that has not expired, or 0.
+		/// </summary>
+		public long IdOfKey(string pKey)
+		{
+			(long Id, long End) aKey;
+			if (pKey == null || !keys.TryGetValue(pKey, out aKey) || aKey.End <= GameState.Now())
+			{
+				return 0;
+			}
+			return aKey.Id;
+		}
+
+		/// <summary>
+		/// Whether the login server lets pUserId in with pKey: a platform account needs its live
+		/// key; an id the platform never issued (a developer's fixed id, signed in with SOP off)
+		/// is let in as it is.
+		/// </summary>
+		public bool Accepts(long pUserId, string pKey)
+		{
+			return !keysById.ContainsKey(pUserId) || IdOfKey(pKey) == pUserId;
+		}
+
+		#endregion
+
+		#region Private Methods
+
+		private static string Md5Hex(string pText)
+		{
+			return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(pText)));
+		}
+
+		#endregion
+	}
+}

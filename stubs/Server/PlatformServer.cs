@@ -1,0 +1,276 @@
+// Stand-in for the publisher platform (SOP) over HTTP: a plain HTTP/1.1 listener on 127.0.0.1 that
+// the client reaches through HTTP_PROXY, so requests come in proxy form ("GET http://host/path?query
+// HTTP/1.1") for any host. One request per connection; each answer is the JSON the game's SOP
+// code parses, computed from the request and the stand-in's state.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using System.Web;
+using System.Xml.Serialization;
+using JALVEDOR.SOP;
+
+namespace Server
+{
+	/// <summary>
+	/// The platform's answers, by the last segment of the request path.
+	/// </summary>
+	public class PlatformServer
+	{
+		#region Constants
+
+		/// <summary>
+		/// The client version the platform has published; an older client is asked to update.
+		/// </summary>
+		public const string PUBLISHED_VERSION = "1.0.28";
+
+		/// <summary>
+		/// errCode of a refused sign-in or key check.
+		/// </summary>
+		public const int ERROR_REFUSED = 1;
+
+		#endregion
+
+		#region Variables
+
+		private readonly TcpListener listener;
+		private readonly PlatformAccounts accounts;
+		private readonly object sync;
+		private readonly int loginPort;
+		private readonly string tableFolder;
+		private readonly Dictionary<string, Func<NameValueCollection, object>> routes;
+
+		#endregion
+
+		#region Properties
+
+		public int Port
+		{
+			get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
+		}
+
+		#endregion
+
+		#region Public Methods
+
+		/// <summary>
+		/// Starts listening at once on pPort (0 for a free port).
+		/// </summary>
+		public PlatformServer(int pPort, PlatformAccounts pAccounts, object pSync, int pLoginPort, string pTableFolder)
+		{
+			accounts = pAccounts;
+			sync = pSync;
+			loginPort = pLoginPort;
+			tableFolder = pTableFolder;
+			routes = new Dictionary<string, Func<NameValueCollection, object>>
+			{
+				{ "server_config", ServerConfig },
+				{ "event_config", EventConfig },
+				{ "guest_user_login_jalvedor", GuestLogin },
+				{ "get_iggid_by_key", IdByKey },
+				{ "get_game_card.php", GameCards },
+			};
+			listener = new TcpListener(IPAddress.Loopback, pPort);
+			listener.Start();
+			new Thread(AcceptLoop) { IsBackground = true }.Start();
+		}
+
+		public void Stop()
+		{
+			listener.Stop();
+		}
+
+		#endregion
+
+		#region Routes
+
+		/// <summary>
+		/// The update and maintenance state (every value a string) and the login server list: the
+		/// login server stand-in.
+		/// </summary>
+		private object ServerConfig(NameValueCollection pQuery)
+		{
+			return new
+			{
+				Update = new
+				{
+					isMaintain = "0",
+					Message = string.Empty,
+					url = string.Empty,
+					version = PUBLISHED_VERSION,
+					version_prompt = PUBLISHED_VERSION,
+					content = string.Empty,
+					CashShowFlag = "1",
+					RateShowFlag = "0",
+					bulletin_content = string.Empty,
+				},
+				LoginServer = new[] { new { IP = GameServers.HOST, PORT = loginPort.ToString() } },
+			};
+		}
+
+		/// <summary>
+		/// The event carnival: closed, with no events.
+		/// </summary>
+		private object EventConfig(NameValueCollection pQuery)
+		{
+			return new { isOpen = "0", ActivityReport = new object[0] };
+		}
+
+		/// <summary>
+		/// Guest sign-in (m_guest, m_key, m_data, keep_time): the device's account id and a new
+		/// access key, or a refusal when the signature does not match.
+		/// </summary>
+		private object GuestLogin(NameValueCollection pQuery)
+		{
+			string aKey;
+			long aId = accounts.SignInGuest(pQuery["m_guest"] ?? string.Empty, pQuery["m_key"], pQuery["m_data"],
+				long.Parse(pQuery["keep_time"]), out aKey);
+			if (aId < 0)
+			{
+				return new { errCode = ERROR_REFUSED, errStr = "signature does not match" };
+			}
+			Dictionary<string, object> aResult = new Dictionary<string, object>
+			{
+				{ "0", new { login = "1", iggid = aId.ToString(), access_key = aKey, hasbind = "0" } },
+			};
+			return new { errCode = 0, errStr = string.Empty, result = aResult };
+		}
+
+		/// <summary>
+		/// Key check (signed_key): the account of a live key, or a refusal for an unknown or
+		/// expired one.
+		/// </summary>
+		private object IdByKey(NameValueCollection pQuery)
+		{
+			long aId = accounts.IdOfKey(pQuery["signed_key"]);
+			if (aId == 0)
+			{
+				return new { errCode = ERROR_REFUSED, errStr = "key expired" };
+			}
+			return new { errCode = 0, errStr = string.Empty, result = new { iggid = aId.ToString() } };
+		}
+
+		/// <summary>
+		/// The game cards on sale for the platform p_name: the products of the game's own store
+		/// list for it (Store{p_name}.xml), none if it has no list.
+		/// </summary>
+		private object GameCards(NameValueCollection pQuery)
+		{
+			List<object> aCards = new List<object>();
+			string aPath = Path.Combine(tableFolder, "Store" + pQuery["p_name"] + ".xml");
+			if (File.Exists(aPath))
+			{
+				RootStore aStore;
+				using (FileStream aFile = File.OpenRead(aPath))
+				{
+					aStore = (RootStore)new XmlSerializer(typeof(RootStore)).Deserialize(aFile);
+				}
+				foreach (NodeStoreItem aItem in aStore.StoreItems)
+				{
+					aCards.Add(new
+					{
+						pc_id = aItem.AppleStoreProductId,
+						pc_name = aItem.Comment,
+						pc_point = aItem.Points,
+						pc_type = "0",
+						pc_flag = "1",
+						pc_selected = "0",
+						pc_credit_rate = string.Empty,
+						pcc_price_usd = aItem.Price,
+						pcc_price_cfg = aItem.Price,
+						pc_free_point = 0,
+						pcc_memo = string.Empty,
+					});
+				}
+			}
+			return aCards;
+		}
+
+		#endregion
+
+		#region Private Methods
+
+		private void AcceptLoop()
+		{
+			while (true)
+			{
+				TcpClient aClient;
+				try
+				{
+					aClient = listener.AcceptTcpClient();
+				}
+				catch (SocketException)
+				{
+					return;
+				}
+				catch (ObjectDisposedException)
+				{
+					return;
+				}
+				new Thread(() => Serve(aClient)) { IsBackground = true }.Start();
+			}
+		}
+
+		/// <summary>
+		/// Reads one request (query and, for a form post, body), answers it and closes.
+		/// </summary>
+		private void Serve(TcpClient pClient)
+		{
+			try
+			{
+				using (pClient)
+				using (NetworkStream aStream = pClient.GetStream())
+				{
+					StreamReader aReader = new StreamReader(aStream, Encoding.ASCII);
+					string[] aRequestLine = aReader.ReadLine().Split(' ');
+					int aBodyLength = 0;
+					string aHeader;
+					while (!string.IsNullOrEmpty(aHeader = aReader.ReadLine()))
+					{
+						if (aHeader.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+						{
+							aBodyLength = int.Parse(aHeader.Substring("Content-Length:".Length).Trim());
+						}
+					}
+					char[] aBody = new char[aBodyLength];
+					for (int aRead = 0; aRead < aBodyLength; )
+					{
+						aRead += aReader.Read(aBody, aRead, aBodyLength - aRead);
+					}
+
+					Uri aUri = new Uri(new Uri("http://" + GameServers.HOST), aRequestLine[1]);
+					NameValueCollection aQuery = HttpUtility.ParseQueryString(aUri.Query);
+					aQuery.Add(HttpUtility.ParseQueryString(new string(aBody)));
+
+					Func<NameValueCollection, object> aRoute;
+					string aStatus = "404 Not Found";
+					string aReply = string.Empty;
+					if (routes.TryGetValue(aUri.Segments[aUri.Segments.Length - 1], out aRoute))
+					{
+						lock (sync)
+						{
+							aReply = JsonSerializer.Serialize(aRoute(aQuery));
+						}
+						aStatus = "200 OK";
+					}
+					byte[] aContent = Encoding.UTF8.GetBytes(aReply);
+					byte[] aHead = Encoding.ASCII.GetBytes("HTTP/1.1 " + aStatus + "\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: "
+						+ aContent.Length + "\r\nConnection: close\r\n\r\n");
+					aStream.Write(aHead, 0, aHead.Length);
+					aStream.Write(aContent, 0, aContent.Length);
+				}
+			}
+			catch (Exception aException)
+			{
+				Console.Error.WriteLine(aException);
+			}
+		}
+
+		#endregion
+	}
+}
