@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using JALVEDOR.CCMafia.Model;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
@@ -187,7 +186,7 @@ namespace JALVEDOR.SOP
 		{
 			this.DebugLog("LoadLocalShopPromotionFromStoreManager():url");
 			pShopStashData.Clear();
-			var data = StoreManager.Instance.GetStoreItemList();
+			var data = SopBillManager.Instance.GetStoreItemList();
 			for(int i=0;i<data.Count;i++)
 			{
 				ShopPromotionEntity entity = new ShopPromotionEntity();
@@ -211,7 +210,7 @@ namespace JALVEDOR.SOP
 				this.LoadLocalShopPromotionFromStoreManager();
 				return;
 			}
-			ArrayList cardInfoList = (ArrayList)JALVEDOR.CCMafia.Model.MiniJSON.jsonDecode(result);
+			ArrayList cardInfoList = (ArrayList)MiniJSON.jsonDecode(result);
 			if(cardInfoList == null)
 			{
 				this.LoadLocalShopPromotionFromStoreManager();
