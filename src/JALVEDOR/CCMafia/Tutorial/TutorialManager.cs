@@ -107,7 +107,7 @@ namespace JALVEDOR.CCMafia.Tutorial
 			{
 				return;
 			}
-			completedSteps = (int)msg.Guide;
+			completedSteps = msg.Guide;
 			isDataSet = true;
 			NotificationCenter.Instance.Notify(TutorialManagerNotification.TUTORIAL_PLAYER_DATA_RECEIVED);
 			RaiseTutorialCompletely();

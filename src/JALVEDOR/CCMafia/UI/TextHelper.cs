@@ -25,6 +25,14 @@ namespace JALVEDOR.CCMafia.UI
 		}
 
 		/// <summary>
+		/// The two texts joined by a space, e.g. a title made of two words.
+		/// </summary>
+		public static string GetText(int pId, int pNextId)
+		{
+			return GetText(pId) + " " + GetText(pNextId);
+		}
+
+		/// <summary>
 		/// The text with this id used as the format for pArgs ({0}, {1}, ...).
 		/// </summary>
 		public static string GetFormatedText(int pId, params object[] pArgs)
