@@ -1,7 +1,7 @@
 namespace JALVEDOR.CCMafia.Context
 {
 	/// <summary>
-	/// Names of the scenes loaded to view another player's base.
+	/// Names of the scenes the contexts load.
 	/// </summary>
 	public static class LevelName
 	{

@@ -1,11 +1,13 @@
 namespace JALVEDOR.CCMafia.UI
 {
 	/// <summary>
-	/// Kinds of resource a factory's collect button gathers; the button shows the cash icon for
-	/// MONEY and the booze icon for any other.
+	/// Kinds of resource a factory's collect button collects.
 	/// </summary>
-	public class CollectionManager
+	public static class CollectionManager
 	{
+		/// <summary>
+		/// MONEY is 0, the value the collect button shows the cash icon for.
+		/// </summary>
 		public enum CollectionType
 		{
 			MONEY = 0,

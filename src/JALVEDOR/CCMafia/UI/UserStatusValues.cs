@@ -1,7 +1,7 @@
 namespace JALVEDOR.CCMafia.UI
 {
 	/// <summary>
-	/// Values of the Status a ranking row carries for its player.
+	/// Values of the status the server sends with a ranked player.
 	/// </summary>
 	public enum UserStatusValues
 	{
