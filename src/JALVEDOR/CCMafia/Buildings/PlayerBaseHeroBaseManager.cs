@@ -31,7 +31,7 @@ namespace JALVEDOR.CCMafia.Buildings {
             playerHeroDataContainer = DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST);
 
             CCMafiaServerConnection.Instance.RegisterOnGameServer<MSG_RESP_SETHEROBASE>(OnMessageReceived_MSG_RESP_SETHEROBASE);
-            NC.NotificationCenter.Instance.AddListener<int>(EventConsts.HERO_KILLED, UpdateKilledHero);
+            NC.NotificationCenter.Instance.AddListener<int>(NC.Manager.HeroManagerNotification.HERO_KILLED, UpdateKilledHero);
             NC.NotificationCenter.Instance.AddListener<int, int>(Consts.Notification.Manager.Hero.HERO_REQUEST_SET_BASE, OnRequestSetHeroBase);
             CCMafiaServerConnection.Instance.RegisterOnDisconnectDelegate(OnDisconnect, CCMafiaServerConnection.StateGame);
         }
@@ -52,7 +52,7 @@ namespace JALVEDOR.CCMafia.Buildings {
         public void Dispose() {
             BuildingManager.BuildingRegisteredEvent -= BuildingRegisteredEventHandler;
             CCMafiaServerConnection.Instance.UnregisterOnMessageReceivedDelegate<MSG_RESP_SETHEROBASE>(OnMessageReceived_MSG_RESP_SETHEROBASE);
-            NC.NotificationCenter.Instance.RemoveListener<int>(EventConsts.HERO_KILLED, UpdateKilledHero);
+            NC.NotificationCenter.Instance.RemoveListener<int>(NC.Manager.HeroManagerNotification.HERO_KILLED, UpdateKilledHero);
             NC.NotificationCenter.Instance.RemoveListener<int, int>(Consts.Notification.Manager.Hero.HERO_REQUEST_SET_BASE, OnRequestSetHeroBase);
             CCMafiaServerConnection.Instance.UnregisterOnDisconnectDelegate(OnDisconnect);
         }

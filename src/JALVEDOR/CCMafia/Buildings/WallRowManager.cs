@@ -11,7 +11,6 @@ namespace JALVEDOR.CCMafia.Buildings
 	using JALVEDOR.UI;
 	using JALVEDOR.CCMafia.Identifiers;
 
-	using PlayerDefensiveBuildingManager = JALVEDOR.CCMafia.Buildings.DefendableBuildingManager<JALVEDOR.CCMafia.Buildings.PlayerBuildingEntity>;
 	using JALVEDOR.NC;
 	using JALVEDOR.NC.Manager;
 	using JALVEDOR.CCMafia.Common.DataModels.Input;
