@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.WWW and WWWForm: a download that a coroutine can wait on. file:// URLs
-// are read from disk on the next frame; http:// and https:// go through HttpClient (so the
-// HTTP_PROXY setting applies), a form is posted url-encoded. Asset bundles are art and not in the
-// repository: LoadFromCacheOrDownload and assetBundle give a blank bundle.
+// are read from disk on the next frame; http:// and https:// go through a new HttpClient each
+// (so the HTTP_PROXY setting, or HttpClient.DefaultProxy as last set, applies), a form is posted
+// url-encoded. Asset bundles are art and not in the repository: LoadFromCacheOrDownload and
+// assetBundle give a blank bundle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,20 +17,18 @@ namespace UnityEngine
 {
 	public sealed class WWW : IDisposable, IYieldWait
 	{
-		static readonly HttpClient client = new HttpClient();
-
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		byte[] data = new byte[0];
 		string failure;
 		volatile bool done;
 		AssetBundle bundle;
 
-		/// <summary>Starts downloading pUrl.</summary>
+		/// <summary>Starts downloading url.</summary>
 		public WWW(string url) : this(url, (WWWForm)null)
 		{
 		}
 
-		/// <summary>Starts posting pForm to pUrl.</summary>
+		/// <summary>Starts posting form to url.</summary>
 		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
@@ -64,7 +63,7 @@ namespace UnityEngine
 			return new WWW(url, new AssetBundle(Path.GetFileNameWithoutExtension(url)));
 		}
 
-		/// <summary>pS escaped for a URL: spaces as '+', other reserved characters as %xx of UTF-8.</summary>
+		/// <summary>s escaped for a URL: spaces as '+', other reserved characters as %xx of UTF-8.</summary>
 		public static string EscapeURL(string s)
 		{
 			return HttpUtility.UrlEncode(s, Encoding.UTF8);
@@ -112,7 +111,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (bundle == null && done && failure == null)
+				if (ReferenceEquals(bundle, null) && done && failure == null)
 				{
 					bundle = new AssetBundle(Path.GetFileNameWithoutExtension(url));
 				}
@@ -151,6 +150,7 @@ namespace UnityEngine
 					request.Content = new ByteArrayContent(form.data);
 					request.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
 				}
+				using (HttpClient client = new HttpClient())
 				using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
 				{
 					data = await response.Content.ReadAsByteArrayAsync(cancel.Token);
