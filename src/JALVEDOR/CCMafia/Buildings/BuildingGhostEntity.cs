@@ -1,7 +1,6 @@
 using System;
 using JALVEDOR.CCMafia.SharedData;
 using UnityEngine;
-using JALVEDOR.CCMafia.Manager;
 
 namespace JALVEDOR.CCMafia.Buildings
 {
