@@ -1,5 +1,3 @@
-using Types = JALVEDOR.CCMafia.Data.TypeDefinitionBag;
-using Enums = JALVEDOR.CCMafia.Data.EnumDefinitionBag;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Buildings;

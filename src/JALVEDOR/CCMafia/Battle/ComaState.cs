@@ -1,5 +1,3 @@
-using Types = JALVEDOR.CCMafia.Data.TypeDefinitionBag;
-using Enums = JALVEDOR.CCMafia.Data.EnumDefinitionBag;
 using UnityEngine;
 using JALVEDOR.CCMafia.SharedData;
 

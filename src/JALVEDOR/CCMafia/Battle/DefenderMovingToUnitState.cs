@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Types = JALVEDOR.CCMafia.Data.TypeDefinitionBag;
-using Enums = JALVEDOR.CCMafia.Data.EnumDefinitionBag;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Buildings;

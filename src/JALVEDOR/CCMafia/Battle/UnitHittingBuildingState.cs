@@ -1,6 +1,4 @@
 using System;
-using Types = JALVEDOR.CCMafia.Data.TypeDefinitionBag;
-using Enums = JALVEDOR.CCMafia.Data.EnumDefinitionBag;
 using UnityEngine;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Data;

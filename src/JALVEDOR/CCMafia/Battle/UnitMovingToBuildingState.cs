@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
-using Types = JALVEDOR.CCMafia.Data.TypeDefinitionBag;
 
 namespace JALVEDOR.CCMafia.Battle
 {
