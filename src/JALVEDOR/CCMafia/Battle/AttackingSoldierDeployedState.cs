@@ -1,6 +1,7 @@
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.StateMachine;
 
 namespace JALVEDOR.CCMafia.Battle
 {

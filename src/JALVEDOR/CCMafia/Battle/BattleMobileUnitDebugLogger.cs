@@ -9,6 +9,7 @@ using JALVEDOR.StateMachine;
 using UnityEngine;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
+using JALVEDOR.CCMafia.Buildings;
 
 namespace JALVEDOR.CCMafia.Battle
 {

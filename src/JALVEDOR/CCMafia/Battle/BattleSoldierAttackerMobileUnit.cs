@@ -2,6 +2,7 @@ using System;
 using JALVEDOR.CCMafia.AI;
 using JALVEDOR.CCMafia.Data;
 using UnityEngine;
+using JALVEDOR.CCMafia.Buildings;
 
 namespace JALVEDOR.CCMafia.Battle
 {

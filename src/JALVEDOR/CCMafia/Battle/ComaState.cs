@@ -1,5 +1,6 @@
 using UnityEngine;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.StateMachine;
 
 namespace JALVEDOR.CCMafia.Battle
 {

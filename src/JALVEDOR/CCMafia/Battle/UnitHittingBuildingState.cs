@@ -5,6 +5,7 @@ using JALVEDOR.CCMafia.Data;
 using DataBag = JALVEDOR.CCMafia.Data.BuildingDataBag;
 using JALVEDOR.CCMafia.Battle;
 using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.StateMachine;
 
 namespace JALVEDOR.CCMafia.Battle
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.StateMachine;
 
 namespace JALVEDOR.CCMafia.Battle
 {
