@@ -4,7 +4,7 @@ using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.SharedData.BuildingManagerData;
+using static JALVEDOR.CCMafia.SharedData.BuildingManagerData;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.Network;

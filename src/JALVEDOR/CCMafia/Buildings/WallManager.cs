@@ -1,6 +1,6 @@
 namespace JALVEDOR.CCMafia.Buildings {
     using JALVEDOR.CCMafia.Buildings.Wall;
-    using JALVEDOR.CCMafia.SharedData.BuildingManagerData;
+    using static JALVEDOR.CCMafia.SharedData.BuildingManagerData;
     using JALVEDOR.DC;
     using JALVEDOR.NC;
     using System;

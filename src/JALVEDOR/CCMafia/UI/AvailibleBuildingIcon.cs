@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.Data;
-using JALVEDOR.CCMafia.SharedData.BuildingManagerData;
+using static JALVEDOR.CCMafia.SharedData.BuildingManagerData;
 using JALVEDOR.DC;
 
 namespace JALVEDOR.CCMafia.UI
