@@ -11,7 +11,6 @@ namespace JALVEDOR.CCMafia.FightClub
     using JALVEDOR.CCMafia.Battle;
     using JALVEDOR.CCMafia.UI;
     using System.Collections;
-    using global::FightClub;
     using FightClubHeroesData = SharedData.PlayerAttackingArmySharedData.HeroInfo;
     
     /// <summary>

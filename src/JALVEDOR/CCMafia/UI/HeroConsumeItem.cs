@@ -3,7 +3,6 @@ using JALVEDOR.CCMafia.Data;
 using UnityEngine;
 using System.Collections;
 using JALVEDOR.UI;
-using JALVEDOR.UIUtil;
 namespace JALVEDOR.CCMafia.UI
 {
 	/// <summary>

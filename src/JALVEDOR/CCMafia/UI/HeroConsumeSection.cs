@@ -5,9 +5,7 @@ using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.UI;
-using JALVEDOR.UIUtil;
 
-using S2C_HeroProtocol = JALVEDOR.CCMafia.Network.Serializer.Runtime.S2C_HeroProtocol;
 
 using System;
 using UnityEngine;

@@ -4,7 +4,6 @@ using JALVEDOR.DC;
 using JALVEDOR.UI;
 using JALVEDOR.NC;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.UIUtil;
 using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.Hero;
 
