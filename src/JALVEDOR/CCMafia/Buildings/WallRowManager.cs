@@ -7,6 +7,7 @@ namespace JALVEDOR.CCMafia.Buildings
 	using DC;
 	using JALVEDOR.CCMafia.Data;
 	using JALVEDOR.CCMafia.Network;
+	using JALVEDOR.Network;
 	using JALVEDOR.Log;
 	using JALVEDOR.UI;
 
