@@ -5,7 +5,6 @@ using JALVEDOR.CCMafia.Skill;
 using UnityEngine;
 using JALVEDOR.DC;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.Utility;
 
 namespace JALVEDOR.CCMafia.Battle
 {

@@ -5,7 +5,6 @@ using JALVEDOR.CCMafia.Asset;
 using JALVEDOR.CCMafia.Skill;
 using JALVEDOR.NC;
 using UnityEngine;
-using JALVEDOR.Utility;
 using JALVEDOR.DC;
 using JALVEDOR.CCMafia.SharedData;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using JALVEDOR.Utility;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.NC;

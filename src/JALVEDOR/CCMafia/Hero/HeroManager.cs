@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using JALVEDOR.Log;
 using JALVEDOR.NC;
-using JALVEDOR.Utility;
 using JALVEDOR.DC;
 
 using JALVEDOR.CCMafia.Data;
