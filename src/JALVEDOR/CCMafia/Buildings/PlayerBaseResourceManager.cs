@@ -40,7 +40,7 @@ namespace JALVEDOR.CCMafia.Buildings {
             Manager.BuildingCreatedEvent += BuildingCreatedEventHandler;
             Manager.BuildingUpgradedEvent += BuildingUpgradedEventHandler;
 
-            playerDataContainer = DataCenter.Instance.GetData<PlayerData>(PlayerData.DC_DATA_NAME);
+            playerDataContainer = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID);
             playerDataContainer.OnDataChanged += PlayerDataChangedHandler;
 
             CCMafiaServerConnection.Instance.RegisterOnMessageReceivedDelegate<MSG_RESP_GAINRESBUILDING>(OnMessageReceived_MSG_RESP_GAINRESBUILDING, CCMafiaServerConnection.StateGame);
@@ -50,7 +50,7 @@ namespace JALVEDOR.CCMafia.Buildings {
 
             ResourcesBuildingSharedData data = new ResourcesBuildingSharedData();
 
-            buildingResourcesContainer = DataCenter.Instance.CreateData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.DC_DATA_NAME, data);
+            buildingResourcesContainer = DataCenter.Instance.CreateData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA, data);
 
             lastDistributedGold = 0;
             lastDistributedCrystal = 0;
@@ -162,7 +162,7 @@ namespace JALVEDOR.CCMafia.Buildings {
             // The vault is added to the list first, so the cap computed here includes its own
             // capacity.
             int maxStorage = GetMaxStorage((BuildingDataBag.BuildingType)pEntity.EntityData.ID);
-            DataContainer<PlayerData> container = DataCenter.Instance.GetData<PlayerData>(PlayerData.DC_DATA_NAME);
+            DataContainer<PlayerData> container = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID);
 
             if (pEntity.EntityData.ID == (int)BuildingDataBag.BuildingType.ManaVault) {
                 container.Data.MaxMana = maxStorage;
@@ -201,7 +201,7 @@ namespace JALVEDOR.CCMafia.Buildings {
                 BuildingDataBag.BuildingType type = (BuildingDataBag.BuildingType)pEntity.EntityData.ID;
 
                 int maxStorage = GetMaxStorage(type);
-                DataContainer<PlayerData> container = DataCenter.Instance.GetData<PlayerData>(PlayerData.DC_DATA_NAME);
+                DataContainer<PlayerData> container = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID);
 
                 if (type == BuildingDataBag.BuildingType.ManaVault) {
                     container.Data.MaxMana = maxStorage;

@@ -75,7 +75,7 @@ namespace JALVEDOR.CCMafia.UI {
 			}
 			
 			// With no attempts left, the purchase prompt opens instead of a battle.
-			if(DC.DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.DataKey).Data.MissionCount > 0){
+			if(DC.DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.SHARED_DATA).Data.MissionCount > 0){
 				
 				JALVEDOR.UI.WindowManager.Instance.PopAllDialogs();
 				

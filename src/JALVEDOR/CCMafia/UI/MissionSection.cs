@@ -88,7 +88,7 @@ namespace JALVEDOR.CCMafia.UI
 			// in MissionSelectArray.
 			MissionBattleSetArray = new GameObject[MissionSelectArray.Length];
 			
-			missionDataContainer = DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.DataKey);
+			missionDataContainer = DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.SHARED_DATA);
 			// The subscription is removed in OnDestroy. The handler is also called once here so
 			// the labels start out filled.
 			missionDataContainer.OnDataChanged += MissionDataChangeHandler;

@@ -44,7 +44,7 @@ namespace JALVEDOR.CCMafia.UI {
 		/// </summary>
 		void OnEnable(){
 
-            MissionSharedData pMissionData = DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.DataKey).Data;
+            MissionSharedData pMissionData = DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.SHARED_DATA).Data;
             EctypeItemData pBattleData = GameData.Instance.DungenData.GetDungeonBattle(MissionBattleID);
             this.isUnlocked = UIUtil.isMissionBattleUnlocked(pMissionData, MissionBattleID);
             int starCount = pMissionData.GetStarCount(MissionBattleID);

@@ -28,7 +28,7 @@ namespace JALVEDOR.CCMafia.UI
         {
             base.Awake();
 
-            battleDataContainer = DataCenter.Instance.GetData<BattleData>(BattleData.BATTLE_DATA);
+            battleDataContainer = DataCenter.Instance.GetData<BattleData>(BattleData.BATTLE_DATA_ID);
             battleDataContainer.OnDataChanged += BattleDataChangeHandler;
             // Called once by hand so units already in the data get bars without waiting for a
             // change.

@@ -98,7 +98,7 @@ namespace JALVEDOR.CCMafia.UI
         }
 
         public void OnButtonClick() {
-            DataContainer<PlayerData> container = DataCenter.Instance.GetData<PlayerData>(PlayerData.DATA_NAME);
+            DataContainer<PlayerData> container = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID);
             // Only the gold the player lacks is passed on; for example a cost of 1,200 with 900
             // gold gives 300, and a cost at or below current gold gives 0.
             int goldToUse = Mathf.Max(0, swapCost - container.Data.Gold);
