@@ -3,6 +3,7 @@ using JALVEDOR.CCMafia.Data;
 
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
+using JALVEDOR.UI;
 
 namespace JALVEDOR.CCMafia.UI {
 	
