@@ -69,7 +69,7 @@ namespace JALVEDOR.CCMafia.UI
             resourceType = leveldata.UpgradeCost.Currency;
 
             // The icon constant names do not match the enum names: Gold shows the cash icon,
-            // Crystal shows the booze icon and GoldCoins shows the gold icon.
+            // Crystal shows the booze icon and Point shows the gold icon.
             switch (resourceType)
             {
                 case BuildingUpgradeCost.CurrencyType.Gold:
@@ -89,9 +89,9 @@ namespace JALVEDOR.CCMafia.UI
                         neededAmount = leveldata.UpgradeCost.Amount - playerresourcecontainer.Data.Mana;
                         break;
                     }
-                // No neededAmount is set for GoldCoins, so it keeps any earlier value. A GoldCoins
+                // No neededAmount is set for Point, so it keeps any earlier value. A Point
                 // shortage goes straight to the gems prompt and never reads it.
-                case BuildingUpgradeCost.CurrencyType.GoldCoins:
+                case BuildingUpgradeCost.CurrencyType.Point:
                     {
                         CurrencySprite.spriteName = GOLD_VALUE_ICON;
                         hasEnoughCurrency = playerresourcecontainer.Data.Gems >= leveldata.UpgradeCost.Amount;
@@ -204,7 +204,7 @@ namespace JALVEDOR.CCMafia.UI
                     NotificationCenter.Instance.Notify<int>("JALVEDOR.NC.Manager.Building.DO_CREATE_GHOST_BUILDING", buildingID);
                     WindowManager.Instance.PopAllDialogs();
                 }
-                else if (!hasEnoughCurrency && resourceType == BuildingUpgradeCost.CurrencyType.GoldCoins)
+                else if (!hasEnoughCurrency && resourceType == BuildingUpgradeCost.CurrencyType.Point)
                 {
                     PromptPopup.OpenYouNeedMoreGemsWindow();
                 }
