@@ -39,7 +39,7 @@ namespace JALVEDOR.CCMafia.Battle
         {
             // Without sync, damage is applied right away on every call; with sync, only the
             // animation event applies it.
-            if (MobileUnit.WeaponSync == WeaponFireSync.NoSync)
+            if (MobileUnit.WeaponSync == WeaponFireSync.NonSynchronized)
             {
                 // Optimization: If the animation was not already playing, trigger the animation.
                 // otherwise, don't play the animation again. Just hit the target.

@@ -113,7 +113,7 @@ namespace JALVEDOR.CCMafia.Buildings
                 float yawDegrees = FindValidFiringPositionAngle(initialYawDegrees);
 
                 // Place the hit effect on a perimeter. In this case, a perfect square or circle based on the setting
-                Vector3 effectPosition = this.muzzleFlashSettings.EffectPlacementPerimeterShape == BunkerFXPerimeterShape.Circular ?
+                Vector3 effectPosition = this.muzzleFlashSettings.EffectPlacementPerimeterShape == BunkerFXPerimeterShape.Circle ?
                 CalculateFiringPositionCircular(baseMuzzleFlashOffset, yawDegrees)
                 : CalculateFiringPositionSquare(baseMuzzleFlashOffset, yawDegrees);
 
