@@ -259,8 +259,8 @@ namespace JALVEDOR.CCMafia.UI
 			LightArmorDamageLabel.text = UIUtil.getAttackRatioString((int)pData.Attack_Type, (int)DefenseType.Thin);
 			MediumArmorDamageLabel.text = UIUtil.getAttackRatioString((int)pData.Attack_Type, (int)DefenseType.Medium);
 			HeavyArmorDamageLabel.text = UIUtil.getAttackRatioString((int)pData.Attack_Type, (int)DefenseType.Heavy);
-			BuildingDamageLabel.text = UIUtil.getAttackRatioString((int)pData.Attack_Type, (int)DefenseType.Building);
-			HeroDamageLabel.text = UIUtil.getAttackRatioString((int)pData.Attack_Type, (int)DefenseType.Legend);
+			BuildingDamageLabel.text = UIUtil.getAttackRatioString((int)pData.Attack_Type, (int)DefenseType.BuildingArmor);
+			HeroDamageLabel.text = UIUtil.getAttackRatioString((int)pData.Attack_Type, (int)DefenseType.Hero);
 		}
 
 		/// <summary>
