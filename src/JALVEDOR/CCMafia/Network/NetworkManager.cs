@@ -88,7 +88,7 @@ namespace JALVEDOR.CCMafia.Network
         /// </summary>
         private void OnPlayerAuthenticatedCallback(AuthManager.AuthData pAuthData, AuthManager.ErrorCode pError)
         {
-            if(AuthManager.ErrorCode.Success == pError)
+            if(AuthManager.ErrorCode.None == pError)
             {
                 ConnectToGameServer(pAuthData);
             }
