@@ -271,7 +271,7 @@ public class GiftBoxManager
             data.IsEnable = (data.CompleteFlag == 1 && data.GainFlag == 0) ? true : false;
             if (data.CompleteFlag == 1)
             {
-                data.Status = data.GainFlag == 1 ? GiftBoxDataStatus.Gained : GiftBoxDataStatus.Completely;
+                data.Status = data.GainFlag == 1 ? GiftBoxDataStatus.Claimed : GiftBoxDataStatus.Completely;
             }
             giftBoxData.UpdateExtendTaskSharedData(data);
         }
@@ -320,7 +320,7 @@ public class GiftBoxManager
                 data.IsEnable = (data.CompleteFlag == 1 && data.GainFlag == 0) ? true : false;
                 if (data.CompleteFlag == 1)
                 {
-                    data.Status = data.GainFlag == 1 ? GiftBoxDataStatus.Gained : GiftBoxDataStatus.Completely;
+                    data.Status = data.GainFlag == 1 ? GiftBoxDataStatus.Claimed : GiftBoxDataStatus.Completely;
                 }
                 else
                 {
