@@ -86,8 +86,8 @@ namespace JALVEDOR.CCMafia.SharedData
 		public void UpdateData(MSG_RESP_RANKINFO pMsg)
 		{
 			nCurPage 		= pMsg.PageId;
-			// Type 0 maps to Power; any other value maps to Honor.
-			DataType 		= pMsg.Type == 0 ? RankingDataType.Power : RankingDataType.Honor;
+			// Type 0 maps to Ranking (power); any other value maps to Arena (honor).
+			DataType 		= pMsg.Type == 0 ? RankingDataType.Ranking : RankingDataType.Arena;
 			// One is added to the page count only when the last digit of UserCount is odd: 25
 			// users give 3 pages, 24 users give 2.
 			if (pMsg.UserCount % 10 % 2 == 1)
