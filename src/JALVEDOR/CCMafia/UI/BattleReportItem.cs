@@ -76,7 +76,7 @@ namespace JALVEDOR.CCMafia.UI
 			// UnShowButton.
 			bClicked = !bClicked;
 			
-			ReportUIClickType pClickType = bClicked ? ReportUIClickType.ViewButton : ReportUIClickType.UnShowButton;
+			ReportUIClickType pClickType = bClicked ? ReportUIClickType.ShowButton : ReportUIClickType.UnShowButton;
 			if(pDelegateItemGetClick != null) { pDelegateItemGetClick(this, pClickType); }
 		}
 		

@@ -91,7 +91,7 @@ namespace JALVEDOR.CCMafia.UI
 		// OnClick battele report item.
 		private void OnDelegateReport(BattleReportItem pBattleReportItem, ReportUIClickType pReportUIClickType)
 		{
-			if(pReportUIClickType == ReportUIClickType.ViewButton)
+			if(pReportUIClickType == ReportUIClickType.ShowButton)
 			{
 				// Show view button.
 				gameObjectViewButton.SetActive(true);
