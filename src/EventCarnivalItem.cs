@@ -78,7 +78,7 @@ public class EventCarnivalItem : MonoBehaviour
             ObjectEventType.SetActive(false);
         }
 
-        if ( Data.Type == EventTaskType.None )
+        if ( Data.Type == EventTaskType.Normal )
         {
             ObjectButtonGoToPage.SetActive(false);
         }
