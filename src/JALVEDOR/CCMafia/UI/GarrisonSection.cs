@@ -160,8 +160,8 @@ namespace JALVEDOR.CCMafia.UI{
 							pHeroBindingItem [i].gameObject.SetActive (true);
 							pHeroBindingItem [i].InitHeroDataInTower (pHeroEntity, HeroConsumeItem.HeroItemType.BindingTower);
 
-							// White-quality heroes add to the total shown on the green label.
-							if (pHeroBindingItem [i].pMainHeroData.Quality == HeroQuality.White) {
+							// Green-quality heroes add to the total shown on the green label.
+							if (pHeroBindingItem [i].pMainHeroData.Quality == HeroQuality.Green) {
 								greenExperience = greenExperience + pHeroBindingItem [i].GetHeroBindedExperience();
 							} 
 
