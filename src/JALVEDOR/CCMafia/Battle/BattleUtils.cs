@@ -500,8 +500,8 @@ namespace JALVEDOR.CCMafia.Battle
         /// </summary>
         public static bool IsDestroyable(BuildingEntity pBuilding)
         {
-            // Only if it's either defend or destroy, we can attack it
-            return pBuilding.EntityData.ClassType == BaseBuildingData.BuildingClass.BC_DESTROY
+            // Only if it's either normal or defend, we can attack it
+            return pBuilding.EntityData.ClassType == BaseBuildingData.BuildingClass.BC_NORMAL
                 || pBuilding.EntityData.ClassType == BaseBuildingData.BuildingClass.BC_DEFEND;
         }
 
