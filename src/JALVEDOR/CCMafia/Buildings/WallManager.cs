@@ -139,10 +139,10 @@ namespace JALVEDOR.CCMafia.Buildings {
         public bool CanBuildMoreWalls() {
             DataContainer<Dictionary<int, ShopBuildingInfo>> shopListContainer = DataCenter.Instance.GetData<Dictionary<int, ShopBuildingInfo>>(AVAILABLE_STORE_BUILDINGS);
 
-            int builtCount = shopListContainer.Data[(int)CCMafia.Data.BuildingDataBag.BuildingType.WallWood].builtCount;
-            int maxCount = shopListContainer.Data[(int)CCMafia.Data.BuildingDataBag.BuildingType.WallWood].buildingMax;
+            int builtCount = shopListContainer.Data[(int)CCMafia.Data.BuildingDataBag.BuildingType.Wall].builtCount;
+            int maxCount = shopListContainer.Data[(int)CCMafia.Data.BuildingDataBag.BuildingType.Wall].buildingMax;
 
-            // This uses the WallWood shop entry only. The lookup throws if that entry is missing
+            // This uses the Wall shop entry only. The lookup throws if that entry is missing
             // from the store data.
             return builtCount < maxCount;
         }

@@ -68,7 +68,7 @@ namespace JALVEDOR.CCMafia.UI
         /// <summary>
         /// Defaults to the money collector until SetData runs.
         /// </summary>
-        private int buildingId = (int)BuildingDataBag.BuildingType.COLLECTOR;
+        private int buildingId = (int)BuildingDataBag.BuildingType.GoldMine;
 
         /// <summary>
         /// Counts spawn coroutines still waiting, and the last one to finish schedules this
@@ -97,11 +97,11 @@ namespace JALVEDOR.CCMafia.UI
             buildingId = pID;
             // Only collector and distiller have a counter icon; for any other id durationObj keeps
             // its previous value and the items fly to it.
-            if (buildingId == (int)BuildingDataBag.BuildingType.COLLECTOR)
+            if (buildingId == (int)BuildingDataBag.BuildingType.GoldMine)
             {
                 durationObj = MainMenu.Instance.ResourcesMenu.MoneyIcon;
             }
-            else if (buildingId == (int)BuildingDataBag.BuildingType.DISTILLER)
+            else if (buildingId == (int)BuildingDataBag.BuildingType.ManaMine)
             {
                 durationObj = MainMenu.Instance.ResourcesMenu.BoozeIcon;
             }

@@ -99,7 +99,7 @@ namespace JALVEDOR.CCMafia.UI
                 buttonList.Add(tempButton);
             }
 
-            if (buildingData.ID == (int)BuildingDataBag.BuildingType.WALL)
+            if (buildingData.ID == (int)BuildingDataBag.BuildingType.Wall)
             {
                 tempButton = factory.CreateFullRowButton();
                 buttonList.Add(tempButton);
@@ -132,7 +132,7 @@ namespace JALVEDOR.CCMafia.UI
 
             if (Contains(buttonTypes, 3))
             {
-                if (buildingData.ID == (int)BuildingDataBag.BuildingType.FIGHTCLUB)
+                if (buildingData.ID == (int)BuildingDataBag.BuildingType.Arena)
                 {
                     tempButton = factory.CreateFightClubDefenseButton();
                     buttonList.Add(tempButton);
@@ -140,7 +140,7 @@ namespace JALVEDOR.CCMafia.UI
                     buttonList.Add(tempButton);
                 }
 
-                if (buildingData.ID == (int)BuildingDataBag.BuildingType.HIRING)
+                if (buildingData.ID == (int)BuildingDataBag.BuildingType.Barrack)
                 {
                     tempButton = factory.CreateHireButton();
                     buttonList.Add(tempButton);
@@ -161,7 +161,7 @@ namespace JALVEDOR.CCMafia.UI
                     }
                 }
 
-                if (buildingData.ID == (int)BuildingDataBag.BuildingType.MAGIC_LAB)
+                if (buildingData.ID == (int)BuildingDataBag.BuildingType.RelicHall)
                 {
                     tempButton = factory.CreateMagicButton();
                     buttonList.Add(tempButton);
@@ -170,7 +170,7 @@ namespace JALVEDOR.CCMafia.UI
 
             if (Contains(buttonTypes, 4))
             {
-                if (buildingData.ID == (int)BuildingDataBag.BuildingType.COLLECTOR)
+                if (buildingData.ID == (int)BuildingDataBag.BuildingType.GoldMine)
                 {
                     tempButton = factory.CreateCollectButton((int)CollectionManager.CollectionType.MONEY);
                 }
@@ -206,14 +206,14 @@ namespace JALVEDOR.CCMafia.UI
                 buttonList.Add(tempButton);
             }
 
-            if (buildingInfo.data.ID == (int)BuildingDataBag.BuildingType.HEROBASE)
+            if (buildingInfo.data.ID == (int)BuildingDataBag.BuildingType.HeroAltar)
             {
                 tempButton = factory.CreateEnterAltarButton();
                 buttonList.Add(tempButton);
             }
 
             // create revive button, init delegate connection
-            if (buildingInfo.data.ID == (int)JALVEDOR.CCMafia.Data.BuildingDataBag.BuildingType.HEROVILLA)
+            if (buildingInfo.data.ID == (int)JALVEDOR.CCMafia.Data.BuildingDataBag.BuildingType.HeroBase)
             {
                 // Drops a subscription from an earlier build of this menu so the handler is never
                 // attached twice.
