@@ -84,10 +84,10 @@ namespace JALVEDOR.CCMafia.UI
 
             switch(typeID)
             {
-                case (int)BuildingData.BuildingType.GoldMine:
-                case (int)BuildingData.BuildingType.ManaMine:
-                case (int)BuildingData.BuildingType.GoldStorage:
-                case (int)BuildingData.BuildingType.ManaStorage:
+                case (int)BuildingDataBag.BuildingType.GoldMine:
+                case (int)BuildingDataBag.BuildingType.ManaMine:
+                case (int)BuildingDataBag.BuildingType.GoldVault:
+                case (int)BuildingDataBag.BuildingType.ManaVault:
                     resourceBuildingDataContainer = DataCenter.Instance.GetData<SharedData.ResourcesBuildingSharedData>("JALVEDOR.SharedData.ResourcesBuildingSharedData.Data");
                     // The subscription is added here and removed only in OnDestroy. Calling this
                     // twice on the same meter would register the handler twice.
@@ -97,10 +97,10 @@ namespace JALVEDOR.CCMafia.UI
                     // event fires.
                     ResourceBuildingDataChangeHandler(resourceBuildingDataContainer.Data);
 
-                    Icon.spriteName = (typeID == (int)BuildingData.BuildingType.GoldMine || typeID == (int)BuildingData.BuildingType.GoldStorage) ? COLLECT_MONEY_ICON : COLLECT_BOOZE_ICON;
-                    BarSprite.color = (typeID == (int)BuildingData.BuildingType.GoldMine || typeID == (int)BuildingData.BuildingType.GoldStorage) ? Color.green : Color.blue;
+                    Icon.spriteName = (typeID == (int)BuildingDataBag.BuildingType.GoldMine || typeID == (int)BuildingDataBag.BuildingType.GoldVault) ? COLLECT_MONEY_ICON : COLLECT_BOOZE_ICON;
+                    BarSprite.color = (typeID == (int)BuildingDataBag.BuildingType.GoldMine || typeID == (int)BuildingDataBag.BuildingType.GoldVault) ? Color.green : Color.blue;
                     break;
-                case (int)BuildingData.BuildingType.ArmyCamp:
+                case (int)BuildingDataBag.BuildingType.Barrack:
                     campDataContainer = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCompletedSoldierSharedDataId(uniqueID));
                     campDataContainer.OnDataChanged += CampDataChangeHandler;
 
@@ -193,25 +193,25 @@ namespace JALVEDOR.CCMafia.UI
         {
             switch(typeID)
             {
-                case (int)BuildingData.BuildingType.GoldMine:
+                case (int)BuildingDataBag.BuildingType.GoldMine:
                     BuildingData<MineBuildingLevelData> data = GameData.Instance.BuildingData.GetGoldMineData();
                     // Levels is indexed directly by level, so the table must have an entry for
                     // every level this building can reach.
                     maxAmount = data.Levels[level].StorageAmount;
                     break;
-                case (int)BuildingData.BuildingType.GoldStorage:
+                case (int)BuildingDataBag.BuildingType.GoldVault:
                     BuildingData<StorageBuildingLevelData> data1 = GameData.Instance.BuildingData.GetGoldStorageData();
                     maxAmount = data1.Levels[level].StorageAmount;
                     break;
-                case (int)BuildingData.BuildingType.ManaMine:
+                case (int)BuildingDataBag.BuildingType.ManaMine:
                     BuildingData<MineBuildingLevelData> data2 = GameData.Instance.BuildingData.GetManalMineData();
                     maxAmount = data2.Levels[level].StorageAmount;
                     break;
-                case (int)BuildingData.BuildingType.ManaStorage:
+                case (int)BuildingDataBag.BuildingType.ManaVault:
                     BuildingData<StorageBuildingLevelData> data3 = GameData.Instance.BuildingData.GetManaStorageData();
                     maxAmount = data3.Levels[level].StorageAmount;
                     break;
-                case (int)BuildingData.BuildingType.ArmyCamp:
+                case (int)BuildingDataBag.BuildingType.Barrack:
                     BuildingData<BarrackBuildingLevelData> soldierCampData = GameData.Instance.BuildingData.GetBarrackData();
                     // For camps the bar measures space against SoldiersTotalNumber, not a count of
                     // soldiers.
