@@ -112,7 +112,7 @@ public class PathFollower : MonoBehaviour, IUpdatableMonoBehaviour
 		set
 		{
 			grid = value;
-			CurrentTile = GridUtil.WorldPointToTileCoord(transformCached.position, grid);
+			CurrentTile = GridUtil.WorldPointToTileCoord(transformCached.position, grid, false, Vector3.zero);
 			NextTile = CurrentTile;
 		}
 	}
@@ -177,7 +177,7 @@ public class PathFollower : MonoBehaviour, IUpdatableMonoBehaviour
 
 		if (!IsTargetReached)
 		{
-			CurrentTile = GridUtil.WorldPointToTileCoord(transformCached.position, this.Grid);
+			CurrentTile = GridUtil.WorldPointToTileCoord(transformCached.position, this.Grid, false, Vector3.zero);
 
 			if (IsNextTileReached)
 			{
@@ -257,7 +257,7 @@ public class PathFollower : MonoBehaviour, IUpdatableMonoBehaviour
 			nextTile = path.Pop();
 		}
 
-		targetPosition = GridUtil.TileCoordToWorldPoint(NextTile, Grid);
+		targetPosition = GridUtil.TileCoordToWorldPoint(NextTile, Grid, false, Vector3.zero);
 		// The height is kept so that only horizontal turning is needed.
 		targetPosition.y = transformCached.position.y;
 
@@ -273,7 +273,7 @@ public class PathFollower : MonoBehaviour, IUpdatableMonoBehaviour
 
 	public void FocusPoint(Point2D pPoint)
 	{
-		Vector3 targetDirection = GridUtil.TileCoordToWorldPoint(pPoint, Grid) - transformCached.position;
+		Vector3 targetDirection = GridUtil.TileCoordToWorldPoint(pPoint, Grid, false, Vector3.zero) - transformCached.position;
 		transformCached.forward = targetDirection;
 	}
 
@@ -308,7 +308,7 @@ public class PathFollower : MonoBehaviour, IUpdatableMonoBehaviour
 		// Stop may run before Awake has cached the transform, through the Path setter, in which
 		// case the tile is kept as it is.
 		if (transformCached != null)
-			CurrentTile = GridUtil.WorldPointToTileCoord(transformCached.position, Grid);
+			CurrentTile = GridUtil.WorldPointToTileCoord(transformCached.position, Grid, false, Vector3.zero);
 
 		NextTile = CurrentTile;
 
@@ -321,7 +321,7 @@ public class PathFollower : MonoBehaviour, IUpdatableMonoBehaviour
 
 	public void SetPosition(Point2D pNewGridPosition)
 	{
-		transformCached.position = GridUtil.TileCoordToWorldPoint(pNewGridPosition, Grid);
+		transformCached.position = GridUtil.TileCoordToWorldPoint(pNewGridPosition, Grid, false, Vector3.zero);
 
 		Stop();
 	}
@@ -340,16 +340,16 @@ public class PathFollower : MonoBehaviour, IUpdatableMonoBehaviour
 
 		// Draw path
 		var pathEnumerator = Path.GetEnumerator();
-		Vector3 nextTilePosition = GridUtil.TileCoordToWorldPoint(NextTile, this.Grid);
+		Vector3 nextTilePosition = GridUtil.TileCoordToWorldPoint(NextTile, this.Grid, false, Vector3.zero);
 
 		if (pathEnumerator.MoveNext())
 		{
-			Vector3 current = GridUtil.TileCoordToWorldPoint(pathEnumerator.Current, this.Grid);
+			Vector3 current = GridUtil.TileCoordToWorldPoint(pathEnumerator.Current, this.Grid, false, Vector3.zero);
 			Gizmos.DrawSphere(current, 0.25f);
 
 			while (pathEnumerator.MoveNext())
 			{
-				Vector3 next = GridUtil.TileCoordToWorldPoint(pathEnumerator.Current, this.Grid);
+				Vector3 next = GridUtil.TileCoordToWorldPoint(pathEnumerator.Current, this.Grid, false, Vector3.zero);
 
 				Gizmos.DrawLine(current, next);
 				Gizmos.DrawSphere(next, 0.25f);

@@ -104,7 +104,7 @@ namespace JALVEDOR.CCMafia.Battle
                 // Uses the last NGUI raycast hit, so the tap lands where the pointer last hit, not
                 // where the press began.
                 Vector3 worldPt = UICamera.lastHit.point;
-                Point2D pt = GridUtil.WorldPointToTileCoord(worldPt, WorldGrid);
+                Point2D pt = GridUtil.WorldPointToTileCoord(worldPt, WorldGrid, false, Vector3.zero);
                 // Taps on unwalkable tiles are dropped silently.
                 if (WorldGrid.IsTileWalkable(pt))
                 {

@@ -100,7 +100,7 @@ namespace JALVEDOR.CCMafia.Battle
             }
 
             // Convert tile-coords to world-coords 
-            Vector3 worldPos = GridUtil.TileCoordToWorldPoint(pTileCoords, grid);
+            Vector3 worldPos = GridUtil.TileCoordToWorldPoint(pTileCoords, grid, false, Vector3.zero);
 
             // Loading may complete later, so this callback re-checks the battle state before using
             // the result.
@@ -185,7 +185,7 @@ namespace JALVEDOR.CCMafia.Battle
         private void CreateHeroUnitGameObject(int pHeroId, int pHeroLevel, Point2D pTileCoords, bool pIsAttacker, Action<GameObject> pOnGameObjectCreatedCallback)
         {
             // Convert tile-coords to world-coords 
-            Vector3 worldPos = GridUtil.TileCoordToWorldPoint(pTileCoords, grid);
+            Vector3 worldPos = GridUtil.TileCoordToWorldPoint(pTileCoords, grid, false, Vector3.zero);
 
             // Unlike the soldier path, there is no early null check on parentObject before
             // loading; only this callback checks it.

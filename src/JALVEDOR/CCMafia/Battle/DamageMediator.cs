@@ -351,7 +351,7 @@ namespace JALVEDOR.CCMafia.Battle
         {
             var flyerTileCoord =
                 GridUtil.WorldPointToTileCoord(pFlyer.transform.position,
-                    unitManager.BattleController.GroundGrid);
+                    unitManager.BattleController.GroundGrid, false, Vector3.zero);
 
             var maxAffectedTargets = BuildingEntity.TowerLevelData.AOENumber;
             var aoeRange = BuildingEntity.TowerLevelData.AOERange;

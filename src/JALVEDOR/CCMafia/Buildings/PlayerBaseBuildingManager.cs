@@ -246,7 +246,7 @@ namespace JALVEDOR.CCMafia.Buildings
 			if( groundPlane != null )
 			{
 				Vector3 hitPoint = groundPlane.GetCameraCenterHitPoint();
-				initPoint = GridUtil.WorldPointToTileCoord( hitPoint, Grid );
+				initPoint = GridUtil.WorldPointToTileCoord( hitPoint, Grid, false, Vector3.zero );
 			}
 
 			// Adjust the initpoint from the middle of the building to the top left

@@ -213,7 +213,7 @@ namespace JALVEDOR.CCMafia.FightClub
         private void SpawnHero(FightClubHeroesData pHeroInfo, FightClubConsts.Team pTeam, FightClubConsts.DeploymentPosition pLane, FightClubConsts.SubPosition pDepth, bool pIsVisible)
         {
             Vector3 spawnPosition = GetPositionInSpawnLocation(pTeam, pLane, pDepth);
-            Point2D spawnCoord = GridUtil.WorldPointToTileCoord(spawnPosition, GroundGrid, false);
+            Point2D spawnCoord = GridUtil.WorldPointToTileCoord(spawnPosition, GroundGrid, false, Vector3.zero);
 
             BattleBuildingEntity opponentBase = GetOpponentBase(pTeam);
             // The hero is added to its slot list only in this callback, when the unit has actually
@@ -568,7 +568,7 @@ namespace JALVEDOR.CCMafia.FightClub
             BaseLocation[] baseLocations = pParent.GetComponentsInChildren<BaseLocation>(true);
             foreach (BaseLocation baseLocation in baseLocations)
             {
-                Point2D baseCoord = GridUtil.WorldPointToTileCoord(baseLocation.transform.position, GroundGrid, false);
+                Point2D baseCoord = GridUtil.WorldPointToTileCoord(baseLocation.transform.position, GroundGrid, false, Vector3.zero);
                 // Every base is registered with 1000 as its first value. SetBuildingHp later sets
                 // the real base health from the heroes.
                 FightClubBuildingEntity linkedBase = fightClubBuildingManager.RegisterBaseBuilding(1000, 0, (int)baseLocation.GetTeam(), 0, (ushort)baseCoord.x, (ushort)baseCoord.y, baseLocation.gameObject);
@@ -581,7 +581,7 @@ namespace JALVEDOR.CCMafia.FightClub
             WaypointLocation[] waypointLocations = pParent.GetComponentsInChildren<WaypointLocation>(true);
             foreach (WaypointLocation waypointLocation in waypointLocations)
             {
-                Point2D waypointCoord = GridUtil.WorldPointToTileCoord(waypointLocation.transform.position, GroundGrid, false);
+                Point2D waypointCoord = GridUtil.WorldPointToTileCoord(waypointLocation.transform.position, GroundGrid, false, Vector3.zero);
                 waypoints[(int)waypointLocation.GetLane()] = waypointCoord;
                 waypointTransforms[(int)waypointLocation.GetLane()] = waypointLocation.transform;
             }

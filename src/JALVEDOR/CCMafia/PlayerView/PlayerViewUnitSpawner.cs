@@ -44,7 +44,7 @@ namespace JALVEDOR.CCMafia.PlayerView
                 // The tile and world position are chosen before the asynchronous load, and the
                 // callback captures them.
                 Point2D pSoldierTile = GridUtil.GetRandomBuildingWalkableTile(pBuildingEntity);
-                Vector3 worldPos = GridUtil.TileCoordToWorldPoint(pSoldierTile, pBuildingEntity.CurrentGrid);
+                Vector3 worldPos = GridUtil.TileCoordToWorldPoint(pSoldierTile, pBuildingEntity.CurrentGrid, false, Vector3.zero);
 
                 GameObject newUnitObj = null;
 
@@ -85,7 +85,7 @@ namespace JALVEDOR.CCMafia.PlayerView
         public void SpawnNewHero(BuildingEntity pBuildingEntity, int pHeroId)
         {
             Point2D pSoldierTile = GridUtil.GetRandomBuildingWalkableTile(pBuildingEntity);
-            Vector3 worldPos = GridUtil.TileCoordToWorldPoint(pSoldierTile, pBuildingEntity.CurrentGrid);
+            Vector3 worldPos = GridUtil.TileCoordToWorldPoint(pSoldierTile, pBuildingEntity.CurrentGrid, false, Vector3.zero);
 
             GameObject newUnitObj = null;
 

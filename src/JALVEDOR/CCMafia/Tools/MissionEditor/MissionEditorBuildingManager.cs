@@ -98,7 +98,7 @@ namespace JALVEDOR.CCMafia.Tools.MissionEditor
             if (groundPlane != null)
             {
                 Vector3 point = groundPlane.GetCameraCenterHitPoint();
-                topLeft = GridUtil.WorldPointToTileCoord(point, this.Grid);
+                topLeft = GridUtil.WorldPointToTileCoord(point, this.Grid, false, Vector3.zero);
             }
 
             AddBuilding(pBuildingData.BuildingId, pBuildingData.Level, pBuildingData.IndexId, 0, (ushort)topLeft.x, (ushort)topLeft.y);
