@@ -223,7 +223,7 @@ namespace JALVEDOR.CCMafia.Battle
                 // One million damage is meant to exceed any unit's or building's health in a
                 // single hit.
                 float humongousDamageAmount = 1000000.0f;
-                Damage damage = new Damage(humongousDamageAmount, UnitCategory.DefenseBuilding, AttackType.Ranged);
+                Damage damage = new Damage(humongousDamageAmount, UnitCategory.DefenseBuilding, AttackType.Ranged, DamageType.None);
                 mobileUnit.ReceiveDamage(damage);
                 yield return null;
             }
@@ -246,7 +246,7 @@ namespace JALVEDOR.CCMafia.Battle
             {
                 BattleBuildingEntity building = pBuildingList[i];
                 float humongousDamageAmount = 1000000.0f;
-                Damage damage = new Damage(humongousDamageAmount, UnitCategory.DefenseBuilding, AttackType.Destructive);
+                Damage damage = new Damage(humongousDamageAmount, UnitCategory.DefenseBuilding, AttackType.Destructive, DamageType.None);
                 building.ReceiveDamage(damage);
                 yield return null;
             }
