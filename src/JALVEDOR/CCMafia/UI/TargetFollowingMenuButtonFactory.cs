@@ -257,15 +257,15 @@ namespace JALVEDOR.CCMafia.UI
                 }
                 else if(!QueueHasRoom() && playerResource < cost.Amount)
                 {
-                    CostPromptPopup.OpenBuildNeedResourcesAndBuilders(uniqueID, cost.Amount-playerResource, cost.Currency, new CostPromptPopup.BuildCallback(OnRemoveGems));
+                    CostPromptPopup.OpenBuildNeedResourcesAndBuilders(uniqueID, cost.Amount-playerResource, cost.Currency, new CostPromptPopup.BuildCallback(OnRemoveGems), false);
                 }
                 else if (!QueueHasRoom())
                 {
-                    CostPromptPopup.OpenBuildNeedBuildersWindow(uniqueID, new CostPromptPopup.BuildCallback(OnRemoveGems));
+                    CostPromptPopup.OpenBuildNeedBuildersWindow(uniqueID, new CostPromptPopup.BuildCallback(OnRemoveGems), false);
                 }
                 else
                 {
-                    CostPromptPopup.OpenBuildNeedResourcesWindow(uniqueID, cost.Amount - playerResource, cost.Currency, new CostPromptPopup.BuildCallback(OnRemoveGems));
+                    CostPromptPopup.OpenBuildNeedResourcesWindow(uniqueID, cost.Amount - playerResource, cost.Currency, new CostPromptPopup.BuildCallback(OnRemoveGems), false);
                 }
             });
 
