@@ -198,9 +198,9 @@ namespace JALVEDOR.CCMafia.FightClub
         {
             WorldCameraSetup cameraSetup = Resources.Load<WorldCameraSetup>("FightClub/camera_setup_battle_start");
             this.CameraController.TweenTo(
-                setup: cameraSetup,
-                durationSec: 1,
-                onTweenFinished: (WorldCameraController obj) =>
+                pSetup: cameraSetup,
+                pDuration: 1,
+                pCallback: (WorldCameraController obj) =>
                 {
                     this.CameraController.SetGestureHandlerActive(true);
                 });
@@ -227,9 +227,9 @@ namespace JALVEDOR.CCMafia.FightClub
 
             WorldCameraSetup setup = Resources.Load<WorldCameraSetup>(resourceToLoad);
             this.CameraController.TweenTo(
-                setup: setup,
-                durationSec: 1,
-                onTweenFinished: (WorldCameraController controller) =>
+                pSetup: setup,
+                pDuration: 1,
+                pCallback: (WorldCameraController controller) =>
                 {
                     // Other parts wait for this notification so the end screen shows only after
                     // the camera has settled.
