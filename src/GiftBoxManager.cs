@@ -664,7 +664,7 @@ public class GiftBoxManager
                 {
                     TaskLevelInfo levelInfo = new TaskLevelInfo();
                     levelInfo.BuildID = buildinglevelinfo[i].BuildId;
-                    levelInfo.BuildLevel = (uint)buildinglevelinfo[i].BuildLevel;
+                    levelInfo.BuildLevel = (int)buildinglevelinfo[i].BuildLevel;
                     levelInfo.SkillID = 0;
                     levelInfo.RewardAmount = buildinglevelinfo[i].Reward.Amount;
                     // A building level whose reward has the default currency shows the star icon.
@@ -694,7 +694,7 @@ public class GiftBoxManager
                     TaskLevelInfo levelInfo = new TaskLevelInfo();
                     levelInfo.BuildID = 0;
                     levelInfo.BuildLevel = 0;
-                    levelInfo.SkillID = (uint)valuelevelinfo[i].SkillId;
+                    levelInfo.SkillID = (int)valuelevelinfo[i].SkillId;
                     levelInfo.RewardAmount = valuelevelinfo[i].Reward.Amount;
                     if (valuelevelinfo[i].Reward.Currency == AchievementReward.CurrencyType.Honor)
                     {
