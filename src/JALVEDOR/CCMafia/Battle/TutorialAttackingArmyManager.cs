@@ -29,7 +29,7 @@ namespace JALVEDOR.CCMafia.Battle
         public override void Initialize()
         {
             //Soldiers
-            List<NewGuideDataItem> armySoldierData = GameData.Instance.NewGuideData.GetNewGuideSoldiers().GetItems();
+            ICollection<NewGuideDataItem> armySoldierData = GameData.Instance.NewGuideData.GetNewGuideSoldiers().GetItems();
             foreach(NewGuideDataItem item in armySoldierData)
             {
                 // Camp id -1 is never recorded, because AddSoldierToArmyCampData does nothing
@@ -39,7 +39,7 @@ namespace JALVEDOR.CCMafia.Battle
             }
 
             //Heroes            
-            List<NewGuideDataItem> guideHeroData = GameData.Instance.NewGuideData.GetNewGuideHeros().GetItems();
+            ICollection<NewGuideDataItem> guideHeroData = GameData.Instance.NewGuideData.GetNewGuideHeros().GetItems();
             int heroServerId = 0;
             foreach(NewGuideDataItem item in guideHeroData)
             {
