@@ -60,6 +60,14 @@ namespace JALVEDOR.CCMafia.Data
 	
 	public class RacingRewardData
 	{
+		/// <summary>
+		/// Reward types by their Type index; 0 is the arena ranking reward sent by mail.
+		/// </summary>
+		public enum RACING_TYPE
+		{
+			ARENA_BATTLE_JOININ_WIN = 1,
+		}
+
 		public int Type{get;protected set;}
 		
 		public RacingRewardDataItem[] Items{get;protected set;}
