@@ -89,6 +89,17 @@ namespace JALVEDOR.CCMafia.Data
     public class SoldierData
     {
         /// <summary>
+        /// Soldier kinds whose status bar is drawn higher. The soldier table has none of them, so
+        /// their ids lie outside it.
+        /// </summary>
+        public enum SoldierType
+        {
+            GoblinDemolish = -1,
+            Giant = -2,
+            Wizard = -3,
+        }
+
+        /// <summary>
         /// Soldier id
         /// </summary>
         public int Id
