@@ -6,7 +6,6 @@ using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.Units;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.Network;
