@@ -10,7 +10,6 @@ namespace JALVEDOR.CCMafia.Buildings
 	using JALVEDOR.Log;
 	using JALVEDOR.UI;
 
-	using PlayerDefensiveBuildingManager = JALVEDOR.CCMafia.Buildings.DefendableBuildingManager<JALVEDOR.CCMafia.Buildings.PlayerBuildingEntity>;
 	using JALVEDOR.NC;
 	using JALVEDOR.NC.Manager;
 
