@@ -3,7 +3,7 @@ using JALVEDOR.Core;
 using JALVEDOR.NC;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
-using PlayerBuildingType = JALVEDOR.CCMafia.Data.BuildingDataBag.BuildingType;
+using JALVEDOR.CCMafia.Sessions;
 
 namespace JALVEDOR.CCMafia.Buildings {
 	public class PlayerResourceFactoryBuildingEntity : PlayerBuildingEntity {
@@ -51,8 +51,8 @@ namespace JALVEDOR.CCMafia.Buildings {
 		}
 
 		/* Properties */
-		public bool IsGoldFactory { get { return EntityData.ID == (int)PlayerBuildingType.GoldMine; } }
-		public bool IsCrystalFactory { get { return EntityData.ID == (int)PlayerBuildingType.ManaMine; } }
+		public bool IsGoldFactory { get { return EntityData.ID == (int)PlayerBuildingType.GoldFactory; } }
+		public bool IsCrystalFactory { get { return EntityData.ID == (int)PlayerBuildingType.CrystalFactory; } }
 		public bool IsReadyToCollect { get { return StoredPercentage >= MINIMUM_STORED_PERCENTAGE; } }
 
 		public float StoredPercentage {

@@ -2,7 +2,7 @@ using UnityEngine;
 using JALVEDOR.Core;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
-using PlayerBuildingType = JALVEDOR.CCMafia.Data.BuildingDataBag.BuildingType;
+using JALVEDOR.CCMafia.Sessions;
 
 namespace JALVEDOR.CCMafia.Buildings {
 	public class PlayerResourceVaultBuildingEntity : PlayerBuildingEntity {
@@ -34,7 +34,7 @@ namespace JALVEDOR.CCMafia.Buildings {
 		}
 		
 		public bool IsGoldVault { get { return EntityData.ID == (int)PlayerBuildingType.GoldVault; } }
-		public bool IsCrystalVault { get { return EntityData.ID == (int)PlayerBuildingType.ManaVault; } }
+		public bool IsCrystalVault { get { return EntityData.ID == (int)PlayerBuildingType.CrystalVault; } }
 
 		/// <summary>
 		/// Returns what did not fit, e.g. storage 100, stored 80, add 30 keeps 100 and returns 10.

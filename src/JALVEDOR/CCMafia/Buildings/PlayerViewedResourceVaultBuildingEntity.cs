@@ -1,7 +1,7 @@
 using UnityEngine;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
-using PlayerBuildingType = JALVEDOR.CCMafia.Data.BuildingDataBag.BuildingType;
+using JALVEDOR.CCMafia.Sessions;
 
 namespace JALVEDOR.CCMafia.Buildings
 {
@@ -25,7 +25,7 @@ namespace JALVEDOR.CCMafia.Buildings
         public float StoredAmount { get; private set; }
 
         public bool IsGoldVault { get { return EntityData.ID == (int)PlayerBuildingType.GoldVault; } }
-        public bool IsCrystalVault { get { return EntityData.ID == (int)PlayerBuildingType.ManaVault; } }
+        public bool IsCrystalVault { get { return EntityData.ID == (int)PlayerBuildingType.CrystalVault; } }
 
         public override void SetSceneObject(GameObject pSceneObject)
         {

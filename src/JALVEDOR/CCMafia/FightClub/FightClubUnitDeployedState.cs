@@ -82,7 +82,7 @@ namespace JALVEDOR.CCMafia.FightClub
 		void OnUnitDead()
 		{
 			TargetHeros.Clear ();
-			Machine.ChangeToState ((int)GeneralState.Dead);
+			Machine.ChangeToState ((int)BattleStateType.STATE_DEAD);
 		}
 
 		public void AddTargetHero(FightClubMobileUnit pHero)
