@@ -1,12 +1,9 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using JALVEDOR.CCMafia.Model;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
-using JALVEDOR.CCMafia.Processor;
 using JALVEDOR.NC;
-using JALVEDOR.CCMafia.Statistics;
 
 namespace JALVEDOR.SOP
 {
@@ -189,7 +186,7 @@ namespace JALVEDOR.SOP
 		{
 			this.DebugLog("LoadLocalShopPromotionFromStoreManager():url");
 			pShopStashData.Clear();
-			var data = StoreManager.Instance.GetStoreItemList();
+			var data = SopBillManager.Instance.GetStoreItemList();
 			for(int i=0;i<data.Count;i++)
 			{
 				ShopPromotionEntity entity = new ShopPromotionEntity();
@@ -213,7 +210,7 @@ namespace JALVEDOR.SOP
 				this.LoadLocalShopPromotionFromStoreManager();
 				return;
 			}
-			ArrayList cardInfoList = (ArrayList)JALVEDOR.CCMafia.Model.MiniJSON.jsonDecode(result);
+			ArrayList cardInfoList = (ArrayList)MiniJSON.jsonDecode(result);
 			if(cardInfoList == null)
 			{
 				this.LoadLocalShopPromotionFromStoreManager();
