@@ -1,0 +1,146 @@
+// The scene placeholders: scenes (art and layout) are not in the repository. For each scene the
+// game loads, this builds only what the game's own code requires of it — the behaviours the code
+// looks up or that announce themselves, and the loaded-notifications the contexts wait for —
+// with a blank widget in each unset serialized field. Each entry cites the src line that
+// requires it. Used by the host example and by the tests.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using JALVEDOR.CCMafia;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.NC;
+using UnityEngine;
+
+namespace Player
+{
+	public static class ScenePlaceholders
+	{
+		/// <summary>The first scene: DebugLoad.cs:352 loads it to start the game.</summary>
+		public const string FIRST_SCENE = "GameLoadingScreen";
+
+		static readonly Dictionary<string, Action<GameObject>> scenes = new Dictionary<string, Action<GameObject>>
+		{
+			// The starter that sat in this scene (DebugLoad.cs:352).
+			{ "GameLoadingScreen", root => Add<GameStarter>(root) },
+			// GameConnectManager.cs:156 loads it; GameConnectPop.cs:40-48 registers in Awake.
+			{ "GameConnectPop", root => Add<GameConnectPop>(root) },
+			// GameSceneContext.cs:116,134: a WorldCameraController under the logic root;
+			// GameSceneContext.cs:117,144: the ground collider's object.
+			{ "PlayerBasePage", root =>
+				{
+					Add<WorldCameraController>(Child(root, "WorldCamera"));
+					GameObject ground = Child(root, "GroundCollider");
+					Add<GroundCollider>(ground);
+					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_LOADED");
+					Announce(ground, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
+				}
+			},
+			// GameSceneContext.cs:114: the environment announces itself.
+			{ "PlayerBaseStage", root => Announce(root, "JALVEDOR.NC.Context.GameScene.ENVIRONMENT_LOADED") },
+			// GameSceneContext.cs:115; SubsectionManager.cs:8-13 starts the WindowManager;
+			// MainMenu.cs:45-79 is the HUD the base's buttons live on.
+			{ "MainHud", root =>
+				{
+					Add<SubsectionManager>(root);
+					Add<MainMenu>(root);
+					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
+				}
+			},
+		};
+
+		/// <summary>Builds the named scene under a root named after it; a scene with no entry
+		/// stays an empty root.</summary>
+		public static void Build(string pSceneName)
+		{
+			GameObject root = new GameObject(pSceneName);
+			root.SetActive(false);
+			Action<GameObject> build;
+			if (scenes.TryGetValue(pSceneName, out build))
+			{
+				build(root);
+			}
+			else
+			{
+				Debug.LogWarning("No placeholder for scene " + pSceneName);
+			}
+			root.SetActive(true);
+			foreach (Action announce in pending)
+			{
+				announce();
+			}
+			pending.Clear();
+		}
+
+		static readonly List<Action> pending = new List<Action>();
+
+		/// <summary>The scene's object announces itself once the scene is awake.</summary>
+		static void Announce(GameObject pObject, string pKey)
+		{
+			pending.Add(() => NotificationCenter.Instance.Notify<GameObject>(pKey, pObject));
+		}
+
+		static GameObject Child(GameObject pParent, string pName)
+		{
+			GameObject child = new GameObject(pName);
+			child.transform.parent = pParent.transform;
+			return child;
+		}
+
+		/// <summary>Adds the behaviour to an object that is not active yet, and gives each unset
+		/// serialized field a blank: an empty object, a blank engine or NGUI component on a
+		/// child, an empty array, list or string. Awake runs when the scene activates.</summary>
+		static T Add<T>(GameObject pObject) where T : Component
+		{
+			T component = pObject.AddComponent<T>();
+			for (Type type = typeof(T); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsDefined(typeof(NonSerializedAttribute), false)
+						&& field.GetValue(component) == null)
+					{
+						object blank = Blank(field, pObject);
+						if (blank != null)
+						{
+							field.SetValue(component, blank);
+						}
+					}
+				}
+			}
+			return component;
+		}
+
+		static object Blank(FieldInfo pField, GameObject pOwner)
+		{
+			Type type = pField.FieldType;
+			if (type == typeof(string))
+			{
+				return "";
+			}
+			if (type.IsArray)
+			{
+				return Array.CreateInstance(type.GetElementType(), 0);
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				return Activator.CreateInstance(type);
+			}
+			if (type == typeof(GameObject))
+			{
+				return Child(pOwner, pField.Name);
+			}
+			if (type == typeof(Transform))
+			{
+				return Child(pOwner, pField.Name).transform;
+			}
+			bool widget = type.Assembly == typeof(GameObject).Assembly || type.Assembly == typeof(UIWidget).Assembly;
+			if (typeof(Component).IsAssignableFrom(type) && widget && !type.IsAbstract)
+			{
+				return Child(pOwner, pField.Name).AddComponent(type);
+			}
+			return null;
+		}
+	}
+}
