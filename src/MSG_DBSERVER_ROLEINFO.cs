@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 /// <summary>
 /// A user's role. ProtectEndTime and EctypeRefreshTime are seconds from now; BattleResPer is in
-/// 1/10000.
+/// 1/10000; Guide holds the tutorial steps done, bit n for step n.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 [NetworkMsgAttr(CCMafiaMsgTypeId = (ushort)NetworkMsgType.MSG_DBSERVER_ROLEINFO)]
@@ -26,6 +26,7 @@ public class MSG_DBSERVER_ROLEINFO : BaseMsg
   public uint EctypeRefreshTime;
   public int BattleResPer;
   public uint ServerTime;
+  public int Guide;
 
   public MSG_DBSERVER_ROLEINFO()
   {

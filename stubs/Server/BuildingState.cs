@@ -1,4 +1,5 @@
 // Stand-in for the game's servers: what the game server keeps of one building of a base.
+using System.Collections.Generic;
 
 namespace Server
 {
@@ -16,12 +17,30 @@ namespace Server
 		public int PosX;
 		public int PosY;
 		/// <summary>
-		/// A mine's produced amount; a hero base's hero IndexId.
+		/// A mine's amount produced up to StorageTime; a hero base's hero IndexId (0 for none).
 		/// </summary>
 		public int Storage;
 		/// <summary>
-		/// Server time in seconds when the running build or upgrade ends; 0 when none runs.
+		/// Server time up to which a mine's Storage is counted.
+		/// </summary>
+		public long StorageTime;
+		/// <summary>
+		/// Server time in seconds when the running build, upgrade or removal ends; 0 when none runs.
 		/// </summary>
 		public long WorkEnd;
+		/// <summary>
+		/// True while the running work is the building's removal.
+		/// </summary>
+		public bool Removing;
+		/// <summary>
+		/// A barrack's trained soldiers: soldier id to count.
+		/// </summary>
+		public readonly Dictionary<int, int> Soldiers = new Dictionary<int, int>();
+		/// <summary>
+		/// A barrack's training queue, one entry per soldier id in the order ordered; the first
+		/// entry's units train one after another from TrainingStart.
+		/// </summary>
+		public readonly List<SoldierGroup> Training = new List<SoldierGroup>();
+		public long TrainingStart;
 	}
 }

@@ -1,16 +1,17 @@
 // Stand-in for the game server: signs the user in and answers each request from the user's state
-// and the game's tables.
+// and the game's tables; the feature classes add their handlers and timers to its table.
 using System;
 using System.Collections.Generic;
-using System.Text;
-using JALVEDOR.CCMafia.Data;
+using System.Linq;
+using JALVEDOR.CCMafia.Config;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.Network;
 
 namespace Server
 {
 	/// <summary>
-	/// The game server's answers, by opcode. Durations go out as seconds from now.
+	/// The game server's answers, by opcode, and the work that ends with time. Handlers and timers
+	/// run under the state's lock.
 	/// </summary>
 	public class GameServer
 	{
@@ -25,7 +26,9 @@ namespace Server
 
 		#region Variables
 
-		private readonly GameState state;
+		public readonly GameState State;
+		private readonly List<Action<UserState>> timers = new List<Action<UserState>>();
+		private readonly List<Action<UserState>> initPushes = new List<Action<UserState>>();
 
 		#endregion
 
@@ -33,19 +36,122 @@ namespace Server
 
 		public readonly Dictionary<ushort, Action<Session, IMessage>> Handlers;
 
+		/// <summary>
+		/// Raised when a building's build or upgrade completes, after the client is told.
+		/// </summary>
+		public event Action<UserState, BuildingState> BuildingCompleted;
+
+		/// <summary>
+		/// Raised when an attack finishes: attacker, defender (null in a mission), stars won.
+		/// </summary>
+		public event Action<UserState, UserState, int> BattleFinished;
+
 		#endregion
 
 		#region Public Methods
 
 		public GameServer(GameState pState)
 		{
-			state = pState;
+			State = pState;
 			Handlers = new Dictionary<ushort, Action<Session, IMessage>>
 			{
 				{ (ushort)NetworkMsgType.MSG_CLIENT_LOGINTOG, OnLoginToGameServer },
 				{ (ushort)NetworkMsgType.MSG_REQUEST_ACTIVE, OnActive },
 				{ (ushort)NetworkMsgType.MSG_REQUEST_PLAYERINFO, OnPlayerInfo },
 			};
+			On<MSG_REQUEST_CLIENTINITOVER>(OnClientInitOver);
+			new Buildings(this);
+			new Army(this);
+			new Heroes(this);
+			new Magic(this);
+			new Battles(this);
+			new Arena(this);
+			new Social(this);
+			new Rewards(this);
+		}
+
+		/// <summary>
+		/// Adds the handler of request T, called for a signed-in connection with its user.
+		/// </summary>
+		public void On<T>(Action<UserState, T> pHandler) where T : BaseMsg
+		{
+			Handlers[(ushort)MsgRegistry.GetTypeId(typeof(T))] = (Session pSession, IMessage pMessage) =>
+			{
+				UserState aUser;
+				if (pSession.UserId != 0 && State.Users.TryGetValue(pSession.UserId, out aUser))
+				{
+					pHandler(aUser, NetMsg.Cast<T>(pMessage));
+				}
+			};
+		}
+
+		/// <summary>
+		/// Adds work Tick runs for every user: what ends by the clock completes there.
+		/// </summary>
+		public void OnTick(Action<UserState> pTimer)
+		{
+			timers.Add(pTimer);
+		}
+
+		/// <summary>
+		/// Adds what the user is sent once the client has taken in its role (MSG_REQUEST_CLIENTINITOVER).
+		/// </summary>
+		public void OnInitOver(Action<UserState> pPush)
+		{
+			initPushes.Add(pPush);
+		}
+
+		/// <summary>
+		/// Completes the work of every user that has ended by the clock.
+		/// </summary>
+		public void Tick()
+		{
+			foreach (UserState aUser in State.Users.Values.ToList())
+			{
+				foreach (Action<UserState> aTimer in timers)
+				{
+					aTimer(aUser);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Sends pMessage to the user if online.
+		/// </summary>
+		public void Send(UserState pUser, BaseMsg pMessage)
+		{
+			Session aSession = State.SessionOf(pUser.UserId);
+			if (aSession != null)
+			{
+				aSession.Send(pMessage);
+			}
+		}
+
+		/// <summary>
+		/// Sends the user's totals of the given kinds of money.
+		/// </summary>
+		public void Money(UserState pUser, params MoneyType[] pTypes)
+		{
+			foreach (MoneyType aType in pTypes.Distinct())
+			{
+				Send(pUser, BaseMessages.Money(State, pUser, aType));
+			}
+		}
+
+		public void OnBuildingCompleted(UserState pUser, BuildingState pBuilding)
+		{
+			if (BuildingCompleted != null)
+			{
+				BuildingCompleted(pUser, pBuilding);
+			}
+		}
+
+		public void OnBattleFinished(UserState pAttacker, UserState pDefender, int pStars)
+		{
+			if (BattleFinished != null)
+			{
+				BattleFinished(pAttacker, pDefender, pStars);
+			}
 		}
 
 		#endregion
@@ -60,10 +166,11 @@ namespace Server
 		{
 			MSG_CLIENT_LOGINTOG aRequest = NetMsg.Cast<MSG_CLIENT_LOGINTOG>(pMessage);
 			MSG_GAMESERVER_LOGINRESP aAnswer = MsgFactory.Create<MSG_GAMESERVER_LOGINRESP>();
-			if (state.IsSessionOpen(aRequest.UserId, GameServers.CString(aRequest.SessionKey)))
+			if (State.IsSessionOpen(aRequest.UserId, GameServers.CString(aRequest.SessionKey)))
 			{
 				pSession.UserId = aRequest.UserId;
-				state.GetOrCreateUser(aRequest.UserId);
+				State.GetOrCreateUser(aRequest.UserId);
+				State.SignIn(aRequest.UserId, pSession);
 			}
 			else
 			{
@@ -82,140 +189,50 @@ namespace Server
 		}
 
 		/// <summary>
-		/// 1005, on a signed-in connection: the user's role, heroes, buildings, each barrack's
-		/// soldiers and the soldier levels, in the order the client's loading needs them.
+		/// 1005, on a signed-in connection: a new day's login is counted and earns the daily login
+		/// reward again; then the user's role, heroes, buildings, each barrack's soldiers and the
+		/// soldier levels, in the order the client's loading needs them.
 		/// </summary>
 		private void OnPlayerInfo(Session pSession, IMessage pMessage)
 		{
 			MSG_REQUEST_PLAYERINFO aRequest = NetMsg.Cast<MSG_REQUEST_PLAYERINFO>(pMessage);
 			UserState aUser;
-			if (pSession.UserId == 0 || !state.Users.TryGetValue(aRequest.UserId, out aUser))
+			if (pSession.UserId == 0 || !State.Users.TryGetValue(aRequest.UserId, out aUser))
 			{
 				return;
 			}
-			long aNow = GameState.Now();
-			pSession.Send(RoleInfo(aUser, aNow));
-			pSession.Send(HeroInfo(aUser, aNow));
-			foreach (MSG_RESP_BUILDINFO aPart in BuildInfo(aUser, aNow))
+			if (aUser.LastLoginDay != State.Day)
+			{
+				aUser.ContinueLoginDay = aUser.LastLoginDay == State.Day - 1 ? aUser.ContinueLoginDay + 1 : 1;
+				aUser.LastLoginDay = State.Day;
+				uint aLogin = 1u << (int)ItemProductId.Login;
+				aUser.CashRewardInfo = (aUser.CashRewardInfo & ~(aLogin << 16)) | aLogin;
+			}
+			pSession.Send(BaseMessages.RoleInfo(State, aUser));
+			pSession.Send(BaseMessages.HeroInfo(State, aUser));
+			foreach (MSG_RESP_BUILDINFO aPart in BaseMessages.BuildInfo(State, aUser))
 			{
 				pSession.Send(aPart);
 			}
 			foreach (BuildingState aBuilding in aUser.Buildings)
 			{
-				if (aBuilding.BuildingId == (int)BuildingDataBag.BuildingType.Barrack)
+				if (aBuilding.BuildingId == (int)JALVEDOR.CCMafia.Data.BuildingDataBag.BuildingType.Barrack)
 				{
-					pSession.Send(SoldierInfo(aUser, aBuilding.IndexId));
+					pSession.Send(BaseMessages.SoldierInfo(aUser, aBuilding.IndexId, 0, aBuilding.Soldiers));
 				}
 			}
-			pSession.Send(SoldierLevel(aUser));
-		}
-
-		#endregion
-
-		#region Messages
-
-		private static MSG_DBSERVER_ROLEINFO RoleInfo(UserState pUser, long pNow)
-		{
-			MSG_DBSERVER_ROLEINFO aMessage = MsgFactory.Create<MSG_DBSERVER_ROLEINFO>();
-			aMessage.UserId = pUser.UserId;
-			Encoding.UTF8.GetBytes(pUser.Name).CopyTo(aMessage.Name, 0);
-			aMessage.Credit = pUser.Gems;
-			aMessage.Money = pUser.Gold;
-			aMessage.HonorPoint = pUser.Honor;
-			aMessage.Crystal = pUser.Mana;
-			aMessage.HeroChip = pUser.Shards;
-			aMessage.BuildingQueue = pUser.Workers;
-			aMessage.EctypeNum = pUser.MissionCount;
-			aMessage.ServerTime = (uint)pNow;
-			return aMessage;
-		}
-
-		private static MSG_RESP_HEROINFO HeroInfo(UserState pUser, long pNow)
-		{
-			MSG_RESP_HEROINFO aMessage = MsgFactory.Create<MSG_RESP_HEROINFO>();
-			aMessage.UserId = pUser.UserId;
-			aMessage.DataLen = pUser.Heroes.Count;
-			for (int i = 0; i < pUser.Heroes.Count; ++i)
-			{
-				HeroState aHero = pUser.Heroes[i];
-				aMessage.Data[i].Exp = aHero.Exp;
-				aMessage.Data[i].SkillExp = aHero.SkillExp;
-				aMessage.Data[i].DeathEndTime = (uint)Math.Max(0, aHero.DeathEnd - pNow);
-				aMessage.Data[i].HeroId = (short)aHero.HeroId;
-				aMessage.Data[i].IndexId = (byte)aHero.IndexId;
-				aMessage.Data[i].TalentId = (byte)aHero.TalentId;
-			}
-			return aMessage;
+			pSession.Send(BaseMessages.SoldierLevel(State, aUser));
 		}
 
 		/// <summary>
-		/// The buildings in parts of as many as a message holds, the last part marked by EndFlag;
-		/// the town hall, built first, leads the first part.
+		/// 1016: the client has its role; the rest of the user's state follows.
 		/// </summary>
-		private static List<MSG_RESP_BUILDINFO> BuildInfo(UserState pUser, long pNow)
+		private void OnClientInitOver(UserState pUser, MSG_REQUEST_CLIENTINITOVER pRequest)
 		{
-			List<MSG_RESP_BUILDINFO> aParts = new List<MSG_RESP_BUILDINFO>();
-			int aStart = 0;
-			do
+			foreach (Action<UserState> aPush in initPushes)
 			{
-				MSG_RESP_BUILDINFO aMessage = MsgFactory.Create<MSG_RESP_BUILDINFO>();
-				aMessage.UserId = pUser.UserId;
-				aMessage.DataLen = Math.Min(aMessage.Data.Length, pUser.Buildings.Count - aStart);
-				for (int i = 0; i < aMessage.DataLen; ++i)
-				{
-					BuildingState aBuilding = pUser.Buildings[aStart + i];
-					aMessage.Data[i].SpareTime = (int)Math.Max(0, aBuilding.WorkEnd - pNow);
-					aMessage.Data[i].Storage = aBuilding.Storage;
-					aMessage.Data[i].PosX = (ushort)aBuilding.PosX;
-					aMessage.Data[i].PosY = (ushort)aBuilding.PosY;
-					aMessage.Data[i].IndexId = (ushort)aBuilding.IndexId;
-					aMessage.Data[i].BuildingId = (byte)aBuilding.BuildingId;
-					aMessage.Data[i].LevelId = (byte)aBuilding.Level;
-				}
-				aStart += aMessage.DataLen;
-				aMessage.EndFlag = aStart >= pUser.Buildings.Count ? 1 : 0;
-				aParts.Add(aMessage);
+				aPush(pUser);
 			}
-			while (aStart < pUser.Buildings.Count);
-			return aParts;
-		}
-
-		/// <summary>
-		/// A barrack's whole list of soldiers (Type 0).
-		/// </summary>
-		private static MSG_RESP_SOLDIERINFO SoldierInfo(UserState pUser, int pBarrackIndexId)
-		{
-			MSG_RESP_SOLDIERINFO aMessage = MsgFactory.Create<MSG_RESP_SOLDIERINFO>();
-			aMessage.UserId = pUser.UserId;
-			aMessage.BuildingIndexId = pBarrackIndexId;
-			Dictionary<int, int> aSoldiers;
-			if (pUser.BarrackSoldiers.TryGetValue(pBarrackIndexId, out aSoldiers))
-			{
-				foreach (KeyValuePair<int, int> aSoldier in aSoldiers)
-				{
-					aMessage.Data[aMessage.DataLen].Id = (ushort)aSoldier.Key;
-					aMessage.Data[aMessage.DataLen].Num = (ushort)aSoldier.Value;
-					++aMessage.DataLen;
-				}
-			}
-			return aMessage;
-		}
-
-		/// <summary>
-		/// The soldier levels; UpgradeSoldierId -1 as no upgrade runs.
-		/// </summary>
-		private static MSG_RESP_SOLDIERLEVEL SoldierLevel(UserState pUser)
-		{
-			MSG_RESP_SOLDIERLEVEL aMessage = MsgFactory.Create<MSG_RESP_SOLDIERLEVEL>();
-			aMessage.UserId = pUser.UserId;
-			aMessage.UpgradeSoldierId = -1;
-			foreach (KeyValuePair<int, int> aLevel in pUser.SoldierLevels)
-			{
-				aMessage.Data[aMessage.DataLen].SoldierId = (ushort)aLevel.Key;
-				aMessage.Data[aMessage.DataLen].Level = (byte)aLevel.Value;
-				++aMessage.DataLen;
-			}
-			return aMessage;
 		}
 
 		#endregion

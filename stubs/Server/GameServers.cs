@@ -3,6 +3,7 @@
 // in-process, by the tests.
 using System.IO;
 using System.Text;
+using System.Threading;
 
 namespace Server
 {
@@ -18,6 +19,11 @@ namespace Server
 		/// </summary>
 		public const string HOST = "127.0.0.1";
 
+		/// <summary>
+		/// How often the game server completes the work that has ended, in milliseconds.
+		/// </summary>
+		private const int TICK_MS = 1000;
+
 		#endregion
 
 		#region Variables
@@ -25,6 +31,8 @@ namespace Server
 		private MessageListener loginListener;
 		private MessageListener gameListener;
 		private PlatformServer platformServer;
+		private GameServer gameServer;
+		private Timer ticker;
 
 		#endregion
 
@@ -67,13 +75,29 @@ namespace Server
 			string aTableFolder = Path.Combine(UnityEngine.Application.streamingAssetsPath, "GameData", "Xmls");
 			State = new GameState(aTableFolder);
 			Accounts = new PlatformAccounts();
-			gameListener = new MessageListener(pGamePort, new GameServer(State).Handlers, State);
+			gameServer = new GameServer(State);
+			gameListener = new MessageListener(pGamePort, gameServer.Handlers, State);
 			loginListener = new MessageListener(pLoginPort, new LoginServer(State, Accounts, GamePort).Handlers, State);
 			platformServer = new PlatformServer(pHttpPort, Accounts, State, LoginPort, aTableFolder);
+			ticker = new Timer(_ => AdvanceClock(0), null, TICK_MS, TICK_MS);
+		}
+
+		/// <summary>
+		/// Moves the game server's clock on by pSeconds and completes the work that has ended by
+		/// then, sending its messages before returning.
+		/// </summary>
+		public void AdvanceClock(long pSeconds)
+		{
+			lock (State)
+			{
+				State.Advance(pSeconds);
+				gameServer.Tick();
+			}
 		}
 
 		public void Stop()
 		{
+			ticker.Dispose();
 			platformServer.Stop();
 			loginListener.Stop();
 			gameListener.Stop();

@@ -13,6 +13,10 @@ namespace Server
 		public uint SkillExp;
 		public int TalentId;
 		/// <summary>
+		/// A rolled talent waiting for the player to keep it; 0 for none.
+		/// </summary>
+		public int NewTalentId;
+		/// <summary>
 		/// Server time in seconds when a fallen hero is back; 0 when alive.
 		/// </summary>
 		public long DeathEnd;

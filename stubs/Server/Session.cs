@@ -1,4 +1,6 @@
 // Stand-in for the game's servers: one client connection to the login or the game server.
+using System;
+using System.IO;
 using System.Net.Sockets;
 using JALVEDOR.CCMafia.Network;
 
@@ -23,6 +25,11 @@ namespace Server
 		/// </summary>
 		public long UserId { get; set; }
 
+		/// <summary>
+		/// True once the connection has closed.
+		/// </summary>
+		public bool Closed { get; private set; }
+
 		#endregion
 
 		#region Public Methods
@@ -42,7 +49,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Writes one message as a frame of the client's wire format.
+		/// Writes one message as a frame of the client's wire format; a closed connection drops it.
 		/// </summary>
 		public void Send(BaseMsg pMessage)
 		{
@@ -50,12 +57,24 @@ namespace Server
 			int aLength = pMessage.GetBytes(aFrame, 0);
 			lock (this)
 			{
-				stream.Write(aFrame, 0, aLength);
+				try
+				{
+					stream.Write(aFrame, 0, aLength);
+				}
+				catch (IOException)
+				{
+					Closed = true;
+				}
+				catch (ObjectDisposedException)
+				{
+					Closed = true;
+				}
 			}
 		}
 
 		public void Close()
 		{
+			Closed = true;
 			client.Close();
 		}
 

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using System.Net.Sockets;
 using System.Text;
 using JALVEDOR.CCMafia.Network;
-using JALVEDOR.Network;
 using Server;
 using Xunit;
 
@@ -11,42 +9,6 @@ namespace Game.Tests
 {
 	public class ServerLoginTests
 	{
-		/// <summary>One connection that sends and reads frames through the client's own processor.</summary>
-		sealed class Link : IDisposable
-		{
-			readonly TcpClient client;
-			readonly ByteQueue queue = new ByteQueue();
-			readonly CCMafiaMessageProcessor processor = new CCMafiaMessageProcessor();
-
-			public Link(string pHost, int pPort)
-			{
-				client = new TcpClient(pHost, pPort) { ReceiveTimeout = 10000 };
-			}
-
-			public void Send(BaseMsg pMessage)
-			{
-				byte[] frame = new byte[CCMafiaMessageProcessor.MAX_FRAME_SIZE];
-				client.GetStream().Write(frame, 0, pMessage.GetBytes(frame, 0));
-			}
-
-			public T Receive<T>()
-			{
-				byte[] buffer = new byte[4096];
-				while (!processor.HasMessage(queue))
-				{
-					int count = client.GetStream().Read(buffer, 0, buffer.Length);
-					Assert.True(count > 0, "connection closed");
-					queue.Enqueue(buffer, 0, count);
-				}
-				return Assert.IsType<T>(processor.ReadMessageFromQueue(queue));
-			}
-
-			public void Dispose()
-			{
-				client.Close();
-			}
-		}
-
 		[Fact]
 		public void LoginThenPlayerInfoBringsTheStarterBaseInLoadingOrder()
 		{
@@ -54,13 +16,13 @@ namespace Game.Tests
 			servers.Start(0, 0, 0);
 			try
 			{
-				byte[] key = Encoding.UTF8.GetBytes("YOUR_ACCESS_KEY");
+				byte[] key = ServerLink.Key;
 				MSG_CLIENT_LOGINTOL toLogin = MsgFactory.Create<MSG_CLIENT_LOGINTOL>();
 				toLogin.UserId = 44;
 				toLogin.Version = 1001;
 				key.CopyTo(toLogin.SessionKey, 0);
 				MSG_LOGINSERVER_VALIDATE validate;
-				using (Link login = new Link(GameServers.HOST, servers.LoginPort))
+				using (ServerLink login = new ServerLink(GameServers.HOST, servers.LoginPort))
 				{
 					login.Send(toLogin);
 					validate = login.Receive<MSG_LOGINSERVER_VALIDATE>();
@@ -68,7 +30,7 @@ namespace Game.Tests
 				string ip = Encoding.UTF8.GetString(validate.Ip, 0, JALVEDOR.Text.GetCStringSize(validate.Ip));
 				Assert.Equal((44L, "127.0.0.1", servers.GamePort), (validate.UserId, ip, validate.Port));
 
-				using (Link game = new Link(ip, validate.Port))
+				using (ServerLink game = new ServerLink(ip, validate.Port))
 				{
 					MSG_CLIENT_LOGINTOG toGame = MsgFactory.Create<MSG_CLIENT_LOGINTOG>();
 					toGame.UserId = validate.UserId;
