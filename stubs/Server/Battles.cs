@@ -98,7 +98,7 @@ namespace Server
 			if (pRequest.ObjUserId == -1)
 			{
 				List<UserState> aOpponents = state.Users.Values.Where(u => u != pUser && Attackable(u) == 0).ToList();
-				aDefender = aOpponents.Count > 0 ? aOpponents[state.Random.Next(aOpponents.Count)] : state.GenerateUser("Rival");
+				aDefender = aOpponents.Count > 0 ? aOpponents[state.Random.Next(aOpponents.Count)] : state.GenerateUser();
 			}
 			else if (!state.Users.TryGetValue(pRequest.ObjUserId, out aDefender) || aDefender == pUser)
 			{

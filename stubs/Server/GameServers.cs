@@ -79,7 +79,7 @@ namespace Server
 			gameListener = new MessageListener(pGamePort, gameServer.Handlers, State);
 			loginListener = new MessageListener(pLoginPort, new LoginServer(State, Accounts, GamePort).Handlers, State);
 			platformServer = new PlatformServer(pHttpPort, Accounts, State, LoginPort, aTableFolder);
-			ticker = new Timer(_ => AdvanceClock(0), null, TICK_MS, TICK_MS);
+			ticker = new Timer((object pState) => AdvanceClock(0), null, TICK_MS, TICK_MS);
 		}
 
 		/// <summary>

@@ -40,6 +40,11 @@ namespace Server
 		public const int STARTER_GEMS = 100;
 		public const int STARTER_WORKERS = 2;
 
+		/// <summary>
+		/// Generated users' ids count up from here, far above the platform's.
+		/// </summary>
+		private const long GENERATED_USER_IDS = 1000000000;
+
 		#endregion
 
 		#region Variables
@@ -78,7 +83,7 @@ namespace Server
 		private readonly Dictionary<long, Session> sessions = new Dictionary<long, Session>();
 		private long clockShift;
 		private uint lastReportId;
-		private long lastGeneratedUserId = 1000000000;
+		private long lastGeneratedUserId = GENERATED_USER_IDS;
 
 		#endregion
 
@@ -187,12 +192,12 @@ namespace Server
 		}
 
 		/// <summary>
-		/// A new user with the starter base and an id no sign-in uses, named pName.
+		/// A new user with the starter base, an id no sign-in uses and a name of its own.
 		/// </summary>
-		public UserState GenerateUser(string pName)
+		public UserState GenerateUser()
 		{
 			UserState aUser = GetOrCreateUser(++lastGeneratedUserId);
-			aUser.Name = pName;
+			aUser.Name = "Rival " + (lastGeneratedUserId - GENERATED_USER_IDS);
 			return aUser;
 		}
 
