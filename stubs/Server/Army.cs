@@ -37,6 +37,27 @@ namespace Server
 			pServer.OnInitOver(SendTrainingQueues);
 		}
 
+		/// <summary>
+		/// Takes one trained soldier of the kind out of the barrack; false when there is none.
+		/// </summary>
+		public static bool Remove(BuildingState pBarrack, int pSoldierId)
+		{
+			int aNum;
+			if (!pBarrack.Soldiers.TryGetValue(pSoldierId, out aNum))
+			{
+				return false;
+			}
+			if (aNum <= 1)
+			{
+				pBarrack.Soldiers.Remove(pSoldierId);
+			}
+			else
+			{
+				pBarrack.Soldiers[pSoldierId] = aNum - 1;
+			}
+			return true;
+		}
+
 		#endregion
 
 		#region Handlers
@@ -285,27 +306,6 @@ namespace Server
 			int aNum;
 			pBarrack.Soldiers.TryGetValue(pSoldierId, out aNum);
 			pBarrack.Soldiers[pSoldierId] = aNum + pNum;
-		}
-
-		/// <summary>
-		/// Takes one trained soldier of the kind out of the barrack; false when there is none.
-		/// </summary>
-		public static bool Remove(BuildingState pBarrack, int pSoldierId)
-		{
-			int aNum;
-			if (!pBarrack.Soldiers.TryGetValue(pSoldierId, out aNum))
-			{
-				return false;
-			}
-			if (aNum <= 1)
-			{
-				pBarrack.Soldiers.Remove(pSoldierId);
-			}
-			else
-			{
-				pBarrack.Soldiers[pSoldierId] = aNum - 1;
-			}
-			return true;
 		}
 
 		#endregion

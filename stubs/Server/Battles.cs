@@ -114,7 +114,7 @@ namespace Server
 				return;
 			}
 			pUser.ProtectEnd = 0;
-			pUser.Battle = new BattleState { ReportId = state.NextReportId(), Defender = aDefender, RandomOpponent = pRequest.ObjUserId == -1, Buildings = aDefender.Buildings.ToList() };
+			pUser.Battle = new BattleState { ReportId = state.NextReportId(), Defender = aDefender, RandomOpponent = pRequest.ObjUserId == -1, Buildings = aDefender.Buildings.Where(b => b.Level >= 0).ToList() };
 			aAnswer.ObjUserId = aDefender.UserId;
 			aAnswer.ReportId = pUser.Battle.ReportId;
 			server.Send(pUser, aAnswer);

@@ -160,7 +160,8 @@ namespace Server
 
 		/// <summary>
 		/// 503: the session the login server opened for this id and key signs the connection in
-		/// (a new user gets the starter base); anything else is refused.
+		/// (a new user gets the starter base; an attack left by a lost connection is over);
+		/// anything else is refused.
 		/// </summary>
 		private void OnLoginToGameServer(Session pSession, IMessage pMessage)
 		{
@@ -169,7 +170,7 @@ namespace Server
 			if (State.IsSessionOpen(aRequest.UserId, GameServers.CString(aRequest.SessionKey)))
 			{
 				pSession.UserId = aRequest.UserId;
-				State.GetOrCreateUser(aRequest.UserId);
+				State.GetOrCreateUser(aRequest.UserId).Battle = null;
 				State.SignIn(aRequest.UserId, pSession);
 			}
 			else
