@@ -114,7 +114,7 @@ namespace Server
 				return;
 			}
 			SoldierLevelData aData = state.SoldierLevelData(pUser, pRequest.SoldierId);
-			state.Give(pUser, BuildingUpgradeCost.CurrencyType.Crystal, aData.BuildCrystal);
+			state.Give(pUser, BuildingUpgradeCost.CurrencyType.Crystal, aData.BuildCrystal, true);
 			if (--aGroup.Num == 0)
 			{
 				if (aBarrack.Training.IndexOf(aGroup) == 0)

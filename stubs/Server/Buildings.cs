@@ -117,7 +117,7 @@ namespace Server
 				return;
 			}
 			BuildingUpgradeCost aCost = state.LevelData(aBuilding.BuildingId, aBuilding.Level + 1).UpgradeCost;
-			state.Give(pUser, aCost.Currency, aCost.Amount);
+			state.Give(pUser, aCost.Currency, aCost.Amount, true);
 			aBuilding.WorkEnd = 0;
 			if (aBuilding.Level == -1)
 			{

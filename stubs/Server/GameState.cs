@@ -435,17 +435,18 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Adds gold or mana, up to what the user's vaults hold (what is already above stays).
+		/// Adds gold, mana or gems; gold and mana only up to what the user's vaults hold (what is
+		/// already above stays) unless pBack, a price paid back.
 		/// </summary>
-		public void Give(UserState pUser, BuildingUpgradeCost.CurrencyType pCurrency, int pAmount)
+		public void Give(UserState pUser, BuildingUpgradeCost.CurrencyType pCurrency, int pAmount, bool pBack = false)
 		{
 			if (pCurrency == BuildingUpgradeCost.CurrencyType.Gold)
 			{
-				pUser.Gold = Math.Max(pUser.Gold, Math.Min(pUser.Gold + pAmount, MaxStorage(pUser, BuildingDataBag.BuildingType.GoldVault)));
+				pUser.Gold = pBack ? pUser.Gold + pAmount : Math.Max(pUser.Gold, Math.Min(pUser.Gold + pAmount, MaxStorage(pUser, BuildingDataBag.BuildingType.GoldVault)));
 			}
 			else if (pCurrency == BuildingUpgradeCost.CurrencyType.Crystal)
 			{
-				pUser.Mana = Math.Max(pUser.Mana, Math.Min(pUser.Mana + pAmount, MaxStorage(pUser, BuildingDataBag.BuildingType.ManaVault)));
+				pUser.Mana = pBack ? pUser.Mana + pAmount : Math.Max(pUser.Mana, Math.Min(pUser.Mana + pAmount, MaxStorage(pUser, BuildingDataBag.BuildingType.ManaVault)));
 			}
 			else if (pCurrency == BuildingUpgradeCost.CurrencyType.Point)
 			{

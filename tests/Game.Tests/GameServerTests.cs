@@ -237,5 +237,45 @@ namespace Game.Tests
 				Assert.Equal(350u, link.Receive<MSG_RESP_UPDATE_MONEY>().dwMoney);
 			}
 		}
+
+		[Fact]
+		public void AnArenaFightTakesTheHigherRankUnlessTheClientReportsItLost()
+		{
+			using (ServerLink defender = SignInAndLoad(7))
+			using (ServerLink attacker = SignInAndLoad(44))
+			{
+				foreach ((ServerLink link, long id) in new[] { (defender, 7L), (attacker, 44L) })
+				{
+					MSG_REQUEST_UPDATERACINGHERO defence = MsgFactory.Create<MSG_REQUEST_UPDATERACINGHERO>();
+					lock (servers.State)
+					{
+						defence.Data[0].HeroId = (short)servers.State.AddHero(servers.State.Users[id], 441).IndexId;
+					}
+					defence.DataLen = 1;
+					link.Send(defence);
+					link.Drain();
+				}
+				attacker.Send(MsgFactory.Create<MSG_REQUEST_RACINGINFO>());
+				MSG_RESP_RACINGINFO before = attacker.Receive<MSG_RESP_RACINGINFO>();
+				Assert.Equal((2u, 7L, 441), (before.RankId, before.EnemyData[0].UserId, (int)before.EnemyData[0].HeadHeroid));
+
+				MSG_REQUEST_RACINGBATTLE fight = MsgFactory.Create<MSG_REQUEST_RACINGBATTLE>();
+				fight.ObjUserId = 7;
+				attacker.Send(fight);
+				MSG_RESP_RACINGBATTLE started = attacker.Receive<MSG_RESP_RACINGBATTLE>();
+				Assert.Equal(0, started.ErrorCode);
+				attacker.Drain();
+				attacker.Send(MsgFactory.Create<MSG_REQUEST_RACINGINFO>());
+				Assert.Equal(1u, attacker.Receive<MSG_RESP_RACINGINFO>().RankId);
+
+				MSG_REQUEST_RACINGBATTLEEND lost = MsgFactory.Create<MSG_REQUEST_RACINGBATTLEEND>();
+				lost.ObjUserId = 7;
+				lost.ReportId = started.ReportId;
+				attacker.Send(lost);
+				attacker.Drain();
+				attacker.Send(MsgFactory.Create<MSG_REQUEST_RACINGINFO>());
+				Assert.Equal(2u, attacker.Receive<MSG_RESP_RACINGINFO>().RankId);
+			}
+		}
 	}
 }
