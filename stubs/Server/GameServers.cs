@@ -68,9 +68,10 @@ namespace Server
 		#region Public Methods
 
 		/// <summary>
-		/// Reads the game's tables and starts listening; a port of 0 takes a free one.
+		/// Reads the game's tables and starts listening; a port of 0 takes a free one. With
+		/// pRealTime the game server's clock follows real time; without, only AdvanceClock moves it.
 		/// </summary>
-		public void Start(int pLoginPort, int pGamePort, int pHttpPort)
+		public void Start(int pLoginPort, int pGamePort, int pHttpPort, bool pRealTime = true)
 		{
 			string aTableFolder = Path.Combine(UnityEngine.Application.streamingAssetsPath, "GameData", "Xmls");
 			State = new GameState(aTableFolder);
@@ -79,7 +80,16 @@ namespace Server
 			gameListener = new MessageListener(pGamePort, gameServer.Handlers, State);
 			loginListener = new MessageListener(pLoginPort, new LoginServer(State, Accounts, GamePort).Handlers, State);
 			platformServer = new PlatformServer(pHttpPort, Accounts, State, LoginPort, aTableFolder);
-			ticker = new Timer((object pState) => AdvanceClock(0), null, TICK_MS, TICK_MS);
+			if (pRealTime)
+			{
+				long aLastTick = GameState.Now();
+				ticker = new Timer((object pTimerState) =>
+				{
+					long aNow = GameState.Now();
+					AdvanceClock(aNow - aLastTick);
+					aLastTick = aNow;
+				}, null, TICK_MS, TICK_MS);
+			}
 		}
 
 		/// <summary>
@@ -97,7 +107,10 @@ namespace Server
 
 		public void Stop()
 		{
-			ticker.Dispose();
+			if (ticker != null)
+			{
+				ticker.Dispose();
+			}
 			platformServer.Stop();
 			loginListener.Stop();
 			gameListener.Stop();

@@ -81,7 +81,6 @@ namespace Server
 		/// </summary>
 		private readonly Dictionary<long, string> sessionKeys = new Dictionary<long, string>();
 		private readonly Dictionary<long, Session> sessions = new Dictionary<long, Session>();
-		private long clockShift;
 		private uint lastReportId;
 		private long lastGeneratedUserId = GENERATED_USER_IDS;
 
@@ -90,12 +89,10 @@ namespace Server
 		#region Properties
 
 		/// <summary>
-		/// The game server's time: whole seconds since 1970 (UTC), moved on by Advance.
+		/// The game server's time in whole seconds since 1970 (UTC): real time when the state is
+		/// made, then moved on by Advance.
 		/// </summary>
-		public long Clock
-		{
-			get { return Now() + clockShift; }
-		}
+		public long Clock { get; private set; }
 
 		public long Day
 		{
@@ -111,6 +108,7 @@ namespace Server
 		/// </summary>
 		public GameState(string pTableFolder)
 		{
+			Clock = Now();
 			Func<string, string> aTable = (string pName) => File.ReadAllText(Path.Combine(pTableFolder, pName));
 			BuildingData.LoadFromXML(aTable("Building.xml"));
 			DungenData.LoadFromXML(aTable("Dungen.xml"));
@@ -141,7 +139,7 @@ namespace Server
 		/// </summary>
 		public void Advance(long pSeconds)
 		{
-			clockShift += pSeconds;
+			Clock += pSeconds;
 		}
 
 		public uint NextReportId()

@@ -14,7 +14,7 @@ namespace Game.Tests
 
 		public GameServerTests()
 		{
-			servers.Start(0, 0, 0);
+			servers.Start(0, 0, 0, false);
 		}
 
 		public void Dispose()
