@@ -271,7 +271,7 @@ public class GiftBoxManager
             data.IsEnable = (data.CompleteFlag == 1 && data.GainFlag == 0) ? true : false;
             if (data.CompleteFlag == 1)
             {
-                data.Status = data.GainFlag == 1 ? GiftBoxDataStatus.Gained : GiftBoxDataStatus.Completely;
+                data.Status = data.GainFlag == 1 ? GiftBoxDataStatus.Claimed : GiftBoxDataStatus.Completely;
             }
             giftBoxData.UpdateExtendTaskSharedData(data);
         }
@@ -320,7 +320,7 @@ public class GiftBoxManager
                 data.IsEnable = (data.CompleteFlag == 1 && data.GainFlag == 0) ? true : false;
                 if (data.CompleteFlag == 1)
                 {
-                    data.Status = data.GainFlag == 1 ? GiftBoxDataStatus.Gained : GiftBoxDataStatus.Completely;
+                    data.Status = data.GainFlag == 1 ? GiftBoxDataStatus.Claimed : GiftBoxDataStatus.Completely;
                 }
                 else
                 {
@@ -664,7 +664,7 @@ public class GiftBoxManager
                 {
                     TaskLevelInfo levelInfo = new TaskLevelInfo();
                     levelInfo.BuildID = buildinglevelinfo[i].BuildId;
-                    levelInfo.BuildLevel = (uint)buildinglevelinfo[i].BuildLevel;
+                    levelInfo.BuildLevel = (int)buildinglevelinfo[i].BuildLevel;
                     levelInfo.SkillID = 0;
                     levelInfo.RewardAmount = buildinglevelinfo[i].Reward.Amount;
                     // A building level whose reward has the default currency shows the star icon.
@@ -694,7 +694,7 @@ public class GiftBoxManager
                     TaskLevelInfo levelInfo = new TaskLevelInfo();
                     levelInfo.BuildID = 0;
                     levelInfo.BuildLevel = 0;
-                    levelInfo.SkillID = (uint)valuelevelinfo[i].SkillId;
+                    levelInfo.SkillID = (int)valuelevelinfo[i].SkillId;
                     levelInfo.RewardAmount = valuelevelinfo[i].Reward.Amount;
                     if (valuelevelinfo[i].Reward.Currency == AchievementReward.CurrencyType.Honor)
                     {

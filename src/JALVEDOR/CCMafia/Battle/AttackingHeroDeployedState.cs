@@ -1,8 +1,7 @@
-using Types = JALVEDOR.CCMafia.Data.TypeDefinitionBag;
-using Enums = JALVEDOR.CCMafia.Data.EnumDefinitionBag;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.StateMachine;
 
 namespace JALVEDOR.CCMafia.Battle
 {

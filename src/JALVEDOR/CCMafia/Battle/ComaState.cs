@@ -1,7 +1,6 @@
-using Types = JALVEDOR.CCMafia.Data.TypeDefinitionBag;
-using Enums = JALVEDOR.CCMafia.Data.EnumDefinitionBag;
 using UnityEngine;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.StateMachine;
 
 namespace JALVEDOR.CCMafia.Battle
 {

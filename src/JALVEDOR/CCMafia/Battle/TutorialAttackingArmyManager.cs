@@ -5,7 +5,6 @@ using JALVEDOR.CCMafia.Asset;
 using JALVEDOR.CCMafia.Skill;
 using JALVEDOR.NC;
 using UnityEngine;
-using JALVEDOR.Utility;
 using JALVEDOR.DC;
 using JALVEDOR.CCMafia.SharedData;
 
@@ -30,7 +29,7 @@ namespace JALVEDOR.CCMafia.Battle
         public override void Initialize()
         {
             //Soldiers
-            List<NewGuideDataItem> armySoldierData = GameData.Instance.NewGuideData.GetNewGuideSoldiers().GetItems();
+            ICollection<NewGuideDataItem> armySoldierData = GameData.Instance.NewGuideData.GetNewGuideSoldiers().GetItems();
             foreach(NewGuideDataItem item in armySoldierData)
             {
                 // Camp id -1 is never recorded, because AddSoldierToArmyCampData does nothing
@@ -40,7 +39,7 @@ namespace JALVEDOR.CCMafia.Battle
             }
 
             //Heroes            
-            List<NewGuideDataItem> guideHeroData = GameData.Instance.NewGuideData.GetNewGuideHeros().GetItems();
+            ICollection<NewGuideDataItem> guideHeroData = GameData.Instance.NewGuideData.GetNewGuideHeros().GetItems();
             int heroServerId = 0;
             foreach(NewGuideDataItem item in guideHeroData)
             {

@@ -1,12 +1,11 @@
 using System;
-using Types = JALVEDOR.CCMafia.Data.TypeDefinitionBag;
-using Enums = JALVEDOR.CCMafia.Data.EnumDefinitionBag;
 using UnityEngine;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Data;
 using DataBag = JALVEDOR.CCMafia.Data.BuildingDataBag;
 using JALVEDOR.CCMafia.Battle;
 using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.StateMachine;
 
 namespace JALVEDOR.CCMafia.Battle
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
-using Types = JALVEDOR.CCMafia.Data.TypeDefinitionBag;
+using JALVEDOR.CCMafia.StateMachine;
 
 namespace JALVEDOR.CCMafia.Battle
 {

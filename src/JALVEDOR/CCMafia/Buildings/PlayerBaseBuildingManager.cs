@@ -4,7 +4,7 @@ using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.CCMafia.SharedData.BuildingManagerData;
+using static JALVEDOR.CCMafia.SharedData.BuildingManagerData;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.Network;
@@ -246,7 +246,7 @@ namespace JALVEDOR.CCMafia.Buildings
 			if( groundPlane != null )
 			{
 				Vector3 hitPoint = groundPlane.GetCameraCenterHitPoint();
-				initPoint = GridUtil.WorldPointToTileCoord( hitPoint, Grid );
+				initPoint = GridUtil.WorldPointToTileCoord( hitPoint, Grid, false, Vector3.zero );
 			}
 
 			// Adjust the initpoint from the middle of the building to the top left

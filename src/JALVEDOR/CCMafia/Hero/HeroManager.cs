@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using JALVEDOR.Log;
 using JALVEDOR.NC;
-using JALVEDOR.Utility;
 using JALVEDOR.DC;
 
 using JALVEDOR.CCMafia.Data;
@@ -580,7 +579,7 @@ namespace JALVEDOR.CCMafia.Hero
 						HeroEntity tHeroEntity = PlayerHeroData.GetHeroInfoByID(tInfo.HeroIndexId[i]);
 						// HeroTowerID holds the building's index id. A value of 0 means the hero
 						// is unbound.
-						tHeroEntity.HeroTowerID = (int)tInfo.BuildingIndexId;
+						tHeroEntity.HeroTowerID = (ushort)tInfo.BuildingIndexId;
 						PlayerHeroData.ModifyHeroEntity(tInfo.HeroIndexId[i],tHeroEntity);
 					}
 				}

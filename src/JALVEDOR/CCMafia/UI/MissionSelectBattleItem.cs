@@ -3,6 +3,7 @@ using JALVEDOR.CCMafia.Data;
 
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
+using JALVEDOR.UI;
 
 namespace JALVEDOR.CCMafia.UI {
 	
@@ -44,7 +45,7 @@ namespace JALVEDOR.CCMafia.UI {
 		/// </summary>
 		void OnEnable(){
 
-            MissionSharedData pMissionData = DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.DataKey).Data;
+            MissionSharedData pMissionData = DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.SHARED_DATA).Data;
             EctypeItemData pBattleData = GameData.Instance.DungenData.GetDungeonBattle(MissionBattleID);
             this.isUnlocked = UIUtil.isMissionBattleUnlocked(pMissionData, MissionBattleID);
             int starCount = pMissionData.GetStarCount(MissionBattleID);
