@@ -3,6 +3,7 @@
 // in-process, by the tests.
 using System.IO;
 using System.Text;
+using System.Threading;
 
 namespace Server
 {
@@ -18,6 +19,11 @@ namespace Server
 		/// </summary>
 		public const string HOST = "127.0.0.1";
 
+		/// <summary>
+		/// How often the game server completes the work that has ended, in milliseconds.
+		/// </summary>
+		private const int TICK_MS = 1000;
+
 		#endregion
 
 		#region Variables
@@ -25,6 +31,8 @@ namespace Server
 		private MessageListener loginListener;
 		private MessageListener gameListener;
 		private PlatformServer platformServer;
+		private GameServer gameServer;
+		private Timer ticker;
 
 		#endregion
 
@@ -60,20 +68,49 @@ namespace Server
 		#region Public Methods
 
 		/// <summary>
-		/// Reads the game's tables and starts listening; a port of 0 takes a free one.
+		/// Reads the game's tables and starts listening; a port of 0 takes a free one. With
+		/// pRealTime the game server's clock follows real time; without, only AdvanceClock moves it.
 		/// </summary>
-		public void Start(int pLoginPort, int pGamePort, int pHttpPort)
+		public void Start(int pLoginPort, int pGamePort, int pHttpPort, bool pRealTime = true)
 		{
 			string aTableFolder = Path.Combine(UnityEngine.Application.streamingAssetsPath, "GameData", "Xmls");
 			State = new GameState(aTableFolder);
 			Accounts = new PlatformAccounts();
-			gameListener = new MessageListener(pGamePort, new GameServer(State).Handlers, State);
+			gameServer = new GameServer(State);
+			gameListener = new MessageListener(pGamePort, gameServer.Handlers, State);
 			loginListener = new MessageListener(pLoginPort, new LoginServer(State, Accounts, GamePort).Handlers, State);
 			platformServer = new PlatformServer(pHttpPort, Accounts, State, LoginPort, aTableFolder);
+			if (pRealTime)
+			{
+				long aLastTick = GameState.Now();
+				ticker = new Timer((object pTimerState) =>
+				{
+					long aNow = GameState.Now();
+					AdvanceClock(aNow - aLastTick);
+					aLastTick = aNow;
+				}, null, TICK_MS, TICK_MS);
+			}
+		}
+
+		/// <summary>
+		/// Moves the game server's clock on by pSeconds and completes the work that has ended by
+		/// then, sending its messages before returning.
+		/// </summary>
+		public void AdvanceClock(long pSeconds)
+		{
+			lock (State)
+			{
+				State.Advance(pSeconds);
+				gameServer.Tick();
+			}
 		}
 
 		public void Stop()
 		{
+			if (ticker != null)
+			{
+				ticker.Dispose();
+			}
 			platformServer.Stop();
 			loginListener.Stop();
 			gameListener.Stop();
