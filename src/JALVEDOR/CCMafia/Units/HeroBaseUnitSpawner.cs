@@ -32,7 +32,7 @@ namespace JALVEDOR.CCMafia.Units
 		/// </summary>
 		public void SpawnNewUnit(int pHeroId)
 		{
-			Vector3 worldPos = GridUtil.TileCoordToWorldPoint(GridUtil.GetRandomBuildingWalkableTile(heroBase), heroBase.CurrentGrid);
+			Vector3 worldPos = GridUtil.TileCoordToWorldPoint(GridUtil.GetRandomBuildingWalkableTile(heroBase), heroBase.CurrentGrid, false, Vector3.zero);
 			HeroAssetManager.Instance.GetHero(pHeroId, 1, GameAssetContext.Base, (pResult, pInfo) =>
 			{
 				// A base disposed while loading keeps no hero.

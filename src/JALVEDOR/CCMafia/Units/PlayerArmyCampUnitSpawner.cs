@@ -43,7 +43,7 @@ namespace JALVEDOR.CCMafia.Units
 
 			for (int i = 0; i < pCount; ++i)
 			{
-				Vector3 worldPos = GridUtil.TileCoordToWorldPoint(GridUtil.GetRandomBuildingWalkableTile(armyCamp), armyCamp.CurrentGrid);
+				Vector3 worldPos = GridUtil.TileCoordToWorldPoint(GridUtil.GetRandomBuildingWalkableTile(armyCamp), armyCamp.CurrentGrid, false, Vector3.zero);
 				SoldierAssetManager.Instance.GetSoldier(pSoldierId, level, GameAssetContext.Base, (pResult, pInfo) =>
 				{
 					// A camp disposed while loading keeps no units.
