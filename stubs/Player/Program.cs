@@ -14,7 +14,7 @@ namespace Player
 
 		public static void Main(string[] args)
 		{
-			PlayerLoop.SceneBuilder = ScenePlaceholders.Build;
+			ScenePlaceholders.Install();
 			Application.LoadLevel(ScenePlaceholders.FIRST_SCENE);
 			Stopwatch clock = Stopwatch.StartNew();
 			double last = 0;

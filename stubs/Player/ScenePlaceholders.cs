@@ -1,13 +1,15 @@
-// The scene placeholders: scenes (art and layout) are not in the repository. For each scene the
-// game loads, this builds only what the game's own code requires of it — the behaviours the code
-// looks up or that announce themselves, and the loaded-notifications the contexts wait for —
-// with a blank widget in each unset serialized field. Each entry cites the src line that
-// requires it. Used by the host example and by the tests.
+// The scene and prefab placeholders: scenes, prefabs and art are not in the repository. For each
+// scene the game loads, this builds only what the game's own code requires of it — the behaviours
+// the code looks up or that announce themselves, and the loaded-notifications the contexts wait
+// for — with a blank widget in each unset serialized field; a prefab placeholder gets the
+// behaviours the code takes from it. Each entry cites the src line that requires it. Used by the
+// host example and by the tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using JALVEDOR.CCMafia;
+using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.NC;
@@ -26,11 +28,12 @@ namespace Player
 			{ "GameLoadingScreen", root => Add<GameStarter>(root) },
 			// GameConnectManager.cs:156 loads it; GameConnectPop.cs:40-48 registers in Awake.
 			{ "GameConnectPop", root => Add<GameConnectPop>(root) },
-			// GameSceneContext.cs:116,134: a WorldCameraController under the logic root;
+			// GameSceneContext.cs:116,134: a WorldCameraController under the logic root, on a camera
+			// four parents deep (WorldCameraController.cs:97-101);
 			// GameSceneContext.cs:117,144: the ground collider's object.
 			{ "PlayerBasePage", root =>
 				{
-					Add<WorldCameraController>(Child(root, "WorldCamera"));
+					Add<WorldCameraController>(CameraRig(root));
 					GameObject ground = Child(root, "GroundCollider");
 					Add<GroundCollider>(ground);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_LOADED");
@@ -49,6 +52,28 @@ namespace Player
 				}
 			},
 		};
+
+		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>
+		{
+			// MusicManager.cs:30-31 takes the music set from this prefab.
+			{ "Prefabs/Audio/MusicSet", prefab => Add<MusicDataSet>(prefab) },
+		};
+
+		/// <summary>Hands the engine stand-in the scene and prefab builders.</summary>
+		public static void Install()
+		{
+			PlayerLoop.SceneBuilder = Build;
+			PlayerLoop.PrefabBuilder = BuildPrefab;
+		}
+
+		static void BuildPrefab(string pPath, GameObject pPrefab)
+		{
+			Action<GameObject> build;
+			if (prefabs.TryGetValue(pPath, out build))
+			{
+				build(pPrefab);
+			}
+		}
 
 		/// <summary>Builds the named scene under a root named after it; a scene with no entry
 		/// stays an empty root.</summary>
@@ -79,6 +104,19 @@ namespace Player
 		static void Announce(GameObject pObject, string pKey)
 		{
 			pending.Add(() => NotificationCenter.Instance.Notify<GameObject>(pKey, pObject));
+		}
+
+		/// <summary>The world camera under its movement, perspective, rotation and zoom parents.</summary>
+		static GameObject CameraRig(GameObject pRoot)
+		{
+			GameObject parent = pRoot;
+			foreach (string name in new[] { "Movement", "PerspectiveOffset", "Rotation", "Zoom" })
+			{
+				parent = Child(parent, name);
+			}
+			GameObject camera = Child(parent, "WorldCamera");
+			camera.AddComponent<Camera>();
+			return camera;
 		}
 
 		static GameObject Child(GameObject pParent, string pName)

@@ -28,5 +28,24 @@ namespace Game.Tests
 				throw new TimeoutException("condition not reached in " + pMax + " frames");
 			}
 		}
+
+		/// <summary>Runs frames at the pace of real time (sockets and HTTP answer in real time) until
+		/// pDone holds; fails after pSeconds.</summary>
+		public static void UntilLive(Func<bool> pDone, double pSeconds = 30)
+		{
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			double last = 0;
+			while (!pDone())
+			{
+				if (clock.Elapsed.TotalSeconds > pSeconds)
+				{
+					throw new TimeoutException("condition not reached in " + pSeconds + " s");
+				}
+				System.Threading.Thread.Sleep(5);
+				double now = clock.Elapsed.TotalSeconds;
+				PlayerLoop.RunFrame((float)(now - last));
+				last = now;
+			}
+		}
 	}
 }

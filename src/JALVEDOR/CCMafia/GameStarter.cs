@@ -4,6 +4,7 @@ using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
 using JALVEDOR.SOP;
 using UnityEngine;
 
@@ -13,7 +14,7 @@ namespace JALVEDOR.CCMafia
 	/// The starter of the scene "GameLoadingScreen". With the platform on, it shows the connect
 	/// popup's scene, runs the platform's maintenance check and then its sign-in, waiting for each
 	/// to report ready; then it loads the game data and the asset index and pushes the loader
-	/// context, which loads the player base.
+	/// context, which loads the player base, and logs when the base is fully loaded.
 	/// </summary>
 	public class GameStarter : MonoBehaviour
 	{
@@ -56,6 +57,7 @@ namespace JALVEDOR.CCMafia
 
 		private void LoadGame()
 		{
+			NotificationCenter.Instance.AddSingleListener(BuildingManagerNotification.PLAYER_BASE_FULLY_LOADED, () => Debug.Log("Player base fully loaded"));
 			GameData.Instance.LoadAsynchronous(() =>
 			{
 				AssetManager.LoadDefaultIndex();

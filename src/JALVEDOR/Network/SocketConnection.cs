@@ -183,13 +183,14 @@ namespace JALVEDOR.Network
                 {
                     try
                     {
+                        // Cleared before the call, which may complete at once and set it again.
+                        pState.ReadDone = false;
                         pState.tcpClient.GetStream().BeginRead(
                                 pState.connection.readBuffer,
                                 0,
                             pState.connection.readBuffer.Length,
                                 OnDataReceived,
                                 pState);
-                        pState.ReadDone = false;
                     }
                     catch (Exception e)
                     {
@@ -262,13 +263,14 @@ namespace JALVEDOR.Network
                     {
                         try
                         {
+                            // Cleared before the call, which may complete at once and set it again.
+                            pState.WriteDone = false;
                             pState.tcpClient.GetStream().BeginWrite(
                                 pState.connection.writeBuffer,
                                     0,
                                 bytesDequeued,
                                     OnDataWritten,
                                     pState);
-                            pState.WriteDone = false;
                         }
                         catch (Exception e)
                         {

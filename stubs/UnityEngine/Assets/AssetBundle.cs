@@ -25,7 +25,7 @@ namespace UnityEngine
 				Object asset;
 				if (!assets.TryGetValue(name, out asset) || asset == null)
 				{
-					asset = Resources.Blank(type == typeof(Object) ? TypeOf(name) : type, Path.GetFileNameWithoutExtension(name));
+					asset = Resources.Blank(type == typeof(Object) ? TypeOf(name) : type, name);
 					assets[name] = asset;
 				}
 				request.asset = asset;

@@ -36,7 +36,7 @@ namespace UnityEngine
 				{
 					return text;
 				}
-				return Blank(systemTypeInstance, Path.GetFileName(path));
+				return Blank(systemTypeInstance, path);
 			});
 		}
 
@@ -83,13 +83,20 @@ namespace UnityEngine
 			return asset;
 		}
 
-		/// <summary>A blank asset of the given type and name, standing in for art that is not there.</summary>
-		internal static Object Blank(Type type, string name)
+		/// <summary>A blank asset of the given type, named after the file of its path, standing in for
+		/// art that is not there; a blank prefab is handed to PlayerLoop.PrefabBuilder to fill.</summary>
+		internal static Object Blank(Type type, string path)
 		{
+			string name = Path.GetFileNameWithoutExtension(path);
 			Object asset;
 			if (type == typeof(Object) || type == typeof(GameObject))
 			{
-				asset = GameObject.NewAsset(name);
+				GameObject prefab = GameObject.NewAsset(name);
+				if (PlayerLoop.PrefabBuilder != null)
+				{
+					PlayerLoop.PrefabBuilder(path, prefab);
+				}
+				asset = prefab;
 			}
 			else if (typeof(Component).IsAssignableFrom(type))
 			{

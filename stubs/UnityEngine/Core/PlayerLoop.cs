@@ -28,6 +28,10 @@ namespace UnityEngine
 		/// repository). Set by the host; with none set, an empty root named after the scene is made.</summary>
 		public static Action<string> SceneBuilder;
 
+		/// <summary>Fills the blank placeholder of a prefab the game loads (from Resources or a bundle;
+		/// art is not in the repository) with what the game's code requires of it. Set by the host.</summary>
+		public static Action<string, GameObject> PrefabBuilder;
+
 		/// <summary>Set by Application.Quit: the host stops running frames.</summary>
 		public static bool QuitRequested { get; internal set; }
 
