@@ -1,6 +1,10 @@
-using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.DebugMenu;
 using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using Server;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -11,8 +15,35 @@ namespace Game.Tests
 		public void TheStarterSignsInAndLoadsTheServersBase()
 		{
 			Boot.Game();
+
 			GameSceneContext scene = GameContextManager.Instance.GetCurrentContext<GameSceneContext>();
 			Assert.NotNull(scene);
+			UserState user = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+			Assert.NotEmpty(user.Buildings);
+			foreach (BuildingState building in user.Buildings)
+			{
+				Assert.True(scene.BuildingManager.GetBuildingTypeCount(building.BuildingId) > 0);
+			}
+		}
+
+		[Fact]
+		public void TheDebugLauncherWithThePlatformOffReachesTheSameStart()
+		{
+			Boot.Game();
+			PlayerPrefs.SetInt(DebugLoad.PREFKEY_USESOP, 0);
+			PlayerPrefs.SetInt(DebugLoad.PREFKEY_IGGID, 4242);
+			PlayerPrefs.SetInt(DebugLoad.PREFKEY_SERVERID, 4);
+			PlayerPrefs.SetString(DebugLoad.PREFKEY_CUSTOMSERVERIP, GameServers.HOST);
+			bool loaded = false;
+			NotificationCenter.Instance.AddSingleListener("JALVEDOR.NC.Manager.Building.PLAYER_BASE_FULLY_LOADED", () => loaded = true);
+			DebugLoad launcher = new GameObject("DebugLoad").AddComponent<DebugLoad>();
+			Frames.Run(1);
+
+			launcher.BeginGameLoad();
+			Frames.UntilLive(() => loaded && GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+
+			Assert.False(JALVEDOR.SOP.SopManager.IsEnable);
+			Assert.True(Boot.Servers.State.Users.ContainsKey(4242));
 		}
 	}
 }
