@@ -57,7 +57,38 @@ namespace Player
 		{
 			// MusicManager.cs:30-31 takes the music set from this prefab.
 			{ "Prefabs/Audio/MusicSet", prefab => Add<MusicDataSet>(prefab) },
+			// BuildingAssetManager.cs:104-106 loads each building as "<AssetName>_base_prefab".
+			{ "Assets/Buildings/townhall_base_prefab.prefab", Building },
+			{ "Assets/Buildings/heroaltar_base_prefab.prefab", Building },
+			{ "Assets/Buildings/barrack_base_prefab.prefab", Building },
+			{ "Assets/Buildings/goldmine_base_prefab.prefab", Mine },
+			{ "Assets/Buildings/manamine_base_prefab.prefab", Mine },
+			{ "Assets/Buildings/goldvault_base_prefab.prefab", Building },
+			{ "Assets/Buildings/manavault_base_prefab.prefab", Building },
+			{ "Assets/Buildings/archertower_base_prefab.prefab", Building },
+			{ "Assets/Buildings/relichall_base_prefab.prefab", Building },
+			{ "Assets/Buildings/wall_base_prefab.prefab", Building },
+			{ "Assets/Buildings/herobase_base_prefab.prefab", Building },
+			{ "Assets/Buildings/trainingcenter_base_prefab.prefab", Building },
 		};
+
+		/// <summary>A building: its graphics (BuildingEntity.cs:94, used by BuildingGhostEntity.cs:138,151
+		/// and PlayerBuildingEntity.cs:107), its input (BuildingGhostEntity.cs:34) and its selection
+		/// graphics (PlayerBaseBuildingManager.cs:361).</summary>
+		static void Building(GameObject pPrefab)
+		{
+			Add<BuildingEntityGraphics>(pPrefab);
+			Add<BuildingEntityInput>(pPrefab);
+			Add<SelectableBuildingGraphics>(pPrefab);
+		}
+
+		/// <summary>A mine also has the ready-to-collect marker (PlayerResourceFactoryBuildingEntity.cs:41-42)
+		/// with the click relay it listens to (FactoryReadyToCollectNotificationGraphics.cs:39).</summary>
+		static void Mine(GameObject pPrefab)
+		{
+			Building(pPrefab);
+			Add<FactoryReadyToCollectNotificationGraphics>(pPrefab).delegateEvents = Add<UIDelegateEvents>(Child(pPrefab, "delegateEvents"));
+		}
 
 		/// <summary>Hands the engine stand-in the scene and prefab builders.</summary>
 		public static void Install()
@@ -116,6 +147,8 @@ namespace Player
 			}
 			GameObject camera = Child(parent, "WorldCamera");
 			camera.AddComponent<Camera>();
+			// GroundCollider.cs:31 places a new building through Camera.main.
+			camera.tag = "MainCamera";
 			return camera;
 		}
 
