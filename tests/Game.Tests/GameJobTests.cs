@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.Hero;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Tutorial;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using Server;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The game's jobs in the booted game, started by the call its button or handler
+	/// makes, through the client's own managers and the server stand-in.</summary>
+	public class GameJobTests
+	{
+		public GameJobTests()
+		{
+			Boot.Game();
+		}
+
+		static PlayerData Player
+		{
+			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
+		}
+
+		static PlayerBaseBuildingManager Buildings
+		{
+			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
+		}
+
+		/// <summary>Reads the signed-in user's state on the server.</summary>
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		[Fact]
+		public void ABuildingIsUnderConstructionUntilItsTimeHasPassedAndCostsItsPrice()
+		{
+			int gold = Player.Gold;
+			bool placing = false;
+			BuildingManagerNotification.BuildingInfo? started = null;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => started = pInfo);
+			// The shop item's button (ShopItem.cs:204), then the placed ghost's build button (TargetFollowingBuildButtons.cs:63).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.ArcherTower);
+			Frames.Until(() => placing);
+			NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			Frames.UntilLive(() => started != null && Player.Gold != gold);
+
+			PlayerBuildingEntity tower = (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(started.Value.indexId);
+			// The archer tower's first level costs 1000 gold and takes 60 s (Building.xml).
+			Assert.Equal((-1, true, gold - 1000), (tower.Level, tower.RemainingUpgradeTime > 0, Player.Gold));
+			Assert.Equal((-1, gold - 1000), OnServer(u => (u.Building(tower.IndexId).Level, u.Gold)));
+			Boot.Servers.AdvanceClock(59);
+			Assert.Equal(-1, OnServer(u => u.Building(tower.IndexId).Level));
+			Boot.Servers.AdvanceClock(1);
+			Frames.UntilLive(() => tower.Level == 0);
+			Assert.Equal(0, tower.RemainingUpgradeTime);
+			Assert.Equal((0, 0L), OnServer(u => (u.Building(tower.IndexId).Level, u.Building(tower.IndexId).WorkEnd)));
+		}
+
+		[Fact]
+		public void TrainedSoldiersJoinTheArmyCampWhenTheirTimeHasPassed()
+		{
+			int camp = Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Barrack).IndexId;
+			ArmyCampSharedData army = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCompletedSoldierSharedDataId(camp)).Data;
+			Func<int> trained = () => army.GetCompletedSoldiers().Where(s => s.SoldierId == 1).Sum(s => s.Quantity);
+			int before = trained();
+			int mana = Player.Mana;
+			// The training request the army camp manager listens to (PlayerBaseArmyCampManager.cs:77).
+			NotificationCenter.Instance.Notify<int, int, int>(ArmyCampManagerNotification.ARMY_CAMP_CREATE_MULTIPLE_SOLDIERS, camp, 1, 2);
+			Frames.UntilLive(() => army.GetCreatingSoldiers().Any() && Player.Mana != mana);
+
+			// Soldier 1 trains in 20 s for 25 mana (Soldier.xml).
+			Assert.Equal((1, 2, mana - 50), (army.GetCreatingSoldiers()[0].SoldierId, army.GetCreatingSoldiers()[0].Quantity, Player.Mana));
+			Assert.Equal((2, mana - 50), OnServer(u => (u.Building(camp).Training.Single().Num, u.Mana)));
+			Boot.Servers.AdvanceClock(40);
+			Frames.UntilLive(() => trained() == before + 2);
+			Assert.Empty(army.GetCreatingSoldiers());
+			Assert.Equal((before + 2, 0), OnServer(u => (u.Building(camp).Soldiers[1], u.Building(camp).Training.Count)));
+		}
+
+		[Fact]
+		public void CollectingAMineMovesWhatItMadeIntoTheVault()
+		{
+			PlayerResourceFactoryBuildingEntity mine = (PlayerResourceFactoryBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine);
+			OnServer(u => u.Building(mine.IndexId).StorageTime = Boot.Servers.State.Clock);
+			int gold = Player.Gold;
+			bool collected = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.FactoryBuildingInfo>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTED, pInfo => collected = true);
+			Boot.Servers.AdvanceClock(3600);
+			// The mine's ready-to-collect marker (PlayerResourceFactoryBuildingEntity.cs:50).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, mine.IndexId);
+			Frames.UntilLive(() => collected && Player.Gold != gold);
+
+			// The gold mine makes 200 an hour (Building.xml).
+			Assert.Equal(gold + 200, Player.Gold);
+			Assert.Equal((0, gold + 200), OnServer(u => (u.Building(mine.IndexId).Storage, u.Gold)));
+		}
+
+		[Fact]
+		public void AWorldChatLineReachesThePlayersPoll()
+		{
+			ChatLogSharedData world = DataCenter.Instance.GetData<ChatLogSharedData>(ChatLogSharedData.SHARED_DATA_WORLD).Data;
+			// The world chat tab's send (WorldChatTab.cs:139), then the chat poller's tick (ChatPolling.cs:16).
+			NotificationCenter.Instance.Notify<string>(ChatManagerNotification.CHAT_SEND_WORLD, "hello");
+			NotificationCenter.Instance.Notify(ChatManagerNotification.CHAT_POLL);
+			Frames.UntilLive(() => world.ChatLog.Length > 0);
+
+			Assert.Equal((AuthManager.Instance.UserID, "hello"), (world.ChatLog.GetItem(0).UserId, world.ChatLog.GetItem(0).Message));
+			Assert.Equal("hello", GameServers.CString(OnServer(u => Boot.Servers.State.WorldChat.Last().Content)));
+		}
+
+		[Fact]
+		public void ACompletedTutorialStepIsKeptByTheServer()
+		{
+			// The battle menu completes the troops step after its mission (BattleMenu.cs:729).
+			NotificationCenter.Instance.Notify<TutorialManager.GameTutorial>(TutorialManagerNotification.TUTORIAL_COMPLETE_STEP, TutorialManager.GameTutorial.TROOPS);
+			Frames.UntilLive(() => OnServer(u => u.Guide) != 0);
+
+			Assert.True(TutorialManager.Instance.IsStepCompleted(TutorialManager.GameTutorial.TROOPS));
+			Assert.Equal(1 << (int)TutorialManager.GameTutorial.TROOPS, OnServer(u => u.Guide));
+		}
+
+		[Fact]
+		public void HiringAHeroWithGemsDrawsAHeroOfTheTableForItsPrice()
+		{
+			OnServer(u => u.Gems = 500);
+			List<int> hired = null;
+			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => hired = pHeroes);
+			// The hire section's hire-one button (HeroHireSection.cs:368).
+			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Gold, 1, 0);
+			Frames.UntilLive(() => hired != null && Player.Gems == 350);
+
+			PlayerHeroData heroes = DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data;
+			// Hero.xml: heroes 441 and 442 for 150 gems each.
+			Assert.Contains(heroes.GetHeroInfoByID(hired.Single()).HeroID, new[] { 441, 442 });
+			Assert.Equal((heroes.GetHeroInfoByID(hired.Single()).HeroID, 350), OnServer(u => (u.Hero(hired.Single()).HeroId, u.Gems)));
+		}
+	}
+}
