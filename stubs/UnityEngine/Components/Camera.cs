@@ -25,7 +25,7 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 
 		/// <summary>The vertical field of view in degrees of a perspective camera.</summary>
-		public float fieldOfView { get; set; } = 60f;
+		public float fieldOfView { get; } = 60f;
 
 		public float nearClipPlane { get; set; } = 0.3f;
 

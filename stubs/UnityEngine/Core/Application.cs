@@ -21,19 +21,12 @@ namespace UnityEngine
 			get { return true; }
 		}
 
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-
 		public static RuntimePlatform platform
 		{
 			get { return RuntimePlatform.LinuxPlayer; }
 		}
 
 		public static int targetFrameRate { get; set; } = 30;
-
-		public static bool runInBackground { get; set; }
 
 		public static string loadedLevelName { get; private set; } = "";
 
@@ -76,11 +69,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static string temporaryCachePath
-		{
-			get { return Path.Combine(persistentDataPath, "cache"); }
-		}
-
 		public static void Quit()
 		{
 			Debug.Log("Application.Quit");
@@ -102,11 +90,6 @@ namespace UnityEngine
 		public static void LoadLevelAdditive(string name)
 		{
 			Load(name, true);
-		}
-
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			return Load(name, false);
 		}
 
 		public static AsyncOperation LoadLevelAdditiveAsync(string name)
@@ -158,15 +141,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction, IYieldWait
 	{
 		public bool isDone { get; private set; }
-
-		public float progress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
-
-		public int priority { get; set; }
-
-		public bool allowSceneActivation { get; set; } = true;
 
 		bool IYieldWait.IsDone
 		{

@@ -22,11 +22,6 @@ namespace UnityEngine
 		{
 			types = new[] { requiredComponent };
 		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			types = new[] { requiredComponent, requiredComponent2 };
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

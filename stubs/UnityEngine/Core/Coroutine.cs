@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Coroutine and the yield instructions (YieldInstruction,
-// WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate): a coroutine runs its first step when it
+// WaitForSeconds, WaitForEndOfFrame): a coroutine runs its first step when it
 // starts and goes on after what it yields: null (next frame), seconds, the end of the frame, a
 // nested IEnumerator, another Coroutine, or anything that keeps it waiting (AsyncOperation, WWW).
 using System;
@@ -32,10 +32,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -43,17 +39,15 @@ namespace UnityEngine
 		float resumeAt;
 		int yieldedFrame;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Owner = owner;
 			Root = routine;
-			MethodName = methodName;
 			stack.Push(routine);
 		}
 
 		internal MonoBehaviour Owner { get; private set; }
 		internal IEnumerator Root { get; private set; }
-		internal string MethodName { get; private set; }
 		internal bool Done { get; private set; }
 
 		internal void Stop()

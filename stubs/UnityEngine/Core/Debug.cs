@@ -6,17 +6,7 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild
-		{
-			get { return true; }
-		}
-
 		public static void Log(object message)
-		{
-			Write(LogType.Log, message);
-		}
-
-		public static void Log(object message, Object context)
 		{
 			Write(LogType.Log, message);
 		}
@@ -26,17 +16,7 @@ namespace UnityEngine
 			Write(LogType.Warning, message);
 		}
 
-		public static void LogWarning(object message, Object context)
-		{
-			Write(LogType.Warning, message);
-		}
-
 		public static void LogError(object message)
-		{
-			Write(LogType.Error, message);
-		}
-
-		public static void LogError(object message, Object context)
 		{
 			Write(LogType.Error, message);
 		}
@@ -46,36 +26,11 @@ namespace UnityEngine
 			Application.Report(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
 		}
 
-		public static void LogException(Exception exception, Object context)
-		{
-			LogException(exception);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
 		public static void DrawLine(Vector3 start, Vector3 end, Color color)
 		{
 		}
 
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-		{
-		}
-
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-		{
-		}
-
-		public static void Break()
 		{
 		}
 

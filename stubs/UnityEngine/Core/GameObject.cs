@@ -24,14 +24,6 @@ namespace UnityEngine
 		{
 		}
 
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		internal GameObject(string name, bool activate)
 		{
 			this.name = name;
@@ -86,12 +78,6 @@ namespace UnityEngine
 			get { return activeInHierarchyFlag; }
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		public Renderer renderer
 		{
 			get { return GetComponent<Renderer>(); }
@@ -100,11 +86,6 @@ namespace UnityEngine
 		public Collider collider
 		{
 			get { return GetComponent<Collider>(); }
-		}
-
-		public Camera camera
-		{
-			get { return GetComponent<Camera>(); }
 		}
 
 		public ParticleSystem particleSystem
@@ -207,11 +188,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Component AddComponent(string className)
-		{
-			return AddComponent(PlayerLoop.FindType(className));
-		}
-
 		internal void RemoveComponent(Component c)
 		{
 			components.Remove(c);
@@ -232,11 +208,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
 		}
 
 		public T[] GetComponents<T>()
@@ -267,16 +238,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return Collect(typeof(T), includeInactive).Cast<T>().ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return Collect(type, includeInactive).ToArray();
 		}
 
 		public T GetComponentInParent<T>()
@@ -316,11 +277,6 @@ namespace UnityEngine
 
 		#region Messages
 
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, object value)
 		{
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -340,29 +296,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			if (!activeInHierarchyFlag)
-			{
-				return;
-			}
-			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transformComponent.Children.ToArray())
-			{
-				child.gameObject.BroadcastMessage(methodName, parameter, options);
 			}
 		}
 
@@ -390,21 +323,6 @@ namespace UnityEngine
 				return null;
 			}
 			return all.FirstOrDefault(go => go.activeInHierarchy && !go.destroyed && go.name == name);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return all.Where(go => go.activeInHierarchy && !go.destroyed && go.tag == tag).ToArray();
 		}
 
 		public bool CompareTag(string tag)

@@ -126,7 +126,7 @@ namespace UnityEngine
 		internal override void DestroyComponent()
 		{
 			PlayerLoop.StopCoroutines(this, null);
-			PlayerLoop.CancelInvokes(this, null);
+			PlayerLoop.CancelInvokes(this);
 			if (awoken)
 			{
 				RunMessage("OnDestroy");
@@ -140,34 +140,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return PlayerLoop.StartCoroutine(this, routine, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = FindMethod(GetType(), methodName, 1);
-			object[] args = new object[] { value };
-			if (m == null)
-			{
-				m = FindMethod(GetType(), methodName, 0);
-				args = null;
-			}
-			if (m == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			return PlayerLoop.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
-		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
+			return PlayerLoop.StartCoroutine(this, routine);
 		}
 
 		public void StopCoroutine(IEnumerator routine)
@@ -178,11 +151,6 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine routine)
 		{
 			PlayerLoop.StopCoroutines(this, c => c == routine);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			PlayerLoop.StopCoroutines(this, c => c.MethodName == methodName);
 		}
 
 		public void StopAllCoroutines()
@@ -196,39 +164,9 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			PlayerLoop.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			PlayerLoop.CancelInvokes(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			PlayerLoop.CancelInvokes(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return PlayerLoop.IsInvoking(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return PlayerLoop.IsInvoking(this, null);
+			PlayerLoop.AddInvoke(this, methodName, time);
 		}
 
 		#endregion
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 }

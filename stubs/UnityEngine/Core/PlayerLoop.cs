@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -15,13 +14,11 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string method;
 			public float at;
-			public float rate;
 		}
 
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
 		static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
-		static readonly List<Action> endOfFrame = new List<Action>();
 		static readonly List<Action> nextFrame = new List<Action>();
 
 		/// <summary>Builds the placeholder of a scene the game loads (art and layout are not in the
@@ -58,7 +55,6 @@ namespace UnityEngine
 			RunInvokes();
 			RunMessage("LateUpdate");
 			StepCoroutines(true);
-			RunQueued(endOfFrame);
 			RunDestroys();
 		}
 
@@ -116,15 +112,9 @@ namespace UnityEngine
 			nextFrame.Add(pAction);
 		}
 
-		/// <summary>Runs pAction at the end of this frame.</summary>
-		public static void EndOfFrame(Action pAction)
-		{
-			endOfFrame.Add(pAction);
-		}
-
 		#region Coroutines
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -135,7 +125,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine(owner, routine, methodName);
+			Coroutine c = new Coroutine(owner, routine);
 			coroutines.Add(c);
 			c.Advance();
 			return c;
@@ -168,19 +158,14 @@ namespace UnityEngine
 
 		#region Invoke
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new PendingInvoke { owner = owner, method = method, at = Time.time + time, rate = rate });
+			invokes.Add(new PendingInvoke { owner = owner, method = method, at = Time.time + time });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
+		internal static void CancelInvokes(MonoBehaviour owner)
 		{
-			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
+			invokes.RemoveAll(i => i.owner == (object)owner);
 		}
 
 		static void RunInvokes()
@@ -191,14 +176,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if (i.rate >= 0f)
-				{
-					i.at += Mathf.Max(i.rate, 0.0001f);
-				}
-				else
-				{
-					invokes.Remove(i);
-				}
+				invokes.Remove(i);
 				if (!i.owner.destroyed)
 				{
 					i.owner.RunMessage(i.method);
@@ -260,19 +238,5 @@ namespace UnityEngine
 		}
 
 		#endregion
-
-		/// <summary>Finds a type by its name among the loaded assemblies (AddComponent(string)).</summary>
-		internal static Type FindType(string name)
-		{
-			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name) ?? a.GetTypes().FirstOrDefault(x => x.Name == name);
-				if (t != null)
-				{
-					return t;
-				}
-			}
-			return null;
-		}
 	}
 }

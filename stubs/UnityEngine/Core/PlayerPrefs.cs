@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PlayerPrefs: string/int/float preferences kept in a file
+// Stand-in for UnityEngine.PlayerPrefs: string and int preferences kept in a file
 // (prefs.txt in Application.persistentDataPath), read on first use and written by Save().
 using System;
 using System.Collections.Generic;
@@ -81,22 +81,6 @@ namespace UnityEngine
 			return int.TryParse(GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			Values[key] = value.ToString("R", CultureInfo.InvariantCulture);
-		}
-
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			float v;
-			return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-		}
-
 		public static void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
@@ -106,8 +90,5 @@ namespace UnityEngine
 
 	public class PlayerPrefsException : Exception
 	{
-		public PlayerPrefsException(string error) : base(error)
-		{
-		}
 	}
 }

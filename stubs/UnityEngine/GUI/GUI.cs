@@ -127,13 +127,13 @@ namespace UnityEngine
 
 	public sealed class GUISkin : ScriptableObject
 	{
-		public GUIStyle label { get; set; } = new GUIStyle();
+		public GUIStyle label { get; } = new GUIStyle();
 
-		public GUIStyle button { get; set; } = new GUIStyle();
+		public GUIStyle button { get; } = new GUIStyle();
 
-		public GUIStyle textField { get; set; } = new GUIStyle();
+		public GUIStyle textField { get; } = new GUIStyle();
 
-		public GUIStyle toggle { get; set; } = new GUIStyle();
+		public GUIStyle toggle { get; } = new GUIStyle();
 	}
 
 	public class GUIStyle

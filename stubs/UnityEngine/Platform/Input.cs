@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		public static bool multiTouchEnabled { get; set; } = true;
+		public static bool multiTouchEnabled { get; } = true;
 
 		public static bool mousePresent
 		{
