@@ -15,7 +15,6 @@ public class BetterList<T>
 	public T this[int pIndex]
 	{
 		get { return items[pIndex]; }
-		set { items[pIndex] = value; }
 	}
 
 	/// <summary>Appends pItem.</summary>

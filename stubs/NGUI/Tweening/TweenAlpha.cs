@@ -1,6 +1,4 @@
 // Stand-in for NGUI's TweenAlpha: tweens the alpha of the widget or panel on its object (or under it).
-using UnityEngine;
-
 public class TweenAlpha : UITweener
 {
 	/// <summary>Alpha at the start.</summary>

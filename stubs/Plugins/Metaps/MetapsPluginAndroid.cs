@@ -8,7 +8,7 @@ public static class MetapsPluginAndroid
 	public class Offer
 	{
 		/// <summary>Name of the offered application.</summary>
-		public string AppName { get; private set; }
+		public string AppName { get; }
 	}
 
 	static bool initialised;
