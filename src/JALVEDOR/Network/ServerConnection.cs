@@ -75,13 +75,11 @@ namespace JALVEDOR.Network
         {
             this.ConnectionState = pState;
 
-            if (socketConnection.Connect(pIpAddress, pPort))
-            {
-                // The queues are emptied only when an attempt actually starts, which drops bytes
-                // left from an earlier session.
-                sendBuffer.Clear();
-                receiveBuffer.Clear();
-            }
+            // The queues are emptied before the attempt, which drops bytes left from an earlier
+            // session; the connected handlers may already queue their first message during it.
+            sendBuffer.Clear();
+            receiveBuffer.Clear();
+            socketConnection.Connect(pIpAddress, pPort);
         }
 
         public void Disconnect()

@@ -475,13 +475,14 @@ namespace JALVEDOR.Network
                             // Makes sure it does not buffer the data
                             StateData.tcpClient.NoDelay = true;
 
-                            // Start The Connection (Asynchronous)
-                            StateData.tcpClient.BeginConnect(this.ServerIp, this.ServerPort, ConnectCallback, StateData);
-
+                            // Set before the call, which may complete at once on this thread.
                             this.ConnectionState = State.ConnectionStarted;
 
                             // No need for the thread sleeping
                             this.connectionTimer.Start();
+
+                            // Start The Connection (Asynchronous)
+                            StateData.tcpClient.BeginConnect(this.ServerIp, this.ServerPort, ConnectCallback, StateData);
 
                             return true;
 
