@@ -2,12 +2,15 @@
 // scene the game loads, this builds only what the game's own code requires of it — the behaviours
 // the code looks up or that announce themselves, and the loaded-notifications the contexts wait
 // for — with a blank widget in each unset serialized field; a prefab placeholder gets the
-// behaviours the code takes from it. Each entry cites the src line that requires it. Used by the
-// host example and by the tests.
+// behaviours the code takes from it, a unit's animation asset the clips the code plays. Each entry
+// cites the src line that requires it. Used by the host example and by the tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using JALVEDOR.Animation;
+using JALVEDOR.Animation.Serializer;
 using JALVEDOR.CCMafia;
 using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.Buildings;
@@ -57,13 +60,41 @@ namespace Player
 		{
 			// MusicManager.cs:30-31 takes the music set from this prefab.
 			{ "Prefabs/Audio/MusicSet", prefab => Add<MusicDataSet>(prefab) },
+			// A soldier: MobileUnitAssetManager.cs:36-42 sets up its MeshRenderer and MeshAnimator
+			// (with the MeshFilter it requires, MeshAnimator.cs:61); BattleMobileUnitSpawner.cs:128
+			// and MobileUnit.cs:28 take its PathFollower.
+			{ "Assets/Units/thug_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// BuildingEntity.cs:94 takes the building's graphics; BattleBuildingEntity.cs:243 uses them.
+			{ "Assets/Buildings/heroaltar_base_prefab.prefab", prefab => Add<BuildingEntityGraphics>(prefab) },
 		};
 
-		/// <summary>Hands the engine stand-in the scene and prefab builders.</summary>
+		static readonly Dictionary<string, Func<byte[]>> textAssets = new Dictionary<string, Func<byte[]>>
+		{
+			// MobileUnitAssetManager.cs:65-67 reads the soldier's mesh animations from this asset.
+			{ "Assets/Units/thug_animation.bytes", UnitAnimations },
+		};
+
+		/// <summary>Hands the engine stand-in the scene, prefab and text-asset builders.</summary>
 		public static void Install()
 		{
 			PlayerLoop.SceneBuilder = Build;
 			PlayerLoop.PrefabBuilder = BuildPrefab;
+			PlayerLoop.TextAssetBuilder = pPath => textAssets.ContainsKey(pPath) ? textAssets[pPath]() : null;
+		}
+
+		/// <summary>A unit's animations: the clips the code plays — Idle (MobileUnitAssetManager.cs:42),
+		/// Walk (MobileUnit.cs:102), Attack (WeaponAttackSynchronizer.cs:70), Die (UnitDyingState.cs:19)
+		/// — ten frames each at 30 a second, with no mesh.</summary>
+		static byte[] UnitAnimations()
+		{
+			MeshAnimationGroupSerializable group = new MeshAnimationGroupSerializable { fps = 30 };
+			foreach (string clip in new[] { "Idle", "Walk", "Attack", "Die" })
+			{
+				group.animations.Add(new MeshAnimationSerializable { name = clip, frameCount = 10 });
+			}
+			MemoryStream stream = new MemoryStream();
+			new MeshAnimationSerializer().Serialize(stream, group);
+			return stream.ToArray();
 		}
 
 		static void BuildPrefab(string pPath, GameObject pPrefab)

@@ -84,7 +84,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>A blank asset of the given type, named after the file of its path, standing in for
-		/// art that is not there; a blank prefab is handed to PlayerLoop.PrefabBuilder to fill.</summary>
+		/// art that is not there; a blank prefab is handed to PlayerLoop.PrefabBuilder to fill, a text
+		/// asset takes its bytes from PlayerLoop.TextAssetBuilder.</summary>
 		internal static Object Blank(Type type, string path)
 		{
 			string name = Path.GetFileNameWithoutExtension(path);
@@ -101,6 +102,10 @@ namespace UnityEngine
 			else if (typeof(Component).IsAssignableFrom(type))
 			{
 				return GameObject.NewAsset(name).AddComponent(type);
+			}
+			else if (type == typeof(TextAsset))
+			{
+				asset = new TextAsset((PlayerLoop.TextAssetBuilder != null ? PlayerLoop.TextAssetBuilder(path) : null) ?? new byte[0]);
 			}
 			else if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{

@@ -32,6 +32,10 @@ namespace UnityEngine
 		/// art is not in the repository) with what the game's code requires of it. Set by the host.</summary>
 		public static Action<string, GameObject> PrefabBuilder;
 
+		/// <summary>Gives the bytes of the placeholder of a data asset the game loads from a bundle
+		/// (made with the art, not in the repository); null leaves it empty. Set by the host.</summary>
+		public static Func<string, byte[]> TextAssetBuilder;
+
 		/// <summary>Set by Application.Quit: the host stops running frames.</summary>
 		public static bool QuitRequested { get; internal set; }
 
