@@ -11,6 +11,7 @@ using System.Reflection;
 using JALVEDOR.CCMafia;
 using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.NC;
 using UnityEngine;
@@ -51,6 +52,197 @@ namespace Player
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}
 			},
+			// The windows: WindowSceneLoader.cs:58-62 loads the scene named by the window class and takes
+			// its controller; each holds the class whose WINDOW_SCENE_NAME names it, and the parts of
+			// a game type its code uses.
+			{ "Achievement", root => Add<AchievementSection>(root) }, // AchievementSection.cs:12
+			{ "BattleReport", root => // ReportsSection.cs:20
+				{
+					ReportsSection reports = Add<ReportsSection>(root);
+					reports.gameObjectReportItemPrefab = Prefab<BattleReportItem>(root, "ReportItem"); // ReportsSection.cs:82
+				}
+			},
+			{ "BossRecruit", root => // HeroHireSection.cs:22
+				{
+					HeroHireSection hire = Add<HeroHireSection>(root);
+					// HeroHireSection.cs:310,497-499: the three places a hired hero is shown, each with
+					// the two effect materials HeroHireItem.cs:52-53 copies.
+					HeroHireItem[] places = new HeroHireItem[3];
+					for (int i = 0; i < 3; i++)
+					{
+						places[i] = Add<HeroHireItem>(Child(root, "HireHeroItem" + i));
+						Set(places[i], "UIFXMaterial", new[] { BlankAsset<Material>(), BlankAsset<Material>() });
+					}
+					hire.leftHireHeroItem = places[0];
+					hire.centerHireHeroItem = places[1];
+					hire.rightHireHeroItem = places[2];
+					hire.ObjectHeroHireItemPrefabObject = Prefab<HeroExchangeItem>(root, "HeroExchangeItem"); // HeroHireSection.cs:492
+				}
+			},
+			{ "BuildingInfo", root => // BuildingInfoSection.cs:15
+				{
+					BuildingInfoSection info = Add<BuildingInfoSection>(root);
+					info.BuildingLevelUpDisplay = Add<BuildingLevelUpUI>(Child(root, "BuildingLevelUpDisplay")); // BuildingInfoSection.cs:66
+					info.AvailableBuildingItemPrefab = Prefab<AvailableBuildingItem>(root, "AvailableBuildingItem"); // BuildingInfoSection.cs:599
+					info.CompletedUnitItemPrefab = Prefab<CompletedUnitItem>(root, "CompletedUnitItem"); // BuildingInfoSection.cs:645
+				}
+			},
+			{ "Chat", root => // ChatSection.cs:19
+				{
+					ChatSection chat = Add<ChatSection>(root);
+					// ChatSection.cs:57-59: the three tabs; AbstractChatLogTab.cs:57 their lines;
+					// WorldChatTab.cs:79 the sender's box; FriendsTab.cs:33,44 the confirmation and rows.
+					WorldChatTab world;
+					chat.worldChatPrefab = Prefab(root, "WorldChatTab", out world);
+					world.chatItemPrefab = Prefab<ChatItem>(root, "WorldChatItem");
+					world.chatInfoBoxPrefab = Prefab<ChatUserInfo>(root, "ChatUserInfo");
+					PrivateChatTab whisper;
+					chat.privateChatPrefab = Prefab(root, "PrivateChatTab", out whisper);
+					whisper.chatItemPrefab = Prefab<ChatItem>(root, "PrivateChatItem");
+					FriendsTab friends;
+					chat.friendsListPrefab = Prefab(root, "FriendsTab", out friends);
+					friends.removeConfirmPrefab = Prefab<RemoveFriendConfirm>(root, "RemoveFriendConfirm");
+					friends.friendItem = Prefab<FriendItem>(root, "FriendItem");
+				}
+			},
+			{ "CostPromptPopup", root => // CostPromptPopup.cs:23
+				{
+					Add<CostPromptPopup>(root).PopupFrame = Add<PromptBackWindow>(Child(root, "PopupFrame")); // CostPromptPopup.cs:116
+				}
+			},
+			{ "EventCarnival", root => // EventCarnivalSection.cs:26
+				{
+					EventCarnivalSection carnival = Add<EventCarnivalSection>(root);
+					carnival.gameObjectEventCarnivalItemPrefab = Prefab<EventCarnivalItem>(root, "EventCarnivalItem"); // EventCarnivalSection.cs:194
+				}
+			},
+			{ "FightClub", root => // FightClubSection.cs:18
+				{
+					Add<FightClubSection>(root).pObjectPrefab = Prefab<FightClubItem>(root, "FightClubItem"); // FightClubSection.cs:220
+				}
+			},
+			{ "FightClubBattleResult", root => // FightClubBattleResult.cs:17
+				{
+					Add<FightClubBattleResult>(root).objectHeroPrefab = Prefab<FightClubItem>(root, "FightClubItem"); // FightClubBattleResult.cs:170
+				}
+			},
+			{ "GameConnect", root => Add<GameConnect>(root) }, // GameConnect.cs:11
+			{ "GiftBox", root => // GiftBoxSection.cs:18
+				{
+					Add<GiftBoxSection>(root).gameObjectGiftBoxItemPrefab = Prefab<GiftBoxItem>(root, "GiftBoxItem"); // GiftBoxSection.cs:190
+				}
+			},
+			{ "HeroBag", root => Add<HeroBagSection>(root) }, // HeroBagSection.cs:13
+			{ "HeroBaseDefence", root => Add<HeroBaseDefenceSection>(root) }, // HeroBaseDefenceSection.cs:13
+			{ "HeroConsume", root => // HeroConsumeSection.cs:23
+				{
+					HeroConsumeSection consume = Add<HeroConsumeSection>(root);
+					consume.HeroItemMain = Add<HeroConsumeItem>(Child(root, "HeroItemMain")); // HeroConsumeSection.cs:132
+					consume.gameObjectHeroItemPrefab = Prefab<HeroConsumeItem>(root, "HeroConsumeItem"); // HeroConsumeSection.cs:163
+				}
+			},
+			{ "HeroInfo", root => // HeroInfoSection.cs:20
+				{
+					HeroInfoSection info = Add<HeroInfoSection>(root);
+					Set(info, "StarPulseUIFX", Add<SpriteUIFXPlayer>(Child(root, "StarPulseUIFX"))); // HeroInfoSection.cs:195,199
+				}
+			},
+			{ "HeroReRollConfirm", root => // HeroReRollConfirmSection.cs:24
+				{
+					Add<HeroReRollConfirmSection>(root).BackWindow = Add<PromptBackWindow>(Child(root, "BackWindow")); // HeroReRollConfirmSection.cs:60
+				}
+			},
+			{ "HeroUpgrade", root => Add<HeroUpgradeSection>(root) }, // HeroUpgradeSection.cs:20
+			{ "HireUnit", root => Add<HireUnitSection>(root) }, // HireUnitSection.cs:13
+			{ "InfoPopup", root => // InfoPopup.cs:14
+				{
+					Add<InfoPopup>(root).PopupFrame = Add<PromptBackWindow>(Child(root, "PopupFrame")); // InfoPopup.cs:24
+				}
+			},
+			{ "Loading", root => Add<LoadingSection>(root) }, // LoadingSection.cs:17
+			{ "Magic", root => // MagicSection.cs:18
+				{
+					MagicSection magic = Add<MagicSection>(root);
+					magic.MagicInfoUI = Add<MagicInfo>(Child(root, "MagicInfoUI")); // MagicSection.cs:41
+					magic.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // MagicSection.cs:43
+					magic.MagicItemPrefab = Prefab<MagicItem>(root, "MagicItem"); // MagicSection.cs:158
+				}
+			},
+			{ "Mission", root => // MissionSection.cs:20
+				{
+					MissionSection mission = Add<MissionSection>(root);
+					mission.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // MissionSection.cs:86
+					mission.mSectionWindow = Add<SubsectionWindow>(Child(root, "mSectionWindow")); // MissionSection.cs:187
+					// MissionSection.cs:137: an area for each dungeon.
+					int dungeons = GameData.Instance.DungenData.GetDungeonIds().Count;
+					mission.MissionSelectArray = new MissionSelectItem[dungeons];
+					for (int i = 0; i < dungeons; i++)
+					{
+						mission.MissionSelectArray[i] = Add<MissionSelectItem>(Child(root, "MissionSelectItem" + i));
+					}
+					mission.RewardDisplay = Add<MissionRewardDisplay>(Child(root, "RewardDisplay")); // MissionSection.cs:220
+				}
+			},
+			{ "PromptPopup", root => // PromptPopup.cs:17
+				{
+					Add<PromptPopup>(root).PopupFrame = Add<PromptBackWindow>(Child(root, "PopupFrame")); // PromptPopup.cs:34
+				}
+			},
+			{ "Ranking", root => // RankingSection.cs:22
+				{
+					RankingSection ranking = Add<RankingSection>(root);
+					// RankingSection.cs:139-141: the tabs.
+					foreach (string toggle in new[] { "individualTabToggle", "fightClubTabToggle", "guildRepTabToggle" })
+					{
+						Set(ranking, toggle, Add<UIToggleEx>(Child(root, toggle)));
+					}
+					ranking.gameObjectRankingItemPrefab = Prefab<RankingItem>(root, "RankingItem"); // RankingSection.cs:209,253
+				}
+			},
+			{ "Role", root => Add<RoleSection>(root) }, // RoleSection.cs:13
+			{ "SelectLanguage", root => Add<SelectLanguageSection>(root) }, // SelectLanguageSection.cs:7
+			{ "Setting", root => // SettingSection.cs:16
+				{
+					Add<SettingSection>(root).gameobjectLoginItemPrefab = Prefab<SettingLoginItem>(root, "SettingLoginItem"); // SettingSection.cs:126,144,161
+				}
+			},
+			{ "Store", root => // ShopSection.cs:30
+				{
+					ShopSection shop = Add<ShopSection>(root);
+					shop.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // ShopSection.cs:42
+					shop.mSectionWindow = Add<SubsectionWindow>(Child(root, "mSectionWindow")); // ShopSection.cs:117
+					shop.ItemRoot.gameObject.AddComponent<BoxCollider>(); // ShopSection.cs:224
+					// ShopSection.cs:281-284: the four coming-soon places, kept among the rows (258-271).
+					shop.ComingSoonItems = new GameObject[4];
+					for (int i = 0; i < 4; i++)
+					{
+						shop.ComingSoonItems[i] = Child(shop.ItemRoot.gameObject, "ComingSoon" + i);
+					}
+					shop.ShopItemPrefab = Prefab<ShopItem>(root, "ShopItem"); // ShopSection.cs:231
+					shop.ShopPurchaseItemPrefab = Prefab<ShopPurchaseItem>(root, "ShopPurchaseItem"); // ShopSection.cs:237
+				}
+			},
+			{ "TowerGarrison", root => // GarrisonSection.cs:19
+				{
+					GarrisonSection garrison = Add<GarrisonSection>(root);
+					// GarrisonSection.cs:98: the three places of the heroes bound to the tower.
+					garrison.pHeroBindingItem = new HeroConsumeItem[3];
+					for (int i = 0; i < 3; i++)
+					{
+						garrison.pHeroBindingItem[i] = Add<HeroConsumeItem>(Child(root, "pHeroBindingItem" + i));
+					}
+					garrison.gameObjectHeroItemPrefab = Prefab<HeroConsumeItem>(root, "HeroConsumeItem"); // GarrisonSection.cs:310
+				}
+			},
+			{ "TowerSwap", root => Add<TowerTypeSwapSection>(root) }, // TowerTypeSwapSection.cs:181
+			{ "TutorialInfo", root => Add<TutorialInfoWindow>(root) }, // TutorialInfoWindow.cs:16
+			{ "UnitInfo", root => Add<UnitInfoSection>(root) }, // UnitInfoSection.cs:16
+			{ "UnitUpgrade", root => // UnitUpgradeSection.cs:16
+				{
+					Add<UnitUpgradeSection>(root).upgradePrefab = Prefab<UpgradeUnitItem>(root, "UpgradeUnitItem"); // UnitUpgradeSection.cs:33
+				}
+			},
+			{ "WebView", root => Add<WebViewSection>(root) }, // WebViewSection.cs:14
 		};
 
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>
@@ -126,28 +318,62 @@ namespace Player
 			return child;
 		}
 
+		/// <summary>A prefab the scene refers to: an object kept under an inactive holder, so it never
+		/// wakes, while the copies the game makes of it do.</summary>
+		static GameObject Prefab<T>(GameObject pRoot, string pName, out T pComponent) where T : Component
+		{
+			GameObject holder = Child(pRoot, pName + "Prefab");
+			holder.SetActive(false);
+			GameObject prefab = Child(holder, pName);
+			pComponent = Add<T>(prefab);
+			return prefab;
+		}
+
+		static GameObject Prefab<T>(GameObject pRoot, string pName) where T : Component
+		{
+			T component;
+			return Prefab(pRoot, pName, out component);
+		}
+
+		/// <summary>An asset the scene refers to whose art is not in the repository.</summary>
+		static T BlankAsset<T>() where T : UnityEngine.Object
+		{
+			return (T)Activator.CreateInstance(typeof(T), true);
+		}
+
+		/// <summary>Sets a serialized field that is not public.</summary>
+		static void Set(object pOwner, string pField, object pValue)
+		{
+			pOwner.GetType().GetField(pField, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pOwner, pValue);
+		}
+
 		/// <summary>Adds the behaviour to an object that is not active yet, and gives each unset
 		/// serialized field a blank: an empty object, a blank engine or NGUI component on a
 		/// child, an empty array, list or string. Awake runs when the scene activates.</summary>
 		static T Add<T>(GameObject pObject) where T : Component
 		{
 			T component = pObject.AddComponent<T>();
-			for (Type type = typeof(T); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+			Fill(component, pObject);
+			return component;
+		}
+
+		static void Fill(object pTarget, GameObject pOwner)
+		{
+			for (Type type = pTarget.GetType(); type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsDefined(typeof(NonSerializedAttribute), false)
-						&& field.GetValue(component) == null)
+						&& field.GetValue(pTarget) == null)
 					{
-						object blank = Blank(field, pObject);
+						object blank = Blank(field, pOwner);
 						if (blank != null)
 						{
-							field.SetValue(component, blank);
+							field.SetValue(pTarget, blank);
 						}
 					}
 				}
 			}
-			return component;
 		}
 
 		static object Blank(FieldInfo pField, GameObject pOwner)
@@ -172,6 +398,14 @@ namespace Player
 			if (type == typeof(Transform))
 			{
 				return Child(pOwner, pField.Name).transform;
+			}
+			// A serializable plain class is kept inline in the scene, so it is never missing.
+			if (type.IsSerializable && type.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
+				&& type.GetConstructor(Type.EmptyTypes) != null)
+			{
+				object inline = Activator.CreateInstance(type);
+				Fill(inline, pOwner);
+				return inline;
 			}
 			bool widget = type.Assembly == typeof(GameObject).Assembly || type.Assembly == typeof(UIWidget).Assembly;
 			if (typeof(Component).IsAssignableFrom(type) && widget && !type.IsAbstract)
