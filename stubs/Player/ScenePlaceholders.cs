@@ -11,7 +11,9 @@ using System.Reflection;
 using JALVEDOR.CCMafia;
 using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.FightClub;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.NC;
 using UnityEngine;
@@ -50,6 +52,64 @@ namespace Player
 					Add<SubsectionManager>(root);
 					Add<MainMenu>(root);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
+				}
+			},
+			// The battles: BattleGameContext.cs:70-77 and PVPBattleContext.cs:108-117 load it.
+			{ "BattleLogicPage", root => BattleLogic(root) },
+			// PVPBattleContext.cs:113,166, MissionBattleGameContext.cs:91,134: the battle's HUD.
+			{ "BattleHud", root =>
+				{
+					BattleMenu menu = Add<BattleMenu>(root);
+					menu.HUDRoot = root; // BattleMenu.cs:123,707: leaving the battle destroys the HUD
+					menu.DeployScrollPanel.gameObject.AddComponent<UIPanel>(); // BattleMenu.cs:102
+					menu.DeployUnitPrefab = Prefab<DeployUnitItem>(root, "DeployUnitItem"); // BattleMenu.cs:361,367
+					menu.CasualtyItemPrefab = Prefab<CasualtyItem>(root, "CasualtyItem"); // BattleMenu.cs:373-385
+					Announce(root, "JALVEDOR.NC.Context.BattleContext.LOGIC_BATTLEMENU_LOADED");
+				}
+			},
+			// MissionBattleGameContext.cs:81-92,132-135: the mission's stage brings its environment
+			// and the battle's logic.
+			{ "MissionStage", root =>
+				{
+					BattleLogic(root);
+					Announce(root, "JALVEDOR.NC.Context.BattleContext.ENVIRONMENT_LOADED");
+				}
+			},
+			// BattleMenu.cs:223,270,285 loads it; BattleResultsFX.cs:26-31 announces itself, and
+			// BattleResultsFX.cs:106 destroys the scene with it.
+			{ "BattleResultsFX", root => Add<BattleResutlsFX>(root).UIRoot = root },
+			// Another player's base: PlayerViewGameSceneContext.cs:166-173,207-211.
+			{ LevelName.PlayerViewHud, root =>
+				{
+					Add<PlayerViewMenu>(root);
+					Announce(root, "JALVEDOR.NC.Context.PlayerViewContext.MENU_LOADED");
+				}
+			},
+			{ LevelName.PlayerViewBasePage, root => Announce(root, "JALVEDOR.NC.Context.PlayerViewContext.LOGIC_SCENE_LOADED") },
+			// The arena: FightClubContext.cs:109-139; its camera's controller, FightClubContext.cs:168.
+			{ FightClubContext.GAME_LOGIC_SCENE, root =>
+				{
+					GameObject camera = CameraRig(root);
+					Add<FightClubCameraController>(camera);
+					GameObject ground = Child(root, "GroundCollider");
+					Add<GroundCollider>(ground);
+					Announce(root, "JALVEDOR.NC.Context.FightClubContext.LOGIC_SCENE_LOADED");
+					Announce(ground, "JALVEDOR.NC.Context.FightClubContext.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
+					Announce(camera.GetComponent<Camera>(), "JALVEDOR.NC.Context.FightClubContext.LOGIC_SCENE_CAMERA_LOADED");
+				}
+			},
+			// FightClubContext.cs:109,139; FightClubBattleManager.cs:56.
+			{ FightClubContext.ENVIRONMENT_SCENE, root => Announce(root, "JALVEDOR.NC.Context.FightClubContext.ENVIRONMENT_LOADED") },
+			{ FightClubContext.PRE_BATTLE_HUD_SCENE, root =>
+				{
+					Add<FightClubBattleHud>(root).objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubBattleHud.cs:373
+					Announce(root, "JALVEDOR.NC.Context.FightClubContext.MENU_LOADED");
+				}
+			},
+			{ FightClubContext.DEFENSE_HUD_SCENE, root =>
+				{
+					Add<FightClubDefenseHud>(root).objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubDefenseHud.cs:97
+					Announce(root, "JALVEDOR.NC.Context.FightClubContext.MENU_LOADED");
 				}
 			},
 			// The windows: WindowSceneLoader.cs:58-62 loads the scene named by the window class and takes
@@ -107,7 +167,7 @@ namespace Player
 			},
 			{ "CostPromptPopup", root => // CostPromptPopup.cs:23
 				{
-					Add<CostPromptPopup>(root).PopupFrame = Add<PromptBackWindow>(Child(root, "PopupFrame")); // CostPromptPopup.cs:116
+					Add<CostPromptPopup>(root).PopupFrame = Add<PromptBackWindow>(Child(root, "PopupFrame")); // CostPromptPopup.cs:117
 				}
 			},
 			{ "EventCarnival", root => // EventCarnivalSection.cs:26
@@ -123,7 +183,7 @@ namespace Player
 			},
 			{ "FightClubBattleResult", root => // FightClubBattleResult.cs:17
 				{
-					Add<FightClubBattleResult>(root).objectHeroPrefab = Prefab<FightClubItem>(root, "FightClubItem"); // FightClubBattleResult.cs:170
+					Add<JALVEDOR.CCMafia.UI.FightClubBattleResult>(root).objectHeroPrefab = Prefab<FightClubItem>(root, "FightClubItem"); // FightClubBattleResult.cs:170
 				}
 			},
 			{ "GameConnect", root => Add<GameConnect>(root) }, // GameConnect.cs:11
@@ -171,16 +231,16 @@ namespace Player
 			{ "Mission", root => // MissionSection.cs:20
 				{
 					MissionSection mission = Add<MissionSection>(root);
-					mission.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // MissionSection.cs:86
-					mission.mSectionWindow = Add<SubsectionWindow>(Child(root, "mSectionWindow")); // MissionSection.cs:187
-					// MissionSection.cs:137: an area for each dungeon.
+					mission.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // MissionSection.cs:85
+					mission.mSectionWindow = Add<SubsectionWindow>(Child(root, "mSectionWindow")); // MissionSection.cs:186
+					// MissionSection.cs:136: an area for each dungeon.
 					int dungeons = GameData.Instance.DungenData.GetDungeonIds().Count;
 					mission.MissionSelectArray = new MissionSelectItem[dungeons];
 					for (int i = 0; i < dungeons; i++)
 					{
 						mission.MissionSelectArray[i] = Add<MissionSelectItem>(Child(root, "MissionSelectItem" + i));
 					}
-					mission.RewardDisplay = Add<MissionRewardDisplay>(Child(root, "RewardDisplay")); // MissionSection.cs:220
+					mission.RewardDisplay = Add<MissionRewardDisplay>(Child(root, "RewardDisplay")); // MissionSection.cs:222
 				}
 			},
 			{ "PromptPopup", root => // PromptPopup.cs:17
@@ -209,10 +269,10 @@ namespace Player
 			{ "Store", root => // ShopSection.cs:30
 				{
 					ShopSection shop = Add<ShopSection>(root);
-					shop.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // ShopSection.cs:42
+					shop.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // ShopSection.cs:43
 					shop.mSectionWindow = Add<SubsectionWindow>(Child(root, "mSectionWindow")); // ShopSection.cs:117
 					shop.ItemRoot.gameObject.AddComponent<BoxCollider>(); // ShopSection.cs:224
-					// ShopSection.cs:281-284: the four coming-soon places, kept among the rows (258-271).
+					// ShopSection.cs:281-284: the four coming-soon places, kept among the rows (246-273).
 					shop.ComingSoonItems = new GameObject[4];
 					for (int i = 0; i < 4; i++)
 					{
@@ -293,9 +353,21 @@ namespace Player
 		static readonly List<Action> pending = new List<Action>();
 
 		/// <summary>The scene's object announces itself once the scene is awake.</summary>
-		static void Announce(GameObject pObject, string pKey)
+		static void Announce<T>(T pObject, string pKey)
 		{
-			pending.Add(() => NotificationCenter.Instance.Notify<GameObject>(pKey, pObject));
+			pending.Add(() => NotificationCenter.Instance.Notify<T>(pKey, pObject));
+		}
+
+		/// <summary>The battle's logic: its root, the ground collider's object and the battle camera
+		/// announce themselves (PVPBattleContext.cs:109-111,133-141).</summary>
+		static void BattleLogic(GameObject pRoot)
+		{
+			GameObject ground = Child(pRoot, "GroundCollider");
+			Add<GroundCollider>(ground);
+			Camera camera = Child(pRoot, "BattleCamera").AddComponent<Camera>();
+			Announce(pRoot, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_LOADED");
+			Announce(ground, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
+			Announce(camera, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_CAMERA_LOADED");
 		}
 
 		/// <summary>The world camera under its movement, perspective, rotation and zoom parents.</summary>
