@@ -1,0 +1,109 @@
+using System;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using Server;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The player base's jobs in the booted game, each started by the call its button or
+	/// handler makes, through the client's own managers and the server stand-in.</summary>
+	public class BaseJobTests
+	{
+		public BaseJobTests()
+		{
+			Boot.Game();
+		}
+
+		static PlayerData Player
+		{
+			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
+		}
+
+		static PlayerBaseBuildingManager Buildings
+		{
+			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
+		}
+
+		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		static PlayerBuildingEntity First(BuildingDataBag.BuildingType pType)
+		{
+			return (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(pType);
+		}
+
+		/// <summary>The level-up button's request (BuildingLevelUpUI.cs:121), until the timer runs.</summary>
+		static void Upgrade(PlayerBuildingEntity pBuilding)
+		{
+			NotificationCenter.Instance.Notify<BuildingManagerNotification.TransactionInfo>(BuildingManagerNotification.DO_UPGRADE_BUILDING, new BuildingManagerNotification.TransactionInfo { buildingId = pBuilding.IndexId });
+			Frames.UntilLive(() => pBuilding.RemainingUpgradeTime > 0);
+		}
+
+		[Fact]
+		public void AnUpgradeRaisesTheLevelWhenItsTimeHasPassed()
+		{
+			PlayerBuildingEntity hall = First(BuildingDataBag.BuildingType.TownHall);
+			OnServer(u => u.Gold += 1000);
+			int gold = OnServer(u => u.Gold);
+			bool completed = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, pInfo => completed = pInfo.indexId == hall.IndexId);
+			Upgrade(hall);
+			Frames.UntilLive(() => Player.Gold == gold - 1000);
+
+			// The town hall's second level costs 1000 gold and takes 600 s (Building.xml).
+			Assert.Equal((0, 600), (hall.Level, hall.RemainingUpgradeTime));
+			Boot.Servers.AdvanceClock(600);
+			Frames.UntilLive(() => completed);
+			Assert.Equal((1, 0), (hall.Level, hall.RemainingUpgradeTime));
+			Assert.Equal((1, 0L, gold - 1000), OnServer(u => (u.Building(hall.IndexId).Level, u.Building(hall.IndexId).WorkEnd, u.Gold)));
+		}
+
+		[Fact]
+		public void FinishingNowCompletesTheUpgradeForGems()
+		{
+			PlayerBuildingEntity vault = First(BuildingDataBag.BuildingType.GoldVault);
+			OnServer(u => u.Mana += 1200);
+			Upgrade(vault);
+			int gems = Player.Gems;
+			// The finish-now prompt's confirm (CostPromptPopup.OnSpeedUpConfirm).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_SPEED_BUILDING, vault.IndexId);
+			Frames.UntilLive(() => vault.Level == 1 && Player.Gems != gems);
+
+			// 300 s left are worth 1 gem (UIUtil.ConvertBuildingTimeToGems).
+			Assert.Equal((0, gems - 1), (vault.RemainingUpgradeTime, Player.Gems));
+			Assert.Equal((1, gems - 1), OnServer(u => (u.Building(vault.IndexId).Level, u.Gems)));
+		}
+
+		[Fact]
+		public void CancellingAnUpgradeStopsItAndPaysItsPriceBack()
+		{
+			PlayerBuildingEntity camp = First(BuildingDataBag.BuildingType.Barrack);
+			OnServer(u => u.Mana += 1000);
+			int mana = OnServer(u => u.Mana);
+			bool cancelled = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_CANCELLED, pInfo => cancelled = true);
+			Upgrade(camp);
+			// The cancel prompt's callback (TargetFollowingMenuButtonFactory.cs:362).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CANCEL_BUILDING, camp.IndexId);
+			Frames.UntilLive(() => cancelled && Player.Mana == mana);
+
+			Assert.Equal((0, 0), (camp.Level, camp.RemainingUpgradeTime));
+			Assert.Equal((0, 0L, mana), OnServer(u => (u.Building(camp.IndexId).Level, u.Building(camp.IndexId).WorkEnd, u.Mana)));
+		}
+	}
+}
