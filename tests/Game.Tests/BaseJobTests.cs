@@ -54,6 +54,22 @@ namespace Game.Tests
 			Frames.UntilLive(() => pBuilding.RemainingUpgradeTime > 0);
 		}
 
+		/// <summary>The shop item's button (ShopItem.cs:204) and the ghost's build button
+		/// (TargetFollowingBuildButtons.cs:63), with its price given to the user first.</summary>
+		static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, int pGold)
+		{
+			OnServer(u => u.Gold += pGold);
+			bool placing = false;
+			int? created = null;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)pType);
+			Frames.Until(() => placing);
+			NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			Frames.UntilLive(() => created != null);
+			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
+		}
+
 		[Fact]
 		public void AnUpgradeRaisesTheLevelWhenItsTimeHasPassed()
 		{
@@ -104,6 +120,30 @@ namespace Game.Tests
 
 			Assert.Equal((0, 0), (camp.Level, camp.RemainingUpgradeTime));
 			Assert.Equal((0, 0L, mana), OnServer(u => (u.Building(camp.IndexId).Level, u.Building(camp.IndexId).WorkEnd, u.Mana)));
+		}
+
+		[Fact]
+		public void ARemovedBuildingGoesWhenItsTimeHasPassed()
+		{
+			PlayerBuildingEntity mine = Place(BuildingDataBag.BuildingType.ManaMine, 300);
+			Boot.Servers.AdvanceClock(10);
+			Frames.UntilLive(() => mine.Level == 0);
+			int gold = Player.Gold;
+			bool removing = false, removed = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_DELETE_BUILDING, pInfo => removing = true);
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => removed = true);
+			// The menu's Remove button (TargetFollowingMenuButtonFactory.cs:253).
+			NotificationCenter.Instance.Notify<BuildingManagerNotification.TransactionInfo>(BuildingManagerNotification.DO_DELETE_BUILDING, new BuildingManagerNotification.TransactionInfo { buildingId = mine.IndexId });
+			Frames.UntilLive(() => removing && Player.Gold != gold);
+
+			// Removing a mana mine costs its level's 150 gold and 10 s (Building.xml).
+			Assert.Equal((10, gold - 150), (mine.RemainingUpgradeTime, Player.Gold));
+			Boot.Servers.AdvanceClock(10);
+			Frames.UntilLive(() => removed);
+			Frames.Run(1);
+			Assert.Null(Buildings.GetRegisteredBuildingEntity(mine.IndexId));
+			Assert.True(mine.SceneObject == null);
+			Assert.Null(OnServer(u => u.Building(mine.IndexId)));
 		}
 	}
 }
