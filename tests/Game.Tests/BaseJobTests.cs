@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
@@ -144,6 +145,26 @@ namespace Game.Tests
 			Assert.Null(Buildings.GetRegisteredBuildingEntity(mine.IndexId));
 			Assert.True(mine.SceneObject == null);
 			Assert.Null(OnServer(u => u.Building(mine.IndexId)));
+		}
+
+		[Fact]
+		public void ABuildingDraggedToAFreeSpotStaysThereOnTheServer()
+		{
+			PlayerBuildingEntity vault = First(BuildingDataBag.BuildingType.GoldVault);
+			BuildingEntityInput input = vault.SceneObject.GetComponent<BuildingEntityInput>();
+			// A move lands on even tiles (PlayerBuildingEntity.EntityMovedEventHandler).
+			Point2D to = new Point2D(vault.TopLeftCoords.x & ~1, (vault.TopLeftCoords.y - 10) & ~1);
+			// A tap selects, a press picks up and a release drops (BuildingEntityInput.OnPress);
+			// the drag between is the input's own move (OnDrag, which reads a touch the engine stand-in never has).
+			vault.SceneObject.SendMessage("OnPress", false);
+			vault.SceneObject.SendMessage("OnPress", true);
+			typeof(BuildingEntityInput).GetMethod("OnEntityMoved", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(input, new object[] { vault.TopLeftCoords, to });
+			vault.SceneObject.SendMessage("OnPress", false);
+			Frames.UntilLive(() => OnServer(u => u.Building(vault.IndexId).PosY) == to.y + vault.EntityData.Lattice2);
+
+			Assert.Equal(to, vault.TopLeftCoords);
+			Assert.Equal(to.x + vault.EntityData.Lattice2, OnServer(u => u.Building(vault.IndexId).PosX));
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
 		}
 	}
 }
