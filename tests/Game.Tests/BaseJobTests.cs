@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
@@ -165,6 +166,43 @@ namespace Game.Tests
 			Assert.Equal(to, vault.TopLeftCoords);
 			Assert.Equal(to.x + vault.EntityData.Lattice2, OnServer(u => u.Building(vault.IndexId).PosX));
 			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+		}
+
+		/// <summary>Places a wall from the shop and confirms pCount ghosts of the chain it starts,
+		/// then cancels the next ghost (TargetFollowingBuildButtons' cancel button).</summary>
+		static List<PlayerBuildingEntity> PlaceWalls(int pCount)
+		{
+			OnServer(u => u.Gold += 50 * pCount);
+			int ghosts = 0;
+			List<PlayerBuildingEntity> walls = new List<PlayerBuildingEntity>();
+			NotifyDelegate<BuildingManagerNotification.BuildingInfo> built = pInfo => walls.Add((PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(pInfo.indexId));
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			NotifyDelegate<BuildingManagerNotification.GhostBuildingInfo> ghost = pInfo => ghosts++;
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.Wall);
+			for (int i = 1; i <= pCount; i++)
+			{
+				Frames.UntilLive(() => ghosts == i);
+				NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			}
+			Frames.UntilLive(() => ghosts == pCount + 1 && walls.Count == pCount);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_CANCEL_GHOST_BUILDING);
+			Frames.Run(1);
+			return walls;
+		}
+
+		[Fact]
+		public void APlacedWallOffersTheNextWallBesideIt()
+		{
+			List<PlayerBuildingEntity> walls = PlaceWalls(2);
+
+			// A wall costs 50 gold and no time (Building.xml); the next is offered on its east side
+			// first (WallManager.GetNewPointByAdjacency).
+			Assert.Equal((0, 0), (walls[0].Level, walls[1].Level));
+			Assert.Equal(new Point2D(walls[0].TopLeftCoords.x - walls[0].Size.x, walls[0].TopLeftCoords.y), walls[1].TopLeftCoords);
+			Assert.Equal((0, 0), OnServer(u => (u.Building(walls[0].IndexId).Level, u.Building(walls[1].IndexId).Level)));
 		}
 	}
 }
