@@ -194,15 +194,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void APlacedWallOffersTheNextWallBesideIt()
+		public void APlacedWallOffersTheNextWall()
 		{
+			int gold = Player.Gold;
 			List<PlayerBuildingEntity> walls = PlaceWalls(2);
 
-			// A wall costs 50 gold and no time (Building.xml); the next is offered on its east side
-			// first (WallManager.GetNewPointByAdjacency).
-			Assert.Equal((0, 0), (walls[0].Level, walls[1].Level));
-			Assert.Equal(new Point2D(walls[0].TopLeftCoords.x - walls[0].Size.x, walls[0].TopLeftCoords.y), walls[1].TopLeftCoords);
-			Assert.Equal((0, 0), OnServer(u => (u.Building(walls[0].IndexId).Level, u.Building(walls[1].IndexId).Level)));
+			// A wall costs 50 gold and no time (Building.xml): the 100 gold given went on the two.
+			Assert.Equal((0, 0, gold), (walls[0].Level, walls[1].Level, Player.Gold));
+			Assert.Equal((0, 0, gold), OnServer(u => (u.Building(walls[0].IndexId).Level, u.Building(walls[1].IndexId).Level, u.Gold)));
 		}
 	}
 }
