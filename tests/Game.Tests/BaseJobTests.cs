@@ -203,5 +203,52 @@ namespace Game.Tests
 			Assert.Equal((0, 0, gold), (walls[0].Level, walls[1].Level, Player.Gold));
 			Assert.Equal((0, 0, gold), OnServer(u => (u.Building(walls[0].IndexId).Level, u.Building(walls[1].IndexId).Level, u.Gold)));
 		}
+
+		[Fact]
+		public void GoldBoughtWithGemsGoesIntoTheVault()
+		{
+			int gold = Player.Gold, gems = Player.Gems;
+			// The buy-gold prompt's confirm (CostPromptPopup.OpenBuyCashWindow).
+			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_GOLD_WITH_GEMS, 1000);
+			Frames.UntilLive(() => Player.Gold == gold + 1000 && Player.Gems != gems);
+
+			// 1000 gold against a vault of 5000 or more is 1 gem (UIUtil.ConvertResourceToGems).
+			Assert.Equal(gems - 1, Player.Gems);
+			Assert.Equal((gold + 1000, gems - 1), OnServer(u => (u.Gold, u.Gems)));
+		}
+
+		[Fact]
+		public void ABuilderBoughtWithGemsRaisesTheBuilders()
+		{
+			OnServer(u => u.Gems += 500);
+			int workers = Player.WorkersMax;
+			int gems = OnServer(u => u.Gems);
+			// The add-builders prompt's confirm (CostPromptPopup.OpenAddBuildersWindow).
+			NotificationCenter.Instance.Notify(PlayerManagerNotification.DO_INCREASE_WORKERS);
+			Frames.UntilLive(() => Player.WorkersMax == workers + 1 && Player.Gems == gems - 500);
+
+			// The third builder costs 500 gems (the shop's price).
+			Assert.Equal((workers + 1, gems - 500), OnServer(u => (u.Workers, u.Gems)));
+		}
+
+		[Fact]
+		public void AShieldBoughtWithGemsProtectsTheBaseForItsHours()
+		{
+			OnServer(u => u.Gems += 10);
+			int gems = OnServer(u => u.Gems);
+			bool shielded = false;
+			DataContainer<PlayerData> protection = DataCenter.Instance.GetData<PlayerData>("JALVEDOR.SharedData.PLAYER_PROTECTION");
+			DataContainer<PlayerData>.DataChangedDelegate changed = pData => shielded = true;
+			protection.OnDataChanged += changed;
+			// The shield item's prompt confirm (CostPromptPopup.OpenBuyProtectionWindow).
+			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_PROTECTION, 1);
+			Frames.UntilLive(() => shielded && Player.Gems == gems - 10);
+			protection.OnDataChanged -= changed;
+
+			// Shield 1 is 24 hours for 10 gems (Shop_config.xml).
+			Assert.InRange(Player.ProtectTimeStamp - JALVEDOR.Time.GetCurrentTimeStampSec(), 24 * 3600 - 5, 24 * 3600);
+			Assert.Equal(gems - 10, OnServer(u => u.Gems));
+			Assert.True(OnServer(u => u.ProtectEnd - Boot.Servers.State.Clock) >= 24 * 3600);
+		}
 	}
 }
