@@ -250,5 +250,75 @@ namespace Game.Tests
 			Assert.Equal(gems - 10, OnServer(u => u.Gems));
 			Assert.True(OnServer(u => u.ProtectEnd - Boot.Servers.State.Clock) >= 24 * 3600);
 		}
+
+		static int Camp
+		{
+			get { return Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Barrack).IndexId; }
+		}
+
+		static ArmyCampSharedData Army
+		{
+			get { return DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCompletedSoldierSharedDataId(Camp)).Data; }
+		}
+
+		static int Trained()
+		{
+			return Army.GetCompletedSoldiers().Where(s => s.SoldierId == 1).Sum(s => s.Quantity);
+		}
+
+		/// <summary>The training request the army camp manager listens to (PlayerBaseArmyCampManager.cs:77).</summary>
+		static void Train(int pCount)
+		{
+			int mana = Player.Mana;
+			NotificationCenter.Instance.Notify<int, int, int>(ArmyCampManagerNotification.ARMY_CAMP_CREATE_MULTIPLE_SOLDIERS, Camp, 1, pCount);
+			Frames.UntilLive(() => Army.GetCreatingSoldiers().Any() && Player.Mana != mana);
+		}
+
+		[Fact]
+		public void CancellingTrainingTakesASoldierOffTheQueueAndPaysItsManaBack()
+		{
+			Train(2);
+			int mana = Player.Mana;
+			// The cancel the army camp manager listens to (PlayerBaseArmyCampManager.cs:73); its screen is not in src.
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CANCEL_SOLDIER, Camp, 1);
+			Frames.UntilLive(() => Player.Mana == mana + 25);
+
+			// Soldier 1 trains for 25 mana (Soldier.xml).
+			Assert.Equal(1, Army.GetCreatingSoldiers().Single().Quantity);
+			Assert.Equal((1, mana + 25), OnServer(u => (u.Building(Camp).Training.Single().Num, u.Mana)));
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CANCEL_SOLDIER, Camp, 1);
+			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
+			Assert.Empty(OnServer(u => u.Building(Camp).Training));
+		}
+
+		[Fact]
+		public void SpeedingUpTrainingFinishesTheQueueForGems()
+		{
+			OnServer(u => u.Gems += 1);
+			int before = Trained();
+			Train(2);
+			int gems = OnServer(u => u.Gems);
+			// The speed-up prompt's confirm (CostPromptPopup.OpenSpeedUpHireWindow).
+			NotificationCenter.Instance.Notify<int>(ArmyCampManagerNotification.ARMY_CAMP_SPEED_SOLDIERS, Camp);
+			Frames.UntilLive(() => Trained() == before + 2 && Player.Gems == gems - 1);
+
+			// Two soldiers' 40 s are worth 1 gem (UIUtil.ConvertSoldierTimeToGems).
+			Assert.Empty(Army.GetCreatingSoldiers());
+			Assert.Equal((before + 2, 0, gems - 1), OnServer(u => (u.Building(Camp).Soldiers[1], u.Building(Camp).Training.Count, u.Gems)));
+		}
+
+		[Fact]
+		public void ADismissedSoldierLeavesTheCamp()
+		{
+			Train(1);
+			Boot.Servers.AdvanceClock(20);
+			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
+			int before = Trained();
+			// Holding a soldier in the camp's info window (CompletedUnitItem.cs:78).
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_DELETE_SOLDIER, Camp, 1);
+			Frames.UntilLive(() => Trained() == before - 1);
+
+			Assert.Equal(before - 1, OnServer(u => u.Building(Camp).Soldiers[1]));
+		}
 	}
 }
