@@ -7,6 +7,7 @@ using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Soldier;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
@@ -319,6 +320,28 @@ namespace Game.Tests
 			Frames.UntilLive(() => Trained() == before - 1);
 
 			Assert.Equal(before - 1, OnServer(u => u.Building(Camp).Soldiers[1]));
+		}
+
+		[Fact]
+		public void AUnitUpgradePaidInGoldCanBeFinishedNowForGems()
+		{
+			// The gunman (soldier 2), so the thug's training price stays as the other tests know it.
+			OnServer(u => u.Gold += 8000);
+			OnServer(u => u.Gems += 40);
+			int gold = OnServer(u => u.Gold), gems = OnServer(u => u.Gems);
+			TrainingCenterSharedData center = DataCenter.Instance.GetData<TrainingCenterSharedData>(TrainingCenterSharedData.DATA_NAME).Data;
+			// The unit info's upgrade button (UnitInfoSection.cs:336), then the finish-now prompt
+			// (CostPromptPopup.OpenSpeedUnitUpgradeWindow).
+			NotificationCenter.Instance.Notify<int>(TrainingCenterManagerNotification.TRAINING_CENTER_UPGRADE_SOLDIER, 2);
+			Frames.UntilLive(() => center.SoldierBeingUpgraded == 2 && Player.Gold == gold - 8000);
+			// The gunman's upgrade costs 8000 gold and takes 7200 s (Soldier.xml).
+			Assert.Equal((2, Boot.Servers.State.Clock + 7200), OnServer(u => (u.UpgradingSoldierId, u.SoldierUpgradeEnd)));
+			NotificationCenter.Instance.Notify(TrainingCenterManagerNotification.TRAINING_CENTER_SPEED_UPGRADE_SOLDIER);
+			Frames.UntilLive(() => center.SoldierBeingUpgraded == -1 && Player.Gems != gems);
+
+			// 7200 s are worth 40 gems (UIUtil.ConvertSoldierTimeToGems).
+			Assert.Equal((1, gems - 40), (TrainingCenterManager.Instance.GetSoldierLevel(2), Player.Gems));
+			Assert.Equal((1, -1, gems - 40), OnServer(u => (u.SoldierLevels[2], u.UpgradingSoldierId, u.Gems)));
 		}
 	}
 }
