@@ -59,9 +59,9 @@ namespace Game.Tests
 
 		/// <summary>The shop item's button (ShopItem.cs:204) and the ghost's build button
 		/// (TargetFollowingBuildButtons.cs:63), with its price given to the user first.</summary>
-		static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, int pGold)
+		static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, Func<UserState, int> pGive)
 		{
-			OnServer(u => u.Gold += pGold);
+			OnServer(pGive);
 			bool placing = false;
 			int? created = null;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
@@ -128,7 +128,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARemovedBuildingGoesWhenItsTimeHasPassed()
 		{
-			PlayerBuildingEntity mine = Place(BuildingDataBag.BuildingType.ManaMine, 300);
+			PlayerBuildingEntity mine = Place(BuildingDataBag.BuildingType.ManaMine, u => u.Gold += 300);
 			Boot.Servers.AdvanceClock(10);
 			Frames.UntilLive(() => mine.Level == 0);
 			int gold = Player.Gold;
@@ -342,6 +342,59 @@ namespace Game.Tests
 			// 7200 s are worth 40 gems (UIUtil.ConvertSoldierTimeToGems).
 			Assert.Equal((1, gems - 40), (TrainingCenterManager.Instance.GetSoldierLevel(2), Player.Gems));
 			Assert.Equal((1, -1, gems - 40), OnServer(u => (u.SoldierLevels[2], u.UpgradingSoldierId, u.Gems)));
+		}
+
+		static MagicSharedData Magic
+		{
+			get { return DataCenter.Instance.GetData<MagicSharedData>(MagicSharedData.SHARED_DATA).Data; }
+		}
+
+		/// <summary>The relic hall that opens the magics, built once (2000 mana, 120 s in Building.xml).</summary>
+		static void RelicHall()
+		{
+			if (Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.RelicHall) == null)
+			{
+				PlayerBuildingEntity hall = Place(BuildingDataBag.BuildingType.RelicHall, u => u.Mana += 2000);
+				Boot.Servers.AdvanceClock(120);
+				Frames.UntilLive(() => hall.Level == 0 && Magic.GetMagicLevel(0) == 1);
+			}
+		}
+
+		[Fact]
+		public void ResearchingAMagicRaisesItsLevelAndCanBeFinishedNow()
+		{
+			RelicHall();
+			OnServer(u => u.Gold += 2000);
+			OnServer(u => u.Gems += 20);
+			int gold = OnServer(u => u.Gold), gems = OnServer(u => u.Gems);
+			// The magic info's upgrade button (MagicInfo.cs:423), then its finish button's prompt
+			// (CostPromptPopup.OpenFinishMagicUpgradeWindow).
+			NotificationCenter.Instance.Notify<int>(MagicManagerNotification.MAGIC_UPGRADE_MAGIC, 0);
+			Frames.UntilLive(() => Magic.MagicBeingUpgraded == 0 && Player.Gold == gold - 2000);
+			// The drive-by's research costs 2000 gold and takes 1800 s (Magic.xml).
+			Assert.Equal((0, Boot.Servers.State.Clock + 1800), OnServer(u => (u.UpgradingMagicId, u.MagicUpgradeEnd)));
+			NotificationCenter.Instance.Notify(MagicManagerNotification.MAGIC_SPEED_UPGRADE_MAGIC);
+			Frames.UntilLive(() => Magic.MagicBeingUpgraded == -1 && Player.Gems != gems);
+
+			// 1800 s are worth 10 gems (UIUtil.ConvertSoldierTimeToGems).
+			Assert.Equal((2, gems - 10), (Magic.GetMagicLevel(0), Player.Gems));
+			Assert.Equal((1, -1, gems - 10), OnServer(u => (u.MagicLevels[0], u.UpgradingMagicId, u.Gems)));
+		}
+
+		[Fact]
+		public void ABoughtMagicFillsTheNextSlot()
+		{
+			RelicHall();
+			OnServer(u => u.Gold += 500);
+			int gold = OnServer(u => u.Gold);
+			int slots = OnServer(u => u.MagicSlots.Count);
+			// The magic item's body button (MagicItem.cs:146).
+			NotificationCenter.Instance.Notify<int>(MagicManagerNotification.MAGIC_BUY_MAGIC, 1);
+			Frames.UntilLive(() => Magic.GetSlotMagic(slots) == 1 && Player.Gold == gold - 500);
+
+			// The nurse patch costs 500 gold (Magic.xml).
+			Assert.Equal((1, gold - 500), (Magic.GetSlotMagic(slots), Player.Gold));
+			Assert.Equal((1, gold - 500), OnServer(u => (u.MagicSlots.Last(), u.Gold)));
 		}
 	}
 }
