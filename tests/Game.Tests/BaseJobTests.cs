@@ -396,5 +396,18 @@ namespace Game.Tests
 			Assert.Equal((1, gold - 500), (Magic.GetSlotMagic(slots), Player.Gold));
 			Assert.Equal((1, gold - 500), OnServer(u => (u.MagicSlots.Last(), u.Gold)));
 		}
+
+		[Fact]
+		public void AHeroBagSlotBoughtWithGemsOpensOneMoreSlot()
+		{
+			OnServer(u => u.Gems += 10);
+			int slots = Player.ChargeHeroNumber, gems = OnServer(u => u.Gems);
+			// The hero manager's add-grid request (HeroManager.cs:151); its screen is not in src.
+			NotificationCenter.Instance.Notify(HeroManagerNotification.HERO_REQUEST_ADD_NEW_HERO_GRID);
+			Frames.UntilLive(() => Player.ChargeHeroNumber == slots + 1 && Player.Gems == gems - 10);
+
+			// A slot costs 10 gems (Hero.xml's TakeHeroCash).
+			Assert.Equal((slots + 1, gems - 10), OnServer(u => (u.ChargeHeroNum, u.Gems)));
+		}
 	}
 }
