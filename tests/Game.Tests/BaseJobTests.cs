@@ -6,6 +6,7 @@ using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Soldier;
 using JALVEDOR.DC;
@@ -408,6 +409,26 @@ namespace Game.Tests
 
 			// A slot costs 10 gems (Hero.xml's TakeHeroCash).
 			Assert.Equal((slots + 1, gems - 10), OnServer(u => (u.ChargeHeroNum, u.Gems)));
+		}
+
+		[Fact]
+		public void ALockedHeroStaysLockedInTheRoster()
+		{
+			OnServer(u => u.Gems += 150);
+			List<int> hired = null;
+			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => hired = pHeroes);
+			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Gold, 1, 0);
+			Frames.UntilLive(() => hired != null);
+			PlayerHeroData heroes = DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data;
+			bool redrawn = false;
+			DataContainer<PlayerHeroData>.DataChangedDelegate changed = pData => redrawn = true;
+			DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).OnDataChanged += changed;
+			// The hero info's lock button (HeroInfoSection.cs:271); only the client keeps the lock.
+			NotificationCenter.Instance.Notify<int, bool>(HeroManagerNotification.HERO_REQUEST_ISLOCK_HERO, hired.Single(), true);
+			Frames.Until(() => redrawn);
+			DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).OnDataChanged -= changed;
+
+			Assert.True(heroes.GetHeroInfoByID(hired.Single()).Lock);
 		}
 	}
 }
