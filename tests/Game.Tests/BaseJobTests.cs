@@ -411,24 +411,57 @@ namespace Game.Tests
 			Assert.Equal((slots + 1, gems - 10), OnServer(u => (u.ChargeHeroNum, u.Gems)));
 		}
 
-		[Fact]
-		public void ALockedHeroStaysLockedInTheRoster()
+		static PlayerHeroData Heroes
+		{
+			get { return DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data; }
+		}
+
+		/// <summary>The hire section's hire-one button (HeroHireSection.cs:368), its 150 gems given first.</summary>
+		static int Hire()
 		{
 			OnServer(u => u.Gems += 150);
 			List<int> hired = null;
 			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => hired = pHeroes);
 			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Gold, 1, 0);
 			Frames.UntilLive(() => hired != null);
+			return hired.Single();
+		}
+
+		[Fact]
+		public void ALockedHeroStaysLockedInTheRoster()
+		{
+			int hero = Hire();
 			PlayerHeroData heroes = DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data;
 			bool redrawn = false;
 			DataContainer<PlayerHeroData>.DataChangedDelegate changed = pData => redrawn = true;
 			DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).OnDataChanged += changed;
 			// The hero info's lock button (HeroInfoSection.cs:271); only the client keeps the lock.
-			NotificationCenter.Instance.Notify<int, bool>(HeroManagerNotification.HERO_REQUEST_ISLOCK_HERO, hired.Single(), true);
+			NotificationCenter.Instance.Notify<int, bool>(HeroManagerNotification.HERO_REQUEST_ISLOCK_HERO, hero, true);
 			Frames.Until(() => redrawn);
 			DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).OnDataChanged -= changed;
 
-			Assert.True(heroes.GetHeroInfoByID(hired.Single()).Lock);
+			Assert.True(heroes.GetHeroInfoByID(hero).Lock);
+		}
+
+		[Fact]
+		public void ARerolledTalentIsKeptWhenConfirmed()
+		{
+			int hero = Hire();
+			OnServer(u => u.Gems += 10);
+			int gems = OnServer(u => u.Gems);
+			int rolled = -1;
+			bool kept = false;
+			NotificationCenter.Instance.AddSingleListener<int, int, int>(HeroManagerNotification.HERO_RESPONSE_REROLL_TALENT, (pType, pHero, pTalent) => rolled = pTalent);
+			NotificationCenter.Instance.AddSingleListener<int, int, int>(HeroManagerNotification.HERO_RESPONSE_CONFIRM_REROLL_TALENT, (pType, pHero, pTalent) => kept = true);
+			// The reroll dialog's roll (HeroReRollConfirmSection.SetupDialog), then its keep button.
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_REROLL_TALENT, hero, 0);
+			Frames.UntilLive(() => rolled != -1 && Player.Gems == gems - 10);
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_CONFIRM_REROLL_TALENT, hero, 1);
+			Frames.UntilLive(() => kept);
+
+			// A roll costs 10 gems (Talent.xml's Cash).
+			Assert.Equal(rolled, Heroes.GetHeroInfoByID(hero).TalentId);
+			Assert.Equal((rolled, gems - 10), OnServer(u => ((int)u.Hero(hero).TalentId, u.Gems)));
 		}
 	}
 }
