@@ -463,5 +463,20 @@ namespace Game.Tests
 			Assert.Equal(rolled, Heroes.GetHeroInfoByID(hero).TalentId);
 			Assert.Equal((rolled, gems - 10), OnServer(u => ((int)u.Hero(hero).TalentId, u.Gems)));
 		}
+
+		[Fact]
+		public void AConsumedHeroLeavesTheRosterAndFeedsTheOther()
+		{
+			int hero = Hire(), food = Hire();
+			int exp = Heroes.GetHeroInfoByID(hero).SkillExp;
+			// The consume section's button (HeroConsumeSection.cs:313).
+			NotificationCenter.Instance.Notify<int, int[], int>(HeroManagerNotification.HERO_REQUEST_CONSUME_HERO, hero, new[] { food, 0, 0, 0, 0 }, 1);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(food) == null);
+
+			// The food's Exp (100 or 150, twice when it shares the hero's Mark, Hero.xml) goes to the hero's skill.
+			Assert.True(Heroes.GetHeroInfoByID(hero).SkillExp > exp);
+			Assert.Equal(Heroes.GetHeroInfoByID(hero).SkillExp, OnServer(u => (int)u.Hero(hero).SkillExp));
+			Assert.Null(OnServer(u => u.Hero(food)));
+		}
 	}
 }
