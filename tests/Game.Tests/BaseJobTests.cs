@@ -478,5 +478,19 @@ namespace Game.Tests
 			Assert.Equal(Heroes.GetHeroInfoByID(hero).SkillExp, OnServer(u => (int)u.Hero(hero).SkillExp));
 			Assert.Null(OnServer(u => u.Hero(food)));
 		}
+
+		[Fact]
+		public void AGarrisonedHeroIsBoundToItsBuilding()
+		{
+			int hero = Hire();
+			int hall = First(BuildingDataBag.BuildingType.TownHall).IndexId;
+			// A garrison section item's click (GarrisonSection.cs:369); its opener is never called.
+			NotificationCenter.Instance.Notify<int, int[], int>(HeroManagerNotification.HERO_REQUEST_BUILDING_BIND_HERO, hall, new[] { hero, 0, 0 }, 1);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroTowerID == hall);
+
+			Assert.Equal(new[] { hero }, OnServer(u => u.BoundHeroes[hall].ToArray()));
+			NotificationCenter.Instance.Notify<int, int[], int>(HeroManagerNotification.HERO_REQUEST_BUILDING_BIND_HERO, hall, new[] { 0, 0, 0 }, 0);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroTowerID == 0);
+		}
 	}
 }
