@@ -492,5 +492,21 @@ namespace Game.Tests
 			NotificationCenter.Instance.Notify<int, int[], int>(HeroManagerNotification.HERO_REQUEST_BUILDING_BIND_HERO, hall, new[] { 0, 0, 0 }, 0);
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroTowerID == 0);
 		}
+
+		[Fact]
+		public void AHeroSetOnAHeroBaseStandsThere()
+		{
+			PlayerBuildingEntity heroBase = Place(BuildingDataBag.BuildingType.HeroBase, u => u.Gold += 1500);
+			Boot.Servers.AdvanceClock(60);
+			Frames.UntilLive(() => heroBase.Level == 0);
+			int hero = Hire();
+			// The hero base manager's request (PlayerBaseHeroBaseManager.cs:35); its screen is not in src.
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, hero);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroSiteID == heroBase.IndexId);
+
+			// The hero base costs 1500 gold and takes 60 s (Building.xml).
+			Assert.Equal(hero, ((PlayerHeroBaseBuildingEntity)heroBase).BuildingHeroStorage);
+			Assert.Equal(hero, OnServer(u => u.Building(heroBase.IndexId).Storage));
+		}
 	}
 }
