@@ -77,12 +77,17 @@ namespace Player
 			// (with the MeshFilter it requires, MeshAnimator.cs:61); BattleMobileUnitSpawner.cs:128
 			// and MobileUnit.cs:28 take its PathFollower.
 			{ "Assets/Units/thug_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
+			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 		};
 
 		static readonly Dictionary<string, Func<byte[]>> textAssets = new Dictionary<string, Func<byte[]>>
 		{
 			// MobileUnitAssetManager.cs:65-67 reads the soldier's mesh animations from this asset.
 			{ "Assets/Units/thug_animation.bytes", UnitAnimations },
+			{ "Assets/Units/boss_animation.bytes", UnitAnimations },
+			{ "Assets/Units/sniper_animation.bytes", UnitAnimations },
 		};
 
 		/// <summary>A building: its graphics (BuildingEntity.cs:94, used by BuildingGhostEntity.cs:138,151

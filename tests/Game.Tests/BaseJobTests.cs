@@ -493,20 +493,53 @@ namespace Game.Tests
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroTowerID == 0);
 		}
 
-		[Fact]
-		public void AHeroSetOnAHeroBaseStandsThere()
+		/// <summary>A new hero set on the one hero base, built first when there is none
+		/// (1500 gold and 60 s in Building.xml).</summary>
+		static int HeroOnBase(out PlayerHeroBaseBuildingEntity pBase)
 		{
-			PlayerBuildingEntity heroBase = Place(BuildingDataBag.BuildingType.HeroBase, u => u.Gold += 1500);
-			Boot.Servers.AdvanceClock(60);
-			Frames.UntilLive(() => heroBase.Level == 0);
+			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
+			if (heroBase == null)
+			{
+				heroBase = (PlayerHeroBaseBuildingEntity)Place(BuildingDataBag.BuildingType.HeroBase, u => u.Gold += 1500);
+				Boot.Servers.AdvanceClock(60);
+				Frames.UntilLive(() => heroBase.Level == 0);
+			}
 			int hero = Hire();
 			// The hero base manager's request (PlayerBaseHeroBaseManager.cs:35); its screen is not in src.
 			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, hero);
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroSiteID == heroBase.IndexId);
+			pBase = heroBase;
+			return hero;
+		}
 
-			// The hero base costs 1500 gold and takes 60 s (Building.xml).
-			Assert.Equal(hero, ((PlayerHeroBaseBuildingEntity)heroBase).BuildingHeroStorage);
+		[Fact]
+		public void AHeroSetOnAHeroBaseStandsThere()
+		{
+			PlayerHeroBaseBuildingEntity heroBase;
+			int hero = HeroOnBase(out heroBase);
+
+			Assert.Equal(hero, heroBase.BuildingHeroStorage);
 			Assert.Equal(hero, OnServer(u => u.Building(heroBase.IndexId).Storage));
+		}
+
+		[Fact]
+		public void AHeroFallenInBattleIsRevivedForGems()
+		{
+			PlayerHeroBaseBuildingEntity heroBase;
+			int hero = HeroOnBase(out heroBase);
+			// The battle's loss of the hero, on the server and as the battle posts it (MissionBattleManager.cs:261).
+			OnServer(u => u.Hero(hero).DeathEnd = Boot.Servers.State.Clock + 600);
+			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_KILLED, hero);
+			Frames.Run(1);
+			Assert.True(Heroes.GetHeroInfoByID(hero).DeathEndTime > 0);
+			OnServer(u => u.Gems += 10);
+			int gems = OnServer(u => u.Gems);
+			// The revive prompt's confirm (CostPromptPopup.cs:517).
+			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_REQUEST_REVIVE_HERO, hero);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).DeathEndTime == 0 && Player.Gems == gems - 10);
+
+			// A revive costs 10 gems (CostPromptPopup.OpenReviveWindow).
+			Assert.Equal((0L, gems - 10), OnServer(u => (u.Hero(hero).DeathEnd, u.Gems)));
 		}
 	}
 }
