@@ -541,5 +541,21 @@ namespace Game.Tests
 			// A revive costs 10 gems (CostPromptPopup.OpenReviveWindow).
 			Assert.Equal((0L, gems - 10), OnServer(u => (u.Hero(hero).DeathEnd, u.Gems)));
 		}
+
+		[Fact]
+		public void ShardsAreExchangedForAHero()
+		{
+			OnServer(u => u.Shards += 10);
+			int shards = OnServer(u => u.Shards);
+			List<int> got = null;
+			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => got = pHeroes);
+			// The exchange prompt's callback (HeroExchangeItem.cs:109).
+			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
+			Frames.UntilLive(() => got != null && Player.Shards == shards - 10);
+
+			// The boss (hero 441) costs 10 shards (ExchangeChip.xml).
+			Assert.Equal(441, Heroes.GetHeroInfoByID(got.Single()).HeroID);
+			Assert.Equal((441, shards - 10), OnServer(u => (u.Hero(got.Single()).HeroId, u.Shards)));
+		}
 	}
 }
