@@ -549,7 +549,7 @@ namespace Game.Tests
 			int shards = OnServer(u => u.Shards);
 			List<int> got = null;
 			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => got = pHeroes);
-			// The exchange prompt's callback (HeroExchangeItem.cs:109).
+			// The exchange prompt's callback (HeroExchangeItem.cs:108).
 			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
 			Frames.UntilLive(() => got != null && Player.Shards == shards - 10);
 
