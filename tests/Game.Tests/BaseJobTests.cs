@@ -217,6 +217,9 @@ namespace Game.Tests
 			// 1000 gold against a vault of 5000 or more is 1 gem (UIUtil.ConvertResourceToGems).
 			Assert.Equal(gems - 1, Player.Gems);
 			Assert.Equal((gold + 1000, gems - 1), OnServer(u => (u.Gold, u.Gems)));
+			// The one gold vault holds it all (PlayerBaseResourceManager.DistributeResourcesIntoVaults).
+			ResourcesBuildingSharedData stored = DataCenter.Instance.GetData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA).Data;
+			Assert.Equal(gold + 1000, stored.GetBuildingStoredAmount(First(BuildingDataBag.BuildingType.GoldVault).IndexId));
 		}
 
 		[Fact]
