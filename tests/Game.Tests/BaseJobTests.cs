@@ -327,6 +327,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASoldierLostInBattleLeavesTheCamp()
+		{
+			Train(1);
+			Boot.Servers.AdvanceClock(20);
+			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
+			int before = Trained();
+			// The battle's loss (MissionBattleManager.cs:241), and on the server as the battle's own messages tell it.
+			OnServer(u => u.Building(Camp).Soldiers[1]--);
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_KILLED_SOLDIER, Camp, 1);
+			Frames.Run(1);
+
+			Assert.Equal(before - 1, Trained());
+		}
+
+		[Fact]
 		public void AUnitUpgradePaidInGoldCanBeFinishedNowForGems()
 		{
 			// The gunman (soldier 2), so the thug's training price stays as the other tests know it.
