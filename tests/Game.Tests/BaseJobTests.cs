@@ -1,0 +1,579 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.Hero;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Soldier;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using Server;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The player base's jobs in the booted game, each started by the call its button or
+	/// handler makes, through the client's own managers and the server stand-in.</summary>
+	public class BaseJobTests
+	{
+		public BaseJobTests()
+		{
+			Boot.Game();
+		}
+
+		static PlayerData Player
+		{
+			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
+		}
+
+		static PlayerBaseBuildingManager Buildings
+		{
+			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
+		}
+
+		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		static PlayerBuildingEntity First(BuildingDataBag.BuildingType pType)
+		{
+			return (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(pType);
+		}
+
+		/// <summary>The level-up button's request (BuildingLevelUpUI.cs:121), until the timer runs.</summary>
+		static void Upgrade(PlayerBuildingEntity pBuilding)
+		{
+			NotificationCenter.Instance.Notify<BuildingManagerNotification.TransactionInfo>(BuildingManagerNotification.DO_UPGRADE_BUILDING, new BuildingManagerNotification.TransactionInfo { buildingId = pBuilding.IndexId });
+			Frames.UntilLive(() => pBuilding.RemainingUpgradeTime > 0);
+		}
+
+		/// <summary>The shop item's button (ShopItem.cs:204) and the ghost's build button
+		/// (TargetFollowingBuildButtons.cs:63), with its price given to the user first.</summary>
+		static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, Func<UserState, int> pGive)
+		{
+			OnServer(pGive);
+			bool placing = false;
+			int? created = null;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)pType);
+			Frames.Until(() => placing);
+			NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			Frames.UntilLive(() => created != null);
+			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
+		}
+
+		[Fact]
+		public void AnUpgradeRaisesTheLevelWhenItsTimeHasPassed()
+		{
+			PlayerBuildingEntity hall = First(BuildingDataBag.BuildingType.TownHall);
+			OnServer(u => u.Gold += 1000);
+			int gold = OnServer(u => u.Gold);
+			bool completed = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, pInfo => completed = pInfo.indexId == hall.IndexId);
+			Upgrade(hall);
+			Frames.UntilLive(() => Player.Gold == gold - 1000);
+
+			// The town hall's second level costs 1000 gold and takes 600 s (Building.xml).
+			Assert.Equal((0, 600), (hall.Level, hall.RemainingUpgradeTime));
+			Boot.Servers.AdvanceClock(600);
+			Frames.UntilLive(() => completed);
+			Assert.Equal((1, 0), (hall.Level, hall.RemainingUpgradeTime));
+			Assert.Equal((1, 0L, gold - 1000), OnServer(u => (u.Building(hall.IndexId).Level, u.Building(hall.IndexId).WorkEnd, u.Gold)));
+		}
+
+		[Fact]
+		public void FinishingNowCompletesTheUpgradeForGems()
+		{
+			PlayerBuildingEntity vault = First(BuildingDataBag.BuildingType.GoldVault);
+			OnServer(u => u.Mana += 1200);
+			Upgrade(vault);
+			int gems = Player.Gems;
+			// The finish-now prompt's confirm (CostPromptPopup.OnSpeedUpConfirm).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_SPEED_BUILDING, vault.IndexId);
+			Frames.UntilLive(() => vault.Level == 1 && Player.Gems != gems);
+
+			// 300 s left are worth 1 gem (UIUtil.ConvertBuildingTimeToGems).
+			Assert.Equal((0, gems - 1), (vault.RemainingUpgradeTime, Player.Gems));
+			Assert.Equal((1, gems - 1), OnServer(u => (u.Building(vault.IndexId).Level, u.Gems)));
+		}
+
+		[Fact]
+		public void CancellingAnUpgradeStopsItAndPaysItsPriceBack()
+		{
+			PlayerBuildingEntity camp = First(BuildingDataBag.BuildingType.Barrack);
+			OnServer(u => u.Mana += 1000);
+			int mana = OnServer(u => u.Mana);
+			bool cancelled = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_CANCELLED, pInfo => cancelled = true);
+			Upgrade(camp);
+			// The cancel prompt's callback (TargetFollowingMenuButtonFactory.cs:362).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CANCEL_BUILDING, camp.IndexId);
+			Frames.UntilLive(() => cancelled && Player.Mana == mana);
+
+			Assert.Equal((0, 0), (camp.Level, camp.RemainingUpgradeTime));
+			Assert.Equal((0, 0L, mana), OnServer(u => (u.Building(camp.IndexId).Level, u.Building(camp.IndexId).WorkEnd, u.Mana)));
+		}
+
+		[Fact]
+		public void ARemovedBuildingGoesWhenItsTimeHasPassed()
+		{
+			PlayerBuildingEntity mine = Place(BuildingDataBag.BuildingType.ManaMine, u => u.Gold += 300);
+			Boot.Servers.AdvanceClock(10);
+			Frames.UntilLive(() => mine.Level == 0);
+			int gold = Player.Gold;
+			bool removing = false, removed = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_DELETE_BUILDING, pInfo => removing = true);
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => removed = true);
+			// The menu's Remove button (TargetFollowingMenuButtonFactory.cs:253).
+			NotificationCenter.Instance.Notify<BuildingManagerNotification.TransactionInfo>(BuildingManagerNotification.DO_DELETE_BUILDING, new BuildingManagerNotification.TransactionInfo { buildingId = mine.IndexId });
+			Frames.UntilLive(() => removing && Player.Gold != gold);
+
+			// Removing a mana mine costs its level's 150 gold and 10 s (Building.xml).
+			Assert.Equal((10, gold - 150), (mine.RemainingUpgradeTime, Player.Gold));
+			Boot.Servers.AdvanceClock(10);
+			Frames.UntilLive(() => removed);
+			Frames.Run(1);
+			Assert.Null(Buildings.GetRegisteredBuildingEntity(mine.IndexId));
+			Assert.True(mine.SceneObject == null);
+			Assert.Null(OnServer(u => u.Building(mine.IndexId)));
+		}
+
+		[Fact]
+		public void ABuildingDraggedToAFreeSpotStaysThereOnTheServer()
+		{
+			PlayerBuildingEntity vault = First(BuildingDataBag.BuildingType.GoldVault);
+			BuildingEntityInput input = vault.SceneObject.GetComponent<BuildingEntityInput>();
+			// A move lands on even tiles (PlayerBuildingEntity.EntityMovedEventHandler).
+			Point2D to = new Point2D(vault.TopLeftCoords.x & ~1, (vault.TopLeftCoords.y - 10) & ~1);
+			// A tap selects, a press picks up and a release drops (BuildingEntityInput.OnPress);
+			// the drag between is the input's own move (OnDrag, which reads a touch the engine stand-in never has).
+			vault.SceneObject.SendMessage("OnPress", false);
+			vault.SceneObject.SendMessage("OnPress", true);
+			typeof(BuildingEntityInput).GetMethod("OnEntityMoved", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(input, new object[] { vault.TopLeftCoords, to });
+			vault.SceneObject.SendMessage("OnPress", false);
+			Frames.UntilLive(() => OnServer(u => u.Building(vault.IndexId).PosY) == to.y + vault.EntityData.Lattice2);
+
+			Assert.Equal(to, vault.TopLeftCoords);
+			Assert.Equal(to.x + vault.EntityData.Lattice2, OnServer(u => u.Building(vault.IndexId).PosX));
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+		}
+
+		/// <summary>Places a wall from the shop and confirms pCount ghosts of the chain it starts,
+		/// then cancels the next ghost (TargetFollowingBuildButtons' cancel button).</summary>
+		static List<PlayerBuildingEntity> PlaceWalls(int pCount)
+		{
+			OnServer(u => u.Gold += 50 * pCount);
+			int ghosts = 0;
+			List<PlayerBuildingEntity> walls = new List<PlayerBuildingEntity>();
+			NotifyDelegate<BuildingManagerNotification.BuildingInfo> built = pInfo => walls.Add((PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(pInfo.indexId));
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			NotifyDelegate<BuildingManagerNotification.GhostBuildingInfo> ghost = pInfo => ghosts++;
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.Wall);
+			for (int i = 1; i <= pCount; i++)
+			{
+				Frames.UntilLive(() => ghosts == i);
+				NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			}
+			Frames.UntilLive(() => ghosts == pCount + 1 && walls.Count == pCount);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_CANCEL_GHOST_BUILDING);
+			Frames.Run(1);
+			return walls;
+		}
+
+		[Fact]
+		public void APlacedWallOffersTheNextWall()
+		{
+			int gold = Player.Gold;
+			List<PlayerBuildingEntity> walls = PlaceWalls(2);
+
+			// A wall costs 50 gold and no time (Building.xml): the 100 gold given went on the two.
+			Assert.Equal((0, 0, gold), (walls[0].Level, walls[1].Level, Player.Gold));
+			Assert.Equal((0, 0, gold), OnServer(u => (u.Building(walls[0].IndexId).Level, u.Building(walls[1].IndexId).Level, u.Gold)));
+		}
+
+		[Fact]
+		public void GoldBoughtWithGemsGoesIntoTheVault()
+		{
+			int gold = Player.Gold, gems = Player.Gems;
+			// The buy-gold prompt's confirm (CostPromptPopup.OpenBuyCashWindow).
+			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_GOLD_WITH_GEMS, 1000);
+			Frames.UntilLive(() => Player.Gold == gold + 1000 && Player.Gems != gems);
+
+			// 1000 gold against a vault of 5000 or more is 1 gem (UIUtil.ConvertResourceToGems).
+			Assert.Equal(gems - 1, Player.Gems);
+			Assert.Equal((gold + 1000, gems - 1), OnServer(u => (u.Gold, u.Gems)));
+			// The one gold vault holds it all (PlayerBaseResourceManager.DistributeResourcesIntoVaults).
+			ResourcesBuildingSharedData stored = DataCenter.Instance.GetData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA).Data;
+			Assert.Equal(gold + 1000, stored.GetBuildingStoredAmount(First(BuildingDataBag.BuildingType.GoldVault).IndexId));
+		}
+
+		[Fact]
+		public void ABuilderBoughtWithGemsRaisesTheBuilders()
+		{
+			OnServer(u => u.Gems += 500);
+			int workers = Player.WorkersMax;
+			int gems = OnServer(u => u.Gems);
+			// The add-builders prompt's confirm (CostPromptPopup.OpenAddBuildersWindow).
+			NotificationCenter.Instance.Notify(PlayerManagerNotification.DO_INCREASE_WORKERS);
+			Frames.UntilLive(() => Player.WorkersMax == workers + 1 && Player.Gems == gems - 500);
+
+			// The third builder costs 500 gems (the shop's price).
+			Assert.Equal((workers + 1, gems - 500), OnServer(u => (u.Workers, u.Gems)));
+		}
+
+		[Fact]
+		public void AShieldBoughtWithGemsProtectsTheBaseForItsHours()
+		{
+			OnServer(u => u.Gems += 10);
+			int gems = OnServer(u => u.Gems);
+			bool shielded = false;
+			DataContainer<PlayerData> protection = DataCenter.Instance.GetData<PlayerData>("JALVEDOR.SharedData.PLAYER_PROTECTION");
+			DataContainer<PlayerData>.DataChangedDelegate changed = pData => shielded = true;
+			protection.OnDataChanged += changed;
+			// The shield item's prompt confirm (CostPromptPopup.OpenBuyProtectionWindow).
+			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_PROTECTION, 1);
+			Frames.UntilLive(() => shielded && Player.Gems == gems - 10);
+			protection.OnDataChanged -= changed;
+
+			// Shield 1 is 24 hours for 10 gems (Shop_config.xml).
+			Assert.InRange(Player.ProtectTimeStamp - JALVEDOR.Time.GetCurrentTimeStampSec(), 24 * 3600 - 5, 24 * 3600);
+			Assert.Equal(gems - 10, OnServer(u => u.Gems));
+			Assert.True(OnServer(u => u.ProtectEnd - Boot.Servers.State.Clock) >= 24 * 3600);
+		}
+
+		static int Camp
+		{
+			get { return Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Barrack).IndexId; }
+		}
+
+		static ArmyCampSharedData Army
+		{
+			get { return DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCompletedSoldierSharedDataId(Camp)).Data; }
+		}
+
+		static int Trained()
+		{
+			return Army.GetCompletedSoldiers().Where(s => s.SoldierId == 1).Sum(s => s.Quantity);
+		}
+
+		/// <summary>The training request the army camp manager listens to (PlayerBaseArmyCampManager.cs:77).</summary>
+		static void Train(int pCount)
+		{
+			int mana = Player.Mana;
+			NotificationCenter.Instance.Notify<int, int, int>(ArmyCampManagerNotification.ARMY_CAMP_CREATE_MULTIPLE_SOLDIERS, Camp, 1, pCount);
+			Frames.UntilLive(() => Army.GetCreatingSoldiers().Any() && Player.Mana != mana);
+		}
+
+		[Fact]
+		public void CancellingTrainingTakesASoldierOffTheQueueAndPaysItsManaBack()
+		{
+			Train(2);
+			int mana = Player.Mana;
+			// The cancel the army camp manager listens to (PlayerBaseArmyCampManager.cs:73); its screen is not in src.
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CANCEL_SOLDIER, Camp, 1);
+			Frames.UntilLive(() => Player.Mana == mana + 25);
+
+			// Soldier 1 trains for 25 mana (Soldier.xml).
+			Assert.Equal(1, Army.GetCreatingSoldiers().Single().Quantity);
+			Assert.Equal((1, mana + 25), OnServer(u => (u.Building(Camp).Training.Single().Num, u.Mana)));
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CANCEL_SOLDIER, Camp, 1);
+			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
+			Assert.Empty(OnServer(u => u.Building(Camp).Training));
+		}
+
+		[Fact]
+		public void SpeedingUpTrainingFinishesTheQueueForGems()
+		{
+			OnServer(u => u.Gems += 1);
+			int before = Trained();
+			Train(2);
+			int gems = OnServer(u => u.Gems);
+			// The speed-up prompt's confirm (CostPromptPopup.OpenSpeedUpHireWindow).
+			NotificationCenter.Instance.Notify<int>(ArmyCampManagerNotification.ARMY_CAMP_SPEED_SOLDIERS, Camp);
+			Frames.UntilLive(() => Trained() == before + 2 && Player.Gems == gems - 1);
+
+			// Two soldiers' 40 s are worth 1 gem (UIUtil.ConvertSoldierTimeToGems).
+			Assert.Empty(Army.GetCreatingSoldiers());
+			Assert.Equal((before + 2, 0, gems - 1), OnServer(u => (u.Building(Camp).Soldiers[1], u.Building(Camp).Training.Count, u.Gems)));
+		}
+
+		[Fact]
+		public void ADismissedSoldierLeavesTheCamp()
+		{
+			Train(1);
+			Boot.Servers.AdvanceClock(20);
+			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
+			int before = Trained();
+			// Holding a soldier in the camp's info window (CompletedUnitItem.cs:78).
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_DELETE_SOLDIER, Camp, 1);
+			Frames.UntilLive(() => Trained() == before - 1);
+
+			Assert.Equal(before - 1, OnServer(u => u.Building(Camp).Soldiers[1]));
+		}
+
+		[Fact]
+		public void ASoldierLostInBattleLeavesTheCamp()
+		{
+			Train(1);
+			Boot.Servers.AdvanceClock(20);
+			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
+			int before = Trained();
+			// The battle's loss (MissionBattleManager.cs:241), and on the server as the battle's own messages tell it.
+			OnServer(u => u.Building(Camp).Soldiers[1]--);
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_KILLED_SOLDIER, Camp, 1);
+			Frames.Run(1);
+
+			Assert.Equal(before - 1, Trained());
+		}
+
+		[Fact]
+		public void AUnitUpgradePaidInGoldCanBeFinishedNowForGems()
+		{
+			// The gunman (soldier 2), so the thug's training price stays as the other tests know it.
+			OnServer(u => u.Gold += 8000);
+			OnServer(u => u.Gems += 40);
+			int gold = OnServer(u => u.Gold), gems = OnServer(u => u.Gems);
+			TrainingCenterSharedData center = DataCenter.Instance.GetData<TrainingCenterSharedData>(TrainingCenterSharedData.DATA_NAME).Data;
+			// The unit info's upgrade button (UnitInfoSection.cs:336), then the finish-now prompt
+			// (CostPromptPopup.OpenSpeedUnitUpgradeWindow).
+			NotificationCenter.Instance.Notify<int>(TrainingCenterManagerNotification.TRAINING_CENTER_UPGRADE_SOLDIER, 2);
+			Frames.UntilLive(() => center.SoldierBeingUpgraded == 2 && Player.Gold == gold - 8000);
+			// The gunman's upgrade costs 8000 gold and takes 7200 s (Soldier.xml).
+			Assert.Equal((2, Boot.Servers.State.Clock + 7200), OnServer(u => (u.UpgradingSoldierId, u.SoldierUpgradeEnd)));
+			NotificationCenter.Instance.Notify(TrainingCenterManagerNotification.TRAINING_CENTER_SPEED_UPGRADE_SOLDIER);
+			Frames.UntilLive(() => center.SoldierBeingUpgraded == -1 && Player.Gems != gems);
+
+			// 7200 s are worth 40 gems (UIUtil.ConvertSoldierTimeToGems).
+			Assert.Equal((1, gems - 40), (TrainingCenterManager.Instance.GetSoldierLevel(2), Player.Gems));
+			Assert.Equal((1, -1, gems - 40), OnServer(u => (u.SoldierLevels[2], u.UpgradingSoldierId, u.Gems)));
+		}
+
+		static MagicSharedData Magic
+		{
+			get { return DataCenter.Instance.GetData<MagicSharedData>(MagicSharedData.SHARED_DATA).Data; }
+		}
+
+		/// <summary>The relic hall that opens the magics, built once (2000 mana, 120 s in Building.xml).</summary>
+		static void RelicHall()
+		{
+			if (Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.RelicHall) == null)
+			{
+				PlayerBuildingEntity hall = Place(BuildingDataBag.BuildingType.RelicHall, u => u.Mana += 2000);
+				Boot.Servers.AdvanceClock(120);
+				Frames.UntilLive(() => hall.Level == 0 && Magic.GetMagicLevel(0) == 1);
+			}
+		}
+
+		[Fact]
+		public void ResearchingAMagicRaisesItsLevelAndCanBeFinishedNow()
+		{
+			RelicHall();
+			OnServer(u => u.Gold += 2000);
+			OnServer(u => u.Gems += 20);
+			int gold = OnServer(u => u.Gold), gems = OnServer(u => u.Gems);
+			// The magic info's upgrade button (MagicInfo.cs:423), then its finish button's prompt
+			// (CostPromptPopup.OpenFinishMagicUpgradeWindow).
+			NotificationCenter.Instance.Notify<int>(MagicManagerNotification.MAGIC_UPGRADE_MAGIC, 0);
+			Frames.UntilLive(() => Magic.MagicBeingUpgraded == 0 && Player.Gold == gold - 2000);
+			// The drive-by's research costs 2000 gold and takes 1800 s (Magic.xml).
+			Assert.Equal((0, Boot.Servers.State.Clock + 1800), OnServer(u => (u.UpgradingMagicId, u.MagicUpgradeEnd)));
+			NotificationCenter.Instance.Notify(MagicManagerNotification.MAGIC_SPEED_UPGRADE_MAGIC);
+			Frames.UntilLive(() => Magic.MagicBeingUpgraded == -1 && Player.Gems != gems);
+
+			// 1800 s are worth 10 gems (UIUtil.ConvertSoldierTimeToGems).
+			Assert.Equal((2, gems - 10), (Magic.GetMagicLevel(0), Player.Gems));
+			Assert.Equal((1, -1, gems - 10), OnServer(u => (u.MagicLevels[0], u.UpgradingMagicId, u.Gems)));
+		}
+
+		[Fact]
+		public void ABoughtMagicFillsTheNextSlot()
+		{
+			RelicHall();
+			OnServer(u => u.Gold += 500);
+			int gold = OnServer(u => u.Gold);
+			int slots = OnServer(u => u.MagicSlots.Count);
+			// The magic item's body button (MagicItem.cs:146).
+			NotificationCenter.Instance.Notify<int>(MagicManagerNotification.MAGIC_BUY_MAGIC, 1);
+			Frames.UntilLive(() => Magic.GetSlotMagic(slots) == 1 && Player.Gold == gold - 500);
+
+			// The nurse patch costs 500 gold (Magic.xml).
+			Assert.Equal((1, gold - 500), (Magic.GetSlotMagic(slots), Player.Gold));
+			Assert.Equal((1, gold - 500), OnServer(u => (u.MagicSlots.Last(), u.Gold)));
+		}
+
+		[Fact]
+		public void AHeroBagSlotBoughtWithGemsOpensOneMoreSlot()
+		{
+			OnServer(u => u.Gems += 10);
+			int slots = Player.ChargeHeroNumber, gems = OnServer(u => u.Gems);
+			// The hero manager's add-grid request (HeroManager.cs:151); its screen is not in src.
+			NotificationCenter.Instance.Notify(HeroManagerNotification.HERO_REQUEST_ADD_NEW_HERO_GRID);
+			Frames.UntilLive(() => Player.ChargeHeroNumber == slots + 1 && Player.Gems == gems - 10);
+
+			// A slot costs 10 gems (Hero.xml's TakeHeroCash).
+			Assert.Equal((slots + 1, gems - 10), OnServer(u => (u.ChargeHeroNum, u.Gems)));
+		}
+
+		static PlayerHeroData Heroes
+		{
+			get { return DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data; }
+		}
+
+		/// <summary>The hire section's hire-one button (HeroHireSection.cs:368), its 150 gems given first.</summary>
+		static int Hire()
+		{
+			OnServer(u => u.Gems += 150);
+			List<int> hired = null;
+			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => hired = pHeroes);
+			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Gold, 1, 0);
+			Frames.UntilLive(() => hired != null);
+			return hired.Single();
+		}
+
+		[Fact]
+		public void ALockedHeroStaysLockedInTheRoster()
+		{
+			int hero = Hire();
+			PlayerHeroData heroes = DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data;
+			bool redrawn = false;
+			DataContainer<PlayerHeroData>.DataChangedDelegate changed = pData => redrawn = true;
+			DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).OnDataChanged += changed;
+			// The hero info's lock button (HeroInfoSection.cs:271); only the client keeps the lock.
+			NotificationCenter.Instance.Notify<int, bool>(HeroManagerNotification.HERO_REQUEST_ISLOCK_HERO, hero, true);
+			Frames.Until(() => redrawn);
+			DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).OnDataChanged -= changed;
+
+			Assert.True(heroes.GetHeroInfoByID(hero).Lock);
+		}
+
+		[Fact]
+		public void ARerolledTalentIsKeptWhenConfirmed()
+		{
+			int hero = Hire();
+			OnServer(u => u.Gems += 10);
+			int gems = OnServer(u => u.Gems);
+			int rolled = -1;
+			bool kept = false;
+			NotificationCenter.Instance.AddSingleListener<int, int, int>(HeroManagerNotification.HERO_RESPONSE_REROLL_TALENT, (pType, pHero, pTalent) => rolled = pTalent);
+			NotificationCenter.Instance.AddSingleListener<int, int, int>(HeroManagerNotification.HERO_RESPONSE_CONFIRM_REROLL_TALENT, (pType, pHero, pTalent) => kept = true);
+			// The reroll dialog's roll (HeroReRollConfirmSection.SetupDialog), then its keep button.
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_REROLL_TALENT, hero, 0);
+			Frames.UntilLive(() => rolled != -1 && Player.Gems == gems - 10);
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_CONFIRM_REROLL_TALENT, hero, 1);
+			Frames.UntilLive(() => kept);
+
+			// A roll costs 10 gems (Talent.xml's Cash).
+			Assert.Equal(rolled, Heroes.GetHeroInfoByID(hero).TalentId);
+			Assert.Equal((rolled, gems - 10), OnServer(u => ((int)u.Hero(hero).TalentId, u.Gems)));
+		}
+
+		[Fact]
+		public void AConsumedHeroLeavesTheRosterAndFeedsTheOther()
+		{
+			int hero = Hire(), food = Hire();
+			int exp = Heroes.GetHeroInfoByID(hero).SkillExp;
+			// The consume section's button (HeroConsumeSection.cs:313).
+			NotificationCenter.Instance.Notify<int, int[], int>(HeroManagerNotification.HERO_REQUEST_CONSUME_HERO, hero, new[] { food, 0, 0, 0, 0 }, 1);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(food) == null);
+
+			// The food's Exp (100 or 150, twice when it shares the hero's Mark, Hero.xml) goes to the hero's skill.
+			Assert.True(Heroes.GetHeroInfoByID(hero).SkillExp > exp);
+			Assert.Equal(Heroes.GetHeroInfoByID(hero).SkillExp, OnServer(u => (int)u.Hero(hero).SkillExp));
+			Assert.Null(OnServer(u => u.Hero(food)));
+		}
+
+		[Fact]
+		public void AGarrisonedHeroIsBoundToItsBuilding()
+		{
+			int hero = Hire();
+			int hall = First(BuildingDataBag.BuildingType.TownHall).IndexId;
+			// A garrison section item's click (GarrisonSection.cs:369); its opener is never called.
+			NotificationCenter.Instance.Notify<int, int[], int>(HeroManagerNotification.HERO_REQUEST_BUILDING_BIND_HERO, hall, new[] { hero, 0, 0 }, 1);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroTowerID == hall);
+
+			Assert.Equal(new[] { hero }, OnServer(u => u.BoundHeroes[hall].ToArray()));
+			NotificationCenter.Instance.Notify<int, int[], int>(HeroManagerNotification.HERO_REQUEST_BUILDING_BIND_HERO, hall, new[] { 0, 0, 0 }, 0);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroTowerID == 0);
+		}
+
+		/// <summary>A new hero set on the one hero base, built first when there is none
+		/// (1500 gold and 60 s in Building.xml).</summary>
+		static int HeroOnBase(out PlayerHeroBaseBuildingEntity pBase)
+		{
+			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
+			if (heroBase == null)
+			{
+				heroBase = (PlayerHeroBaseBuildingEntity)Place(BuildingDataBag.BuildingType.HeroBase, u => u.Gold += 1500);
+				Boot.Servers.AdvanceClock(60);
+				Frames.UntilLive(() => heroBase.Level == 0);
+			}
+			int hero = Hire();
+			// The hero base manager's request (PlayerBaseHeroBaseManager.cs:35); its screen is not in src.
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, hero);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroSiteID == heroBase.IndexId);
+			pBase = heroBase;
+			return hero;
+		}
+
+		[Fact]
+		public void AHeroSetOnAHeroBaseStandsThere()
+		{
+			PlayerHeroBaseBuildingEntity heroBase;
+			int hero = HeroOnBase(out heroBase);
+
+			Assert.Equal(hero, heroBase.BuildingHeroStorage);
+			Assert.Equal(hero, OnServer(u => u.Building(heroBase.IndexId).Storage));
+		}
+
+		[Fact]
+		public void AHeroFallenInBattleIsRevivedForGems()
+		{
+			PlayerHeroBaseBuildingEntity heroBase;
+			int hero = HeroOnBase(out heroBase);
+			// The battle's loss of the hero, on the server and as the battle posts it (MissionBattleManager.cs:261).
+			OnServer(u => u.Hero(hero).DeathEnd = Boot.Servers.State.Clock + 600);
+			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_KILLED, hero);
+			Frames.Run(1);
+			Assert.True(Heroes.GetHeroInfoByID(hero).DeathEndTime > 0);
+			OnServer(u => u.Gems += 10);
+			int gems = OnServer(u => u.Gems);
+			// The revive prompt's confirm (CostPromptPopup.cs:517).
+			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_REQUEST_REVIVE_HERO, hero);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).DeathEndTime == 0 && Player.Gems == gems - 10);
+
+			// A revive costs 10 gems (CostPromptPopup.OpenReviveWindow).
+			Assert.Equal((0L, gems - 10), OnServer(u => (u.Hero(hero).DeathEnd, u.Gems)));
+		}
+
+		[Fact]
+		public void ShardsAreExchangedForAHero()
+		{
+			OnServer(u => u.Shards += 10);
+			int shards = OnServer(u => u.Shards);
+			List<int> got = null;
+			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => got = pHeroes);
+			// The exchange prompt's callback (HeroExchangeItem.cs:108).
+			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
+			Frames.UntilLive(() => got != null && Player.Shards == shards - 10);
+
+			// The boss (hero 441) costs 10 shards (ExchangeChip.xml).
+			Assert.Equal(441, Heroes.GetHeroInfoByID(got.Single()).HeroID);
+			Assert.Equal((441, shards - 10), OnServer(u => (u.Hero(got.Single()).HeroId, u.Shards)));
+		}
+	}
+}
