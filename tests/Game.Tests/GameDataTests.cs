@@ -12,7 +12,7 @@ namespace Game.Tests
 			data.LoadAsynchronous();
 			Frames.Until(() => data.IsLoaded);
 			Assert.Equal(3, data.BuildingData.GetBuildingLevelCount((int)BuildingDataBag.BuildingType.TownHall));
-			Assert.Equal(2, data.SoldierData.SoldierData.Length);
+			Assert.Equal(12, data.SoldierData.SoldierData.Length);
 			Assert.Equal("Town Hall", data.Textdata.GetTextEntry(data.BuildingData.GetTownHallData().NameId).Text);
 			Assert.NotNull(data.HeroData.GetHeroData(441));
 			Assert.NotNull(data.MagicData.GetMagicData(0));
