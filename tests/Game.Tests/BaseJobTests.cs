@@ -8,6 +8,7 @@ using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.Soldier;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
@@ -593,6 +594,22 @@ namespace Game.Tests
 
 			// Hero 441 at level 2 (a new hero's, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
 			Assert.Equal((443, gold - 1000, honor - 50), OnServer(u => (u.Hero(hero).HeroId, u.Gold, u.Honor)));
+		}
+
+		[Fact]
+		public void ASwappedTowerBecomesTheChosenKind()
+		{
+			PlayerBuildingEntity tower = Place(BuildingDataBag.BuildingType.ArcherTower, u => u.Gold += 1000);
+			Boot.Servers.AdvanceClock(60);
+			Frames.UntilLive(() => tower.Level == 0);
+			OnServer(u => u.Gold += 1000);
+			int gold = OnServer(u => u.Gold);
+			// The swap item's confirm (TowerTypeSwapSection.cs:136).
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_TOWER_SWAP, new BuildingManagerNotification.TowerSwapInfo { BuildingInstanceId = tower.IndexId, DesiredTowerType = TowerTypeSwapSection.TowerType.BunkerTower });
+			Frames.UntilLive(() => tower.EntityData.ID == (int)BuildingDataBag.BuildingType.MagicTower && Player.Gold == gold - 1000);
+
+			// The magic tower's first level costs 1000 gold (Building.xml).
+			Assert.Equal(((int)BuildingDataBag.BuildingType.MagicTower, 0, gold - 1000), OnServer(u => (u.Building(tower.IndexId).BuildingId, u.Building(tower.IndexId).Level, u.Gold)));
 		}
 	}
 }
