@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
+using JALVEDOR.UI;
 
 namespace Server
 {
@@ -138,7 +139,7 @@ namespace Server
 		private void OnSpeedSoldier(UserState pUser, MSG_REQUEST_SPEEDSOLDIER pRequest)
 		{
 			BuildingState aBarrack = Barrack(pUser, pRequest.BuildingIndexId);
-			if (aBarrack == null || aBarrack.Training.Count == 0 || !state.PayGems(pUser, Prices.SoldierTimeToGems(aBarrack.Training.Sum(g => NeedTime(pUser, aBarrack, g)))))
+			if (aBarrack == null || aBarrack.Training.Count == 0 || !state.PayGems(pUser, UIUtil.ConvertSoldierTimeToGems((int)aBarrack.Training.Sum(g => NeedTime(pUser, aBarrack, g)))))
 			{
 				return;
 			}
@@ -205,7 +206,7 @@ namespace Server
 		/// </summary>
 		private void OnSpeedUpgradeSoldier(UserState pUser, MSG_REQUEST_SPEEDUPGRADESOLDIER pRequest)
 		{
-			if (pUser.UpgradingSoldierId == -1 || !state.PayGems(pUser, Prices.SoldierTimeToGems(pUser.SoldierUpgradeEnd - state.Clock)))
+			if (pUser.UpgradingSoldierId == -1 || !state.PayGems(pUser, UIUtil.ConvertSoldierTimeToGems((int)(pUser.SoldierUpgradeEnd - state.Clock))))
 			{
 				return;
 			}

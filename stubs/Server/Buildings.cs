@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
+using JALVEDOR.UI;
 
 namespace Server
 {
@@ -134,7 +135,7 @@ namespace Server
 		private void OnSpeedBuilding(UserState pUser, MSG_REQUEST_SPEEDBUILDING pRequest)
 		{
 			BuildingState aBuilding = pUser.Building(pRequest.IndexId);
-			if (aBuilding == null || aBuilding.WorkEnd == 0 || !state.PayGems(pUser, Prices.BuildingTimeToGems(aBuilding.WorkEnd - state.Clock)))
+			if (aBuilding == null || aBuilding.WorkEnd == 0 || !state.PayGems(pUser, UIUtil.ConvertBuildingTimeToGems((int)(aBuilding.WorkEnd - state.Clock))))
 			{
 				return;
 			}
@@ -268,7 +269,7 @@ namespace Server
 		{
 			bool aGold = pRequest.Type == 0;
 			int aMax = state.MaxStorage(pUser, aGold ? BuildingDataBag.BuildingType.GoldVault : BuildingDataBag.BuildingType.ManaVault);
-			if (pRequest.Value <= 0 || !state.PayGems(pUser, Prices.ResourceToGems(pRequest.Value, aMax)))
+			if (pRequest.Value <= 0 || !state.PayGems(pUser, UIUtil.ConvertResourceToGems(pRequest.Value, aMax)))
 			{
 				return;
 			}
@@ -330,7 +331,7 @@ namespace Server
 					return false;
 				}
 			}
-			int aBuilderGems = aBusy == null ? 0 : Prices.BuildingTimeToGems(aBusy.WorkEnd - state.Clock);
+			int aBuilderGems = aBusy == null ? 0 : UIUtil.ConvertBuildingTimeToGems((int)(aBusy.WorkEnd - state.Clock));
 			if (!state.PayGems(pUser, aBuilderGems))
 			{
 				return false;

@@ -7,6 +7,7 @@ using System.IO;
 using System.Xml;
 using JALVEDOR.CCMafia.Config;
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.UI;
 
 namespace Server
 {
@@ -405,7 +406,7 @@ namespace Server
 			if (aHeld < pAmount)
 			{
 				BuildingDataBag.BuildingType aVault = aGold ? BuildingDataBag.BuildingType.GoldVault : BuildingDataBag.BuildingType.ManaVault;
-				if (!pGems || !PayGems(pUser, Prices.ResourceToGems(pAmount - aHeld, MaxStorage(pUser, aVault))))
+				if (!pGems || !PayGems(pUser, UIUtil.ConvertResourceToGems(pAmount - aHeld, MaxStorage(pUser, aVault))))
 				{
 					return false;
 				}

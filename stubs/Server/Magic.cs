@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
+using JALVEDOR.UI;
 
 namespace Server
 {
@@ -89,7 +90,7 @@ namespace Server
 		/// </summary>
 		private void OnSpeedUpgradeMagic(UserState pUser, MSG_REQUEST_SPEEDUPGRADEMAGIC pRequest)
 		{
-			if (pUser.UpgradingMagicId == -1 || !state.PayGems(pUser, Prices.SoldierTimeToGems(pUser.MagicUpgradeEnd - state.Clock)))
+			if (pUser.UpgradingMagicId == -1 || !state.PayGems(pUser, UIUtil.ConvertSoldierTimeToGems((int)(pUser.MagicUpgradeEnd - state.Clock))))
 			{
 				return;
 			}
