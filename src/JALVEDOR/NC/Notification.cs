@@ -12,13 +12,5 @@ namespace JALVEDOR.NC
 		}
 
 		public string Key { get; private set; }
-
-		/// <summary>
-		/// Notifies the key's listeners that take no parameter, as NotificationCenter.Notify does.
-		/// </summary>
-		public void Notify()
-		{
-			NotificationCenter.Instance.Notify(Key);
-		}
 	}
 }
