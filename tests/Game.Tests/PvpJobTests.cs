@@ -1,0 +1,207 @@
+using System;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.PVP;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.UI;
+using Server;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>The PVP battle jobs, from the base: attacking, deploying, the fight, the result.</summary>
+	public class PvpJobTests
+	{
+		static UserState Me
+		{
+			get { return Boot.Servers.State.Users[AuthManager.Instance.UserID]; }
+		}
+
+		/// <summary>Trains a thug in the barrack when the player has no soldiers.</summary>
+		static void HaveSoldiers()
+		{
+			Boot.Game();
+			if (UIUtil.DoesPlayerHaveFighters())
+			{
+				return;
+			}
+			BuildingState barrack;
+			lock (Boot.Servers.State)
+			{
+				barrack = Me.Buildings.First(b => b.BuildingId == 3);
+			}
+			NotificationCenter.Instance.Notify<int, int>("JALVEDOR.NC.Manager.ArmyCamp.ARMY_CAMP_CREATE_SOLDIER", barrack.IndexId, 1);
+			Frames.UntilLive(() => { lock (Boot.Servers.State) { return barrack.Training.Count > 0; } });
+			Boot.Servers.AdvanceClock(20);
+			Frames.UntilLive(UIUtil.DoesPlayerHaveFighters);
+		}
+
+		/// <summary>Runs pAttack and waits until the battle has opened; gives the opponent's name and
+		/// the gold the attack cost, which it hands back on the server (the other tests build with
+		/// the starter gold; the finish brings the client's gold up to it).</summary>
+		static string Attack(Action pAttack, out int pCost)
+		{
+			HaveSoldiers();
+			string name = null;
+			int gold;
+			lock (Boot.Servers.State)
+			{
+				gold = Me.Gold;
+			}
+			NotificationCenter.Instance.AddSingleListener<int, string, bool>("JALVEDOR.NC.Manager.PVPBattle.PVP_BATTLE_HAS_OPENED", (pStart, pName, pChosen) => name = pName);
+			pAttack();
+			Frames.UntilLive(() => name != null);
+			lock (Boot.Servers.State)
+			{
+				pCost = gold - Me.Gold;
+				Me.Gold = gold;
+			}
+			return name;
+		}
+
+		static string Attack(Action pAttack)
+		{
+			int cost;
+			return Attack(pAttack, out cost);
+		}
+
+		/// <summary>Ends the battle from its HUD and, once the result shows, exits back to the base.</summary>
+		static void Leave()
+		{
+			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+			menu.OnEndBattleButtonPress();
+			Frames.UntilLive(() => menu == null || menu.BattleFinishedHUDRoot.activeSelf);
+			if (menu != null)
+			{
+				menu.OnExitButtonPress();
+			}
+			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+		}
+
+		static BattleData Battle
+		{
+			get { return DataCenter.Instance.GetData<BattleData>("JALVEDOR.SharedData.BattleData").Data; }
+		}
+
+		[Fact]
+		public void ARandomOpponentsBaseOpensWithItsNameAndLoot()
+		{
+			string name = Attack(() => MainMenu.Instance.OnBattleFightPlayerButtonPress());
+			try
+			{
+				UserState defender;
+				lock (Boot.Servers.State)
+				{
+					defender = Me.Battle.Defender;
+					Assert.True(Me.Battle.RandomOpponent);
+					Assert.Equal(defender.Buildings.Count(b => b.Level >= 0), Battle.BuildingData.Count);
+				}
+				BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+				Assert.Equal(defender.Name, name);
+				Assert.Equal(defender.Name, menu.EnemyNameLabel.text);
+				Assert.Equal(Battle.AvailableGold.ToString("N0"), menu.MoneyLootLabel.text);
+				Assert.True(menu.NextEnemyRoot.activeSelf);
+			}
+			finally
+			{
+				Leave();
+			}
+		}
+
+		[Fact]
+		public void AChosenPlayerIsAttackedWithoutTheNextButton()
+		{
+			Boot.Game();
+			UserState chosen;
+			lock (Boot.Servers.State)
+			{
+				chosen = Boot.Servers.State.GenerateUser();
+			}
+
+			string name = Attack(() => NotificationCenter.Instance.Notify<long>("JALVEDOR.NC.Context.PlayerViewContext.PLAYERVIEW_CONTEXT_REQUEST_ATTACK_PLAYER_BASE", chosen.UserId));
+			try
+			{
+				lock (Boot.Servers.State)
+				{
+					Assert.Same(chosen, Me.Battle.Defender);
+					Assert.False(Me.Battle.RandomOpponent);
+				}
+				Assert.Equal(chosen.Name, name);
+				Assert.False(Object.FindObjectOfType<BattleMenu>().NextEnemyRoot.activeSelf);
+			}
+			finally
+			{
+				Leave();
+			}
+		}
+
+		[Fact]
+		public void NextSwapsTheOpponentForAnotherAtTheAttacksCost()
+		{
+			Attack(() => MainMenu.Instance.OnBattleFightPlayerButtonPress());
+			long first;
+			lock (Boot.Servers.State)
+			{
+				first = Me.Battle.ReportId;
+			}
+			try
+			{
+				int cost;
+				Attack(() => Object.FindObjectOfType<BattleMenu>().OnNextEnemyButtonPress(), out cost);
+
+				lock (Boot.Servers.State)
+				{
+					Assert.NotEqual(first, Me.Battle.ReportId);
+				}
+				Assert.Equal(DataCenter.Instance.GetData<PlayerData>("JALVEDOR.SharedData.PlayerData").Data.PvpBattleCost, cost);
+				Assert.Single(Object.FindObjectsOfType<BattleMenu>());
+				Assert.NotNull(GameContextManager.Instance.GetCurrentContext<PVPBattleContext>());
+			}
+			finally
+			{
+				Leave();
+			}
+		}
+
+		/// <summary>A tap on the battle's ground where the pointer last hit (BattleGroundInputController.OnTouchEvent).</summary>
+		static void Tap()
+		{
+			UnityEngine.GameObject ground = Object.FindObjectOfType<GroundCollider>().gameObject;
+			ground.SendMessage("OnPress", true);
+			ground.SendMessage("OnPress", false);
+		}
+
+		[Fact]
+		public void ASelectedSoldierIsDeployedWhereTheGroundIsTappedAndTheFightBegins()
+		{
+			Attack(() => MainMenu.Instance.OnBattleFightPlayerButtonPress());
+			try
+			{
+				BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+				DeployUnitItem item = menu.DeployItemRoot.GetComponentsInChildren<DeployUnitItem>().First(i => !i.GetIsHero());
+				int count = item.GetValue();
+				bool started = false;
+				NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.PVPBattle.PVP_BATTLE_HAS_STARTED", pEnd => started = true);
+
+				item.Select();
+				Tap();
+				Frames.UntilLive(() => started && Battle.SoldierData.Count > 0);
+
+				Assert.Equal(count - 1, item.GetValue());
+				Assert.True(Battle.SoldierData.Values.Single().AttackUnit);
+				Frames.UntilLive(() => { lock (Boot.Servers.State) { return Me.Battle.Begun; } });
+			}
+			finally
+			{
+				Leave();
+			}
+		}
+	}
+}
