@@ -335,6 +335,10 @@ namespace Player
 			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
 			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// A projectile (ProjectileAssetManager.cs:36) flies by its flyer (GenericProjectileEntity.cs:18,36),
+			// one that follows its target (DamageMediator.cs:393,414).
+			{ "Prefabs/Projectiles/arrow", prefab => Add<GuidedProjectileFlyer>(prefab) },
+			{ "Prefabs/Projectiles/bullet", prefab => Add<GuidedProjectileFlyer>(prefab) },
 		};
 
 		static readonly Dictionary<string, Func<byte[]>> textAssets = new Dictionary<string, Func<byte[]>>

@@ -3,6 +3,7 @@ using System.Linq;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.PVP;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
@@ -197,6 +198,92 @@ namespace Game.Tests
 				Assert.Equal(count - 1, item.GetValue());
 				Assert.True(Battle.SoldierData.Values.Single().AttackUnit);
 				Frames.UntilLive(() => { lock (Boot.Servers.State) { return Me.Battle.Begun; } });
+			}
+			finally
+			{
+				Leave();
+			}
+		}
+
+		/// <summary>Attacks a new player (with the starter base, and what pBuild adds to it) and
+		/// deploys a soldier on the ground.</summary>
+		static UserState Deploy(Action<UserState> pBuild)
+		{
+			Boot.Game();
+			UserState defender;
+			lock (Boot.Servers.State)
+			{
+				defender = Boot.Servers.State.GenerateUser();
+				pBuild(defender);
+			}
+			Attack(() => NotificationCenter.Instance.Notify<long>("JALVEDOR.NC.Context.PlayerViewContext.PLAYERVIEW_CONTEXT_REQUEST_ATTACK_PLAYER_BASE", defender.UserId));
+			Object.FindObjectOfType<BattleMenu>().DeployItemRoot.GetComponentsInChildren<DeployUnitItem>().First(i => !i.GetIsHero()).Select();
+			Tap();
+			Frames.UntilLive(() => Battle.SoldierData.Values.Any(s => s.AttackUnit));
+			return defender;
+		}
+
+		[Fact]
+		public void ASoldierDestroysTheWholeBaseTakesItsLootAndTheBattleEndsWithThreeFlames()
+		{
+			UserState defender = Deploy(u => { });
+			try
+			{
+				PlayerData player = DataCenter.Instance.GetData<PlayerData>("JALVEDOR.SharedData.PlayerData").Data;
+				int gold = player.Gold;
+				int before;
+				lock (Boot.Servers.State)
+				{
+					before = Me.Gold;
+				}
+				BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+
+				Frames.Until(() => Battle.DestructionPercent > 0, 30000);
+
+				Assert.Equal(TextHelper.AddPercentSign((int)(Battle.DestructionPercent * 100)), menu.BattleProgressPercentLabel.text);
+
+				Frames.Until(() => Battle.DestructionPercent >= 1, 60000);
+				Frames.UntilLive(() => menu.BattleFinishedHUDRoot.activeSelf && Object.FindObjectOfType<BattleResutlsFX>() != null);
+				Frames.Run(2);
+
+				Assert.True(player.Gold > gold);
+				BattleResutlsFX results = Object.FindObjectOfType<BattleResutlsFX>();
+				Assert.Equal("victory", results.TitleAndBacking.TitleSprite.spriteName);
+				lock (Boot.Servers.State)
+				{
+					Assert.Null(Me.Battle);
+					Assert.Equal((Me.Gold - before).ToString("N0"), results.LootDisplay.MoneyLabel.text);
+					Assert.Equal(Me.Gold, player.Gold);
+				}
+			}
+			finally
+			{
+				Leave();
+			}
+		}
+
+		[Fact]
+		public void ATowerShootsTheSoldierDeadAndTheLossIsReportedAndListed()
+		{
+			HaveSoldiers();
+			Func<int> thugs = () => { lock (Boot.Servers.State) { return Me.Buildings.Where(b => b.BuildingId == 3).Sum(b => b.Soldiers.TryGetValue(1, out int n) ? n : 0); } };
+			int before = thugs();
+			// An archer tower in reach of the place the soldier lands.
+			Deploy(u => u.Buildings.Add(new BuildingState { IndexId = u.NextIndexId(), BuildingId = (int)BuildingDataBag.BuildingType.ArcherTower, PosX = 42, PosY = 35 }));
+			try
+			{
+				int killed = 0;
+				NotificationCenter.Instance.AddSingleListener<int, int>("JALVEDOR.NC.Manager.ArmyCamp.ARMY_CAMP_KILLED_SOLDIER", (pCamp, pSoldier) => killed = pSoldier);
+
+				Frames.Until(() => killed != 0, 30000);
+				BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+				menu.OnEndBattleButtonPress();
+				Frames.UntilLive(() => menu.BattleFinishedHUDRoot.activeSelf);
+
+				Assert.Equal(1, killed);
+				Assert.Equal(before - 1, thugs());
+				CasualtyItem lost = menu.MyLossesItemRoot.GetComponentsInChildren<CasualtyItem>().Single();
+				Assert.Equal(("thug_s", TextHelper.GetFormatedText(1849, new object[] { 1 })), (lost.Icon.spriteName, lost.ValueLabel.text));
 			}
 			finally
 			{
