@@ -290,5 +290,30 @@ namespace Game.Tests
 				Leave();
 			}
 		}
+
+		[Fact]
+		public void TheHudTurnsFromThePreparationToTheBattleCountdownWithTheProgress()
+		{
+			Attack(() => MainMenu.Instance.OnBattleFightPlayerButtonPress());
+			try
+			{
+				BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+				Frames.Run(1);
+				Assert.Equal((TextHelper.GetText(1501), false), (menu.BattleTimeTitleLabel.text, menu.BattleProgressRoot.activeSelf));
+				Assert.NotEqual("", menu.BattleTimeLabel.text);
+
+				menu.DeployItemRoot.GetComponentsInChildren<DeployUnitItem>().First(i => !i.GetIsHero()).Select();
+				Tap();
+				Frames.UntilLive(() => menu.BattleProgressRoot.activeSelf);
+
+				Assert.Equal(TextHelper.GetText(1502), menu.BattleTimeTitleLabel.text);
+				Assert.Equal(TextHelper.AddPercentSign(0), menu.BattleProgressPercentLabel.text);
+				Assert.False(menu.NextEnemyRoot.activeSelf);
+			}
+			finally
+			{
+				Leave();
+			}
+		}
 	}
 }
