@@ -640,9 +640,9 @@ namespace JALVEDOR.UI
 			bool doesHaveHeroStack = false;
 			
 			foreach(var stack in heroInfoListContainer.Data.GetHeroMap().Values){
-				// A hero counts as alive when DeathEndTime is not positive, and as having a base
+				// A hero counts as alive when DeathEndTime has passed, and as having a base
 				// when HeroSiteID is non-zero.
-				bool isAlive = stack.DeathEndTime <= 0;
+				bool isAlive = stack.DeathEndTime <= Time.GetCurrentTimeStampSec();
 				bool aliveSoKeepIfTrue = isAlive;
 				bool deadButIncludingDead = !aliveSoKeepIfTrue && pDoesIncludeDeadHeroes;
 				bool doesHaveBase = !(stack.HeroSiteID == 0);

@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.Hero;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.CCMafia.Units;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using Server;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>A hero in a PVP battle: its energy, its skill and its talent.</summary>
+	public class HeroBattleTests
+	{
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		static PlayerHeroData Heroes
+		{
+			get { return DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data; }
+		}
+
+		static BattleData Battle
+		{
+			get { return DataCenter.Instance.GetData<BattleData>("JALVEDOR.SharedData.BattleData").Data; }
+		}
+
+		/// <summary>The hero standing on the hero base: the base built (1500 gold, 60 s in Building.xml)
+		/// and the boss (hero 441, 10 shards) taken and set on it when there is none.</summary>
+		static int HeroOnBase()
+		{
+			Boot.Game();
+			PlayerBaseBuildingManager buildings = GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager;
+			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
+			if (heroBase == null)
+			{
+				OnServer(u => u.Gold += 1500);
+				bool placing = false;
+				int? created = null;
+				NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
+				NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
+				NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.HeroBase);
+				Frames.Until(() => placing);
+				NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+				Frames.UntilLive(() => created != null);
+				heroBase = (PlayerHeroBaseBuildingEntity)buildings.GetRegisteredBuildingEntity(created.Value);
+				Boot.Servers.AdvanceClock(60);
+				Frames.UntilLive(() => heroBase.Level == 0);
+			}
+			HeroEntity onBase = Heroes.GetHeroMap().Values.FirstOrDefault(h => h.HeroSiteID == heroBase.IndexId);
+			if (onBase != null)
+			{
+				return onBase.ServerIndexId;
+			}
+			OnServer(u => u.Shards += 10);
+			List<int> hired = null;
+			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => hired = pHeroes);
+			// The shard exchange's callback (HeroExchangeItem.cs:108).
+			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
+			Frames.UntilLive(() => hired != null);
+			int hero = hired.Single();
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, hero);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroSiteID == heroBase.IndexId);
+			// The hero's model is loaded before the base is left for the battle.
+			bool stands = false;
+			Action<BuildingBoundMobileUnit> spawned = pUnit => stands = true;
+			heroBase.UnitSpawner.HeroSpawned += spawned;
+			Frames.Until(() => stands);
+			heroBase.UnitSpawner.HeroSpawned -= spawned;
+			return hero;
+		}
+
+		/// <summary>Attacks a new player's starter base and deploys the hero on the base with its
+		/// item (DeployUnitItem.Select) and a tap on the ground; gives the hero's battle entry.</summary>
+		static HeroSharedBattleData Deploy(int pHero)
+		{
+			UserState defender;
+			lock (Boot.Servers.State)
+			{
+				defender = Boot.Servers.State.GenerateUser();
+			}
+			bool opened = false;
+			NotificationCenter.Instance.AddSingleListener<int, string, bool>("JALVEDOR.NC.Manager.PVPBattle.PVP_BATTLE_HAS_OPENED", (pStart, pName, pChosen) => opened = true);
+			NotificationCenter.Instance.Notify<long>("JALVEDOR.NC.Context.PlayerViewContext.PLAYERVIEW_CONTEXT_REQUEST_ATTACK_PLAYER_BASE", defender.UserId);
+			Frames.UntilLive(() => opened);
+			Object.FindObjectOfType<BattleMenu>().DeployItemRoot.GetComponentsInChildren<DeployUnitItem>().First(i => i.GetIsHero()).Select();
+			UnityEngine.GameObject ground = Object.FindObjectOfType<GroundCollider>().gameObject;
+			ground.SendMessage("OnPress", true);
+			ground.SendMessage("OnPress", false);
+			Frames.UntilLive(() => Battle.HeroData.Values.Any(h => h.AttackUnit));
+			Frames.UntilLive(() => OnServer(u => u.Battle.LaidHeroes.Contains(pHero)));
+			return Battle.HeroData.Values.Single(h => h.AttackUnit);
+		}
+
+		/// <summary>Ends the battle from its HUD and, once the result shows, exits back to the base.</summary>
+		static void Leave()
+		{
+			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+			menu.OnEndBattleButtonPress();
+			Frames.UntilLive(() => menu == null || menu.BattleFinishedHUDRoot.activeSelf);
+			if (menu != null)
+			{
+				menu.OnExitButtonPress();
+			}
+			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+		}
+
+		[Fact]
+		public void AHerosHitsFillItsEnergyAndAFullBarFiresItsSkill()
+		{
+			int hero = HeroOnBase();
+			HeroSharedBattleData data = Deploy(hero);
+			try
+			{
+				// Each hit gains the hero's MP_gain (10 in Hero.xml), up to 100.
+				Frames.Until(() => data.Energy > 0, 30000);
+				Frames.Until(() => data.Energy == data.MaxEnergy, 30000);
+				// The next hit fires the skill (Rally, HeroSkills.xml), which empties the bar.
+				Frames.Until(() => data.Energy < data.MaxEnergy, 30000);
+
+				Assert.Equal(0, data.Energy);
+			}
+			finally
+			{
+				Leave();
+			}
+		}
+	}
+}
