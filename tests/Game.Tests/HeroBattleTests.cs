@@ -12,6 +12,7 @@ using JALVEDOR.CCMafia.Units;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
+using JALVEDOR.NC.Battle;
 using JALVEDOR.NC.Manager;
 using Server;
 using Xunit;
@@ -134,6 +135,32 @@ namespace Game.Tests
 				Frames.Until(() => data.Energy < data.MaxEnergy, 30000);
 
 				Assert.Equal(0, data.Energy);
+			}
+			finally
+			{
+				Leave();
+			}
+		}
+
+		[Fact]
+		public void AHerosTalentFiresOnItsHitsForItsStatusBar()
+		{
+			int hero = HeroOnBase();
+			// The reroll dialog's keep button (HeroReRollConfirmSection.cs:125) for the talent the
+			// server rolled: Zeal (server talent 2, Talent.xml; talent 1 in HeroTalents.xml).
+			OnServer(u => u.Hero(hero).NewTalentId = 2);
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_CONFIRM_REROLL_TALENT, hero, 1);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).TalentId == 2);
+			int unit = 0, talent = 0;
+			NotificationCenter.Instance.AddSingleListener<int, int>(BattleSystemNotification.HERO_FIRED_TALENT, (pUnit, pTalent) => (unit, talent) = (pUnit, pTalent));
+			HeroSharedBattleData data = Deploy(hero);
+			try
+			{
+				Frames.Until(() => talent != 0, 30000);
+
+				// Zeal (HeroTalents.xml) fires on each of the hero's hits and adds 5 energy.
+				Assert.Equal((1, 2), (talent, data.TalentId));
+				Assert.Same(data, Battle.HeroData[unit]);
 			}
 			finally
 			{
