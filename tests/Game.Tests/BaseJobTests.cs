@@ -586,13 +586,13 @@ namespace Game.Tests
 			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
 			Frames.UntilLive(() => got != null);
 			int hero = got.Single();
-			OnServer(u => (u.Gold += 1000, u.Honor += 50));
+			OnServer(u => (u.Gold += 1000, u.Honor += 50, u.Hero(hero).Exp = 100));
 			(int gold, int honor) = OnServer(u => (u.Gold, u.Honor));
 			// The upgrade section's star button (HeroUpgradeSection.cs:222).
 			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_REQUEST_UPGRADESTAR_HERO, hero);
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroID == 443 && Player.Gold == gold - 1000);
 
-			// Hero 441 at level 2 (a new hero's, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
+			// Hero 441 at level 2 (100 experience, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
 			Assert.Equal((443, gold - 1000, honor - 50), OnServer(u => (u.Hero(hero).HeroId, u.Gold, u.Honor)));
 		}
 
