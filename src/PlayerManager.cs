@@ -145,7 +145,7 @@ public class PlayerManager
         }
 
 
-        NotificationCenter.Instance.Notify("JALVEDOR.NC.Manager.Player.CREATE_ROLE_RESPONSE", msg.ErrorCode);
+        NotificationCenter.Instance.Notify<byte>("JALVEDOR.NC.Manager.Player.CREATE_ROLE_RESPONSE", (byte)msg.ErrorCode);
 
 		// Decodes only up to the C-string length, so the zero padding after the name is dropped.
 		string playerName = System.Text.Encoding.UTF8.GetString(msg.Name, 0, JALVEDOR.Text.GetCStringSize(msg.Name));

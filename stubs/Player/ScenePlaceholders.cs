@@ -312,6 +312,8 @@ namespace Player
 		{
 			// MusicManager.cs:30-31 takes the music set from this prefab.
 			{ "Prefabs/Audio/MusicSet", prefab => Add<MusicDataSet>(prefab) },
+			// OverScreenText.cs:35-43: the floating text's label and the fade that hides it.
+			{ "Prefabs/UIPrefabs/Popups/OverText", prefab => { GameObject label = Child(prefab, "Label"); label.AddComponent<UILabel>(); label.AddComponent<TweenAlpha>().to = 0f; } },
 			// BuildingAssetManager.cs:104-106 loads each building as "<AssetName>_base_prefab".
 			{ "Assets/Buildings/townhall_base_prefab.prefab", Building },
 			{ "Assets/Buildings/heroaltar_base_prefab.prefab", Building },

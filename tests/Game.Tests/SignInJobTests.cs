@@ -1,0 +1,215 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.GameConnect;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using JALVEDOR.SOP;
+using JALVEDOR.UI;
+using Server;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>The sign-in, connection and settings jobs in the booted game, each started by the
+	/// call its button, handler or native callback makes, through the client's own code, the
+	/// platform and the servers' stand-in.</summary>
+	public class SignInJobTests
+	{
+		public SignInJobTests()
+		{
+			Boot.Game();
+		}
+
+		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		static PlayerBaseBuildingManager Base
+		{
+			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
+		}
+
+		/// <summary>Whether the base holds every building the server keeps for the player.</summary>
+		static bool BaseLoaded()
+		{
+			return OnServer(u => u.Buildings.All(b => Base.GetRegisteredBuildingEntity(b.IndexId) != null));
+		}
+
+		/// <summary>The window of type T, once it is open.</summary>
+		static T Window<T>() where T : Component
+		{
+			T window = null;
+			Frames.Until(() => (window = Object.FindObjectOfType<T>()) != null);
+			return window;
+		}
+
+		/// <summary>The floating text's last lines (OverScreenText.cs:22).</summary>
+		static string Toast()
+		{
+			GameObject text = GameObject.Find("OverText(Clone)");
+			return text == null ? string.Empty : text.GetComponentInChildren<UILabel>().text;
+		}
+
+		[Fact]
+		public void ANamedRoleIsKeptByTheServerAndClosesTheRoleWindow()
+		{
+			// MainMenu.cs:334 opens it for a player with no role; its confirm button sends the name.
+			RoleSection.OpenWindow();
+			RoleSection role = Window<RoleSection>();
+			role.nameInput.value = "Rook7";
+			role.OnConfirmName();
+			Frames.UntilLive(() => PlayerManager.Instance.PlayerName == "Rook7");
+			Frames.Until(() => Object.FindObjectOfType<RoleSection>() == null);
+
+			Assert.True(PlayerManager.Instance.IsPlayerRoleValid);
+			Assert.Equal("Rook7", OnServer(u => u.Name));
+		}
+
+		/// <summary>The settings window, opened as the main menu's settings button does.</summary>
+		static SettingSection Settings()
+		{
+			SettingSection.OpenWindow();
+			SettingSection settings = Window<SettingSection>();
+			Frames.Run(2);
+			return settings;
+		}
+
+		static void CloseWindows()
+		{
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Until(() => Object.FindObjectOfType<SettingSection>() == null && Object.FindObjectOfType<PromptPopup>() == null);
+		}
+
+		/// <summary>The URLs the game opens while pAction runs.</summary>
+		static List<string> OpenedUrls(Action pAction)
+		{
+			List<string> urls = new List<string>();
+			Application.LogCallback log = (pText, pStack, pType) =>
+			{
+				if (pText.StartsWith("Application.OpenURL: "))
+				{
+					urls.Add(pText.Substring("Application.OpenURL: ".Length));
+				}
+			};
+			Application.logMessageReceived += log;
+			try
+			{
+				pAction();
+			}
+			finally
+			{
+				Application.logMessageReceived -= log;
+			}
+			return urls;
+		}
+
+		[Fact]
+		public void TheSettingsShowThePlatformAccountAndTheVersion()
+		{
+			SettingSection settings = Settings();
+
+			Assert.Equal(SopGameProperty.Instance.JalvedorId, settings.IGGIDLabel.text);
+			Assert.Equal(string.Format(TextHelper.GetText(34085), "1.0.28"), settings.labelVersion.text);
+			CloseWindows();
+		}
+
+		[Fact]
+		public void MusicTurnedOffIsKeptAndPausesTheMusic()
+		{
+			SettingSection settings = Settings();
+
+			settings.OnMusicClick();
+
+			Assert.Equal(("Off", TextHelper.GetText(34088), true), (PlayerPrefs.GetString("Music"), settings.MusicLabel.text, settings.MusicButton.IsGrayscaled));
+			Assert.False(SettingServices.Instance.isMusicOn);
+			settings.OnMusicClick();
+			Assert.Equal(("On", TextHelper.GetText(34076), false), (PlayerPrefs.GetString("Music"), settings.MusicLabel.text, settings.MusicButton.IsGrayscaled));
+			CloseWindows();
+		}
+
+		[Fact]
+		public void SoundEffectsTurnedOffAreKept()
+		{
+			SettingSection settings = Settings();
+
+			settings.OnSoundClick();
+
+			Assert.Equal(("Off", TextHelper.GetText(34088), true), (PlayerPrefs.GetString("Sound"), settings.SoundLabel.text, settings.SoundIcon.IsGrayscaled));
+			settings.OnSoundClick();
+			Assert.Equal(("On", false), (PlayerPrefs.GetString("Sound"), settings.SoundIcon.IsGrayscaled));
+			CloseWindows();
+		}
+
+		[Fact]
+		public void AChosenLanguageIsKeptAndItsTextsReloaded()
+		{
+			SettingSection settings = Settings();
+			settings.FlagSprite.spriteName = string.Empty;
+			bool changed = false;
+			SettingServices.Instance.OnLanguageChange += () => changed = true;
+
+			settings.OnLanguageClick();
+			Window<SelectLanguageSection>().OnSelectEnglish();
+			Frames.Until(() => changed);
+
+			Assert.Equal(SettingServices.PREF_VALUE_ENGLISH, PlayerPrefs.GetString("Language"));
+			Assert.Equal("flag_usa", settings.FlagSprite.spriteName);
+			Assert.NotEmpty(TextHelper.GetText(34085));
+			CloseWindows();
+		}
+
+		[Fact]
+		public void TheSupportButtonsOpenThePlatformPagesSignedWithThePlayersKey()
+		{
+			SettingSection settings = Settings();
+
+			List<string> urls = OpenedUrls(() =>
+			{
+				settings.OnFroumClick();
+				settings.OnTermOfServerClick();
+				settings.OnSendATicketClick();
+				settings.OnPrivacyPolicyClick();
+				settings.OnLiveSupportClick();
+			});
+
+			Assert.Equal(new[] { "forum", "agreement", "service", "privacy", "livechat" }, urls.Select(u => new[] { "forum", "agreement", "service", "privacy", "livechat" }.First(u.Contains)));
+			string key = "signed_key=" + SopGameProperty.Instance.SignedKey;
+			Assert.All(new[] { urls[0], urls[2], urls[4] }, u => Assert.Contains(key, u));
+			Assert.Contains("uid=" + SopGameProperty.Instance.JalvedorId, urls[4]);
+			CloseWindows();
+		}
+
+		[Fact]
+		public void ALostConnectionShowsTheReconnectPopupWhoseOkReloadsTheBase()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			// The game server drops the player's connection.
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.SessionOf(AuthManager.Instance.UserID).Close();
+			}
+			Frames.UntilLive(() => popup.gameObject.activeSelf);
+
+			Assert.Equal((TextHelper.GetText(551), TextHelper.GetText(66)), (popup.labelContext.text, popup.labelButtonConfirm.text));
+			popup.OnButtonOK();
+			Assert.Equal(0, Base.GetBuildingTypeCount(1));
+			Frames.UntilLive(BaseLoaded);
+
+			Assert.False(popup.gameObject.activeSelf);
+			Assert.NotNull(OnServer(u => Boot.Servers.State.SessionOf(u.UserId)));
+		}
+	}
+}
