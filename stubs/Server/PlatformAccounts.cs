@@ -20,6 +20,12 @@ namespace Server
 		/// </summary>
 		public const string LOGIN_PUBLIC_KEY = "YOUR_LOGIN_PUBLIC_KEY";
 
+		/// <summary>
+		/// The secret a bind is signed with: m_data = md5(signed_key + b_key + this + m_key +
+		/// s_type), the public_key_bind the game carries.
+		/// </summary>
+		public const string BIND_PUBLIC_KEY = "YOUR_BIND_PUBLIC_KEY";
+
 		#endregion
 
 		#region Variables
@@ -27,6 +33,7 @@ namespace Server
 		private readonly Dictionary<string, long> idsByGuest = new Dictionary<string, long>();
 		private readonly Dictionary<long, string> keysById = new Dictionary<long, string>();
 		private readonly Dictionary<string, (long Id, long End)> keys = new Dictionary<string, (long Id, long End)>();
+		private readonly Dictionary<string, long> idsByBoundAccount = new Dictionary<string, long>();
 		private long lastId;
 
 		#endregion
@@ -72,6 +79,25 @@ namespace Server
 				return 0;
 			}
 			return aKey.Id;
+		}
+
+		/// <summary>
+		/// Binds the account of the live key pKey to the account pBoundId of the platform pType:
+		/// the account id, or 0 when the signature does not match, the key is not live, pBoundId
+		/// is empty or already bound to another account.
+		/// </summary>
+		public long Bind(string pKey, string pBoundId, string pType, string pSalt, string pSignature)
+		{
+			long aId = IdOfKey(pKey);
+			string aBound = pType + ":" + pBoundId;
+			long aOwner;
+			if (aId == 0 || pBoundId.Length == 0 || Md5Hex(pKey + pBoundId + BIND_PUBLIC_KEY + pSalt + pType) != pSignature
+				|| (idsByBoundAccount.TryGetValue(aBound, out aOwner) && aOwner != aId))
+			{
+				return 0;
+			}
+			idsByBoundAccount[aBound] = aId;
+			return aId;
 		}
 
 		/// <summary>

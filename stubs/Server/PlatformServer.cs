@@ -73,6 +73,7 @@ namespace Server
 				{ "event_config", EventConfig },
 				{ "guest_user_login_jalvedor", GuestLogin },
 				{ "get_iggid_by_key", IdByKey },
+				{ "BindToJalvedorByKey", BindByKey },
 				{ "get_game_card.php", GameCards },
 			};
 			listener = new TcpListener(IPAddress.Loopback, pPort);
@@ -153,6 +154,25 @@ namespace Server
 				return new { errCode = ERROR_REFUSED, errStr = "key expired" };
 			}
 			return new { errCode = 0, errStr = string.Empty, result = new { iggid = aId.ToString() } };
+		}
+
+		/// <summary>
+		/// Bind by key (signed_key, b_key, s_type, m_key, m_data): the account of a live key bound to
+		/// the account b_key of the platform s_type, or a refusal when the signature does not match,
+		/// the key is not live or there is no account to bind to.
+		/// </summary>
+		private object BindByKey(NameValueCollection pQuery)
+		{
+			long aId = accounts.Bind(pQuery["signed_key"], pQuery["b_key"] ?? string.Empty, pQuery["s_type"], pQuery["m_key"], pQuery["m_data"]);
+			if (aId == 0)
+			{
+				return new { errCode = ERROR_REFUSED, errStr = "nothing to bind" };
+			}
+			Dictionary<string, object> aResult = new Dictionary<string, object>
+			{
+				{ "0", new { @return = "1", iggid = aId.ToString(), access_key = pQuery["signed_key"] } },
+			};
+			return new { errCode = 0, errStr = string.Empty, result = aResult };
 		}
 
 		/// <summary>

@@ -211,5 +211,88 @@ namespace Game.Tests
 			Assert.False(popup.gameObject.activeSelf);
 			Assert.NotNull(OnServer(u => Boot.Servers.State.SessionOf(u.UserId)));
 		}
+
+		/// <summary>The bind results posted while pAction runs and the frames after it.</summary>
+		static List<bool> BindResults(Action pAction, Func<List<bool>, bool> pDone)
+		{
+			List<bool> results = new List<bool>();
+			NotifyDelegate<bool> listener = pResult => results.Add(pResult);
+			NotificationCenter.Instance.AddListener<bool>(SopManagerNotification.MSG_ACCOUNT_BIND_RESULT, listener);
+			try
+			{
+				pAction();
+				Frames.UntilLive(() => pDone(results));
+			}
+			finally
+			{
+				NotificationCenter.Instance.RemoveListener<bool>(SopManagerNotification.MSG_ACCOUNT_BIND_RESULT, listener);
+			}
+			return results;
+		}
+
+		[Fact]
+		public void SwitchingToTheGuestSignsTheDeviceInAgainAndReloadsTheGame()
+		{
+			string id = SopGameProperty.Instance.JalvedorId;
+			string key = SopGameProperty.Instance.SignedKey;
+			Settings().OnGuestLogin();
+			PromptPopup confirm = Window<PromptPopup>();
+			Assert.Equal(TextHelper.GetText(34099), confirm.ContentsLabel.text);
+
+			confirm.OnConfirmButton();
+			Frames.UntilLive(() => SopGameProperty.Instance.SignedKey != key);
+			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
+
+			Assert.Equal((id, "4"), (SopGameProperty.Instance.JalvedorId, PlayerPrefs.GetString("LoginType")));
+			Assert.StartsWith(TextHelper.GetText(34115), Toast());
+			lock (Boot.Servers.State)
+			{
+				Assert.Equal((long.Parse(id), 0L), (Boot.Servers.Accounts.IdOfKey(SopGameProperty.Instance.SignedKey), Boot.Servers.Accounts.IdOfKey(key)));
+			}
+			Assert.False(GameConnectManager.Instance.gameConnectPopup.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void GoogleSignInWithNoAccountOnTheDeviceAsksToUpdatePlayServices()
+		{
+			string key = SopGameProperty.Instance.SignedKey;
+			SettingSection settings = Settings();
+			// Only the guest row: the device has no Google account to list or bind.
+			Assert.Equal((1, 0), (settings.loginUserGrid.transform.childCount, settings.BindedUserGrid.transform.childCount));
+
+			// SettingLoginItem.cs relays a row's click to SettingSection.LoginWithUserName.
+			settings.LoginWithUserName("player@example.com");
+			Window<PromptPopup>().OnConfirmButton();
+			PromptPopup update = null;
+			Frames.Until(() => (update = Object.FindObjectOfType<PromptPopup>()) != null && update.ContentsLabel.text == TextHelper.GetText(1891));
+			List<string> urls = OpenedUrls(update.OnConfirmButton);
+
+			Assert.Contains("id=com.google.android.gms", urls.Single());
+			Assert.Equal(key, SopGameProperty.Instance.SignedKey);
+			CloseWindows();
+		}
+
+		[Fact]
+		public void BindingAGoogleAccountWithNoneOnTheDeviceShowsTheFailure()
+		{
+			// SettingSection.cs:92, the bind row's confirmed account.
+			List<bool> results = BindResults(() => SopLoginAndBindHelper.Instance.BindThirdPartAccountWithName("player@example.com"),
+				pResults => Toast().StartsWith("player@example.com"));
+
+			Assert.Empty(results);
+			Assert.False(AuthManager.Instance.IsBinded);
+		}
+
+		[Fact]
+		public void BindingByKeyWithNoThirdPartyAccountIsRefusedByThePlatform()
+		{
+			SettingSection settings = Settings();
+
+			List<bool> results = BindResults(settings.OnBindUser, pResults => pResults.Count > 0);
+
+			Assert.Equal(new[] { false }, results);
+			Assert.False(AuthManager.Instance.IsBinded);
+			CloseWindows();
+		}
 	}
 }

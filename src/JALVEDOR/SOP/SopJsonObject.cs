@@ -102,7 +102,7 @@ namespace JALVEDOR.SOP
 			pMonoBehaviour.StartCoroutine( IELoading);
 		}
 		
-		public SopJsonObject( int pId, string pUrl, string messageId, System.Action<int, string, string> pJsonObjectCallBack, MonoBehaviour pMonoBehaviour)
+		public SopJsonObject( int pId, string pUrl, string messageId, System.Action<int, string, string> pJsonObjectCallBack, MonoBehaviour pMonoBehaviour) : this()
 		{
 
 			m_pMonoBehaviour = pMonoBehaviour;
