@@ -158,7 +158,11 @@ namespace Player
 					WorldChatTab world;
 					chat.worldChatPrefab = Prefab(root, "WorldChatTab", out world);
 					world.chatItemPrefab = Prefab<ChatItem>(root, "WorldChatItem");
-					world.chatInfoBoxPrefab = Prefab<ChatUserInfo>(root, "ChatUserInfo");
+					ChatUserInfo box;
+					world.chatInfoBoxPrefab = Prefab(root, "ChatUserInfo", out box);
+					box.priavteMessageButton.AddComponent<UISprite>(); // ChatUserInfo.cs:50,60 grey it out (UIUtil.cs:33)
+					// ChatPolling.cs:16 posts the poll ChatManager.cs:89 answers with the world's lines, while the tab shows.
+					world.gameObject.AddComponent<ChatPolling>();
 					PrivateChatTab whisper;
 					chat.privateChatPrefab = Prefab(root, "PrivateChatTab", out whisper);
 					whisper.chatItemPrefab = Prefab<ChatItem>(root, "PrivateChatItem");

@@ -88,9 +88,8 @@ namespace JALVEDOR.CCMafia.SharedData
 			nCurPage 		= pMsg.PageId;
 			// Type 0 maps to Ranking (power); any other value maps to Arena (honor).
 			DataType 		= pMsg.Type == 0 ? RankingDataType.Ranking : RankingDataType.Arena;
-			// One is added to the page count only when the last digit of UserCount is odd: 25
-			// users give 3 pages, 24 users give 2.
-			if (pMsg.UserCount % 10 % 2 == 1)
+			// A part page counts as a page: 25 users give 3 pages, 20 users give 2.
+			if (pMsg.UserCount % 10 != 0)
 			{
 				nSumPage = pMsg.UserCount / 10 + 1;
 			}

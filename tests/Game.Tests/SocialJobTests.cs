@@ -1,0 +1,273 @@
+using System;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Network;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.DC;
+using JALVEDOR.NC;
+using JALVEDOR.UI;
+using Server;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>The social, gift and shop jobs in the booted game: chat, friends, rankings, mail,
+	/// the gift box, events, the daily award, achievements and the shop, each started by the call
+	/// its button or handler makes.</summary>
+	public class SocialJobTests : IDisposable
+	{
+		static long nextOtherUser = 9100;
+
+		public SocialJobTests()
+		{
+			Boot.Game();
+			if (!PlayerManager.Instance.IsPlayerRoleValid)
+			{
+				// The role window's confirm (RoleSection.cs), as chat and rankings ask for a role.
+				NotificationCenter.Instance.Notify<string>("JALVEDOR.NC.Manager.Player.CREATE_ROLE", "Tester");
+				Frames.UntilLive(() => PlayerManager.Instance.IsPlayerRoleValid);
+			}
+		}
+
+		/// <summary>Empties the world chat log the other tests read from its first line.</summary>
+		public void Dispose()
+		{
+			DataCenter.Instance.GetData<ChatLogSharedData>(ChatLogSharedData.SHARED_DATA_WORLD).Data.ChatLog.Clear();
+		}
+
+		static PlayerData Player
+		{
+			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
+		}
+
+		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		/// <summary>Another player, signed in on its own connection with a named role.</summary>
+		static ServerLink OtherPlayer(out long pUserId)
+		{
+			pUserId = nextOtherUser++;
+			ServerLink link = ServerLink.SignIn(Boot.Servers, pUserId);
+			link.LoadBase(pUserId);
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.Users[pUserId].Name = "Other" + pUserId;
+			}
+			return link;
+		}
+
+		static MSG_REQUEST_CHAT Chat(int pType, long pTo, string pText)
+		{
+			MSG_REQUEST_CHAT chat = MsgFactory.Create<MSG_REQUEST_CHAT>();
+			chat.Type = (byte)pType;
+			chat.ObjUserId = pTo;
+			System.Text.Encoding.UTF8.GetBytes(pText).CopyTo(chat.Content, 0);
+			return chat;
+		}
+
+		/// <summary>MainMenu's chat button (MainMenu.cs:336), until the world tab shows its rows.</summary>
+		static ChatSection OpenChat()
+		{
+			MainMenu.Instance.OnChatButtonPress();
+			ChatSection chat = null;
+			Frames.Until(() => (chat = Object.FindObjectOfType<ChatSection>()) != null && Object.FindObjectOfType<WorldChatTab>() != null
+				&& Object.FindObjectOfType<WorldChatTab>().Items.Count == 16);
+			return chat;
+		}
+
+		#region Chat and friends
+
+		[Fact]
+		public void AWorldChatLineSentFromTheWindowShowsInItsRowsAndTheSendWaitsItsCooldown()
+		{
+			ChatSection chat = OpenChat();
+			WorldChatTab world = Object.FindObjectOfType<WorldChatTab>();
+			world.chatList.value = world.chatList.items[1];
+			world.OnSendClick();
+			Frames.UntilLive(() => world.Items[0].ChatData != null && world.Items[0].ChatData.Message == world.chatList.items[1]);
+
+			Assert.Equal(world.chatList.items[1], world.Items[0].TextLabel.text);
+			Assert.Equal(world.chatList.items[1], GameServers.CString(OnServer(u => Boot.Servers.State.WorldChat.Last().Content)));
+			Assert.False(world.sendButton.enabled);
+			Frames.Run(15 * 30 + 1);
+			Assert.True(world.sendButton.enabled);
+			Close(chat);
+		}
+
+		[Fact]
+		public void APrivateLineReachesTheOtherPlayerAndTheirAnswerShowsInThePrivateTab()
+		{
+			long other;
+			using (ServerLink link = OtherPlayer(out other))
+			{
+				ChatSection chat = OpenChat();
+				// The friend row's or the info box's private-chat button (FriendsTab.cs:80, ChatUserInfo.cs:77).
+				chat.OnBeginPrivateChat(other, "Other" + other);
+				PrivateChatTab whisper = Object.FindObjectOfType<PrivateChatTab>();
+				Frames.Until(() => whisper.gameObject.activeSelf && whisper.Items.Count == 16);
+				whisper.inputLabel.value = "psst";
+				whisper.OnSendClick();
+
+				MSG_RESPONSE_CHAT received = link.Next<MSG_RESPONSE_CHAT>();
+				Assert.Equal((AuthManager.Instance.UserID, "psst"), (received.UserId, GameServers.CString(received.Content)));
+				Frames.Run(1);
+				Assert.Equal("psst", whisper.Items[0].TextLabel.text);
+				Assert.False(whisper.sendButton.enabled);
+
+				link.Send(Chat(1, AuthManager.Instance.UserID, "hi back"));
+				Frames.UntilLive(() => whisper.Items[0].ChatData.Message == "hi back");
+				Assert.Equal(("hi back", other), (whisper.Items[0].TextLabel.text, whisper.Items[0].ChatData.UserId));
+				Frames.Run(4 * 30 + 1);
+				Assert.True(whisper.sendButton.enabled);
+				Close(chat);
+			}
+		}
+
+		[Fact]
+		public void AMutedPlayersLaterLinesAreDropped()
+		{
+			long other;
+			using (ServerLink link = OtherPlayer(out other))
+			{
+				ChatSection chat = OpenChat();
+				chat.OnPrivateMode();
+				PrivateChatTab whisper = Object.FindObjectOfType<PrivateChatTab>();
+				Frames.Until(() => whisper.Items.Count == 16);
+				link.Send(Chat(1, AuthManager.Instance.UserID, "first"));
+				Frames.UntilLive(() => whisper.Items[0].ChatData != null && whisper.Items[0].ChatData.Message == "first");
+
+				whisper.Items[0].OnMuteClick();
+				Frames.Run(1);
+				Assert.True(whisper.Items[0].muteOnSprite.gameObject.activeSelf);
+				link.Send(Chat(1, AuthManager.Instance.UserID, "second"));
+				link.Send(Chat(0, 0, "world"));
+				link.Drain();
+				ChatLogSharedData worldLog = DataCenter.Instance.GetData<ChatLogSharedData>(ChatLogSharedData.SHARED_DATA_WORLD).Data;
+				NotificationCenter.Instance.Notify("JALVEDOR.NC.Manager.Chat.CHAT_POLL");
+				Frames.UntilLive(() => worldLog.ChatLog.Length > 0 && worldLog.ChatLog.GetItem(0).Message == "world");
+				Assert.Equal("first", whisper.Items[0].ChatData.Message);
+
+				// Unmuted again, for the tests that follow.
+				whisper.Items[0].OnMuteClick();
+				Close(chat);
+			}
+		}
+
+		[Fact]
+		public void APlayerFromTheWorldChatIsAddedAsAFriendShownOnline()
+		{
+			long other;
+			using (ServerLink link = OtherPlayer(out other))
+			{
+				link.Send(Chat(0, 0, "anyone?"));
+				link.Drain();
+				ChatSection chat = OpenChat();
+				WorldChatTab world = Object.FindObjectOfType<WorldChatTab>();
+				Frames.UntilLive(() => world.Items[0].ChatData != null && world.Items[0].ChatData.UserId == other);
+
+				world.Items[0].OnClick();
+				ChatUserInfo info = Object.FindObjectOfType<ChatUserInfo>();
+				Assert.Equal("Other" + other, info.NameLabel.text);
+				Frames.UntilLive(() => !info.priavteMessageButton.GetComponent<UISprite>().IsGrayscaled);
+				info.OnAddFriend_NGUI();
+				FriendsTab friends = Object.FindObjectOfType<FriendsTab>();
+				Frames.UntilLive(() => Row(friends, other) != null);
+				Assert.Equal("Other" + other, Row(friends, other).nameLabel.text);
+				Assert.Contains(other, OnServer(u => u.Friends.ToList()));
+				// The tab asks for the friends' states each time it shows (FriendsTab.cs:59).
+				chat.OnWorldMode();
+				chat.OnFriendsMode();
+				Frames.UntilLive(() => Row(friends, other).ChatEnabled);
+				Close(chat);
+			}
+		}
+
+		[Fact]
+		public void AFriendGoneOfflineCannotBeWhisperedAndARemovedFriendLeavesTheList()
+		{
+			long other;
+			ChatSection chat;
+			FriendsTab friends;
+			using (ServerLink link = OtherPlayer(out other))
+			{
+				NotificationCenter.Instance.Notify<FriendData>("JALVEDOR.NC.Manager.Chat.CHAT_AddFriend", new FriendData { Id = other, Name = "Other" + other });
+				Frames.UntilLive(() => DataCenter.Instance.GetData<ChatFriendSharedData>(ChatFriendSharedData.SHARED_DATA).Data.IsFriend(other));
+				chat = OpenChat();
+				chat.OnFriendsMode();
+				friends = Object.FindObjectOfType<FriendsTab>();
+				Frames.UntilLive(() => Row(friends, other) != null && Row(friends, other).ChatEnabled);
+			}
+			Frames.UntilLive(() => Boot.Servers.State.SessionOf(other) == null);
+			// The world tab's toggle, then the friends tab's again (ChatSection.cs:68,84).
+			chat.OnWorldMode();
+			chat.OnFriendsMode();
+			Frames.UntilLive(() => !Row(friends, other).ChatEnabled);
+
+			Row(friends, other).OnRemove_NGUI();
+			RemoveFriendConfirm confirm = Object.FindObjectOfType<RemoveFriendConfirm>();
+			Assert.Equal("Other" + other, confirm.NameLabel.text);
+			confirm.OnRemove_NGUI();
+			Frames.UntilLive(() => !OnServer(u => u.Friends.Contains(other)));
+			Assert.Null(Row(friends, other));
+			Close(chat);
+		}
+
+		static FriendItem Row(FriendsTab pTab, long pId)
+		{
+			return pTab.GetComponentsInChildren<FriendItem>().FirstOrDefault(f => f.gameObject.activeSelf && f.FriendId == pId);
+		}
+
+		#endregion
+
+		#region Rankings and mail
+
+		/// <summary>MainMenu's ranking button (MainMenu.cs:353), until the page's rows are drawn.</summary>
+		static RankingSection OpenRanking()
+		{
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.GetOrCreateUser(9001).Name = "Ranked";
+			}
+			MainMenu.Instance.OnRankingButtonPress();
+			Frames.UntilLive(() => RankingSection.Instance != null && RankingSection.Instance.pUIGridRanking.GetComponentsInChildren<RankingItem>().Length > 0);
+			return RankingSection.Instance;
+		}
+
+		/// <summary>The windows' back button (WindowManager.PopAllDialogs), until the window is gone.</summary>
+		static void Close(Object pWindow)
+		{
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Until(() => pWindow == null);
+		}
+
+		[Fact]
+		public void TheRankingListsThePlayersByMightWithThePlayersOwnPlace()
+		{
+			RankingSection ranking = OpenRanking();
+
+			UserState[] ranked;
+			lock (Boot.Servers.State)
+			{
+				ranked = Boot.Servers.State.Users.Values.OrderByDescending(u => Boot.Servers.State.Might(u)).ThenBy(u => u.UserId).ToArray();
+			}
+			RankingItem[] rows = ranking.pUIGridRanking.GetComponentsInChildren<RankingItem>();
+			Assert.Equal(ranked.Take(10).Select(u => u.Name), rows.Select(r => r.NameLabel.text));
+			Assert.Equal(ranked.Take(10).Select(u => Boot.Servers.State.Might(u).ToString()), rows.Select(r => r.BattlePowerLabel.text));
+			int own = Array.FindIndex(ranked, u => u.UserId == AuthManager.Instance.UserID);
+			Assert.Equal((own + 1).ToString(), ranking.labelPlayerRankingID.text);
+			Assert.Equal(TextHelper.GetDividedText(1, (ranked.Length + 9) / 10), ranking.labelPage.text);
+			Assert.True(ranking.pUIGridRanking.gameObject.activeInHierarchy);
+			Close(ranking);
+		}
+
+		#endregion
+	}
+}
