@@ -306,12 +306,26 @@ namespace Player
 				}
 			},
 			{ "WebView", root => Add<WebViewSection>(root) }, // WebViewSection.cs:14
+			// The test scenes, each named after the behaviour it holds.
+			{ "BlobShadowPerformanceTest", root => Add<BlobShadowPerformanceTest>(root) }, // BlobShadowPerformanceTest.cs:4
 		};
 
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>
 		{
-			// MusicManager.cs:30-31 takes the music set from this prefab.
-			{ "Prefabs/Audio/MusicSet", prefab => Add<MusicDataSet>(prefab) },
+			// MusicManager.cs:30-31 takes the music set from this prefab; MusicManager.cs:76 plays
+			// the clip of each track.
+			{ "Prefabs/Audio/MusicSet", prefab =>
+				{
+					List<MusicDataSet.MusicData> tracks = new List<MusicDataSet.MusicData>();
+					foreach (Music track in Enum.GetValues(typeof(Music)))
+					{
+						AudioClip clip = BlankAsset<AudioClip>();
+						clip.name = track.ToString();
+						tracks.Add(new MusicDataSet.MusicData { musicId = track, musicClip = clip });
+					}
+					Add<MusicDataSet>(prefab).musicArray = tracks.ToArray();
+				}
+			},
 			// BuildingAssetManager.cs:104-106 loads each building as "<AssetName>_base_prefab".
 			{ "Assets/Buildings/townhall_base_prefab.prefab", Building },
 			{ "Assets/Buildings/heroaltar_base_prefab.prefab", Building },
