@@ -46,8 +46,14 @@ namespace Player
 					Announce(ground, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
 				}
 			},
-			// GameSceneContext.cs:114: the environment announces itself.
-			{ "PlayerBaseStage", root => Announce(root, "JALVEDOR.NC.Context.GameScene.ENVIRONMENT_LOADED") },
+			// GameSceneContext.cs:114: the environment announces itself; PlayerProtectionAnimationLoader.cs:17,33
+			// shows the shield's effect over the base.
+			{ "PlayerBaseStage", root =>
+				{
+					Add<PlayerProtectionAnimationLoader>(root).ProtectionAnimPrefab = Prefab<ParticleSystem>(root, "ProtectionAnim");
+					Announce(root, "JALVEDOR.NC.Context.GameScene.ENVIRONMENT_LOADED");
+				}
+			},
 			// GameSceneContext.cs:115; SubsectionManager.cs:8-13 starts the WindowManager;
 			// MainMenu.cs:45-79 is the HUD the base's buttons live on.
 			{ "MainHud", root =>
@@ -308,6 +314,7 @@ namespace Player
 			{ "WebView", root => Add<WebViewSection>(root) }, // WebViewSection.cs:14
 			// The test scenes, each named after the behaviour it holds.
 			{ "BlobShadowPerformanceTest", root => Add<BlobShadowPerformanceTest>(root) }, // BlobShadowPerformanceTest.cs:4
+			{ "AssetManagerTest", root => Add<AssetManagerTest>(root) }, // AssetManagerTest.cs:4
 		};
 
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>

@@ -1,4 +1,11 @@
 using System.Linq;
+using JALVEDOR.Animation;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.DC;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using Server;
 using JALVEDOR.CCMafia.Asset;
 using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.DebugMenu;
@@ -33,6 +40,85 @@ namespace Game.Tests
 
 			Assert.True(music.isPlaying);
 			Assert.True(music.loop);
+		}
+
+		[Fact]
+		public void ABoughtShieldShowsItsEffectOverTheBase()
+		{
+			PlayerProtectionAnimationLoader stage = Object.FindObjectOfType<PlayerProtectionAnimationLoader>();
+			DataContainer<PlayerData> player = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID);
+			UserState user = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+			int stamp = player.Data.ProtectTimeStamp;
+			long end;
+			lock (Boot.Servers.State)
+			{
+				end = user.ProtectEnd;
+				user.Gems += 10;
+			}
+			// The shield item's prompt confirm (CostPromptPopup.OpenBuyProtectionWindow).
+			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_PROTECTION, 1);
+			Frames.UntilLive(() => stage.transform.Cast<Transform>().Any(c => c.name == "ProtectionAnim(Clone)"));
+
+			Assert.True(player.Data.ProtectTimeStamp > JALVEDOR.Time.GetCurrentTimeStampSec());
+			Assert.Single(stage.transform.Cast<Transform>(), c => c.name == "ProtectionAnim(Clone)");
+			// The shield as it was before, for the other tests.
+			lock (Boot.Servers.State)
+			{
+				user.ProtectEnd = end;
+			}
+			player.Data.ProtectTimeStamp = stamp;
+			player.NotifyChange();
+		}
+
+		[Fact]
+		public void AFetchedSoldierStandsIdleWithItsShadow()
+		{
+			GameObject unit = null;
+			// The soldier spawners' call (BattleMobileUnitSpawner, SkillTestScene.cs:141).
+			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
+			Frames.Until(() => unit != null);
+
+			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
+			Assert.Equal("Idle", animator.CurrentAnimation.Name);
+			Assert.True(animator.IsPlaying);
+			BlobShadow shadow = unit.GetComponent<BlobShadow>();
+			Assert.Same(unit.transform, shadow.ShadowObject.transform.parent);
+			Assert.True(shadow.ShadowObject.GetComponent<Renderer>().enabled);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
+		public void AUnitsAnimationLoopsWhenRepeatedAndElseHoldsItsLastFrame()
+		{
+			GameObject unit = null;
+			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
+			Frames.Until(() => unit != null);
+			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
+			int loops = 0;
+			animator.AnimationLooped += pClip => loops++;
+
+			// Ten frames at 30 a second (the unit's animation asset): a second goes round three times.
+			animator.Play("Walk", true);
+			Frames.Run(30);
+			Assert.InRange(loops, 2, 4);
+			Assert.True(animator.IsPlaying);
+			Assert.InRange(animator.CurrentFrame, 0, 9);
+
+			animator.Play("Die");
+			Frames.Run(15);
+			Assert.False(animator.IsPlaying);
+			Assert.Equal(9, animator.CurrentFrame);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
+		public void TheAssetManagerTestLoadsItsCoreBundlesThenItsPrefab()
+		{
+			GameObject scene = LoadScene("AssetManagerTest");
+			Frames.Until(() => GameObject.Find("001_crib_1_base_prefab(Clone)") != null);
+
+			Object.Destroy(GameObject.Find("001_crib_1_base_prefab(Clone)"));
+			Object.Destroy(scene);
 		}
 
 		[Fact]
