@@ -46,8 +46,14 @@ namespace Player
 					Announce(ground, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
 				}
 			},
-			// GameSceneContext.cs:114: the environment announces itself.
-			{ "PlayerBaseStage", root => Announce(root, "JALVEDOR.NC.Context.GameScene.ENVIRONMENT_LOADED") },
+			// GameSceneContext.cs:114: the environment announces itself; PlayerProtectionAnimationLoader.cs:17,33
+			// shows the shield's effect over the base.
+			{ "PlayerBaseStage", root =>
+				{
+					Add<PlayerProtectionAnimationLoader>(root).ProtectionAnimPrefab = Prefab<ParticleSystem>(root, "ProtectionAnim");
+					Announce(root, "JALVEDOR.NC.Context.GameScene.ENVIRONMENT_LOADED");
+				}
+			},
 			// GameSceneContext.cs:115; SubsectionManager.cs:8-13 starts the WindowManager;
 			// MainMenu.cs:45-79 is the HUD the base's buttons live on.
 			{ "MainHud", root =>
@@ -310,12 +316,27 @@ namespace Player
 				}
 			},
 			{ "WebView", root => Add<WebViewSection>(root) }, // WebViewSection.cs:14
+			// The test scenes, each named after the behaviour it holds.
+			{ "BlobShadowPerformanceTest", root => Add<BlobShadowPerformanceTest>(root) }, // BlobShadowPerformanceTest.cs:4
+			{ "AssetManagerTest", root => Add<AssetManagerTest>(root) }, // AssetManagerTest.cs:4
 		};
 
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>
 		{
-			// MusicManager.cs:30-31 takes the music set from this prefab.
-			{ "Prefabs/Audio/MusicSet", prefab => Add<MusicDataSet>(prefab) },
+			// MusicManager.cs:30-31 takes the music set from this prefab; MusicManager.cs:76 plays
+			// the clip of each track.
+			{ "Prefabs/Audio/MusicSet", prefab =>
+				{
+					List<MusicDataSet.MusicData> tracks = new List<MusicDataSet.MusicData>();
+					foreach (Music track in Enum.GetValues(typeof(Music)))
+					{
+						AudioClip clip = BlankAsset<AudioClip>();
+						clip.name = track.ToString();
+						tracks.Add(new MusicDataSet.MusicData { musicId = track, musicClip = clip });
+					}
+					Add<MusicDataSet>(prefab).musicArray = tracks.ToArray();
+				}
+			},
 			// OverScreenText.cs:35-43: the floating text's label and the fade that hides it.
 			{ "Prefabs/UIPrefabs/Popups/OverText", prefab => { GameObject label = Child(prefab, "Label"); label.AddComponent<UILabel>(); label.AddComponent<TweenAlpha>().to = 0f; } },
 			// BuildingAssetManager.cs:104-106 loads each building as "<AssetName>_base_prefab".

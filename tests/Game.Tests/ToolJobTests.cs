@@ -1,0 +1,168 @@
+using System.Linq;
+using JALVEDOR.Animation;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.DC;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using Server;
+using JALVEDOR.CCMafia.Asset;
+using JALVEDOR.CCMafia.Audio;
+using JALVEDOR.CCMafia.DebugMenu;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The developer tools, test scenes, audio and asset jobs in the booted game, each
+	/// started by the call its handler makes or by loading its scene.</summary>
+	public class ToolJobTests
+	{
+		public ToolJobTests()
+		{
+			Boot.Game();
+		}
+
+		/// <summary>Loads the test scene over the running game, as the host's placeholder builder
+		/// makes it, and runs a frame.</summary>
+		static GameObject LoadScene(string pName)
+		{
+			Application.LoadLevelAdditive(pName);
+			Frames.Run(2);
+			return GameObject.Find(pName);
+		}
+
+		[Fact]
+		public void TheBasePlaysItsOwnMusic()
+		{
+			AudioSource music = GameObject.Find("_MusicAudioSource").GetComponent<AudioSource>();
+			Frames.Until(() => music.clip.name == Music.PlayerBase.ToString());
+
+			Assert.True(music.isPlaying);
+			Assert.True(music.loop);
+		}
+
+		[Fact]
+		public void ABoughtShieldShowsItsEffectOverTheBase()
+		{
+			PlayerProtectionAnimationLoader stage = Object.FindObjectOfType<PlayerProtectionAnimationLoader>();
+			DataContainer<PlayerData> player = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID);
+			UserState user = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+			int stamp = player.Data.ProtectTimeStamp;
+			long end;
+			lock (Boot.Servers.State)
+			{
+				end = user.ProtectEnd;
+				user.Gems += 10;
+			}
+			// The shield item's prompt confirm (CostPromptPopup.OpenBuyProtectionWindow).
+			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_PROTECTION, 1);
+			Frames.UntilLive(() => stage.transform.Cast<Transform>().Any(c => c.name == "ProtectionAnim(Clone)"));
+
+			Assert.True(player.Data.ProtectTimeStamp > JALVEDOR.Time.GetCurrentTimeStampSec());
+			Assert.Single(stage.transform.Cast<Transform>(), c => c.name == "ProtectionAnim(Clone)");
+			// The shield as it was before, for the other tests.
+			lock (Boot.Servers.State)
+			{
+				user.ProtectEnd = end;
+			}
+			player.Data.ProtectTimeStamp = stamp;
+			player.NotifyChange();
+		}
+
+		[Fact]
+		public void AFetchedSoldierStandsIdleWithItsShadow()
+		{
+			GameObject unit = null;
+			// The soldier spawners' call (BattleMobileUnitSpawner, SkillTestScene.cs:141).
+			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
+			Frames.Until(() => unit != null);
+
+			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
+			Assert.Equal("Idle", animator.CurrentAnimation.Name);
+			Assert.True(animator.IsPlaying);
+			BlobShadow shadow = unit.GetComponent<BlobShadow>();
+			Assert.Same(unit.transform, shadow.ShadowObject.transform.parent);
+			Assert.True(shadow.ShadowObject.GetComponent<Renderer>().enabled);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
+		public void AUnitsAnimationLoopsWhenRepeatedAndElseHoldsItsLastFrame()
+		{
+			GameObject unit = null;
+			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
+			Frames.Until(() => unit != null);
+			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
+			int loops = 0;
+			animator.AnimationLooped += pClip => loops++;
+
+			// Ten frames at 30 a second (the unit's animation asset): a second goes round three times.
+			animator.Play("Walk", true);
+			Frames.Run(30);
+			Assert.InRange(loops, 2, 4);
+			Assert.True(animator.IsPlaying);
+			Assert.InRange(animator.CurrentFrame, 0, 9);
+
+			animator.Play("Die");
+			Frames.Run(15);
+			Assert.False(animator.IsPlaying);
+			Assert.Equal(9, animator.CurrentFrame);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
+		public void TheAssetManagerTestLoadsItsCoreBundlesThenItsPrefab()
+		{
+			GameObject scene = LoadScene("AssetManagerTest");
+			Frames.Until(() => GameObject.Find("001_crib_1_base_prefab(Clone)") != null);
+
+			Object.Destroy(GameObject.Find("001_crib_1_base_prefab(Clone)"));
+			Object.Destroy(scene);
+		}
+
+		[Fact]
+		public void TheDebugMenuShowsOneSubmenuAtATimeAndReturnsToTheMainMenu()
+		{
+			// DebugLoad.cs:347-348 creates the controller.
+			DebugMenuController menu = new GameObject("DebugMenu").AddComponent<DebugMenuController>();
+
+			menu.PushSubMenu(DebugMenuController.MenuType.DebugMenu2);
+			GameObject menu2 = GameObject.Find("_debug_DebugMenu2");
+			menu.PushSubMenu(DebugMenuController.MenuType.BattleTarget);
+			GameObject target = GameObject.Find("_debug_DebugBattleTarget");
+			Assert.True(target.activeSelf);
+			Assert.False(menu2.activeSelf);
+			Assert.False(menu.touchCaptureOverlay.activeSelf);
+
+			menu.PopSubMenu();
+			Assert.True(menu2.activeSelf);
+			Assert.False(target.activeSelf);
+			menu.PopAll();
+			Assert.False(menu2.activeSelf);
+			Assert.True(menu.touchCaptureOverlay.activeSelf);
+			Object.Destroy(menu.gameObject);
+		}
+
+		[Fact]
+		public void TheBlobShadowTestMovesItsShadowsInRings()
+		{
+			GameObject scene = LoadScene("BlobShadowPerformanceTest");
+			GameObject[] parents = Object.FindObjectsOfType<BlobShadow>().Select(s => s.gameObject).Where(o => o.name.StartsWith("ShadowTestParent")).ToArray();
+			Frames.Run(3);
+
+			Assert.Equal(512, parents.Length);
+			foreach (GameObject parent in parents)
+			{
+				int i = int.Parse(parent.name.Substring("ShadowTestParent".Length));
+				Assert.Equal((i % 30) * 0.3f + 0.5f, parent.transform.position.magnitude, 3);
+				Assert.NotNull(parent.GetComponent<BlobShadow>().ShadowObject);
+			}
+			Object.Destroy(scene);
+			foreach (GameObject parent in parents)
+			{
+				Object.Destroy(parent);
+			}
+		}
+	}
+}
