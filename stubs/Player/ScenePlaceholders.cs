@@ -39,7 +39,9 @@ namespace Player
 			// GameSceneContext.cs:117,144: the ground collider's object.
 			{ "PlayerBasePage", root =>
 				{
-					Add<WorldCameraController>(CameraRig(root));
+					GameObject camera = CameraRig(root);
+					Add<WorldCameraController>(camera);
+					Add<JALVEDOR.CCMafia.Helpers.PlayerBaseSharedCameraSetup>(camera); // TargetFollowingUIManager.cs:29 follows buildings on it
 					GameObject ground = Child(root, "GroundCollider");
 					Add<GroundCollider>(ground);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_LOADED");
@@ -53,7 +55,11 @@ namespace Player
 			{ "MainHud", root =>
 				{
 					Add<SubsectionManager>(root);
-					Add<MainMenu>(root);
+					HudResourcesDisplay resources = Add<HudResourcesDisplay>(Child(root, "ResourcesMenu"));
+					Add<MainMenu>(root).ResourcesMenu = resources; // HudResourcesCollectionAnim.cs:102-106 flies to its icons,
+					resources.MoneyIcon.AddComponent<Animator>(); // which pop as the coins arrive (HudResourcesCollectionAnim.cs:340)
+					resources.BoozeIcon.AddComponent<Animator>();
+					Overlays(root);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}
 			},
@@ -436,6 +442,30 @@ namespace Player
 			Announce(pRoot, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_LOADED");
 			Announce(ground, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
 			Announce(camera, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_CAMERA_LOADED");
+		}
+
+		/// <summary>The overlays over the base's buildings, made from the prefabs
+		/// TargetFollowingUIManager.cs:16-20 names (TargetFollowingMenu.cs:82 its buttons').</summary>
+		static void Overlays(GameObject pRoot)
+		{
+			TargetFollowingUIManager overlays = Add<TargetFollowingUIManager>(Child(pRoot, "TargetFollowingUIManager"));
+			TargetFollowingMenu menu;
+			Set(overlays, "BuildingMenuPrefab", Prefab(pRoot, "BuildingMenu", out menu));
+			menu.MenuButtonPrefab = Prefab<TargetFollowingMenuButton>(pRoot, "MenuButton");
+			Set(overlays, "BuildButtonsPrefab", Prefab<TargetFollowingBuildButtons>(pRoot, "BuildButtons"));
+			Set(overlays, "TimerBarPrefab", Prefab<TargetFollowingTimer>(pRoot, "TimerBar"));
+			Set(overlays, "MeterPrefab", Prefab<TargetFollowingMeter>(pRoot, "Meter"));
+			// HudResourcesCollectionAnim.cs:97-110: the coins and the booze that fly from a mine.
+			HudResourcesCollectionAnim anim;
+			Set(overlays, "ResourcesCollectionAnimPrefab", Prefab(pRoot, "ResourcesCollectionAnim", out anim));
+			foreach (BuildingDataBag.BuildingType type in new[] { BuildingDataBag.BuildingType.GoldMine, BuildingDataBag.BuildingType.ManaMine })
+			{
+				CollectionAnimUnit unit = new CollectionAnimUnit { BuildingType = type, AnimPrefab = Child(anim.gameObject, type + "Item") };
+				Add<HudResourcesCollectionAnimItem>(unit.AnimPrefab);
+				unit.AnimPrefab.SetActive(false); // a template: only the pool's copies fly (HudResourcesCollectionAnim.cs:94-97)
+				Fill(unit, anim.gameObject);
+				anim.animUnits.Add(unit);
+			}
 		}
 
 		/// <summary>The world camera under its movement, perspective, rotation and zoom parents.</summary>

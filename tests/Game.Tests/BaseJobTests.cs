@@ -70,7 +70,7 @@ namespace Game.Tests
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
 			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)pType);
 			Frames.Until(() => placing);
-			NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			UnityEngine.Object.FindObjectOfType<JALVEDOR.CCMafia.UI.TargetFollowingBuildButtons>().OnConfirm();
 			Frames.UntilLive(() => created != null);
 			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
 		}
@@ -186,7 +186,7 @@ namespace Game.Tests
 			for (int i = 1; i <= pCount; i++)
 			{
 				Frames.UntilLive(() => ghosts == i);
-				NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+				UnityEngine.Object.FindObjectOfType<JALVEDOR.CCMafia.UI.TargetFollowingBuildButtons>().OnConfirm();
 			}
 			Frames.UntilLive(() => ghosts == pCount + 1 && walls.Count == pCount);
 			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);

@@ -1,17 +1,19 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
-using JALVEDOR.CCMafia.Hero;
-using JALVEDOR.CCMafia.SharedData;
-using JALVEDOR.NC.Manager;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.Hero;
+using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.Units;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using JALVEDOR.UI;
 using Server;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -66,21 +68,92 @@ namespace Game.Tests
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero.IndexId).DeathEndTime <= JALVEDOR.Time.GetCurrentTimeStampSec());
 		}
 
+		/// <summary>The shop item's button (ShopItem.cs:204), then the ghost's build button
+		/// (TargetFollowingBuildButtons.cs:63), its price given first.</summary>
+		static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, int pGold)
+		{
+			OnServer(u => u.Gold += pGold);
+			bool placing = false;
+			int? created = null;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)pType);
+			Frames.Until(() => placing);
+			Object.FindObjectOfType<TargetFollowingBuildButtons>().OnConfirm();
+			Frames.UntilLive(() => created != null);
+			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
+		}
+
 		[Fact]
 		public void ABuiltHeroAltarGivesTheHeroSlotsOfItsLevel()
 		{
-			OnServer(u => u.Gold += 500);
-			bool placing = false, created = false;
-			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
-			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = true);
-			// The shop item's button (ShopItem.cs:204), then the ghost's build button (TargetFollowingBuildButtons.cs:63).
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.HeroAltar);
-			Frames.Until(() => placing);
-			NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
-			Frames.UntilLive(() => created);
+			Place(BuildingDataBag.BuildingType.HeroAltar, 500);
 
 			// The altar's first level holds 3 heroes and resurrects at 1 (Building.xml).
 			Assert.Equal((3, 1), (Heroes.GetMaxHeroGridNumber(), Heroes.HeroRessurrection));
+		}
+
+		/// <summary>A tap on the building (BuildingEntityInput.OnPress).</summary>
+		static void Tap(PlayerBuildingEntity pBuilding)
+		{
+			pBuilding.SceneObject.SendMessage("OnPress", false);
+			Frames.Run(1);
+		}
+
+		[Fact]
+		public void ASelectedBuildingShowsItsMenuAndMeterUntilDeselected()
+		{
+			PlayerBuildingEntity vault = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldVault);
+			TargetFollowingMeter meter = Object.FindObjectsOfType<TargetFollowingMeter>().Single(m => (int)typeof(TargetFollowingMeter).GetField("uniqueID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m) == vault.IndexId);
+			UIProgressBar bar = (UIProgressBar)typeof(TargetFollowingMeter).GetField("AmountBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(meter);
+			Tap(vault);
+
+			TargetFollowingMenu menu = Object.FindObjectOfType<TargetFollowingMenu>();
+			// The vault's level row gives the info, level-up and finish buttons (Building.xml Button_Type 1,2,9; TargetFollowingMenu.cs:96-120).
+			Assert.Equal(TextHelper.GetFormatedText(61, "Gold Vault\n[EE6E00]", vault.Level + 1) + "[-]", menu.MenuTitle.text);
+			Assert.Equal(2, menu.GetComponentsInChildren<TargetFollowingMenuButton>().Length);
+			ResourcesBuildingSharedData stored = DataCenter.Instance.GetData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA).Data;
+			Assert.True(bar.gameObject.activeSelf);
+			Assert.Equal(stored.GetBuildingStoredAmount(vault.IndexId) / 5000f, bar.value, 3);
+
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+			Frames.Run(1);
+			Assert.True(menu == null);
+			Assert.False(bar.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ABuildingUnderConstructionShowsItsTimerUntilDone()
+		{
+			PlayerBuildingEntity vault = Place(BuildingDataBag.BuildingType.ManaVault, 300);
+			TargetFollowingTimer timer = Object.FindObjectsOfType<TargetFollowingTimer>().Single(t => (int)typeof(TargetFollowingTimer).GetField("buildingIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(t) == vault.IndexId);
+			UILabel label = (UILabel)typeof(TargetFollowingTimer).GetField("TimeLabel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(timer);
+
+			// The mana vault takes 10 s (Building.xml); the timer counts them down.
+			Assert.Contains(label.text, new[] { UIUtil.GetTimeString(10), UIUtil.GetTimeString(9) });
+			Boot.Servers.AdvanceClock(10);
+			Frames.UntilLive(() => vault.Level == 0);
+			Frames.Run(1);
+			Assert.True(timer == null);
+		}
+
+		[Fact]
+		public void CoinsCollectedFromAMineFlyToTheHudWhichShowsTheNewGold()
+		{
+			PlayerResourceFactoryBuildingEntity mine = (PlayerResourceFactoryBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine);
+			HudResourcesDisplay hud = MainMenu.Instance.ResourcesMenu;
+			OnServer(u => u.Building(mine.IndexId).StorageTime = Boot.Servers.State.Clock);
+			Boot.Servers.AdvanceClock(3600);
+			int gold = OnServer(u => u.Gold) + 200;
+			// The mine's ready-to-collect marker (PlayerResourceFactoryBuildingEntity.cs:50).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, mine.IndexId);
+			Frames.UntilLive(() => hud.MoneyLabel.text == gold.ToString("N0"));
+
+			PlayerData player = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data;
+			Assert.Equal((float)gold / player.MaxGold, hud.MoneyGauge.value, 3);
+			Assert.Equal(TextHelper.GetText(1838) + " " + player.MaxGold.ToString("N0"), hud.MoneyMaxLabel.text);
+			// The coins fly to the HUD's gold icon (HudResourcesCollectionAnim.cs:102).
+			Assert.NotEmpty(Object.FindObjectsOfType<HudResourcesCollectionAnim>());
 		}
 
 		[Fact]

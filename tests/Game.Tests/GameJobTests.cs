@@ -56,7 +56,7 @@ namespace Game.Tests
 			// The shop item's button (ShopItem.cs:204), then the placed ghost's build button (TargetFollowingBuildButtons.cs:63).
 			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.ArcherTower);
 			Frames.Until(() => placing);
-			NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			UnityEngine.Object.FindObjectOfType<JALVEDOR.CCMafia.UI.TargetFollowingBuildButtons>().OnConfirm();
 			Frames.UntilLive(() => started != null && Player.Gold != gold);
 
 			PlayerBuildingEntity tower = (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(started.Value.indexId);
