@@ -54,6 +54,7 @@ namespace Player
 				{
 					Add<SubsectionManager>(root);
 					Add<MainMenu>(root);
+					Add<NewReportsScript>(Child(root, "NewReports")); // the reports button's new-report badge (NewReportsScript.cs:18-37)
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}
 			},
@@ -122,7 +123,13 @@ namespace Player
 			{ "BattleReport", root => // ReportsSection.cs:20
 				{
 					ReportsSection reports = Add<ReportsSection>(root);
-					reports.gameObjectReportItemPrefab = Prefab<BattleReportItem>(root, "ReportItem"); // ReportsSection.cs:82
+					BattleReportItem item;
+					reports.gameObjectReportItemPrefab = Prefab(root, "ReportItem", out item); // ReportsSection.cs:82
+					item.gameObjectWinnerStar = new GameObject[3]; // BattleReportItem.cs:100-119: a row's three stars
+					for (int i = 0; i < 3; i++)
+					{
+						item.gameObjectWinnerStar[i] = Child(item.gameObject, "Star" + i);
+					}
 				}
 			},
 			{ "BossRecruit", root => // HeroHireSection.cs:22

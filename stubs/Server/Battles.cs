@@ -123,21 +123,26 @@ namespace Server
 		}
 
 		/// <summary>
-		/// 1800: a mission takes one of the missions left (the refill starting Dungen.xml's CD);
+		/// 1800: a mission takes one of the missions left (the refill starting Dungen.xml's CD),
+		/// the tutorial battle none;
 		/// answer 1808 with the count, then the mission's base (1804), its soldiers (1805) and
 		/// heroes (1806), and 1801 last.
 		/// </summary>
 		private void OnEctypeInfo(UserState pUser, MSG_REQUEST_ECTYPEINFO pRequest)
 		{
 			List<BuildingState> aBase;
-			if (!state.MissionBases.TryGetValue(pRequest.EctypeId, out aBase) || aBase.Count == 0 || pUser.MissionCount <= 0)
+			bool aTutorial = pRequest.EctypeId == GameState.TUTORIAL_MISSION;
+			if (!state.MissionBases.TryGetValue(pRequest.EctypeId, out aBase) || aBase.Count == 0 || pUser.MissionCount <= 0 && !aTutorial)
 			{
 				return;
 			}
-			pUser.MissionCount--;
-			if (pUser.MissionRefreshEnd == 0)
+			if (!aTutorial)
 			{
-				pUser.MissionRefreshEnd = state.Clock + state.DungenData.CD;
+				pUser.MissionCount--;
+				if (pUser.MissionRefreshEnd == 0)
+				{
+					pUser.MissionRefreshEnd = state.Clock + state.DungenData.CD;
+				}
 			}
 			pUser.Battle = new BattleState { ReportId = state.NextReportId(), MissionId = pRequest.EctypeId, Buildings = aBase };
 			server.Send(pUser, MissionCount(pUser));
@@ -286,7 +291,7 @@ namespace Server
 				aHonor = Math.Min(aHonor, aDefender.Honor);
 				aDefender.Honor -= aHonor;
 			}
-			else if (aStars > 0)
+			else if (aStars > 0 && aBattle.MissionId != GameState.TUTORIAL_MISSION)
 			{
 				EctypeItemData aMission = state.DungenData.GetDungeonBattle(aBattle.MissionId);
 				aHonor = aMission.GetAttribute<int>(EctypeItemData.EctypeItemAttribute.Honor);

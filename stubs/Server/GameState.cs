@@ -42,6 +42,11 @@ namespace Server
 		public const int STARTER_WORKERS = 2;
 
 		/// <summary>
+		/// The tutorial battle's mission id (the client's MissionBattleGameContext(0)).
+		/// </summary>
+		public const int TUTORIAL_MISSION = 0;
+
+		/// <summary>
 		/// Generated users' ids count up from here, far above the platform's.
 		/// </summary>
 		private const long GENERATED_USER_IDS = 1000000000;
@@ -66,7 +71,8 @@ namespace Server
 		/// <summary>
 		/// Each mission's defending base, by mission id: the building rows Dungen.xml holds in
 		/// a mission (BuildingID, Level, PosX, PosY, Storage, as the client's mission editor
-		/// writes them), numbered from 1 in their order.
+		/// writes them), numbered from 1 in their order; the tutorial battle's base is the starter
+		/// base.
 		/// </summary>
 		public readonly Dictionary<int, List<BuildingState>> MissionBases = new Dictionary<int, List<BuildingState>>();
 		public readonly Dictionary<long, UserState> Users = new Dictionary<long, UserState>();
@@ -114,6 +120,7 @@ namespace Server
 			BuildingData.LoadFromXML(aTable("Building.xml"));
 			DungenData.LoadFromXML(aTable("Dungen.xml"));
 			LoadMissionBases(aTable("Dungen.xml"));
+			MissionBases[TUTORIAL_MISSION] = CreateUser(TUTORIAL_MISSION).Buildings;
 			SoldierData.LoadFromXML(aTable("Soldier.xml"));
 			MagicData.LoadFromXML(aTable("Magic.xml"));
 			HeroData.LoadFromXML(aTable("Hero.xml"));

@@ -1,11 +1,16 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Mission;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
+using JALVEDOR.NC.Battle;
+using JALVEDOR.NC.Manager;
 using JALVEDOR.NC;
 using JALVEDOR.UI;
 using Server;
@@ -57,30 +62,143 @@ namespace Game.Tests
 		static void LeaveBattle()
 		{
 			Object.FindObjectOfType<BattleMenu>().OnEndBattleButtonPress();
+			BackAtBase();
+		}
+
+		/// <summary>Waits for the base and closes the tutorial window its return opens
+		/// (GameSceneContext.cs:62, MainMenu.cs:195-222).</summary>
+		static void BackAtBase()
+		{
 			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			Frames.Run(10);
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(10);
+		}
+
+		/// <summary>Opens the mission window from the base and picks mission 1 (Dungen.xml), as its
+		/// battle item does (MissionSelectBattleItem.cs).</summary>
+		static MissionRewardDisplay PickMission()
+		{
+			HaveFighters();
+			MainMenu.Instance.OnBattleMissionButtonPress();
+			MissionRewardDisplay display = null;
+			Frames.Until(() => (display = Object.FindObjectOfType<MissionSection>()?.RewardDisplay) != null);
+			display.SetData(1, UnityEngine.Vector3.zero);
+			return display;
+		}
+
+		/// <summary>Presses the attack button until the mission's battle has opened.</summary>
+		static void Attack(MissionRewardDisplay pDisplay)
+		{
+			bool opened = false;
+			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_OPENED", pEnd => opened = true);
+			pDisplay.OnAttackButtonPress();
+			Frames.UntilLive(() => opened);
 		}
 
 		[Fact]
 		public void AMissionBattleOpensFromTheMissionWindowAndTakesAnAttempt()
 		{
-			HaveFighters();
 			int attempts = Missions.MissionCount;
-			bool opened = false;
-			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_OPENED", pEnd => opened = true);
-
-			MainMenu.Instance.OnBattleMissionButtonPress();
-			MissionRewardDisplay display = null;
-			Frames.Until(() => (display = Object.FindObjectOfType<MissionSection>()?.RewardDisplay) != null);
-			display.SetData(1, UnityEngine.Vector3.zero);
+			MissionRewardDisplay display = PickMission();
 			Assert.Equal("500", display.MoneyLabel.text);
-			display.OnAttackButtonPress();
-			Frames.UntilLive(() => opened);
+
+			Attack(display);
 
 			Assert.Equal(1, GameContextManager.Instance.GetCurrentContext<MissionBattleGameContext>().MissionId);
 			Assert.Equal(attempts - 1, Missions.MissionCount);
 			Assert.Equal(1, OnServer(u => u.Battle.MissionId));
 			LeaveBattle();
 			Assert.Null(OnServer(u => u.Battle));
+		}
+
+		[Fact]
+		public void TheDebugMenusDestroyControlWinsTheMissionWithAllItsStars()
+		{
+			Attack(PickMission());
+			bool started = false;
+			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_STARTED", pEnd => started = true);
+			// The preparation ends after its 30 s (MissionBattleManager.cs:26).
+			Frames.Until(() => started, 31 * 30);
+			BattleResultData result = null;
+			NotificationCenter.Instance.AddSingleListener<BattleResultData>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_FINISHED", pResult => result = pResult);
+
+			// The battle settings window's destroy button (DebugBattleSettings.cs).
+			NotificationCenter.Instance.Notify(BattleSettingsNotification.KILL_DEFENDING_BUILDINGS);
+			Frames.UntilLive(() => result != null);
+
+			Assert.Equal(3, UIUtil.GetFlameCount(result.StarsEarned));
+			Assert.Equal(3, Missions.GetStarCount(1));
+			Assert.Equal(3, OnServer(u => u.MissionStars[1]));
+			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+			Assert.True(menu.BattleFinishedHUDRoot.activeSelf);
+			menu.OnExitButtonPress();
+			BackAtBase();
+		}
+
+		[Fact]
+		public void TheTroopsTutorialFightsWithTheGuideArmyAndCompletesItsStep()
+		{
+			int attempts = OnServer(u => u.MissionCount);
+			WindowManager.Instance.PopAllDialogs();
+			bool opened = false;
+			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_OPENED", pEnd => opened = true);
+			// The troops step starts while it is not completed (MainMenu.cs:197-199).
+			typeof(MainMenu).GetMethod("StartTutorial", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MainMenu.Instance, new object[] { TutorialManager.GameTutorial.TROOPS });
+			TutorialInfoWindow window = null;
+			Frames.Until(() => (window = Object.FindObjectOfType<TutorialInfoWindow>()) != null);
+
+			window.OnConfirmButton();
+			Frames.UntilLive(() => opened);
+
+			Assert.IsType<TutorialBattleManager>(GameContextManager.Instance.GetCurrentContext<MissionBattleGameContext>().BattleManager);
+			// NewGuide.xml: ten thugs (soldier 1) and the hero 441.
+			PlayerAttackingArmySharedData army = DataCenter.Instance.GetData<PlayerAttackingArmySharedData>(PlayerAttackingArmySharedData.SHARED_DATA).Data;
+			Assert.Equal((10, 441), (army.GetSoldierQuantity(1, 1), army.GetHeroData().Single().Id));
+			Assert.Equal((GameState.TUTORIAL_MISSION, attempts), OnServer(u => (u.Battle.MissionId, u.MissionCount)));
+			LeaveBattle();
+			Frames.UntilLive(() => OnServer(u => u.Guide & 1) != 0);
+			Assert.True(TutorialManager.Instance.IsStepCompleted(TutorialManager.GameTutorial.TROOPS));
+		}
+
+		[Fact]
+		public void TheReportsWindowListsTheDefenceReportsAndShowsOnesResult()
+		{
+			// Two attacks while the player was away, as the server files them (Battles.Report).
+			OnServer(u =>
+			{
+				for (int i = 0; i < 2; i++)
+				{
+					Mail mail = new Mail { Content = "1,2;;;;" };
+					mail.Info.Init();
+					mail.Info.AutoId = (int)Boot.Servers.State.NextReportId();
+					mail.Info.SrcUserId = 77;
+					mail.Info.WinFlag = 60;
+					mail.Info.Money = 300;
+					u.Mails.Add(mail);
+				}
+				return u.Mails.Count;
+			});
+			MainMenu.Instance.OnReportsButtonPress();
+			ReportsSection reports = null;
+			Frames.UntilLive(() => (reports = Object.FindObjectOfType<ReportsSection>()) != null && reports.pUIGrid.transform.childCount == 2);
+			BattleReportItem item = reports.pUIGrid.GetComponentsInChildren<BattleReportItem>()[0];
+			Assert.Equal("-300", item.labelMoney.text);
+
+			item.ButtonShowBattleResultGetClick();
+			BattleMenu menu = null;
+			Frames.UntilLive(() => (menu = Object.FindObjectOfType<BattleMenu>()) != null && menu.MyLossesItemRoot.transform.childCount > 0);
+
+			// The defender's lost soldiers are the player's losses; one report is left unread.
+			Assert.Equal(TextHelper.GetFormatedText(1849, 2), menu.MyLossesItemRoot.GetComponentInChildren<CasualtyItem>().ValueLabel.text);
+			UILabel badge = (UILabel)typeof(NewReportsScript).GetField("CountLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<NewReportsScript>());
+			Frames.UntilLive(() => badge.text == "1");
+			menu.OnExitButtonPress();
+			Frames.Run(2);
+			Assert.True(reports.animatedRoot.activeSelf);
+			Assert.Null(Object.FindObjectOfType<BattleMenu>());
+			WindowManager.Instance.PopAllDialogs();
+			OnServer(u => { u.Mails.Clear(); return 0; });
 		}
 	}
 }
