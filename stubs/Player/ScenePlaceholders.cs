@@ -65,6 +65,7 @@ namespace Player
 					Add<MainMenu>(root).ResourcesMenu = resources; // HudResourcesCollectionAnim.cs:102-106 flies to its icons,
 					resources.MoneyIcon.AddComponent<Animator>(); // which pop as the coins arrive (HudResourcesCollectionAnim.cs:340)
 					resources.BoozeIcon.AddComponent<Animator>();
+					Add<NewReportsScript>(Child(root, "NewReports")); // the reports button's new-report badge (NewReportsScript.cs:18-37)
 					Overlays(root);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}
@@ -134,7 +135,13 @@ namespace Player
 			{ "BattleReport", root => // ReportsSection.cs:20
 				{
 					ReportsSection reports = Add<ReportsSection>(root);
-					reports.gameObjectReportItemPrefab = Prefab<BattleReportItem>(root, "ReportItem"); // ReportsSection.cs:82
+					BattleReportItem item;
+					reports.gameObjectReportItemPrefab = Prefab(root, "ReportItem", out item); // ReportsSection.cs:82
+					item.gameObjectWinnerStar = new GameObject[3]; // BattleReportItem.cs:100-119: a row's three stars
+					for (int i = 0; i < 3; i++)
+					{
+						item.gameObjectWinnerStar[i] = Child(item.gameObject, "Star" + i);
+					}
 				}
 			},
 			{ "BossRecruit", root => // HeroHireSection.cs:22
