@@ -48,6 +48,14 @@ namespace Server
 		/// </summary>
 		public PlatformAccounts Accounts { get; private set; }
 
+		/// <summary>
+		/// The platform; lock State while the servers run.
+		/// </summary>
+		public PlatformServer Platform
+		{
+			get { return platformServer; }
+		}
+
 		public int LoginPort
 		{
 			get { return loginListener.Port; }

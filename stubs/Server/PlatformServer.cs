@@ -49,6 +49,24 @@ namespace Server
 
 		#region Properties
 
+		/// <summary>
+		/// The update block of the server configuration, every value a string: maintenance and its
+		/// message, the published versions and the store url, the flags and the bulletin. Lock the
+		/// state to change it while the server runs.
+		/// </summary>
+		public Dictionary<string, string> Update { get; } = new Dictionary<string, string>
+		{
+			{ "isMaintain", "0" },
+			{ "Message", string.Empty },
+			{ "url", string.Empty },
+			{ "version", PUBLISHED_VERSION },
+			{ "version_prompt", PUBLISHED_VERSION },
+			{ "content", string.Empty },
+			{ "CashShowFlag", "1" },
+			{ "RateShowFlag", "0" },
+			{ "bulletin_content", string.Empty },
+		};
+
 		public int Port
 		{
 			get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
@@ -91,25 +109,13 @@ namespace Server
 		#region Routes
 
 		/// <summary>
-		/// The update and maintenance state (every value a string) and the login server list: the
-		/// login server stand-in.
+		/// The update and maintenance state and the login server list: the login server stand-in.
 		/// </summary>
 		private object ServerConfig(NameValueCollection pQuery)
 		{
 			return new
 			{
-				Update = new
-				{
-					isMaintain = "0",
-					Message = string.Empty,
-					url = string.Empty,
-					version = PUBLISHED_VERSION,
-					version_prompt = PUBLISHED_VERSION,
-					content = string.Empty,
-					CashShowFlag = "1",
-					RateShowFlag = "0",
-					bulletin_content = string.Empty,
-				},
+				Update = Update,
 				LoginServer = new[] { new { IP = GameServers.HOST, PORT = loginPort.ToString() } },
 			};
 		}

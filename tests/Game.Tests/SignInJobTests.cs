@@ -294,5 +294,131 @@ namespace Game.Tests
 			Assert.False(AuthManager.Instance.IsBinded);
 			CloseWindows();
 		}
+
+		/// <summary>The platform's configuration with pValues, checked again as at the start
+		/// (GameStarter.cs:45), until its notice shows; the platform's values are restored.</summary>
+		static GameConnectPop Gate(params (string Key, string Value)[] pValues)
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			Dictionary<string, string> published;
+			lock (Boot.Servers.State)
+			{
+				published = new Dictionary<string, string>(Boot.Servers.Platform.Update);
+				foreach ((string Key, string Value) value in pValues)
+				{
+					Boot.Servers.Platform.Update[value.Key] = value.Value;
+				}
+			}
+			try
+			{
+				SopGameMaintanceManager.Instance.InitEmpty();
+				Frames.UntilLive(() => popup.gameObject.activeSelf);
+			}
+			finally
+			{
+				lock (Boot.Servers.State)
+				{
+					foreach (KeyValuePair<string, string> value in published)
+					{
+						Boot.Servers.Platform.Update[value.Key] = value.Value;
+					}
+				}
+			}
+			return popup;
+		}
+
+		/// <summary>Ends a gate left waiting on its notice and hides the notice.</summary>
+		static void CloseGate(GameConnectPop pPopup)
+		{
+			Object.Destroy(SopGameMaintanceManager.Instance.gameObject);
+			pPopup.InitGameConnect();
+			NGUITools.SetActive(pPopup.gameObject, false);
+			Frames.Run(1);
+		}
+
+		[Fact]
+		public void MaintenanceHoldsThePlayerAtItsNotice()
+		{
+			bool ready = false;
+			NotifyDelegate listener = () => ready = true;
+			NotificationCenter.Instance.AddListener(SopManagerNotification.MSG_SOP_GAMEDATA_ISREADY, listener);
+			GameConnectPop popup = Gate(("isMaintain", "1"), ("Message", "Back at noon"));
+
+			Assert.Equal((GameMaintenanceType.Maintenance, "Back at noon"), (popup.pPopType, popup.labelMaintenanceContext.text));
+			Assert.True(popup.pGameMaintenance.activeSelf);
+			popup.OnButtonOK();
+			Assert.False(popup.gameObject.activeSelf);
+			Frames.Until(() => popup.gameObject.activeSelf, 60);
+			Assert.Contains("/forum/", OpenedUrls(popup.OnButtonClose).Single());
+			popup.InitGameExit();
+			Assert.Equal(GameMaintenanceType.Maintenance, popup.pPopType);
+			NotificationCenter.Instance.RemoveListener(SopManagerNotification.MSG_SOP_GAMEDATA_ISREADY, listener);
+			Assert.False(ready);
+			CloseGate(popup);
+		}
+
+		[Fact]
+		public void AForcedUpdateSendsThePlayerToTheStore()
+		{
+			GameConnectPop popup = Gate(("version_prompt", "1.0.29"), ("content", "New heroes"), ("url", "market://details?id=game"));
+
+			Assert.Equal((GameMaintenanceType.Update, "New heroes"), (popup.pPopType, popup.labelMaintenanceContext.text));
+			Assert.False(popup.objectExit.activeSelf);
+			Assert.Equal(new[] { "market://details?id=game" }, OpenedUrls(popup.OnButtonOK));
+			popup.InitGameExit();
+			Assert.Equal(GameMaintenanceType.Update, popup.pPopType);
+			CloseGate(popup);
+		}
+
+		[Fact]
+		public void AnOptionalUpdateOrABulletinLetsTheGameGoOnOnceClosed()
+		{
+			bool ready = false;
+			NotifyDelegate listener = () => ready = true;
+			NotificationCenter.Instance.AddListener(SopManagerNotification.MSG_SOP_GAMEDATA_ISREADY, listener);
+			try
+			{
+				GameConnectPop popup = Gate(("version", "1.0.29"));
+				Assert.Equal(GameMaintenanceType.UpdatePop, popup.pPopType);
+				popup.OnButtonClose();
+				Assert.Equal((false, true), (popup.gameObject.activeSelf, ready));
+				CloseGate(popup);
+
+				ready = false;
+				popup = Gate(("bulletin_content", " Double gold today "));
+				Assert.Equal((GameMaintenanceType.Bulletin, "Double gold today"), (popup.pPopType, popup.labelMaintenanceContext.text));
+				popup.OnButtonOK();
+				Assert.Equal((false, true), (popup.gameObject.activeSelf, ready));
+				CloseGate(popup);
+			}
+			finally
+			{
+				NotificationCenter.Instance.RemoveListener(SopManagerNotification.MSG_SOP_GAMEDATA_ISREADY, listener);
+			}
+		}
+
+		[Fact]
+		public void BackAsksToQuitAndCancelReturnsToTheReconnectNotice()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+
+			// The reconnect notice is up (GameConnectManager.cs:188-189), then Back (168-172).
+			popup.InitGameConnect();
+			popup.InitGameExit();
+
+			Assert.Equal((GameMaintenanceType.AskingQuit, TextHelper.GetText(7), TextHelper.GetText(1)), (popup.pPopType, popup.labelContext.text, popup.labelButtonConfirm.text));
+			popup.OnButtonClose();
+			Assert.Equal((GameMaintenanceType.None, TextHelper.GetText(551), true), (popup.pPopType, popup.labelContext.text, popup.gameObject.activeSelf));
+			NGUITools.SetActive(popup.gameObject, false);
+		}
+
+		[Fact]
+		public void WithNoTouchTheScreenGoesBackToTheSystemSleepSetting()
+		{
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
+
+			// GameConnectManager.cs:69-70: 180 s, less the system setting's value (-2).
+			Frames.Until(() => Screen.sleepTimeout == SleepTimeout.SystemSetting, 30 * 184);
+		}
 	}
 }
