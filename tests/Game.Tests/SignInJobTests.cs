@@ -5,6 +5,7 @@ using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.GameConnect;
+using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
@@ -419,6 +420,83 @@ namespace Game.Tests
 
 			// GameConnectManager.cs:69-70: 180 s, less the system setting's value (-2).
 			Frames.Until(() => Screen.sleepTimeout == SleepTimeout.SystemSetting, 30 * 184);
+		}
+
+		/// <summary>Signs in as the start does (SopLoginAndBindHelper.cs:200), until the platform's id
+		/// and key are ready.</summary>
+		static (string Id, string Key) SignIn()
+		{
+			(string Id, string Key)? ready = null;
+			NotifyDelegate<string, string, string> listener = (pId, pKey, pGuest) => ready = (pId, pKey);
+			NotificationCenter.Instance.AddListener<string, string, string>(SopManagerNotification.MSG_IGGID_READY, listener);
+			try
+			{
+				SopLoginAndBindHelper.Instance.SopLogin();
+				Frames.UntilLive(() => ready != null);
+			}
+			finally
+			{
+				NotificationCenter.Instance.RemoveListener<string, string, string>(SopManagerNotification.MSG_IGGID_READY, listener);
+			}
+			return ready.Value;
+		}
+
+		static long PlatformIdOf(string pKey)
+		{
+			lock (Boot.Servers.State)
+			{
+				return Boot.Servers.Accounts.IdOfKey(pKey);
+			}
+		}
+
+		[Fact]
+		public void TheStartSignsTheDeviceInAsAPlatformGuestAndAddsTheShortcut()
+		{
+			long id = long.Parse(SopGameProperty.Instance.JalvedorId);
+
+			Assert.Equal(id, PlatformIdOf(SopGameProperty.Instance.SignedKey));
+			Assert.Equal((id, id), (AuthManager.Instance.JalvedorId, AuthManager.Instance.UserID));
+			Assert.Equal(("4", "1"), (PlayerPrefs.GetString("LoginType"), PlayerPrefs.GetString("ShortCut")));
+			// The install tracker has no referral, so nothing is collected.
+			Assert.False(PlayerPrefs.HasKey("AdxCollectId"));
+		}
+
+		[Fact]
+		public void ASavedKeyIsCheckedAtSignInAndAnUnknownOneSignsTheDeviceInAgain()
+		{
+			string id = SopGameProperty.Instance.JalvedorId;
+			string key = SopGameProperty.Instance.SignedKey;
+
+			Assert.Equal((id, key), SignIn());
+			PlayerPrefs.SetString("ACCESSKEY", "stale");
+			(string Id, string Key) renewed = SignIn();
+
+			Assert.Equal(id, renewed.Id);
+			Assert.NotEqual(key, renewed.Key);
+			Assert.Equal((long.Parse(id), renewed.Key), (PlatformIdOf(renewed.Key), SopGameProperty.Instance.SignedKey));
+		}
+
+		[Fact]
+		public void AKeyThePlatformDidNotIssueIsRefusedAtLoginAndTheReconnectNoticeShows()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			string key = SopGameProperty.Instance.SignedKey;
+			SopGameProperty.Instance.SetSignedKey("stale");
+			try
+			{
+				// The reload's login (GameConnectManager.cs:259).
+				NetworkManager.Instance.InitConnection();
+				Frames.UntilLive(() => popup.gameObject.activeSelf);
+			}
+			finally
+			{
+				SopGameProperty.Instance.SetSignedKey(key);
+			}
+
+			Assert.Null(OnServer(u => Boot.Servers.State.SessionOf(u.UserId)));
+			popup.OnButtonOK();
+			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
+			Assert.False(popup.gameObject.activeSelf);
 		}
 	}
 }
