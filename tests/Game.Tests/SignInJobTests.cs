@@ -205,6 +205,8 @@ namespace Game.Tests
 			Frames.UntilLive(() => popup.gameObject.activeSelf);
 
 			Assert.Equal((TextHelper.GetText(551), TextHelper.GetText(66)), (popup.labelContext.text, popup.labelButtonConfirm.text));
+			Assert.Contains("/forum/", OpenedUrls(popup.OnButtonClose).Single());
+			Assert.True(popup.gameObject.activeSelf);
 			popup.OnButtonOK();
 			Assert.Equal(0, Base.GetBuildingTypeCount(1));
 			Frames.UntilLive(BaseLoaded);
@@ -411,6 +413,20 @@ namespace Game.Tests
 			popup.OnButtonClose();
 			Assert.Equal((GameMaintenanceType.None, TextHelper.GetText(551), true), (popup.pPopType, popup.labelContext.text, popup.gameObject.activeSelf));
 			NGUITools.SetActive(popup.gameObject, false);
+		}
+
+		[Fact]
+		public void BackOnTheBaseAsksToQuitAgainOnceThePromptIsClosed()
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				// GameConnectManager.cs:178: Back with no notice up.
+				NotificationCenter.Instance.Notify(GameMenuManagerNotification.ANDROID_DEVICE_ESCAPE);
+				PromptPopup prompt = Window<PromptPopup>();
+				Assert.Equal(TextHelper.GetText(7), prompt.ContentsLabel.text);
+				prompt.PopupFrame.OnCloseButton();
+				Frames.Until(() => Object.FindObjectOfType<PromptPopup>() == null);
+			}
 		}
 
 		[Fact]
