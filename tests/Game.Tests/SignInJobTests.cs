@@ -5,6 +5,7 @@ using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.GameConnect;
+using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
@@ -204,6 +205,8 @@ namespace Game.Tests
 			Frames.UntilLive(() => popup.gameObject.activeSelf);
 
 			Assert.Equal((TextHelper.GetText(551), TextHelper.GetText(66)), (popup.labelContext.text, popup.labelButtonConfirm.text));
+			Assert.Contains("/forum/", OpenedUrls(popup.OnButtonClose).Single());
+			Assert.True(popup.gameObject.activeSelf);
 			popup.OnButtonOK();
 			Assert.Equal(0, Base.GetBuildingTypeCount(1));
 			Frames.UntilLive(BaseLoaded);
@@ -293,6 +296,223 @@ namespace Game.Tests
 			Assert.Equal(new[] { false }, results);
 			Assert.False(AuthManager.Instance.IsBinded);
 			CloseWindows();
+		}
+
+		/// <summary>The platform's configuration with pValues, checked again as at the start
+		/// (GameStarter.cs:45), until its notice shows; the platform's values are restored.</summary>
+		static GameConnectPop Gate(params (string Key, string Value)[] pValues)
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			Dictionary<string, string> published;
+			lock (Boot.Servers.State)
+			{
+				published = new Dictionary<string, string>(Boot.Servers.Platform.Update);
+				foreach ((string Key, string Value) value in pValues)
+				{
+					Boot.Servers.Platform.Update[value.Key] = value.Value;
+				}
+			}
+			try
+			{
+				SopGameMaintanceManager.Instance.InitEmpty();
+				Frames.UntilLive(() => popup.gameObject.activeSelf);
+			}
+			finally
+			{
+				lock (Boot.Servers.State)
+				{
+					foreach (KeyValuePair<string, string> value in published)
+					{
+						Boot.Servers.Platform.Update[value.Key] = value.Value;
+					}
+				}
+			}
+			return popup;
+		}
+
+		/// <summary>Ends a gate left waiting on its notice and hides the notice.</summary>
+		static void CloseGate(GameConnectPop pPopup)
+		{
+			Object.Destroy(SopGameMaintanceManager.Instance.gameObject);
+			pPopup.InitGameConnect();
+			NGUITools.SetActive(pPopup.gameObject, false);
+			Frames.Run(1);
+		}
+
+		[Fact]
+		public void MaintenanceHoldsThePlayerAtItsNotice()
+		{
+			bool ready = false;
+			NotifyDelegate listener = () => ready = true;
+			NotificationCenter.Instance.AddListener(SopManagerNotification.MSG_SOP_GAMEDATA_ISREADY, listener);
+			GameConnectPop popup = Gate(("isMaintain", "1"), ("Message", "Back at noon"));
+
+			Assert.Equal((GameMaintenanceType.Maintenance, "Back at noon"), (popup.pPopType, popup.labelMaintenanceContext.text));
+			Assert.True(popup.pGameMaintenance.activeSelf);
+			popup.OnButtonOK();
+			Assert.False(popup.gameObject.activeSelf);
+			Frames.Until(() => popup.gameObject.activeSelf, 60);
+			Assert.Contains("/forum/", OpenedUrls(popup.OnButtonClose).Single());
+			popup.InitGameExit();
+			Assert.Equal(GameMaintenanceType.Maintenance, popup.pPopType);
+			NotificationCenter.Instance.RemoveListener(SopManagerNotification.MSG_SOP_GAMEDATA_ISREADY, listener);
+			Assert.False(ready);
+			CloseGate(popup);
+		}
+
+		[Fact]
+		public void AForcedUpdateSendsThePlayerToTheStore()
+		{
+			GameConnectPop popup = Gate(("version_prompt", "1.0.29"), ("content", "New heroes"), ("url", "market://details?id=game"));
+
+			Assert.Equal((GameMaintenanceType.Update, "New heroes"), (popup.pPopType, popup.labelMaintenanceContext.text));
+			Assert.False(popup.objectExit.activeSelf);
+			Assert.Equal(new[] { "market://details?id=game" }, OpenedUrls(popup.OnButtonOK));
+			popup.InitGameExit();
+			Assert.Equal(GameMaintenanceType.Update, popup.pPopType);
+			CloseGate(popup);
+		}
+
+		[Fact]
+		public void AnOptionalUpdateOrABulletinLetsTheGameGoOnOnceClosed()
+		{
+			bool ready = false;
+			NotifyDelegate listener = () => ready = true;
+			NotificationCenter.Instance.AddListener(SopManagerNotification.MSG_SOP_GAMEDATA_ISREADY, listener);
+			try
+			{
+				GameConnectPop popup = Gate(("version", "1.0.29"));
+				Assert.Equal(GameMaintenanceType.UpdatePop, popup.pPopType);
+				popup.OnButtonClose();
+				Assert.Equal((false, true), (popup.gameObject.activeSelf, ready));
+				CloseGate(popup);
+
+				ready = false;
+				popup = Gate(("bulletin_content", " Double gold today "));
+				Assert.Equal((GameMaintenanceType.Bulletin, "Double gold today"), (popup.pPopType, popup.labelMaintenanceContext.text));
+				popup.OnButtonOK();
+				Assert.Equal((false, true), (popup.gameObject.activeSelf, ready));
+				CloseGate(popup);
+			}
+			finally
+			{
+				NotificationCenter.Instance.RemoveListener(SopManagerNotification.MSG_SOP_GAMEDATA_ISREADY, listener);
+			}
+		}
+
+		[Fact]
+		public void BackAsksToQuitAndCancelReturnsToTheReconnectNotice()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+
+			// The reconnect notice is up (GameConnectManager.cs:188-189), then Back (168-172).
+			popup.InitGameConnect();
+			popup.InitGameExit();
+
+			Assert.Equal((GameMaintenanceType.AskingQuit, TextHelper.GetText(7), TextHelper.GetText(1)), (popup.pPopType, popup.labelContext.text, popup.labelButtonConfirm.text));
+			popup.OnButtonClose();
+			Assert.Equal((GameMaintenanceType.None, TextHelper.GetText(551), true), (popup.pPopType, popup.labelContext.text, popup.gameObject.activeSelf));
+			NGUITools.SetActive(popup.gameObject, false);
+		}
+
+		[Fact]
+		public void BackOnTheBaseAsksToQuitAgainOnceThePromptIsClosed()
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				// GameConnectManager.cs:178: Back with no notice up.
+				NotificationCenter.Instance.Notify(GameMenuManagerNotification.ANDROID_DEVICE_ESCAPE);
+				PromptPopup prompt = Window<PromptPopup>();
+				Assert.Equal(TextHelper.GetText(7), prompt.ContentsLabel.text);
+				prompt.PopupFrame.OnCloseButton();
+				Frames.Until(() => Object.FindObjectOfType<PromptPopup>() == null);
+			}
+		}
+
+		[Fact]
+		public void WithNoTouchTheScreenGoesBackToTheSystemSleepSetting()
+		{
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
+
+			// GameConnectManager.cs:69-70: 180 s, less the system setting's value (-2).
+			Frames.Until(() => Screen.sleepTimeout == SleepTimeout.SystemSetting, 30 * 184);
+		}
+
+		/// <summary>Signs in as the start does (SopLoginAndBindHelper.cs:200), until the platform's id
+		/// and key are ready.</summary>
+		static (string Id, string Key) SignIn()
+		{
+			(string Id, string Key)? ready = null;
+			NotifyDelegate<string, string, string> listener = (pId, pKey, pGuest) => ready = (pId, pKey);
+			NotificationCenter.Instance.AddListener<string, string, string>(SopManagerNotification.MSG_IGGID_READY, listener);
+			try
+			{
+				SopLoginAndBindHelper.Instance.SopLogin();
+				Frames.UntilLive(() => ready != null);
+			}
+			finally
+			{
+				NotificationCenter.Instance.RemoveListener<string, string, string>(SopManagerNotification.MSG_IGGID_READY, listener);
+			}
+			return ready.Value;
+		}
+
+		static long PlatformIdOf(string pKey)
+		{
+			lock (Boot.Servers.State)
+			{
+				return Boot.Servers.Accounts.IdOfKey(pKey);
+			}
+		}
+
+		[Fact]
+		public void TheStartSignsTheDeviceInAsAPlatformGuestAndAddsTheShortcut()
+		{
+			long id = long.Parse(SopGameProperty.Instance.JalvedorId);
+
+			Assert.Equal(id, PlatformIdOf(SopGameProperty.Instance.SignedKey));
+			Assert.Equal((id, id), (AuthManager.Instance.JalvedorId, AuthManager.Instance.UserID));
+			Assert.Equal(("4", "1"), (PlayerPrefs.GetString("LoginType"), PlayerPrefs.GetString("ShortCut")));
+			// The install tracker has no referral, so nothing is collected.
+			Assert.False(PlayerPrefs.HasKey("AdxCollectId"));
+		}
+
+		[Fact]
+		public void ASavedKeyIsCheckedAtSignInAndAnUnknownOneSignsTheDeviceInAgain()
+		{
+			string id = SopGameProperty.Instance.JalvedorId;
+			string key = SopGameProperty.Instance.SignedKey;
+
+			Assert.Equal((id, key), SignIn());
+			PlayerPrefs.SetString("ACCESSKEY", "stale");
+			(string Id, string Key) renewed = SignIn();
+
+			Assert.Equal(id, renewed.Id);
+			Assert.NotEqual(key, renewed.Key);
+			Assert.Equal((long.Parse(id), renewed.Key), (PlatformIdOf(renewed.Key), SopGameProperty.Instance.SignedKey));
+		}
+
+		[Fact]
+		public void AKeyThePlatformDidNotIssueIsRefusedAtLoginAndTheReconnectNoticeShows()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			string key = SopGameProperty.Instance.SignedKey;
+			SopGameProperty.Instance.SetSignedKey("stale");
+			try
+			{
+				// The reload's login (GameConnectManager.cs:259).
+				NetworkManager.Instance.InitConnection();
+				Frames.UntilLive(() => popup.gameObject.activeSelf);
+			}
+			finally
+			{
+				SopGameProperty.Instance.SetSignedKey(key);
+			}
+
+			Assert.Null(OnServer(u => Boot.Servers.State.SessionOf(u.UserId)));
+			popup.OnButtonOK();
+			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
+			Assert.False(popup.gameObject.activeSelf);
 		}
 	}
 }
