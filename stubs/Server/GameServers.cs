@@ -48,6 +48,14 @@ namespace Server
 		/// </summary>
 		public PlatformAccounts Accounts { get; private set; }
 
+		/// <summary>
+		/// The game server, whose events tell of work done elsewhere (a battle won).
+		/// </summary>
+		public GameServer Game
+		{
+			get { return gameServer; }
+		}
+
 		public int LoginPort
 		{
 			get { return loginListener.Port; }

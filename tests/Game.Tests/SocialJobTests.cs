@@ -268,6 +268,129 @@ namespace Game.Tests
 			Close(ranking);
 		}
 
+		[Fact]
+		public void TheReportsWindowListsTheBattleReportsWithTheirLosses()
+		{
+			lock (Boot.Servers.State)
+			{
+				Mail mail = new Mail();
+				mail.Info.Init();
+				mail.Info.AutoId = (int)Boot.Servers.State.NextReportId();
+				mail.Info.SrcUserId = 9001;
+				BaseMessages.Text("Raider", mail.Info.Name);
+				mail.Info.DateTime = (uint)Boot.Servers.State.Clock;
+				mail.Info.WinFlag = 1;
+				mail.Info.Money = 120;
+				mail.Info.Crystal = 80;
+				mail.Content = "";
+				Boot.Servers.State.Users[AuthManager.Instance.UserID].Mails.Add(mail);
+			}
+			// MainMenu's reports button (MainMenu.cs:368).
+			MainMenu.Instance.OnReportsButtonPress();
+			BattleReportItem row = null;
+			Frames.UntilLive(() => (row = Object.FindObjectsOfType(typeof(BattleReportItem)).Cast<BattleReportItem>().FirstOrDefault(r => r.labelName.text == "Raider")) != null);
+
+			Assert.Equal(("-120", "-80"), (row.labelMoney.text, row.labelMana.text));
+			Assert.Equal(9001L, row.GetUserID());
+			Close(Object.FindObjectOfType<ReportsSection>());
+		}
+
+		#endregion
+
+		#region Gift box, events, daily award and achievements
+
+		/// <summary>MainMenu's gift box button (MainMenu.cs:373), until its rows are drawn.</summary>
+		static GiftBoxSection OpenGiftBox()
+		{
+			MainMenu.Instance.OnGiftBoxButtonPress();
+			GiftBoxSection box = null;
+			Frames.Until(() => (box = Object.FindObjectOfType<GiftBoxSection>()) != null && Object.FindObjectOfType<GiftBoxItem>() != null);
+			return box;
+		}
+
+		static GiftBoxItem GiftRow(GiftBoxSection pBox, GiftBoxDataType pType, int pId)
+		{
+			return (GiftBoxItem)pBox.pHashtableObject[pType + ":" + pId];
+		}
+
+		static GiftBoxData Gifts
+		{
+			get { return DataCenter.Instance.GetData<GiftBoxData>(GiftBoxData.GIFT_BOX_DATA_ID).Data; }
+		}
+
+		[Fact]
+		public void TheDailyLoginCashRewardIsMarkedDoneThenPaysItsGems()
+		{
+			OnServer(u => u.CashRewardInfo = 0);
+			GiftBoxSection box = OpenGiftBox();
+			int id = (int)JALVEDOR.CCMafia.Config.ItemProductId.Login;
+			GiftBoxItem login = GiftRow(box, GiftBoxDataType.CashReward, id);
+			Assert.Equal(TextHelper.GetText(36001), login.lableTitle.text);
+			int gems = Player.Gems;
+
+			login.ButtonGetClick();
+			Frames.UntilLive(() => Gifts.GetCashRewardSharedDataById(id).Status == GiftBoxDataStatus.UnClaimed);
+			Assert.True(login.ButtonReward.isEnabled);
+			login.ButtonGetClick();
+			Frames.UntilLive(() => Gifts.GetCashRewardSharedDataById(id).Status == GiftBoxDataStatus.Claimed && Player.Gems != gems);
+
+			// CashReward.xml: the daily login pays 10 gems.
+			Assert.Equal(gems + 10, Player.Gems);
+			Assert.True(login.objectCompletely.activeSelf);
+			Assert.Equal((0x20002u, gems + 10), OnServer(u => (u.CashRewardInfo, u.Gems)));
+			Close(box);
+		}
+
+		[Fact]
+		public void AWonAttackCompletesTheAttackTaskWhoseRewardIsClaimedFromTheGiftBox()
+		{
+			UserState rival;
+			lock (Boot.Servers.State)
+			{
+				rival = Boot.Servers.State.GetOrCreateUser(9001);
+				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+				me.Achievements[1] = new AchievementTask { TaskId = 1, Num = 4 };
+				Boot.Servers.Game.OnBattleFinished(me, rival, 1);
+			}
+			GiftBoxSection box = OpenGiftBox();
+			GiftBoxItem task = GiftRow(box, GiftBoxDataType.AchievementTask, 1);
+			Frames.UntilLive(() => task.ButtonReward.isEnabled);
+			int gold = Player.Gold;
+
+			task.ButtonGetClick();
+			Frames.UntilLive(() => Player.Gold != gold);
+
+			// Achievement.xml: five attacks won pay 500 gold; then twenty are asked for.
+			Assert.Equal(gold + 500, Player.Gold);
+			Assert.Equal(TextHelper.GetText(37102), task.lableTitle.text);
+			Assert.False(task.ButtonReward.isEnabled);
+			Assert.Equal((1, 0), OnServer(u => (u.Achievements[1].LevelId, (int)u.Achievements[1].CompleteFlag)));
+			Close(box);
+		}
+
+		[Fact]
+		public void TheAchievementMirrorFollowsTheServerAndItsClaimPaysTheLevelsHonor()
+		{
+			AchievementSharedData achievements = DataCenter.Instance.GetData<AchievementSharedData>(AchievementSharedData.SHARED_DATA).Data;
+			lock (Boot.Servers.State)
+			{
+				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+				me.Achievements[1] = new AchievementTask { TaskId = 1, LevelId = 1, Num = 19 };
+				Boot.Servers.Game.OnBattleFinished(me, Boot.Servers.State.GetOrCreateUser(9001), 2);
+			}
+			Frames.UntilLive(() => achievements.GetAchievementInfo(1).isCompleted);
+			Assert.Equal((2, 20u), (achievements.GetAchievementInfo(1).Level, achievements.GetAchievementInfo(1).progressAmount));
+			int honor = Player.Honor;
+
+			// The achievement manager's claim (AchievementManager.cs:32).
+			NotificationCenter.Instance.Notify<int>("JALVEDOR.NC.Manager.Achievement.ACHIEVEMENT_GAIN_REWARD", 1);
+			Frames.UntilLive(() => achievements.GetAchievementInfo(1).isGained);
+
+			// Achievement.xml: the last level pays 20 honor.
+			Frames.UntilLive(() => Player.Honor == honor + 20);
+			Assert.Equal(honor + 20, OnServer(u => u.Honor));
+		}
+
 		#endregion
 	}
 }

@@ -119,7 +119,7 @@ namespace JALVEDOR.CCMafia.UI
 		}
 
 		/// <summary>
-		/// Rows are keyed by Id, so calling this again updates the existing rows in place. Rows
+		/// Rows are keyed by type and Id, so calling this again updates the existing rows in place. Rows
 		/// whose data has gone, or whose cash reward is no longer visible, are never removed.
 		/// </summary>
 		void OnGiftBoxDataGetChanged (GiftBoxData pData)
@@ -169,9 +169,11 @@ namespace JALVEDOR.CCMafia.UI
 
 			// An existing row is reused even if pIndex has changed, so its name keeps the index it
 			// was first given.
-			if (pHashtableObject.Contains (pData.Id)) {
+			// A cash reward and a task may share an Id, so a row is keyed by both.
+			string aKey = pData.Type + ":" + pData.Id;
+			if (pHashtableObject.Contains (aKey)) {
 				
-				GiftBoxItem pGiftBoxItem = pHashtableObject [pData.Id] as GiftBoxItem;
+				GiftBoxItem pGiftBoxItem = pHashtableObject [aKey] as GiftBoxItem;
 				if (pGiftBoxItem != null) {
 					pGiftBoxItem.InitData (pData);
 				}
@@ -191,7 +193,7 @@ namespace JALVEDOR.CCMafia.UI
 			if (pGiftBoxItem2 != null) {
 				pGiftBoxItem2.InitData (pData);
 			}
-			pHashtableObject [pData.Id] = pGiftBoxItem2;
+			pHashtableObject [aKey] = pGiftBoxItem2;
 			
 			this.UIGridResetPosition ();
 		}
