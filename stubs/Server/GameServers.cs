@@ -56,6 +56,14 @@ namespace Server
 			get { return platformServer; }
 		}
 
+		/// <summary>
+		/// The game server, whose events tell of work done elsewhere (a battle won).
+		/// </summary>
+		public GameServer Game
+		{
+			get { return gameServer; }
+		}
+
 		public int LoginPort
 		{
 			get { return loginListener.Port; }
