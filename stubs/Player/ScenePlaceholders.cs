@@ -315,6 +315,9 @@ namespace Player
 			// The test scenes, each named after the behaviour it holds.
 			{ "BlobShadowPerformanceTest", root => Add<BlobShadowPerformanceTest>(root) }, // BlobShadowPerformanceTest.cs:4
 			{ "AssetManagerTest", root => Add<AssetManagerTest>(root) }, // AssetManagerTest.cs:4
+			// PerformanceTestScene.cs:40-44, SkillTestScene.cs:41-42: the inspector's prefab, spawned four times.
+			{ "PerformanceTestScene", root => Set(Add<JALVEDOR.PerformanceTestScene>(root), "_numberToSpawn", 4) },
+			{ "SkillTestScene", root => Set(Add<SkillTestScene>(root), "_numberToSpawn", 4) },
 		};
 
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>

@@ -94,6 +94,7 @@ namespace Game.Tests
 			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
 			Frames.Until(() => unit != null);
 			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
+			Frames.Run(1);
 			int loops = 0;
 			animator.AnimationLooped += pClip => loops++;
 
@@ -119,6 +120,48 @@ namespace Game.Tests
 
 			Object.Destroy(GameObject.Find("001_crib_1_base_prefab(Clone)"));
 			Object.Destroy(scene);
+		}
+
+		[Fact]
+		public void ThePerformanceTestSpawnsItsPrefabAndShowsTheMemoryFigures()
+		{
+			bool loaded = false;
+			System.Action done = () => loaded = true;
+			JALVEDOR.PerformanceTestScene.Loaded += done;
+			GameObject scene = LoadScene("PerformanceTestScene");
+			Frames.Until(() => loaded);
+			Frames.Run(1);
+			JALVEDOR.PerformanceTestScene.Loaded -= done;
+
+			AssertSpawnedAndSummed(scene);
+		}
+
+		[Fact]
+		public void TheSkillTestSpawnsItsPrefabAndItsTargetAndShowsTheMemoryFigures()
+		{
+			GameObject scene = LoadScene("SkillTestScene");
+			// SkillTestScene.cs:141-150: the target soldier stands at (0, 0, 5).
+			System.Func<Transform> target = () => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "thug_base_prefab(Clone)" && t.position == new Vector3(0f, 0f, 5f));
+			Frames.Until(() => target() != null);
+
+			Object.Destroy(target().gameObject);
+			AssertSpawnedAndSummed(scene);
+		}
+
+		/// <summary>The test scene made its four copies, and its summary tells of them and of the
+		/// memory in use; then the scene goes.</summary>
+		static void AssertSpawnedAndSummed(GameObject pScene)
+		{
+			Transform[] copies = Object.FindObjectsOfType<Transform>().Where(t => t.name == "_spawnInPrefab(Clone)").ToArray();
+			Assert.Equal(4, copies.Length);
+			string summary = pScene.GetComponentInChildren<GUIText>().text;
+			Assert.StartsWith("Spawning 4 of '_spawnInPrefab'", summary);
+			Assert.Contains("MonoHeapSize:", summary);
+			Object.Destroy(pScene);
+			foreach (Transform copy in copies)
+			{
+				Object.Destroy(copy.gameObject);
+			}
 		}
 
 		[Fact]
