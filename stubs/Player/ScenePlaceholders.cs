@@ -318,6 +318,7 @@ namespace Player
 			// PerformanceTestScene.cs:40-44, SkillTestScene.cs:41-42: the inspector's prefab, spawned four times.
 			{ "PerformanceTestScene", root => Set(Add<JALVEDOR.PerformanceTestScene>(root), "_numberToSpawn", 4) },
 			{ "SkillTestScene", root => Set(Add<SkillTestScene>(root), "_numberToSpawn", 4) },
+			{ "ContextTest", root => Add<ContextTest>(root) }, // ContextTest.cs:7
 		};
 
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>

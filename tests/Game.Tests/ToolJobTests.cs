@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using JALVEDOR.Animation;
 using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
+using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
 using Server;
@@ -165,10 +168,56 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ABuildingsSoundPlaysOnItsChannelAndCutsTheSoundBeforeOnIt()
+		{
+			// A building's sound player as its prefab sets it (SoundFXManager.cs:10-19, BuildingEntityGraphics.cs:117).
+			BuildingSoundFXPlayer building = new GameObject("Building").AddComponent<BuildingSoundFXPlayer>();
+			building.soundEvents = new List<BuildingInputSoundFXEvent>
+			{
+				new BuildingInputSoundFXEvent { Trigger = BuildingInputTrigger.OnSelect, SoundFXId = "GenericError_1" },
+				new BuildingInputSoundFXEvent { Trigger = BuildingInputTrigger.OnPlace, SoundFXId = "Battle_Drop_Unit" },
+				new BuildingInputSoundFXEvent { Trigger = BuildingInputTrigger.OnDestroy, SoundFXId = "Battle_Drop_Boss" },
+			};
+
+			building.PlaySoundForEvent(BuildingInputTrigger.OnSelect);
+			building.PlaySoundForEvent(BuildingInputTrigger.OnPlace);
+			building.PlaySoundForEvent(BuildingInputTrigger.OnDestroy);
+			building.PlaySoundForEvent(BuildingInputTrigger.OnUpgrade);
+
+			// SoundFXChannel.json: the error on channel 0, the two drops on channel 1.
+			string[] playing = SoundFXManager.Instance.gameObject.GetComponents<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).OrderBy(n => n).ToArray();
+			Assert.Equal(new[] { "Battle_Drop_Boss", "GenericError_1" }, playing);
+			Object.Destroy(building.gameObject);
+		}
+
+		[Fact]
+		public void TheContextTestPushesReplacesAndPopsContextsByItsKeys()
+		{
+			List<string> log = new List<string>();
+			Application.LogCallback listen = (pText, pTrace, pType) => { if (pText.StartsWith("Context ")) log.Add(pText); };
+			Application.logMessageReceived += listen;
+			GameObject scene = LoadScene("ContextTest");
+
+			Input.PressForTest(KeyCode.Q);
+			Frames.Until(() => GameContextManager.Instance.GetCurrentContext<PrintContext>() != null);
+			Input.PressForTest(KeyCode.R);
+			Frames.Run(5);
+			Input.PressForTest(KeyCode.P);
+			Frames.Until(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			Application.logMessageReceived -= listen;
+
+			Assert.Equal(new[] { "Context 1 started!", "Context 1 finished!", "Context 4 started!", "Context 4 finished!" }, log);
+			Object.Destroy(scene);
+		}
+
+		[Fact]
 		public void TheDebugMenuShowsOneSubmenuAtATimeAndReturnsToTheMainMenu()
 		{
-			// DebugLoad.cs:347-348 creates the controller.
+			// DebugLoad.cs:347-348 creates the controller; F1 shows its main menu.
 			DebugMenuController menu = new GameObject("DebugMenu").AddComponent<DebugMenuController>();
+			Input.PressForTest(KeyCode.F1);
+			Frames.Run(2);
+			Assert.True(menu.touchCaptureOverlay.activeSelf);
 
 			menu.PushSubMenu(DebugMenuController.MenuType.DebugMenu2);
 			GameObject menu2 = GameObject.Find("_debug_DebugMenu2");
@@ -181,9 +230,14 @@ namespace Game.Tests
 			menu.PopSubMenu();
 			Assert.True(menu2.activeSelf);
 			Assert.False(target.activeSelf);
-			menu.PopAll();
+			// F1 closes the submenus back to the main menu, and then the main menu.
+			Input.PressForTest(KeyCode.F1);
+			Frames.Run(2);
 			Assert.False(menu2.activeSelf);
 			Assert.True(menu.touchCaptureOverlay.activeSelf);
+			Input.PressForTest(KeyCode.F1);
+			Frames.Run(2);
+			Assert.False(menu.touchCaptureOverlay.activeSelf);
 			Object.Destroy(menu.gameObject);
 		}
 

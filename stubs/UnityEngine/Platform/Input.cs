@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input, Touch and KeyCode: the player reads no input, so nothing is
-// pressed, there are no touches, no mouse and every axis rests at 0.
+// pressed (but a key a test's own call presses), there are no touches, no mouse and every axis
+// rests at 0.
 using System;
 
 namespace UnityEngine
@@ -29,14 +30,27 @@ namespace UnityEngine
 			throw new ArgumentOutOfRangeException("index", "Index out of bounds.");
 		}
 
+		static KeyCode? held;
+
+		/// <summary>Holds pKey down through the next frame, as one press of it would; for a test's own
+		/// call only.</summary>
+		public static void PressForTest(KeyCode pKey)
+		{
+			PlayerLoop.NextFrame(() =>
+			{
+				held = pKey;
+				PlayerLoop.NextFrame(() => held = null);
+			});
+		}
+
 		public static bool GetKey(KeyCode key)
 		{
-			return false;
+			return held == key;
 		}
 
 		public static bool GetKeyDown(KeyCode key)
 		{
-			return false;
+			return held == key;
 		}
 
 		public static bool GetMouseButton(int button)
