@@ -242,6 +242,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheSecondDebugMenuResetsTheTutorialOnTheServerAndBuildsAFreeLookCamera()
+		{
+			UserState user = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+			int guide;
+			lock (Boot.Servers.State)
+			{
+				guide = user.Guide;
+				user.Guide = 1;
+			}
+			// DebugLoad.cs:333-334 adds it when the launcher's debug menu is on.
+			DebugMenu2 menu = new GameObject("DebugMenu2").AddComponent<DebugMenu2>();
+
+			GUI.ClickForTest(menu, "Reset Tutorial");
+			Frames.UntilLive(() => { lock (Boot.Servers.State) { return user.Guide == 0; } });
+			GUI.ClickForTest(menu, "FP Cam");
+			GameObject player = GameObject.Find("player");
+
+			Assert.NotNull(player.GetComponent<PlayerController>());
+			Assert.Equal(MouseLook.RotationAxes.MouseX, player.GetComponent<MouseLook>().axes);
+			Transform head = player.transform.Find("playerHead");
+			Assert.Equal(MouseLook.RotationAxes.MouseY, head.GetComponent<MouseLook>().axes);
+			Assert.NotNull(head.GetComponent<Camera>());
+			lock (Boot.Servers.State)
+			{
+				user.Guide = guide;
+			}
+			Object.Destroy(player);
+			Object.Destroy(menu.gameObject);
+		}
+
+		[Fact]
 		public void TheBlobShadowTestMovesItsShadowsInRings()
 		{
 			GameObject scene = LoadScene("BlobShadowPerformanceTest");

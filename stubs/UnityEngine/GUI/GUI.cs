@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.GUI, GUILayout, GUILayoutOption, GUISkin, GUIStyle, GUIElement and
 // GUIText (the immediate-mode debug interface): the player draws nothing and takes no clicks, so
-// no button is ever pressed, fields keep their text and selections stay as they are.
+// no button is pressed but in the one GUI pass a test's own call runs, fields keep their text and
+// selections stay as they are.
 namespace UnityEngine
 {
 	public static class GUI
@@ -23,18 +24,38 @@ namespace UnityEngine
 			set { currentSkin = value; }
 		}
 
+		static string clicked;
+
+		/// <summary>Runs one GUI pass of pTarget (its OnGUI, and the windows it draws) with the button
+		/// labelled pText clicked, as a click on it would; for a test's own call only.</summary>
+		public static void ClickForTest(MonoBehaviour pTarget, string pText)
+		{
+			clicked = pText;
+			pTarget.RunMessage("OnGUI");
+			clicked = null;
+		}
+
+		internal static bool IsClicked(string pText)
+		{
+			return pText == clicked;
+		}
+
 		public static bool enabled { get; set; } = true;
 
 		public static Color backgroundColor { get; set; } = Color.white;
 
 		public static bool Button(Rect position, string text)
 		{
-			return false;
+			return IsClicked(text);
 		}
 
-		/// <summary>A window is drawn only in a GUI pass, which never comes: func is not called.</summary>
+		/// <summary>A window is drawn only in a test's GUI pass: func is called then.</summary>
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
 		{
+			if (clicked != null)
+			{
+				func(id);
+			}
 			return clientRect;
 		}
 
@@ -61,12 +82,12 @@ namespace UnityEngine
 	{
 		public static bool Button(string text, params GUILayoutOption[] options)
 		{
-			return false;
+			return GUI.IsClicked(text);
 		}
 
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
 		{
-			return false;
+			return GUI.IsClicked(text);
 		}
 
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
