@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using JALVEDOR.Animation;
 using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
+using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
 using Server;
@@ -94,6 +97,7 @@ namespace Game.Tests
 			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
 			Frames.Until(() => unit != null);
 			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
+			Frames.Run(1);
 			int loops = 0;
 			animator.AnimationLooped += pClip => loops++;
 
@@ -122,10 +126,98 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePerformanceTestSpawnsItsPrefabAndShowsTheMemoryFigures()
+		{
+			bool loaded = false;
+			System.Action done = () => loaded = true;
+			JALVEDOR.PerformanceTestScene.Loaded += done;
+			GameObject scene = LoadScene("PerformanceTestScene");
+			Frames.Until(() => loaded);
+			Frames.Run(1);
+			JALVEDOR.PerformanceTestScene.Loaded -= done;
+
+			AssertSpawnedAndSummed(scene);
+		}
+
+		[Fact]
+		public void TheSkillTestSpawnsItsPrefabAndItsTargetAndShowsTheMemoryFigures()
+		{
+			GameObject scene = LoadScene("SkillTestScene");
+			// SkillTestScene.cs:141-150: the target soldier stands at (0, 0, 5).
+			System.Func<Transform> target = () => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "thug_base_prefab(Clone)" && t.position == new Vector3(0f, 0f, 5f));
+			Frames.Until(() => target() != null);
+
+			Object.Destroy(target().gameObject);
+			AssertSpawnedAndSummed(scene);
+		}
+
+		/// <summary>The test scene made its four copies, and its summary tells of them and of the
+		/// memory in use; then the scene goes.</summary>
+		static void AssertSpawnedAndSummed(GameObject pScene)
+		{
+			Transform[] copies = Object.FindObjectsOfType<Transform>().Where(t => t.name == "_spawnInPrefab(Clone)").ToArray();
+			Assert.Equal(4, copies.Length);
+			string summary = pScene.GetComponentInChildren<GUIText>().text;
+			Assert.StartsWith("Spawning 4 of '_spawnInPrefab'", summary);
+			Assert.Contains("MonoHeapSize:", summary);
+			Object.Destroy(pScene);
+			foreach (Transform copy in copies)
+			{
+				Object.Destroy(copy.gameObject);
+			}
+		}
+
+		[Fact]
+		public void ABuildingsSoundPlaysOnItsChannelAndCutsTheSoundBeforeOnIt()
+		{
+			// A building's sound player as its prefab sets it (SoundFXManager.cs:10-19, BuildingEntityGraphics.cs:117).
+			BuildingSoundFXPlayer building = new GameObject("Building").AddComponent<BuildingSoundFXPlayer>();
+			building.soundEvents = new List<BuildingInputSoundFXEvent>
+			{
+				new BuildingInputSoundFXEvent { Trigger = BuildingInputTrigger.OnSelect, SoundFXId = "GenericError_1" },
+				new BuildingInputSoundFXEvent { Trigger = BuildingInputTrigger.OnPlace, SoundFXId = "Battle_Drop_Unit" },
+				new BuildingInputSoundFXEvent { Trigger = BuildingInputTrigger.OnDestroy, SoundFXId = "Battle_Drop_Boss" },
+			};
+
+			building.PlaySoundForEvent(BuildingInputTrigger.OnSelect);
+			building.PlaySoundForEvent(BuildingInputTrigger.OnPlace);
+			building.PlaySoundForEvent(BuildingInputTrigger.OnDestroy);
+			building.PlaySoundForEvent(BuildingInputTrigger.OnUpgrade);
+
+			// SoundFXChannel.json: the error on channel 0, the two drops on channel 1.
+			string[] playing = SoundFXManager.Instance.gameObject.GetComponents<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).OrderBy(n => n).ToArray();
+			Assert.Equal(new[] { "Battle_Drop_Boss", "GenericError_1" }, playing);
+			Object.Destroy(building.gameObject);
+		}
+
+		[Fact]
+		public void TheContextTestPushesReplacesAndPopsContextsByItsKeys()
+		{
+			List<string> log = new List<string>();
+			Application.LogCallback listen = (pText, pTrace, pType) => { if (pText.StartsWith("Context ")) log.Add(pText); };
+			Application.logMessageReceived += listen;
+			GameObject scene = LoadScene("ContextTest");
+
+			Input.PressForTest(KeyCode.Q);
+			Frames.Until(() => GameContextManager.Instance.GetCurrentContext<PrintContext>() != null);
+			Input.PressForTest(KeyCode.R);
+			Frames.Run(5);
+			Input.PressForTest(KeyCode.P);
+			Frames.Until(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			Application.logMessageReceived -= listen;
+
+			Assert.Equal(new[] { "Context 1 started!", "Context 1 finished!", "Context 4 started!", "Context 4 finished!" }, log);
+			Object.Destroy(scene);
+		}
+
+		[Fact]
 		public void TheDebugMenuShowsOneSubmenuAtATimeAndReturnsToTheMainMenu()
 		{
-			// DebugLoad.cs:347-348 creates the controller.
+			// DebugLoad.cs:347-348 creates the controller; F1 shows its main menu.
 			DebugMenuController menu = new GameObject("DebugMenu").AddComponent<DebugMenuController>();
+			Input.PressForTest(KeyCode.F1);
+			Frames.Run(2);
+			Assert.True(menu.touchCaptureOverlay.activeSelf);
 
 			menu.PushSubMenu(DebugMenuController.MenuType.DebugMenu2);
 			GameObject menu2 = GameObject.Find("_debug_DebugMenu2");
@@ -138,9 +230,45 @@ namespace Game.Tests
 			menu.PopSubMenu();
 			Assert.True(menu2.activeSelf);
 			Assert.False(target.activeSelf);
-			menu.PopAll();
+			// F1 closes the submenus back to the main menu, and then the main menu.
+			Input.PressForTest(KeyCode.F1);
+			Frames.Run(2);
 			Assert.False(menu2.activeSelf);
 			Assert.True(menu.touchCaptureOverlay.activeSelf);
+			Input.PressForTest(KeyCode.F1);
+			Frames.Run(2);
+			Assert.False(menu.touchCaptureOverlay.activeSelf);
+			Object.Destroy(menu.gameObject);
+		}
+
+		[Fact]
+		public void TheSecondDebugMenuResetsTheTutorialOnTheServerAndBuildsAFreeLookCamera()
+		{
+			UserState user = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+			int guide;
+			lock (Boot.Servers.State)
+			{
+				guide = user.Guide;
+				user.Guide = 1;
+			}
+			// DebugLoad.cs:333-334 adds it when the launcher's debug menu is on.
+			DebugMenu2 menu = new GameObject("DebugMenu2").AddComponent<DebugMenu2>();
+
+			GUI.ClickForTest(menu, "Reset Tutorial");
+			Frames.UntilLive(() => { lock (Boot.Servers.State) { return user.Guide == 0; } });
+			GUI.ClickForTest(menu, "FP Cam");
+			GameObject player = GameObject.Find("player");
+
+			Assert.NotNull(player.GetComponent<PlayerController>());
+			Assert.Equal(MouseLook.RotationAxes.MouseX, player.GetComponent<MouseLook>().axes);
+			Transform head = player.transform.Find("playerHead");
+			Assert.Equal(MouseLook.RotationAxes.MouseY, head.GetComponent<MouseLook>().axes);
+			Assert.NotNull(head.GetComponent<Camera>());
+			lock (Boot.Servers.State)
+			{
+				user.Guide = guide;
+			}
+			Object.Destroy(player);
 			Object.Destroy(menu.gameObject);
 		}
 
