@@ -167,6 +167,7 @@ namespace Game.Tests
 			// Two attacks while the player was away, as the server files them (Battles.Report).
 			OnServer(u =>
 			{
+				u.Mails.Clear();
 				for (int i = 0; i < 2; i++)
 				{
 					Mail mail = new Mail { Content = "1,2;;;;" };

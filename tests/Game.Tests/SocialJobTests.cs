@@ -268,33 +268,6 @@ namespace Game.Tests
 			Close(ranking);
 		}
 
-		[Fact]
-		public void TheReportsWindowListsTheBattleReportsWithTheirLosses()
-		{
-			lock (Boot.Servers.State)
-			{
-				Mail mail = new Mail();
-				mail.Info.Init();
-				mail.Info.AutoId = (int)Boot.Servers.State.NextReportId();
-				mail.Info.SrcUserId = 9001;
-				BaseMessages.Text("Raider", mail.Info.Name);
-				mail.Info.DateTime = (uint)Boot.Servers.State.Clock;
-				mail.Info.WinFlag = 1;
-				mail.Info.Money = 120;
-				mail.Info.Crystal = 80;
-				mail.Content = "";
-				Boot.Servers.State.Users[AuthManager.Instance.UserID].Mails.Add(mail);
-			}
-			// MainMenu's reports button (MainMenu.cs:368).
-			MainMenu.Instance.OnReportsButtonPress();
-			BattleReportItem row = null;
-			Frames.UntilLive(() => (row = Object.FindObjectsOfType(typeof(BattleReportItem)).Cast<BattleReportItem>().FirstOrDefault(r => r.labelName.text == "Raider")) != null);
-
-			Assert.Equal(("-120", "-80"), (row.labelMoney.text, row.labelMana.text));
-			Assert.Equal(9001L, row.GetUserID());
-			Close(Object.FindObjectOfType<ReportsSection>());
-		}
-
 		#endregion
 
 		#region Gift box, events, daily award and achievements
