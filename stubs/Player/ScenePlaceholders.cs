@@ -17,6 +17,7 @@ using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.FightClub;
+using JALVEDOR.CCMafia.Tools.MissionEditor;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.NC;
 using UnityEngine;
@@ -319,6 +320,16 @@ namespace Player
 			{ "PerformanceTestScene", root => Set(Add<JALVEDOR.PerformanceTestScene>(root), "_numberToSpawn", 4) },
 			{ "SkillTestScene", root => Set(Add<SkillTestScene>(root), "_numberToSpawn", 4) },
 			{ "ContextTest", root => Add<ContextTest>(root) }, // ContextTest.cs:7
+			// The mission editor with its menu (MissionEditor.cs:17, MissionEditorMenu.cs:45) and the
+			// dungeon table it edits (MissionEditor.cs:15,37).
+			{ "MissionEditor", root =>
+				{
+					MissionEditor editor = Add<MissionEditor>(root);
+					editor.menu = Add<MissionEditorMenu>(Child(root, "menu"));
+					byte[] table = File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, "GameData", "Xmls", "Dungen.xml"));
+					editor.DungenXml = (TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { table }, null);
+				}
+			},
 		};
 
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>

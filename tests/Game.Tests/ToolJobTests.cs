@@ -4,6 +4,7 @@ using JALVEDOR.Animation;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Tools.MissionEditor;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
@@ -87,6 +88,19 @@ namespace Game.Tests
 			BlobShadow shadow = unit.GetComponent<BlobShadow>();
 			Assert.Same(unit.transform, shadow.ShadowObject.transform.parent);
 			Assert.True(shadow.ShadowObject.GetComponent<Renderer>().enabled);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
+		public void TheAlternativeLoaderMakesAUnitWithItsLevelsMaterialPlayingIdle()
+		{
+			GameObject unit = null;
+			AssetLoader.Instance.GetUnit(1, 1, AssetLoader.GameContext.Base, pUnit => unit = pUnit);
+			Frames.Until(() => unit != null);
+
+			Assert.Equal("thug_base_prefab(Clone)", unit.name);
+			Assert.Equal("thug_1_material", unit.GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
+			Assert.Equal("Idle", unit.GetComponentInChildren<MeshAnimator>().CurrentAnimation.Name);
 			Object.Destroy(unit);
 		}
 
@@ -270,6 +284,28 @@ namespace Game.Tests
 			}
 			Object.Destroy(player);
 			Object.Destroy(menu.gameObject);
+		}
+
+		[Fact]
+		public void TheMissionEditorListsTheMissionsOfTheChosenGroup()
+		{
+			GameObject scene = LoadScene("MissionEditor");
+			MissionEditor editor = MissionEditor.Instance;
+
+			// The group and mission popups' choices (MissionEditorMenu.cs:171-182).
+			editor.menu.groupPopup.value = "Group 0 Downtown";
+			editor.menu.OnGroupSelected();
+			Assert.Equal(new[] { "Mission 1 Corner Store", "Mission -1 " }, editor.menu.missionPopup.items);
+			editor.menu.missionPopup.value = "Mission 1 Corner Store";
+			editor.menu.OnMissionSelected();
+
+			// Dungen.xml: the corner store's four buildings, the town hall at its middle.
+			Assert.Equal((0, 1), (editor.GroupId, editor.MissionId));
+			MissionData mission = editor.DungenData.GetMissionDataById(editor.GroupId, editor.MissionId);
+			Assert.Equal(new[] { 1, 6, 7, 9 }, mission.buildingDatas.Select(b => b.BuildingId));
+			Assert.Equal(((ushort)42, (ushort)42), (mission.buildingDatas[0].PosX, mission.buildingDatas[0].PosY));
+			Assert.Equal("Select a building", editor.menu.infoLabel.text);
+			Object.Destroy(scene);
 		}
 
 		[Fact]
