@@ -13,6 +13,7 @@ using JALVEDOR.Animation;
 using JALVEDOR.Animation.Serializer;
 using JALVEDOR.CCMafia;
 using JALVEDOR.CCMafia.Audio;
+using JALVEDOR.CCMafia.Battle;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
@@ -316,9 +317,18 @@ namespace Player
 			// The test scenes, each named after the behaviour it holds.
 			{ "BlobShadowPerformanceTest", root => Add<BlobShadowPerformanceTest>(root) }, // BlobShadowPerformanceTest.cs:4
 			{ "AssetManagerTest", root => Add<AssetManagerTest>(root) }, // AssetManagerTest.cs:4
-			// PerformanceTestScene.cs:40-44, SkillTestScene.cs:41-42: the inspector's prefab, spawned four times.
+			// PerformanceTestScene.cs:40-44: the inspector's prefab, spawned four times.
 			{ "PerformanceTestScene", root => Set(Add<JALVEDOR.PerformanceTestScene>(root), "_numberToSpawn", 4) },
-			{ "SkillTestScene", root => Set(Add<SkillTestScene>(root), "_numberToSpawn", 4) },
+			// SkillTestScene.cs:41-45: the inspector's skill caster (SkillTestScene.cs:272), spawned
+			// four times, with the scene's buttons on.
+			{ "SkillTestScene", root =>
+				{
+					SkillTestScene skill = Add<SkillTestScene>(root);
+					Set(skill, "_spawnInPrefab", Prefab<MobileUnitSkillEffectPlayer>(root, "SkillCaster"));
+					Set(skill, "_numberToSpawn", 4);
+					Set(skill, "_enableGUI", true);
+				}
+			},
 			{ "ContextTest", root => Add<ContextTest>(root) }, // ContextTest.cs:7
 			// The mission editor with its menu (MissionEditor.cs:17, MissionEditorMenu.cs:45) and the
 			// dungeon table it edits (MissionEditor.cs:15,37).

@@ -150,29 +150,38 @@ namespace Game.Tests
 			Frames.Run(1);
 			JALVEDOR.PerformanceTestScene.Loaded -= done;
 
-			AssertSpawnedAndSummed(scene);
+			AssertSpawnedAndSummed(scene, "_spawnInPrefab");
 		}
 
 		[Fact]
-		public void TheSkillTestSpawnsItsPrefabAndItsTargetAndShowsTheMemoryFigures()
+		public void TheSkillTestFiresItsSkillsAtItsTarget()
 		{
 			GameObject scene = LoadScene("SkillTestScene");
 			// SkillTestScene.cs:141-150: the target soldier stands at (0, 0, 5).
 			System.Func<Transform> target = () => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "thug_base_prefab(Clone)" && t.position == new Vector3(0f, 0f, 5f));
 			Frames.Until(() => target() != null);
 
+			GUI.ClickForTest(scene.GetComponent<SkillTestScene>(), "Spawn Skill");
+			// SkillTestScene.cs:280-287: the enhancement, then twelve ticks of damage half a second apart.
+			System.Func<string, int> effects = pName => target().Cast<Transform>().Count(e => e.name.StartsWith(pName));
+			Frames.Run(5 * 30);
+			Assert.InRange(effects("timedDamageEffect"), 9, 10);
+			Frames.Until(() => effects("timedDamageEffect") == 12);
+			Frames.Run(30);
+			Assert.Equal(12, effects("timedDamageEffect"));
+			Assert.Equal(1, effects("enhancementEffect"));
 			Object.Destroy(target().gameObject);
-			AssertSpawnedAndSummed(scene);
+			AssertSpawnedAndSummed(scene, "SkillCaster");
 		}
 
 		/// <summary>The test scene made its four copies, and its summary tells of them and of the
 		/// memory in use; then the scene goes.</summary>
-		static void AssertSpawnedAndSummed(GameObject pScene)
+		static void AssertSpawnedAndSummed(GameObject pScene, string pPrefab)
 		{
-			Transform[] copies = Object.FindObjectsOfType<Transform>().Where(t => t.name == "_spawnInPrefab(Clone)").ToArray();
+			Transform[] copies = Object.FindObjectsOfType<Transform>().Where(t => t.name == pPrefab + "(Clone)").ToArray();
 			Assert.Equal(4, copies.Length);
 			string summary = pScene.GetComponentInChildren<GUIText>().text;
-			Assert.StartsWith("Spawning 4 of '_spawnInPrefab'", summary);
+			Assert.StartsWith("Spawning 4 of '" + pPrefab + "'", summary);
 			Assert.Contains("MonoHeapSize:", summary);
 			Object.Destroy(pScene);
 			foreach (Transform copy in copies)
