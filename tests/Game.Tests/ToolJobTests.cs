@@ -1,18 +1,19 @@
 using System.Collections.Generic;
 using System.Linq;
 using JALVEDOR.Animation;
+using JALVEDOR.CCMafia.Asset;
+using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.DebugMenu;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Tools.MissionEditor;
+using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
 using Server;
-using JALVEDOR.CCMafia.Asset;
-using JALVEDOR.CCMafia.Audio;
-using JALVEDOR.CCMafia.DebugMenu;
 using UnityEngine;
 using Xunit;
 
@@ -37,13 +38,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheBasePlaysItsOwnMusic()
+		public void TheBasePlaysItsOwnMusicWhileTheMusicIsOn()
 		{
 			AudioSource music = GameObject.Find("_MusicAudioSource").GetComponent<AudioSource>();
 			Frames.Until(() => music.clip.name == Music.PlayerBase.ToString());
-
 			Assert.True(music.isPlaying);
 			Assert.True(music.loop);
+
+			// The settings' music switch (SettingSection.cs:191-192).
+			SettingServices.Instance.ToggleMusic();
+			Assert.False(music.isPlaying);
+			SettingServices.Instance.ToggleMusic();
+			Assert.True(music.isPlaying);
 		}
 
 		[Fact]
@@ -59,7 +65,7 @@ namespace Game.Tests
 				end = user.ProtectEnd;
 				user.Gems += 10;
 			}
-			// The shield item's prompt confirm (CostPromptPopup.OpenBuyProtectionWindow).
+			// The shield prompt's confirm (CostPromptPopup.cs:458).
 			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_PROTECTION, 1);
 			Frames.UntilLive(() => stage.transform.Cast<Transform>().Any(c => c.name == "ProtectionAnim(Clone)"));
 
@@ -78,7 +84,7 @@ namespace Game.Tests
 		public void AFetchedSoldierStandsIdleWithItsShadow()
 		{
 			GameObject unit = null;
-			// The soldier spawners' call (BattleMobileUnitSpawner, SkillTestScene.cs:141).
+			// The soldier spawners' call (SkillTestScene.cs:157, 235).
 			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
 			Frames.Until(() => unit != null);
 
@@ -157,12 +163,12 @@ namespace Game.Tests
 		public void TheSkillTestFiresItsSkillsAtItsTarget()
 		{
 			GameObject scene = LoadScene("SkillTestScene");
-			// SkillTestScene.cs:141-150: the target soldier stands at (0, 0, 5).
+			// SkillTestScene.cs:157-166: the target soldier stands at (0, 0, 5).
 			System.Func<Transform> target = () => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "thug_base_prefab(Clone)" && t.position == new Vector3(0f, 0f, 5f));
 			Frames.Until(() => target() != null);
 
 			GUI.ClickForTest(scene.GetComponent<SkillTestScene>(), "Spawn Skill");
-			// SkillTestScene.cs:280-287: the enhancement, then twelve ticks of damage half a second apart.
+			// SkillTestScene.cs:335-352: the enhancement, then twelve ticks of damage half a second apart.
 			System.Func<string, int> effects = pName => target().Cast<Transform>().Count(e => e.name.StartsWith(pName));
 			Frames.Run(5 * 30);
 			Assert.InRange(effects("timedDamageEffect"), 9, 10);
@@ -193,7 +199,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABuildingsSoundPlaysOnItsChannelAndCutsTheSoundBeforeOnIt()
 		{
-			// A building's sound player as its prefab sets it (SoundFXManager.cs:10-19, BuildingEntityGraphics.cs:117).
+			// A building's sound player as its prefab sets it (src/SoundFXManager.cs:8-23, BuildingEntityGraphics.cs:117).
 			BuildingSoundFXPlayer building = new GameObject("Building").AddComponent<BuildingSoundFXPlayer>();
 			building.soundEvents = new List<BuildingInputSoundFXEvent>
 			{
@@ -236,7 +242,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheDebugMenuShowsOneSubmenuAtATimeAndReturnsToTheMainMenu()
 		{
-			// DebugLoad.cs:347-348 creates the controller; F1 shows its main menu.
+			// DebugLoad.cs:348 creates the controller; F1 shows its main menu (DebugMenuController.cs:62-76).
 			DebugMenuController menu = new GameObject("DebugMenu").AddComponent<DebugMenuController>();
 			Input.PressForTest(KeyCode.F1);
 			Frames.Run(2);
@@ -274,7 +280,7 @@ namespace Game.Tests
 				guide = user.Guide;
 				user.Guide = 1;
 			}
-			// DebugLoad.cs:333-334 adds it when the launcher's debug menu is on.
+			// DebugLoad.cs:331-334 adds it when the launcher's debug menu is on.
 			DebugMenu2 menu = new GameObject("DebugMenu2").AddComponent<DebugMenu2>();
 
 			GUI.ClickForTest(menu, "Reset Tutorial");
@@ -301,7 +307,7 @@ namespace Game.Tests
 			GameObject scene = LoadScene("MissionEditor");
 			MissionEditor editor = MissionEditor.Instance;
 
-			// The group and mission popups' choices (MissionEditorMenu.cs:171-182).
+			// The group and mission popups' choices (MissionEditorMenu.cs:177-188).
 			editor.menu.groupPopup.value = "Group 0 Downtown";
 			editor.menu.OnGroupSelected();
 			Assert.Equal(new[] { "Mission 1 Corner Store", "Mission -1 " }, editor.menu.missionPopup.items);
