@@ -146,6 +146,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnAssetTheIndexDoesNotNameComesBackEmptyAndIsLogged()
+		{
+			List<string> errors = new List<string>();
+			Application.LogCallback listen = (pText, pTrace, pType) => { if (pType == LogType.Error) errors.Add(pText); };
+			Application.logMessageReceived += listen;
+			bool answered = false;
+			Object asset = null;
+
+			JALVEDOR.Asset.AssetManager.Instance.LoadAsset("no_such_asset", pAsset => { answered = true; asset = pAsset; });
+			Application.logMessageReceived -= listen;
+
+			Assert.True(answered);
+			Assert.Null(asset);
+			Assert.Contains("Unable to find asset for no_such_asset", errors);
+		}
+
+		[Fact]
 		public void ThePerformanceTestSpawnsItsPrefabAndShowsTheMemoryFigures()
 		{
 			bool loaded = false;
