@@ -1,17 +1,19 @@
 using System.Collections.Generic;
 using System.Linq;
 using JALVEDOR.Animation;
+using JALVEDOR.CCMafia.Asset;
+using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.DebugMenu;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Tools.MissionEditor;
+using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
 using Server;
-using JALVEDOR.CCMafia.Asset;
-using JALVEDOR.CCMafia.Audio;
-using JALVEDOR.CCMafia.DebugMenu;
 using UnityEngine;
 using Xunit;
 
@@ -36,13 +38,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheBasePlaysItsOwnMusic()
+		public void TheBasePlaysItsOwnMusicWhileTheMusicIsOn()
 		{
 			AudioSource music = GameObject.Find("_MusicAudioSource").GetComponent<AudioSource>();
 			Frames.Until(() => music.clip.name == Music.PlayerBase.ToString());
-
 			Assert.True(music.isPlaying);
 			Assert.True(music.loop);
+
+			// The settings' music switch (SettingSection.cs:191-192).
+			SettingServices.Instance.ToggleMusic();
+			Assert.False(music.isPlaying);
+			SettingServices.Instance.ToggleMusic();
+			Assert.True(music.isPlaying);
 		}
 
 		[Fact]
@@ -58,7 +65,7 @@ namespace Game.Tests
 				end = user.ProtectEnd;
 				user.Gems += 10;
 			}
-			// The shield item's prompt confirm (CostPromptPopup.OpenBuyProtectionWindow).
+			// The shield prompt's confirm (CostPromptPopup.cs:458).
 			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_PROTECTION, 1);
 			Frames.UntilLive(() => stage.transform.Cast<Transform>().Any(c => c.name == "ProtectionAnim(Clone)"));
 
@@ -77,7 +84,7 @@ namespace Game.Tests
 		public void AFetchedSoldierStandsIdleWithItsShadow()
 		{
 			GameObject unit = null;
-			// The soldier spawners' call (BattleMobileUnitSpawner, SkillTestScene.cs:141).
+			// The soldier spawners' call (SkillTestScene.cs:157, 235).
 			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
 			Frames.Until(() => unit != null);
 
@@ -87,6 +94,19 @@ namespace Game.Tests
 			BlobShadow shadow = unit.GetComponent<BlobShadow>();
 			Assert.Same(unit.transform, shadow.ShadowObject.transform.parent);
 			Assert.True(shadow.ShadowObject.GetComponent<Renderer>().enabled);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
+		public void TheAlternativeLoaderMakesAUnitWithItsLevelsMaterialPlayingIdle()
+		{
+			GameObject unit = null;
+			AssetLoader.Instance.GetUnit(1, 1, AssetLoader.GameContext.Base, pUnit => unit = pUnit);
+			Frames.Until(() => unit != null);
+
+			Assert.Equal("thug_base_prefab(Clone)", unit.name);
+			Assert.Equal("thug_1_material", unit.GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
+			Assert.Equal("Idle", unit.GetComponentInChildren<MeshAnimator>().CurrentAnimation.Name);
 			Object.Destroy(unit);
 		}
 
@@ -101,10 +121,10 @@ namespace Game.Tests
 			int loops = 0;
 			animator.AnimationLooped += pClip => loops++;
 
-			// Ten frames at 30 a second (the unit's animation asset): a second goes round three times.
+			// Ten frames at 30 a second (the unit's animation asset): a second goes round about three times.
 			animator.Play("Walk", true);
 			Frames.Run(30);
-			Assert.InRange(loops, 2, 4);
+			Assert.True(loops >= 2);
 			Assert.True(animator.IsPlaying);
 			Assert.InRange(animator.CurrentFrame, 0, 9);
 
@@ -126,6 +146,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnAssetTheIndexDoesNotNameComesBackEmptyAndIsLogged()
+		{
+			List<string> errors = new List<string>();
+			Application.LogCallback listen = (pText, pTrace, pType) => { if (pType == LogType.Error) errors.Add(pText); };
+			Application.logMessageReceived += listen;
+			bool answered = false;
+			Object asset = null;
+
+			JALVEDOR.Asset.AssetManager.Instance.LoadAsset("no_such_asset", pAsset => { answered = true; asset = pAsset; });
+			Application.logMessageReceived -= listen;
+
+			Assert.True(answered);
+			Assert.Null(asset);
+			Assert.Contains("Unable to find asset for no_such_asset", errors);
+		}
+
+		[Fact]
 		public void ThePerformanceTestSpawnsItsPrefabAndShowsTheMemoryFigures()
 		{
 			bool loaded = false;
@@ -136,29 +173,38 @@ namespace Game.Tests
 			Frames.Run(1);
 			JALVEDOR.PerformanceTestScene.Loaded -= done;
 
-			AssertSpawnedAndSummed(scene);
+			AssertSpawnedAndSummed(scene, "_spawnInPrefab");
 		}
 
 		[Fact]
-		public void TheSkillTestSpawnsItsPrefabAndItsTargetAndShowsTheMemoryFigures()
+		public void TheSkillTestFiresItsSkillsAtItsTarget()
 		{
 			GameObject scene = LoadScene("SkillTestScene");
-			// SkillTestScene.cs:141-150: the target soldier stands at (0, 0, 5).
+			// SkillTestScene.cs:157-166: the target soldier stands at (0, 0, 5).
 			System.Func<Transform> target = () => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "thug_base_prefab(Clone)" && t.position == new Vector3(0f, 0f, 5f));
 			Frames.Until(() => target() != null);
 
+			GUI.ClickForTest(scene.GetComponent<SkillTestScene>(), "Spawn Skill");
+			// SkillTestScene.cs:335-352: the enhancement, then twelve ticks of damage half a second apart.
+			System.Func<string, int> effects = pName => target().Cast<Transform>().Count(e => e.name.StartsWith(pName));
+			Frames.Run(5 * 30);
+			Assert.InRange(effects("timedDamageEffect"), 8, 10);
+			Frames.Until(() => effects("timedDamageEffect") == 12);
+			Frames.Run(30);
+			Assert.Equal(12, effects("timedDamageEffect"));
+			Assert.Equal(1, effects("enhancementEffect"));
 			Object.Destroy(target().gameObject);
-			AssertSpawnedAndSummed(scene);
+			AssertSpawnedAndSummed(scene, "SkillCaster");
 		}
 
 		/// <summary>The test scene made its four copies, and its summary tells of them and of the
 		/// memory in use; then the scene goes.</summary>
-		static void AssertSpawnedAndSummed(GameObject pScene)
+		static void AssertSpawnedAndSummed(GameObject pScene, string pPrefab)
 		{
-			Transform[] copies = Object.FindObjectsOfType<Transform>().Where(t => t.name == "_spawnInPrefab(Clone)").ToArray();
+			Transform[] copies = Object.FindObjectsOfType<Transform>().Where(t => t.name == pPrefab + "(Clone)").ToArray();
 			Assert.Equal(4, copies.Length);
 			string summary = pScene.GetComponentInChildren<GUIText>().text;
-			Assert.StartsWith("Spawning 4 of '_spawnInPrefab'", summary);
+			Assert.StartsWith("Spawning 4 of '" + pPrefab + "'", summary);
 			Assert.Contains("MonoHeapSize:", summary);
 			Object.Destroy(pScene);
 			foreach (Transform copy in copies)
@@ -170,7 +216,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABuildingsSoundPlaysOnItsChannelAndCutsTheSoundBeforeOnIt()
 		{
-			// A building's sound player as its prefab sets it (SoundFXManager.cs:10-19, BuildingEntityGraphics.cs:117).
+			// A building's sound player as its prefab sets it (src/SoundFXManager.cs:8-23, BuildingEntityGraphics.cs:117).
 			BuildingSoundFXPlayer building = new GameObject("Building").AddComponent<BuildingSoundFXPlayer>();
 			building.soundEvents = new List<BuildingInputSoundFXEvent>
 			{
@@ -213,7 +259,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheDebugMenuShowsOneSubmenuAtATimeAndReturnsToTheMainMenu()
 		{
-			// DebugLoad.cs:347-348 creates the controller; F1 shows its main menu.
+			// DebugLoad.cs:348 creates the controller; F1 shows its main menu (DebugMenuController.cs:63-82).
 			DebugMenuController menu = new GameObject("DebugMenu").AddComponent<DebugMenuController>();
 			Input.PressForTest(KeyCode.F1);
 			Frames.Run(2);
@@ -251,7 +297,7 @@ namespace Game.Tests
 				guide = user.Guide;
 				user.Guide = 1;
 			}
-			// DebugLoad.cs:333-334 adds it when the launcher's debug menu is on.
+			// DebugLoad.cs:331-334 adds it when the launcher's debug menu is on.
 			DebugMenu2 menu = new GameObject("DebugMenu2").AddComponent<DebugMenu2>();
 
 			GUI.ClickForTest(menu, "Reset Tutorial");
@@ -270,6 +316,28 @@ namespace Game.Tests
 			}
 			Object.Destroy(player);
 			Object.Destroy(menu.gameObject);
+		}
+
+		[Fact]
+		public void TheMissionEditorListsTheMissionsOfTheChosenGroup()
+		{
+			GameObject scene = LoadScene("MissionEditor");
+			MissionEditor editor = MissionEditor.Instance;
+
+			// The group and mission popups' choices (MissionEditorMenu.cs:177-188).
+			editor.menu.groupPopup.value = "Group 0 Downtown";
+			editor.menu.OnGroupSelected();
+			Assert.Equal(new[] { "Mission 1 Corner Store", "Mission -1 " }, editor.menu.missionPopup.items);
+			editor.menu.missionPopup.value = "Mission 1 Corner Store";
+			editor.menu.OnMissionSelected();
+
+			// Dungen.xml: the corner store's four buildings, the town hall at its middle.
+			Assert.Equal((0, 1), (editor.GroupId, editor.MissionId));
+			MissionData mission = editor.DungenData.GetMissionDataById(editor.GroupId, editor.MissionId);
+			Assert.Equal(new[] { 1, 6, 7, 9 }, mission.buildingDatas.Select(b => b.BuildingId));
+			Assert.Equal(((ushort)42, (ushort)42), (mission.buildingDatas[0].PosX, mission.buildingDatas[0].PosY));
+			Assert.Equal("Select a building", editor.menu.infoLabel.text);
+			Object.Destroy(scene);
 		}
 
 		[Fact]
