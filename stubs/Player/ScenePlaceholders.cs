@@ -325,7 +325,7 @@ namespace Player
 			{ "Assets/Buildings/magictower_base_prefab.prefab", Building },
 			{ "Assets/Buildings/cannontower_base_prefab.prefab", Building },
 			{ "Assets/Buildings/relichall_base_prefab.prefab", Building },
-			{ "Assets/Buildings/wall_base_prefab.prefab", Building },
+			{ "Assets/Buildings/wall_base_prefab.prefab", Wall },
 			{ "Assets/Buildings/herobase_base_prefab.prefab", Building },
 			{ "Assets/Buildings/trainingcenter_base_prefab.prefab", Building },
 			// A soldier: MobileUnitAssetManager.cs:36-42 sets up its MeshRenderer and MeshAnimator
@@ -361,6 +361,13 @@ namespace Player
 		{
 			Building(pPrefab);
 			Add<FactoryReadyToCollectNotificationGraphics>(pPrefab).delegateEvents = Add<UIDelegateEvents>(Child(pPrefab, "delegateEvents"));
+		}
+
+		/// <summary>A wall also has the joins it shows towards its neighbours (WallManager.cs:55-58).</summary>
+		static void Wall(GameObject pPrefab)
+		{
+			Building(pPrefab);
+			Add<WallEntityHelper>(pPrefab);
 		}
 
 		/// <summary>Hands the engine stand-in the scene, prefab and text-asset builders.</summary>

@@ -99,10 +99,10 @@ namespace JALVEDOR.CCMafia.UI
 		/// counts as not enough.
 		/// </summary>
 		bool HasEnoughResource () {
-			if (promptCostType == (int)BuildingUpgradeCost.CurrencyType.Gold) {
+			if (promptCostType == 0) {
 				return promptCost <= UIUtil.getPlayerGold ();
 			}
-			else if (promptCostType == (int)BuildingUpgradeCost.CurrencyType.Crystal) {
+			else if (promptCostType == 1) {
 				return promptCost <= UIUtil.getPlayerMana ();
 			}
 			else if (promptCostType == 2)

@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using JALVEDOR.UI;
+using Server;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>The player base's building, wall and resource jobs in the booted game, each started
+	/// by the call its button or handler makes, through the client's own managers and the server
+	/// stand-in.</summary>
+	public class BuildingJobTests
+	{
+		public BuildingJobTests()
+		{
+			Boot.Game();
+		}
+
+		static PlayerData Player
+		{
+			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
+		}
+
+		static PlayerBaseBuildingManager Buildings
+		{
+			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
+		}
+
+		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		/// <summary>Places a wall from the shop (ShopItem.cs:204) and confirms pCount ghosts of the
+		/// chain it starts (TargetFollowingBuildButtons.cs:63), then cancels the next ghost if any.</summary>
+		static List<PlayerBuildingEntity> PlaceWalls(int pCount)
+		{
+			OnServer(u => u.Gold += 50 * pCount);
+			int ghosts = 0;
+			List<PlayerBuildingEntity> walls = new List<PlayerBuildingEntity>();
+			NotifyDelegate<BuildingManagerNotification.BuildingInfo> built = pInfo => walls.Add((PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(pInfo.indexId));
+			NotifyDelegate<BuildingManagerNotification.GhostBuildingInfo> ghost = pInfo => ghosts++;
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.Wall);
+			for (int i = 1; i <= pCount; i++)
+			{
+				Frames.UntilLive(() => ghosts == i);
+				NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			}
+			Frames.UntilLive(() => walls.Count == pCount);
+			Frames.Run(1);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			// The chain offers no next wall where every side is taken (WallManager.AutoCreateNextWall).
+			if (ghosts > pCount)
+			{
+				NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_CANCEL_GHOST_BUILDING);
+				Frames.Run(1);
+			}
+			return walls;
+		}
+
+		/// <summary>A tap on the wall selects it (BuildingEntityInput.OnPress), then the menu's
+		/// full-row button (TargetFollowingMenuButtonFactory.cs:168) selects its row.</summary>
+		static WallRowEntity SelectRow(PlayerBuildingEntity pWall, out int[] pLevels)
+		{
+			WallRowEntity row = null;
+			int[] levels = null;
+			EventHandler<BuildingSelectionEventArgs> selected = (pSender, pArgs) => row = pArgs.Entity as WallRowEntity;
+			NotificationCenter.Instance.AddSingleListener<WallRowManagerNotification.WallRowInfo>(WallRowManagerNotification.WALL_ROW_SELECTED, pInfo => levels = pInfo.wallRowLevels);
+			Buildings.BuildingSelectedEvent += selected;
+			pWall.SceneObject.SendMessage("OnPress", false);
+			NotificationCenter.Instance.Notify(WallRowManagerNotification.DO_SELECT_WALL_ROW);
+			Buildings.BuildingSelectedEvent -= selected;
+			pLevels = levels;
+			return row;
+		}
+
+		[Fact]
+		public void WallsPlacedInAChainAreSelectedAsOneRow()
+		{
+			List<PlayerBuildingEntity> walls = PlaceWalls(3);
+			int[] levels;
+			WallRowEntity row = SelectRow(walls[1], out levels);
+
+			Assert.Subset(new HashSet<PlayerBuildingEntity>(row.WallEntities), new HashSet<PlayerBuildingEntity>(walls));
+			Assert.Equal(row.WallEntities.Select(w => w.Level), levels);
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+		}
+
+		[Fact]
+		public void AWallRowIsRaisedALevelAtOnceForTheSumOfItsPrices()
+		{
+			List<PlayerBuildingEntity> walls = PlaceWalls(2);
+			int[] levels;
+			WallRowEntity row = SelectRow(walls[0], out levels);
+			// A wall's second level costs 500 gold (Building.xml); the row's level-up button shows the sum
+			// of the walls still below it (BuildingMenu.WallRowSelectHandler).
+			int price = 500 * levels.Count(l => l == 0);
+			OnServer(u => u.Gold += price);
+			// The prompt checks the gold the HUD shows; a collection from the gold mine brings it
+			// (PlayerBaseResourceManager.cs:274).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine).IndexId);
+			Frames.UntilLive(() => Player.Gold == OnServer(u => u.Gold));
+			int gold = Player.Gold;
+			bool raised = false;
+			NotificationCenter.Instance.AddSingleListener<WallRowManagerNotification.WallRowInfo>(WallRowManagerNotification.WALL_ROW_UPGRADED, pInfo => raised = true);
+			// The row level-up button (BuildingMenuButton.cs:76), then its prompt's confirm.
+			CostPromptPopup.OpenUpgradeWallSectionWindow(price);
+			CostPromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<CostPromptPopup>()) != null);
+			prompt.OnConfirmButton();
+			Frames.UntilLive(() => raised && Player.Gold == gold - price);
+
+			Assert.All(row.WallEntities, w => Assert.Equal(1, w.Level));
+			Assert.Equal((1, 1, gold - price), OnServer(u => (u.Building(walls[0].IndexId).Level, u.Building(walls[1].IndexId).Level, u.Gold)));
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+			Frames.Run(2);
+		}
+
+		[Fact]
+		public void TheDefendAreaShowsTheTilesTheBuildingsHold()
+		{
+			Texture2D area = null;
+			NotificationCenter.Instance.AddSingleListener<Texture2D, bool>(BuildingManagerNotification.SHOW_DEFEND_AREA, (pArea, pShow) => area = pArea);
+			// The battle's call when its base is laid out (PVPBattleManager.cs:512, MissionBattleManager.cs:373).
+			Buildings.ShowDefendArea(true);
+
+			Assert.Equal((Buildings.Grid.Size.x, Buildings.Grid.Size.y), (area.width, area.height));
+			// A building holds its footprint and Lattice3 tiles around it (Grid.AddBuildingDefendArea).
+			BuildingEntity hall = Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.TownHall);
+			Assert.True(Buildings.Grid.IsTileDefend(hall.TopLeftCoords - new Point2D(2, 2)));
+			Assert.False(Buildings.Grid.IsTileDefend(new Point2D(0, 0)));
+			Buildings.ShowDefendArea(false);
+		}
+	}
+}
