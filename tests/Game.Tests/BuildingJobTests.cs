@@ -151,5 +151,63 @@ namespace Game.Tests
 			Assert.False(Buildings.Grid.IsTileDefend(new Point2D(0, 0)));
 			Buildings.ShowDefendArea(false);
 		}
+
+		[Fact]
+		public void ASoldBuildingGoesOnceItsPromptIsConfirmed()
+		{
+			PlayerBuildingEntity wall = PlaceWalls(1)[0];
+			OnServer(u => u.Gold += 50);
+			bool sold = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => sold = pInfo.indexId == wall.IndexId);
+			// The menu's Sell button (TargetFollowingMenuButtonFactory.cs:226), then its prompt's confirm.
+			PromptPopup.OpenSellWindow(wall.IndexId);
+			PromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
+			prompt.OnConfirmButton();
+			Frames.UntilLive(() => sold);
+			Frames.Run(1);
+
+			// Removing a wall takes no time (Building.xml).
+			Assert.Null(Buildings.GetRegisteredBuildingEntity(wall.IndexId));
+			Assert.True(wall.SceneObject == null);
+			Assert.Null(OnServer(u => u.Building(wall.IndexId)));
+		}
+
+		[Fact]
+		public void ACampsInfoListsItsSoldiersAndTheSpaceTheyTake()
+		{
+			PlayerBuildingEntity camp = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Barrack);
+			ICollection<ArmyCampSharedData.SoldierCompleted> soldiers = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCompletedSoldierSharedDataId(camp.IndexId)).Data.GetCompletedSoldiers();
+			// The menu's Info button (TargetFollowingMenuButtonFactory.cs:64).
+			BuildingInfoSection.OpenWindowInfo(camp.IndexId, camp.EntityData.ID, camp.Level);
+			BuildingInfoSection info = null;
+			Frames.Until(() => (info = Object.FindObjectOfType<BuildingInfoSection>()) != null && info.ItemRoot.transform.childCount == soldiers.Count);
+
+			// A level 1 camp holds 20 (Building.xml); each soldier takes its Space (Soldier.xml).
+			int space = soldiers.Sum(s => GameData.Instance.SoldierData.GetSoldierData(s.SoldierId).Space * s.Quantity);
+			Assert.Equal(new[] { "1", "500", space + "/20", "6", "" }, info.AttributeValueLabel.text.Split('\n'));
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(2);
+		}
+
+		[Fact]
+		public void AMineFillsOverTimeAndShowsItsMarkerOnceReady()
+		{
+			PlayerResourceFactoryBuildingEntity mine = (PlayerResourceFactoryBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine);
+			bool collected = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.FactoryBuildingInfo>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTED, pInfo => collected = true);
+			OnServer(u => u.Building(mine.IndexId).StorageTime = Boot.Servers.State.Clock);
+			// The menu's Collect button (TargetFollowingMenuButtonFactory.cs:157) empties it.
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, mine.IndexId);
+			Frames.UntilLive(() => collected);
+			GameObject marker = mine.SceneObject.GetComponent<FactoryReadyToCollectNotificationGraphics>().notificationGraphics;
+			Assert.False(marker.activeSelf);
+			// The resource manager's 5 s timer (PlayerBaseResourceManager.cs:99) adds what the mine makes.
+			Frames.Until(() => marker.activeSelf, 20000);
+
+			// 200 an hour (Building.xml) reach 5 % of its 500 after 450 s.
+			Assert.InRange(mine.StoredAmount, 25f, 26f);
+			Assert.Equal((int)mine.StoredAmount, DataCenter.Instance.GetData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA).Data.GetBuildingStoredAmount(mine.IndexId));
+		}
 	}
 }
