@@ -209,5 +209,30 @@ namespace Game.Tests
 			Assert.InRange(mine.StoredAmount, 25f, 26f);
 			Assert.Equal((int)mine.StoredAmount, DataCenter.Instance.GetData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA).Data.GetBuildingStoredAmount(mine.IndexId));
 		}
+
+		[Fact]
+		public void TheHudHidesTheCampsSoldiersAndShowsThemAgain()
+		{
+			int camp = Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Barrack).IndexId;
+			ArmyCampSharedData army = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCompletedSoldierSharedDataId(camp)).Data;
+			Func<int> trained = () => army.GetCompletedSoldiers().Where(s => s.SoldierId == 1).Sum(s => s.Quantity);
+			int before = trained();
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CREATE_SOLDIER, camp, 1);
+			Frames.UntilLive(() => OnServer(u => u.Building(camp).Training.Count) > 0);
+			Boot.Servers.AdvanceClock(20);
+			Frames.UntilLive(() => trained() == before + 1);
+			// Each thug (soldier 1, asset "thug" in Soldier.xml) walks in the camp as a unit of its own.
+			Func<GameObject[]> thugs = () => Object.FindObjectsOfType<PathFollower>().Select(f => f.gameObject).Where(o => o.name.StartsWith("thug") && o.transform.parent == Buildings.ParentObject.transform).ToArray();
+			Frames.Until(() => thugs().Length == before + 1);
+			GameObject[] shown = thugs();
+
+			// The HUD's hide-soldiers button (MainMenu.OnHideUnitButtonPress).
+			MainMenu.Instance.OnHideUnitButtonPress();
+			Assert.Empty(thugs());
+			Assert.Equal(TextHelper.GetText(1869), MainMenu.Instance.HideSoldierLabel.text);
+			MainMenu.Instance.OnHideUnitButtonPress();
+			Assert.Equal(new HashSet<GameObject>(shown), new HashSet<GameObject>(thugs()));
+			Assert.Equal(TextHelper.GetText(1868), MainMenu.Instance.HideSoldierLabel.text);
+		}
 	}
 }

@@ -4,6 +4,8 @@ using JALVEDOR.CCMafia.Asset;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Soldier;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
 using UnityEngine;
 
 namespace JALVEDOR.CCMafia.Units
@@ -22,11 +24,13 @@ namespace JALVEDOR.CCMafia.Units
 		private PlayerArmyCampBuildingEntity armyCamp;
 		private Dictionary<int, List<BuildingBoundMobileUnit>> unitsBySoldierId;
 		private bool isDisposed;
+		private bool isHidden;
 
 		public PlayerArmyCampUnitSpawner(PlayerArmyCampBuildingEntity pArmyCamp)
 		{
 			armyCamp = pArmyCamp;
 			unitsBySoldierId = new Dictionary<int, List<BuildingBoundMobileUnit>>();
+			NotificationCenter.Instance.AddListener(ArmyCampManagerNotification.ARMY_CAMP_HIDE_SOLDIER, ToggleUnitsHidden);
 		}
 
 		/// <summary>
@@ -53,15 +57,21 @@ namespace JALVEDOR.CCMafia.Units
 						return;
 					}
 					pResult.transform.position = worldPos;
-					pResult.transform.parent = armyCamp.Manager.ParentObject.transform;
 
+					// The unit finds its parts before it joins the base, which is inactive while
+					// a battle is on.
 					SoldierData soldierData = GameData.Instance.SoldierData.GetSoldierData(pSoldierId);
 					BuildingBoundMobileUnit unit = new BuildingBoundMobileUnit(pResult, armyCamp.CurrentGrid, armyCamp, soldierData.Move_Speed, soldierData.Move_Type);
+					pResult.transform.parent = armyCamp.Manager.ParentObject.transform;
 					if (!unitsBySoldierId.ContainsKey(pSoldierId))
 					{
 						unitsBySoldierId[pSoldierId] = new List<BuildingBoundMobileUnit>();
 					}
 					unitsBySoldierId[pSoldierId].Add(unit);
+					if (isHidden)
+					{
+						ShowUnit(unit);
+					}
 
 					if (MobileUnitSpawned != null)
 					{
@@ -106,8 +116,32 @@ namespace JALVEDOR.CCMafia.Units
 			}
 		}
 
+		/// <summary>
+		/// The HUD's hide-soldiers button (MainMenu.OnHideUnitButtonPress): each press hides the
+		/// camp's units, or shows them again walking.
+		/// </summary>
+		private void ToggleUnitsHidden()
+		{
+			isHidden = !isHidden;
+			foreach (List<BuildingBoundMobileUnit> units in unitsBySoldierId.Values)
+			{
+				foreach (BuildingBoundMobileUnit unit in units)
+				{
+					ShowUnit(unit);
+				}
+			}
+		}
+
+		private void ShowUnit(BuildingBoundMobileUnit pUnit)
+		{
+			pUnit.Activate(false);
+			pUnit.SceneObject.SetActive(!isHidden);
+			pUnit.Activate(!isHidden);
+		}
+
 		public void Dispose()
 		{
+			NotificationCenter.Instance.RemoveListener(ArmyCampManagerNotification.ARMY_CAMP_HIDE_SOLDIER, ToggleUnitsHidden);
 			foreach (List<BuildingBoundMobileUnit> units in unitsBySoldierId.Values)
 			{
 				foreach (BuildingBoundMobileUnit unit in units)
