@@ -592,7 +592,7 @@ namespace Game.Tests
 			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_REQUEST_UPGRADESTAR_HERO, hero);
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroID == 443 && Player.Gold == gold - 1000);
 
-			// Hero 441 at level 2 (a new hero's, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
+			// Hero 441 at level 1 (a new hero's, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
 			Assert.Equal((443, gold - 1000, honor - 50), OnServer(u => (u.Hero(hero).HeroId, u.Gold, u.Honor)));
 		}
 

@@ -19,7 +19,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>The player base's building, wall and resource jobs in the booted game, each started
+	/// <summary>The player base's building, wall, resource and army camp jobs in the booted game, each started
 	/// by the call its button or handler makes, through the client's own managers and the server
 	/// stand-in.</summary>
 	public class BuildingJobTests
@@ -233,6 +233,13 @@ namespace Game.Tests
 			MainMenu.Instance.OnHideUnitButtonPress();
 			Assert.Equal(new HashSet<GameObject>(shown), new HashSet<GameObject>(thugs()));
 			Assert.Equal(TextHelper.GetText(1868), MainMenu.Instance.HideSoldierLabel.text);
+		}
+
+		[Fact]
+		public void AHeroStartsAtLevelOneAndRisesAtEachRowsExperience()
+		{
+			// HeroLevels.xml row n is the experience that ends level n (HeroManager.GetHeroLevel).
+			Assert.Equal(new[] { 1, 1, 2, 3, 10 }, new[] { 0, 99, 100, 250, 5000 }.Select(e => JALVEDOR.CCMafia.Hero.HeroManager.Instance.GetHeroLevel(441, e)));
 		}
 	}
 }
