@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using JALVEDOR.UI;
+using Server;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>The player base's building, wall, resource and army camp jobs in the booted game, each started
+	/// by the call its button or handler makes, through the client's own managers and the server
+	/// stand-in.</summary>
+	public class BuildingJobTests
+	{
+		public BuildingJobTests()
+		{
+			Boot.Game();
+		}
+
+		static PlayerData Player
+		{
+			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
+		}
+
+		static PlayerBaseBuildingManager Buildings
+		{
+			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
+		}
+
+		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		/// <summary>Places a wall from the shop (ShopItem.cs:204) and confirms pCount ghosts of the
+		/// chain it starts (TargetFollowingBuildButtons.cs:63), then cancels the next ghost if any.</summary>
+		static List<PlayerBuildingEntity> PlaceWalls(int pCount)
+		{
+			OnServer(u => u.Gold += 50 * pCount);
+			int ghosts = 0;
+			List<PlayerBuildingEntity> walls = new List<PlayerBuildingEntity>();
+			NotifyDelegate<BuildingManagerNotification.BuildingInfo> built = pInfo => walls.Add((PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(pInfo.indexId));
+			NotifyDelegate<BuildingManagerNotification.GhostBuildingInfo> ghost = pInfo => ghosts++;
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.Wall);
+			for (int i = 1; i <= pCount; i++)
+			{
+				Frames.UntilLive(() => ghosts == i);
+				NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			}
+			Frames.UntilLive(() => walls.Count == pCount);
+			Frames.Run(1);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			// The chain offers no next wall where every side is taken (WallManager.AutoCreateNextWall).
+			if (ghosts > pCount)
+			{
+				NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_CANCEL_GHOST_BUILDING);
+				Frames.Run(1);
+			}
+			return walls;
+		}
+
+		/// <summary>A tap on the wall selects it (BuildingEntityInput.OnPress), then the menu's
+		/// full-row button (TargetFollowingMenuButtonFactory.cs:168) selects its row.</summary>
+		static WallRowEntity SelectRow(PlayerBuildingEntity pWall, out int[] pLevels)
+		{
+			WallRowEntity row = null;
+			int[] levels = null;
+			EventHandler<BuildingSelectionEventArgs> selected = (pSender, pArgs) => row = pArgs.Entity as WallRowEntity;
+			NotificationCenter.Instance.AddSingleListener<WallRowManagerNotification.WallRowInfo>(WallRowManagerNotification.WALL_ROW_SELECTED, pInfo => levels = pInfo.wallRowLevels);
+			Buildings.BuildingSelectedEvent += selected;
+			pWall.SceneObject.SendMessage("OnPress", false);
+			NotificationCenter.Instance.Notify(WallRowManagerNotification.DO_SELECT_WALL_ROW);
+			Buildings.BuildingSelectedEvent -= selected;
+			pLevels = levels;
+			return row;
+		}
+
+		[Fact]
+		public void WallsPlacedInAChainAreSelectedAsOneRow()
+		{
+			List<PlayerBuildingEntity> walls = PlaceWalls(3);
+			int[] levels;
+			WallRowEntity row = SelectRow(walls[1], out levels);
+
+			Assert.Subset(new HashSet<PlayerBuildingEntity>(row.WallEntities), new HashSet<PlayerBuildingEntity>(walls));
+			Assert.Equal(row.WallEntities.Select(w => w.Level), levels);
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+		}
+
+		[Fact]
+		public void AWallRowIsRaisedALevelAtOnceForTheSumOfItsPrices()
+		{
+			List<PlayerBuildingEntity> walls = PlaceWalls(2);
+			int[] levels;
+			WallRowEntity row = SelectRow(walls[0], out levels);
+			// A wall's second level costs 500 gold (Building.xml); the row's level-up button shows the sum
+			// of the walls still below it (BuildingMenu.WallRowSelectHandler).
+			int price = 500 * levels.Count(l => l == 0);
+			OnServer(u => u.Gold += price);
+			// The prompt checks the gold the HUD shows; a collection from the gold mine brings it
+			// (PlayerBaseResourceManager.cs:274).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine).IndexId);
+			Frames.UntilLive(() => Player.Gold == OnServer(u => u.Gold));
+			int gold = Player.Gold;
+			bool raised = false;
+			NotificationCenter.Instance.AddSingleListener<WallRowManagerNotification.WallRowInfo>(WallRowManagerNotification.WALL_ROW_UPGRADED, pInfo => raised = true);
+			// The row level-up button (BuildingMenuButton.cs:76), then its prompt's confirm.
+			CostPromptPopup.OpenUpgradeWallSectionWindow(price);
+			CostPromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<CostPromptPopup>()) != null);
+			prompt.OnConfirmButton();
+			Frames.UntilLive(() => raised && Player.Gold == gold - price);
+
+			Assert.All(row.WallEntities, w => Assert.Equal(1, w.Level));
+			Assert.Equal((1, 1, gold - price), OnServer(u => (u.Building(walls[0].IndexId).Level, u.Building(walls[1].IndexId).Level, u.Gold)));
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+			Frames.Run(2);
+		}
+
+		[Fact]
+		public void TheDefendAreaShowsTheTilesTheBuildingsHold()
+		{
+			Texture2D area = null;
+			NotificationCenter.Instance.AddSingleListener<Texture2D, bool>(BuildingManagerNotification.SHOW_DEFEND_AREA, (pArea, pShow) => area = pArea);
+			// The battle's call when its base is laid out (PVPBattleManager.cs:512, MissionBattleManager.cs:373).
+			Buildings.ShowDefendArea(true);
+
+			Assert.Equal((Buildings.Grid.Size.x, Buildings.Grid.Size.y), (area.width, area.height));
+			// A building holds its footprint and Lattice3 tiles around it (Grid.AddBuildingDefendArea).
+			BuildingEntity hall = Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.TownHall);
+			Assert.True(Buildings.Grid.IsTileDefend(hall.TopLeftCoords - new Point2D(2, 2)));
+			Assert.False(Buildings.Grid.IsTileDefend(new Point2D(0, 0)));
+			Buildings.ShowDefendArea(false);
+		}
+
+		[Fact]
+		public void ASoldBuildingGoesOnceItsPromptIsConfirmed()
+		{
+			PlayerBuildingEntity wall = PlaceWalls(1)[0];
+			OnServer(u => u.Gold += 50);
+			bool sold = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => sold = pInfo.indexId == wall.IndexId);
+			// The menu's Sell button (TargetFollowingMenuButtonFactory.cs:226), then its prompt's confirm.
+			PromptPopup.OpenSellWindow(wall.IndexId);
+			PromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
+			prompt.OnConfirmButton();
+			Frames.UntilLive(() => sold);
+			Frames.Run(1);
+
+			// Removing a wall takes no time (Building.xml).
+			Assert.Null(Buildings.GetRegisteredBuildingEntity(wall.IndexId));
+			Assert.True(wall.SceneObject == null);
+			Assert.Null(OnServer(u => u.Building(wall.IndexId)));
+		}
+
+		[Fact]
+		public void ACampsInfoListsItsSoldiersAndTheSpaceTheyTake()
+		{
+			PlayerBuildingEntity camp = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Barrack);
+			ICollection<ArmyCampSharedData.SoldierCompleted> soldiers = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCompletedSoldierSharedDataId(camp.IndexId)).Data.GetCompletedSoldiers();
+			// The menu's Info button (TargetFollowingMenuButtonFactory.cs:64).
+			BuildingInfoSection.OpenWindowInfo(camp.IndexId, camp.EntityData.ID, camp.Level);
+			BuildingInfoSection info = null;
+			Frames.Until(() => (info = Object.FindObjectOfType<BuildingInfoSection>()) != null && info.ItemRoot.transform.childCount == soldiers.Count);
+
+			// A level 1 camp holds 20 (Building.xml); each soldier takes its Space (Soldier.xml).
+			int space = soldiers.Sum(s => GameData.Instance.SoldierData.GetSoldierData(s.SoldierId).Space * s.Quantity);
+			Assert.Equal(new[] { "1", "500", space + "/20", "6", "" }, info.AttributeValueLabel.text.Split('\n'));
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(2);
+		}
+
+		[Fact]
+		public void AMineFillsOverTimeAndShowsItsMarkerOnceReady()
+		{
+			PlayerResourceFactoryBuildingEntity mine = (PlayerResourceFactoryBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine);
+			bool collected = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.FactoryBuildingInfo>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTED, pInfo => collected = true);
+			OnServer(u => u.Building(mine.IndexId).StorageTime = Boot.Servers.State.Clock);
+			// The menu's Collect button (TargetFollowingMenuButtonFactory.cs:157) empties it.
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, mine.IndexId);
+			Frames.UntilLive(() => collected);
+			GameObject marker = mine.SceneObject.GetComponent<FactoryReadyToCollectNotificationGraphics>().notificationGraphics;
+			Assert.False(marker.activeSelf);
+			// The resource manager's 5 s timer (PlayerBaseResourceManager.cs:99) adds what the mine makes.
+			Frames.Until(() => marker.activeSelf, 20000);
+
+			// 200 an hour (Building.xml) reach 5 % of its 500 after 450 s.
+			Assert.InRange(mine.StoredAmount, 25f, 26f);
+			Assert.Equal((int)mine.StoredAmount, DataCenter.Instance.GetData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA).Data.GetBuildingStoredAmount(mine.IndexId));
+		}
+
+		[Fact]
+		public void TheHudHidesTheCampsSoldiersAndShowsThemAgain()
+		{
+			int camp = Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Barrack).IndexId;
+			ArmyCampSharedData army = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCompletedSoldierSharedDataId(camp)).Data;
+			Func<int> trained = () => army.GetCompletedSoldiers().Where(s => s.SoldierId == 1).Sum(s => s.Quantity);
+			int before = trained();
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CREATE_SOLDIER, camp, 1);
+			Frames.UntilLive(() => OnServer(u => u.Building(camp).Training.Count) > 0);
+			Boot.Servers.AdvanceClock(20);
+			Frames.UntilLive(() => trained() == before + 1);
+			// Each thug (soldier 1, asset "thug" in Soldier.xml) walks in the camp as a unit of its own.
+			Func<GameObject[]> thugs = () => Object.FindObjectsOfType<PathFollower>().Select(f => f.gameObject).Where(o => o.name.StartsWith("thug") && o.transform.parent == Buildings.ParentObject.transform).ToArray();
+			Frames.Until(() => thugs().Length == before + 1);
+			GameObject[] shown = thugs();
+
+			// The HUD's hide-soldiers button (MainMenu.OnHideUnitButtonPress).
+			MainMenu.Instance.OnHideUnitButtonPress();
+			Assert.Empty(thugs());
+			Assert.Equal(TextHelper.GetText(1869), MainMenu.Instance.HideSoldierLabel.text);
+			MainMenu.Instance.OnHideUnitButtonPress();
+			Assert.Equal(new HashSet<GameObject>(shown), new HashSet<GameObject>(thugs()));
+			Assert.Equal(TextHelper.GetText(1868), MainMenu.Instance.HideSoldierLabel.text);
+		}
+
+		[Fact]
+		public void AHeroStartsAtLevelOneAndRisesAtEachRowsExperience()
+		{
+			// HeroLevels.xml row n is the experience that ends level n (HeroManager.GetHeroLevel).
+			Assert.Equal(new[] { 1, 1, 2, 3, 10 }, new[] { 0, 99, 100, 250, 5000 }.Select(e => JALVEDOR.CCMafia.Hero.HeroManager.Instance.GetHeroLevel(441, e)));
+		}
+	}
+}
