@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Collections.Generic;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
@@ -438,16 +440,16 @@ namespace Game.Tests
 			Frames.Until(() => Screen.sleepTimeout == SleepTimeout.SystemSetting, 30 * 184);
 		}
 
-		/// <summary>Signs in as the start does (SopLoginAndBindHelper.cs:200), until the platform's id
-		/// and key are ready.</summary>
-		static (string Id, string Key) SignIn()
+		/// <summary>Signs in as the start does (SopLoginAndBindHelper.cs:200), or as pStart does,
+		/// until the platform's id and key are ready.</summary>
+		static (string Id, string Key) SignIn(Action pStart = null)
 		{
 			(string Id, string Key)? ready = null;
 			NotifyDelegate<string, string, string> listener = (pId, pKey, pGuest) => ready = (pId, pKey);
 			NotificationCenter.Instance.AddListener<string, string, string>(SopManagerNotification.MSG_IGGID_READY, listener);
 			try
 			{
-				SopLoginAndBindHelper.Instance.SopLogin();
+				(pStart ?? SopLoginAndBindHelper.Instance.SopLogin)();
 				Frames.UntilLive(() => ready != null);
 			}
 			finally
@@ -513,6 +515,70 @@ namespace Game.Tests
 			popup.OnButtonOK();
 			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
 			Assert.False(popup.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void WithThePlatformUnreachableTheKeyCheckWaitsOnTheReconnectNoticeAndRetries()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			string key = SopGameProperty.Instance.SignedKey;
+
+			(string Id, string Key) ready = SignIn(() =>
+			{
+				IWebProxy platform = HttpClient.DefaultProxy;
+				HttpClient.DefaultProxy = new WebProxy("http://" + GameServers.HOST + ":1");
+				try
+				{
+					SopLoginAndBindHelper.Instance.SopLogin();
+					Frames.UntilLive(() => popup.gameObject.activeSelf);
+				}
+				finally
+				{
+					HttpClient.DefaultProxy = platform;
+				}
+				Assert.Equal(TextHelper.GetText(551), popup.labelContext.text);
+				popup.OnButtonOK();
+			});
+
+			Assert.Equal(key, ready.Key);
+			Assert.False(popup.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ARoleNameIsCheckedBeforeItIsSentAndATakenOneIsRefused()
+		{
+			RoleSection.OpenWindow();
+			RoleSection role = Window<RoleSection>();
+			string name = OnServer(u => u.Name);
+			// RoleSection.cs:53-85: empty, too long, not starting with a letter, not a letter or digit.
+			foreach ((string Name, int Text) refused in new[] { ("", 152), ("Abcdefghijklmnopq", 156), ("9lives", 154), ("Big boss", 153) })
+			{
+				role.nameInput.value = refused.Name;
+				role.OnConfirmName();
+				Assert.StartsWith(TextHelper.GetText(refused.Text), Toast());
+			}
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.GetOrCreateUser(999999).Name = "Taken1";
+			}
+			try
+			{
+				role.nameInput.value = "Taken1";
+				role.OnConfirmName();
+				Frames.UntilLive(() => Toast().StartsWith(TextHelper.GetText(552)));
+			}
+			finally
+			{
+				lock (Boot.Servers.State)
+				{
+					Boot.Servers.State.Users.Remove(999999);
+				}
+			}
+
+			Assert.Equal(name, OnServer(u => u.Name));
+			Assert.NotNull(Object.FindObjectOfType<RoleSection>());
+			role.OnClose();
+			Frames.Until(() => Object.FindObjectOfType<RoleSection>() == null);
 		}
 	}
 }

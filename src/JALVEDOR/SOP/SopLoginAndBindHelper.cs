@@ -1243,6 +1243,7 @@ namespace JALVEDOR.SOP
 
 				GameConnectManager.Instance.DisconnectionNotice( CheckAccessKeyIsExpiredAgain , ReconnectCancelOnCheckAccessKeyIsExpired);
 				GameConnectManager.Instance.gameConnectPopup.SetUIToReconnect();
+				return;
 			}
 			else
 			{
