@@ -1,8 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Collections.Generic;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
@@ -40,6 +40,7 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The player base's buildings.</summary>
 		static PlayerBaseBuildingManager Base
 		{
 			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
@@ -59,26 +60,11 @@ namespace Game.Tests
 			return window;
 		}
 
-		/// <summary>The floating text's last lines (OverScreenText.cs:22).</summary>
+		/// <summary>The floating text's last lines (OverScreenText.cs:20).</summary>
 		static string Toast()
 		{
 			GameObject text = GameObject.Find("OverText(Clone)");
 			return text == null ? string.Empty : text.GetComponentInChildren<UILabel>().text;
-		}
-
-		[Fact]
-		public void ANamedRoleIsKeptByTheServerAndClosesTheRoleWindow()
-		{
-			// MainMenu.cs:334 opens it for a player with no role; its confirm button sends the name.
-			RoleSection.OpenWindow();
-			RoleSection role = Window<RoleSection>();
-			role.nameInput.value = "Rook7";
-			role.OnConfirmName();
-			Frames.UntilLive(() => PlayerManager.Instance.PlayerName == "Rook7");
-			Frames.Until(() => Object.FindObjectOfType<RoleSection>() == null);
-
-			Assert.True(PlayerManager.Instance.IsPlayerRoleValid);
-			Assert.Equal("Rook7", OnServer(u => u.Name));
 		}
 
 		/// <summary>The settings window, opened as the main menu's settings button does.</summary>
@@ -90,6 +76,7 @@ namespace Game.Tests
 			return settings;
 		}
 
+		/// <summary>Closes the windows a test left open.</summary>
 		static void CloseWindows()
 		{
 			WindowManager.Instance.PopAllDialogs();
@@ -119,104 +106,6 @@ namespace Game.Tests
 			return urls;
 		}
 
-		[Fact]
-		public void TheSettingsShowThePlatformAccountAndTheVersion()
-		{
-			SettingSection settings = Settings();
-
-			Assert.Equal(SopGameProperty.Instance.JalvedorId, settings.IGGIDLabel.text);
-			Assert.Equal(string.Format(TextHelper.GetText(34085), "1.0.28"), settings.labelVersion.text);
-			CloseWindows();
-		}
-
-		[Fact]
-		public void MusicTurnedOffIsKeptAndPausesTheMusic()
-		{
-			SettingSection settings = Settings();
-
-			settings.OnMusicClick();
-
-			Assert.Equal(("Off", TextHelper.GetText(34088), true), (PlayerPrefs.GetString("Music"), settings.MusicLabel.text, settings.MusicButton.IsGrayscaled));
-			Assert.False(SettingServices.Instance.isMusicOn);
-			settings.OnMusicClick();
-			Assert.Equal(("On", TextHelper.GetText(34076), false), (PlayerPrefs.GetString("Music"), settings.MusicLabel.text, settings.MusicButton.IsGrayscaled));
-			CloseWindows();
-		}
-
-		[Fact]
-		public void SoundEffectsTurnedOffAreKept()
-		{
-			SettingSection settings = Settings();
-
-			settings.OnSoundClick();
-
-			Assert.Equal(("Off", TextHelper.GetText(34088), true), (PlayerPrefs.GetString("Sound"), settings.SoundLabel.text, settings.SoundIcon.IsGrayscaled));
-			settings.OnSoundClick();
-			Assert.Equal(("On", false), (PlayerPrefs.GetString("Sound"), settings.SoundIcon.IsGrayscaled));
-			CloseWindows();
-		}
-
-		[Fact]
-		public void AChosenLanguageIsKeptAndItsTextsReloaded()
-		{
-			SettingSection settings = Settings();
-			settings.FlagSprite.spriteName = string.Empty;
-			bool changed = false;
-			SettingServices.Instance.OnLanguageChange += () => changed = true;
-
-			settings.OnLanguageClick();
-			Window<SelectLanguageSection>().OnSelectEnglish();
-			Frames.Until(() => changed);
-
-			Assert.Equal(SettingServices.PREF_VALUE_ENGLISH, PlayerPrefs.GetString("Language"));
-			Assert.Equal("flag_usa", settings.FlagSprite.spriteName);
-			Assert.NotEmpty(TextHelper.GetText(34085));
-			CloseWindows();
-		}
-
-		[Fact]
-		public void TheSupportButtonsOpenThePlatformPagesSignedWithThePlayersKey()
-		{
-			SettingSection settings = Settings();
-
-			List<string> urls = OpenedUrls(() =>
-			{
-				settings.OnFroumClick();
-				settings.OnTermOfServerClick();
-				settings.OnSendATicketClick();
-				settings.OnPrivacyPolicyClick();
-				settings.OnLiveSupportClick();
-			});
-
-			Assert.Equal(new[] { "forum", "agreement", "service", "privacy", "livechat" }, urls.Select(u => new[] { "forum", "agreement", "service", "privacy", "livechat" }.First(u.Contains)));
-			string key = "signed_key=" + SopGameProperty.Instance.SignedKey;
-			Assert.All(new[] { urls[0], urls[2], urls[4] }, u => Assert.Contains(key, u));
-			Assert.Contains("uid=" + SopGameProperty.Instance.JalvedorId, urls[4]);
-			CloseWindows();
-		}
-
-		[Fact]
-		public void ALostConnectionShowsTheReconnectPopupWhoseOkReloadsTheBase()
-		{
-			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
-			// The game server drops the player's connection.
-			lock (Boot.Servers.State)
-			{
-				Boot.Servers.State.SessionOf(AuthManager.Instance.UserID).Close();
-			}
-			Frames.UntilLive(() => popup.gameObject.activeSelf);
-
-			Assert.Equal((TextHelper.GetText(551), TextHelper.GetText(66)), (popup.labelContext.text, popup.labelButtonConfirm.text));
-			Assert.Contains("/forum/", OpenedUrls(popup.OnButtonClose).Single());
-			Assert.True(popup.gameObject.activeSelf);
-			popup.OnButtonOK();
-			Assert.Equal(0, Base.GetBuildingTypeCount(1));
-			Frames.UntilLive(BaseLoaded);
-
-			Assert.False(popup.gameObject.activeSelf);
-			Assert.NotNull(OnServer(u => Boot.Servers.State.SessionOf(u.UserId)));
-		}
-
 		/// <summary>The bind results posted while pAction runs and the frames after it.</summary>
 		static List<bool> BindResults(Action pAction, Func<List<bool>, bool> pDone)
 		{
@@ -233,71 +122,6 @@ namespace Game.Tests
 				NotificationCenter.Instance.RemoveListener<bool>(SopManagerNotification.MSG_ACCOUNT_BIND_RESULT, listener);
 			}
 			return results;
-		}
-
-		[Fact]
-		public void SwitchingToTheGuestSignsTheDeviceInAgainAndReloadsTheGame()
-		{
-			string id = SopGameProperty.Instance.JalvedorId;
-			string key = SopGameProperty.Instance.SignedKey;
-			Settings().OnGuestLogin();
-			PromptPopup confirm = Window<PromptPopup>();
-			Assert.Equal(TextHelper.GetText(34099), confirm.ContentsLabel.text);
-
-			confirm.OnConfirmButton();
-			Frames.UntilLive(() => SopGameProperty.Instance.SignedKey != key);
-			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
-
-			Assert.Equal((id, "4"), (SopGameProperty.Instance.JalvedorId, PlayerPrefs.GetString("LoginType")));
-			Assert.StartsWith(TextHelper.GetText(34115), Toast());
-			lock (Boot.Servers.State)
-			{
-				Assert.Equal((long.Parse(id), 0L), (Boot.Servers.Accounts.IdOfKey(SopGameProperty.Instance.SignedKey), Boot.Servers.Accounts.IdOfKey(key)));
-			}
-			Assert.False(GameConnectManager.Instance.gameConnectPopup.gameObject.activeSelf);
-		}
-
-		[Fact]
-		public void GoogleSignInWithNoAccountOnTheDeviceAsksToUpdatePlayServices()
-		{
-			string key = SopGameProperty.Instance.SignedKey;
-			SettingSection settings = Settings();
-			// Only the guest row: the device has no Google account to list or bind.
-			Assert.Equal((1, 0), (settings.loginUserGrid.transform.childCount, settings.BindedUserGrid.transform.childCount));
-
-			// SettingLoginItem.cs relays a row's click to SettingSection.LoginWithUserName.
-			settings.LoginWithUserName("player@example.com");
-			Window<PromptPopup>().OnConfirmButton();
-			PromptPopup update = null;
-			Frames.Until(() => (update = Object.FindObjectOfType<PromptPopup>()) != null && update.ContentsLabel.text == TextHelper.GetText(1891));
-			List<string> urls = OpenedUrls(update.OnConfirmButton);
-
-			Assert.Contains("id=com.google.android.gms", urls.Single());
-			Assert.Equal(key, SopGameProperty.Instance.SignedKey);
-			CloseWindows();
-		}
-
-		[Fact]
-		public void BindingAGoogleAccountWithNoneOnTheDeviceShowsTheFailure()
-		{
-			// SettingSection.cs:92, the bind row's confirmed account.
-			List<bool> results = BindResults(() => SopLoginAndBindHelper.Instance.BindThirdPartAccountWithName("player@example.com"),
-				pResults => Toast().StartsWith("player@example.com"));
-
-			Assert.Empty(results);
-			Assert.False(AuthManager.Instance.IsBinded);
-		}
-
-		[Fact]
-		public void BindingByKeyWithNoThirdPartyAccountIsRefusedByThePlatform()
-		{
-			SettingSection settings = Settings();
-
-			List<bool> results = BindResults(settings.OnBindUser, pResults => pResults.Count > 0);
-
-			Assert.Equal(new[] { false }, results);
-			Assert.False(AuthManager.Instance.IsBinded);
-			CloseWindows();
 		}
 
 		/// <summary>The platform's configuration with pValues, checked again as at the start
@@ -339,6 +163,279 @@ namespace Game.Tests
 			pPopup.InitGameConnect();
 			NGUITools.SetActive(pPopup.gameObject, false);
 			Frames.Run(1);
+		}
+
+		/// <summary>Signs in as the start does (SopLoginAndBindHelper.cs:200), or as pStart does,
+		/// until the platform's id and key are ready.</summary>
+		static (string Id, string Key) SignIn(Action pStart = null)
+		{
+			(string Id, string Key)? ready = null;
+			NotifyDelegate<string, string, string> listener = (pId, pKey, pGuest) => ready = (pId, pKey);
+			NotificationCenter.Instance.AddListener<string, string, string>(SopManagerNotification.MSG_IGGID_READY, listener);
+			try
+			{
+				(pStart ?? SopLoginAndBindHelper.Instance.SopLogin)();
+				Frames.UntilLive(() => ready != null);
+			}
+			finally
+			{
+				NotificationCenter.Instance.RemoveListener<string, string, string>(SopManagerNotification.MSG_IGGID_READY, listener);
+			}
+			return ready.Value;
+		}
+
+		/// <summary>The platform's account of a live key, or 0.</summary>
+		static long PlatformIdOf(string pKey)
+		{
+			lock (Boot.Servers.State)
+			{
+				return Boot.Servers.Accounts.IdOfKey(pKey);
+			}
+		}
+
+		[Fact]
+		public void TheStartSignsTheDeviceInAsAPlatformGuestAndAddsTheShortcut()
+		{
+			long id = long.Parse(SopGameProperty.Instance.JalvedorId);
+
+			Assert.Equal(id, PlatformIdOf(SopGameProperty.Instance.SignedKey));
+			Assert.Equal((id, id), (AuthManager.Instance.JalvedorId, AuthManager.Instance.UserID));
+			Assert.Equal(("4", "1"), (PlayerPrefs.GetString("LoginType"), PlayerPrefs.GetString("ShortCut")));
+			// The install tracker has no referral, so nothing is collected.
+			Assert.False(PlayerPrefs.HasKey("AdxCollectId"));
+		}
+
+		[Fact]
+		public void ASavedKeyIsCheckedAtSignInAndAnUnknownOneSignsTheDeviceInAgain()
+		{
+			string id = SopGameProperty.Instance.JalvedorId;
+			string key = SopGameProperty.Instance.SignedKey;
+
+			Assert.Equal((id, key), SignIn());
+			PlayerPrefs.SetString("ACCESSKEY", "stale");
+			(string Id, string Key) renewed = SignIn();
+
+			Assert.Equal(id, renewed.Id);
+			Assert.NotEqual(key, renewed.Key);
+			Assert.Equal((long.Parse(id), renewed.Key), (PlatformIdOf(renewed.Key), SopGameProperty.Instance.SignedKey));
+		}
+
+		[Fact]
+		public void WithThePlatformUnreachableTheKeyCheckWaitsOnTheReconnectNoticeAndRetries()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			string key = SopGameProperty.Instance.SignedKey;
+
+			(string Id, string Key) ready = SignIn(() =>
+			{
+				IWebProxy platform = HttpClient.DefaultProxy;
+				HttpClient.DefaultProxy = new WebProxy("http://" + GameServers.HOST + ":1");
+				try
+				{
+					SopLoginAndBindHelper.Instance.SopLogin();
+					Frames.UntilLive(() => popup.gameObject.activeSelf);
+				}
+				finally
+				{
+					HttpClient.DefaultProxy = platform;
+				}
+				Assert.Equal(TextHelper.GetText(551), popup.labelContext.text);
+				popup.OnButtonOK();
+			});
+
+			Assert.Equal(key, ready.Key);
+			Assert.False(popup.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void AKeyThePlatformDidNotIssueIsRefusedAtLoginAndTheReconnectNoticeShows()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			string key = SopGameProperty.Instance.SignedKey;
+			SopGameProperty.Instance.SetSignedKey("stale");
+			try
+			{
+				// The reload's login (GameConnectManager.cs:259).
+				NetworkManager.Instance.InitConnection();
+				Frames.UntilLive(() => popup.gameObject.activeSelf);
+			}
+			finally
+			{
+				SopGameProperty.Instance.SetSignedKey(key);
+			}
+
+			Assert.Null(OnServer(u => Boot.Servers.State.SessionOf(u.UserId)));
+			popup.OnButtonOK();
+			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
+			Assert.False(popup.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ANamedRoleIsKeptByTheServerAndClosesTheRoleWindow()
+		{
+			// MainMenu.cs:340 opens it for a player with no role; its confirm button sends the name.
+			RoleSection.OpenWindow();
+			RoleSection role = Window<RoleSection>();
+			role.nameInput.value = "Rook7";
+			role.OnConfirmName();
+			Frames.UntilLive(() => PlayerManager.Instance.PlayerName == "Rook7");
+			Frames.Until(() => Object.FindObjectOfType<RoleSection>() == null);
+
+			Assert.True(PlayerManager.Instance.IsPlayerRoleValid);
+			Assert.Equal("Rook7", OnServer(u => u.Name));
+		}
+
+		[Fact]
+		public void ARoleNameIsCheckedBeforeItIsSentAndATakenOneIsRefused()
+		{
+			RoleSection.OpenWindow();
+			RoleSection role = Window<RoleSection>();
+			string name = OnServer(u => u.Name);
+			// RoleSection.cs:53-85: empty, too long, not starting with a letter, not a letter or digit.
+			foreach ((string Name, int Text) refused in new[] { ("", 152), ("Abcdefghijklmnopq", 156), ("9lives", 154), ("Big boss", 153) })
+			{
+				role.nameInput.value = refused.Name;
+				role.OnConfirmName();
+				Assert.StartsWith(TextHelper.GetText(refused.Text), Toast());
+			}
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.GetOrCreateUser(999999).Name = "Taken1";
+			}
+			try
+			{
+				role.nameInput.value = "Taken1";
+				role.OnConfirmName();
+				Frames.UntilLive(() => Toast().StartsWith(TextHelper.GetText(552)));
+			}
+			finally
+			{
+				lock (Boot.Servers.State)
+				{
+					Boot.Servers.State.Users.Remove(999999);
+				}
+			}
+
+			Assert.Equal(name, OnServer(u => u.Name));
+			Assert.NotNull(Object.FindObjectOfType<RoleSection>());
+			role.OnClose();
+			Frames.Until(() => Object.FindObjectOfType<RoleSection>() == null);
+		}
+
+		[Fact]
+		public void SwitchingToTheGuestSignsTheDeviceInAgainAndReloadsTheGame()
+		{
+			string id = SopGameProperty.Instance.JalvedorId;
+			string key = SopGameProperty.Instance.SignedKey;
+			Settings().OnGuestLogin();
+			PromptPopup confirm = Window<PromptPopup>();
+			Assert.Equal(TextHelper.GetText(34099), confirm.ContentsLabel.text);
+
+			confirm.OnConfirmButton();
+			Frames.UntilLive(() => SopGameProperty.Instance.SignedKey != key);
+			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
+
+			Assert.Equal((id, "4"), (SopGameProperty.Instance.JalvedorId, PlayerPrefs.GetString("LoginType")));
+			Assert.StartsWith(TextHelper.GetText(34115), Toast());
+			lock (Boot.Servers.State)
+			{
+				Assert.Equal((long.Parse(id), 0L), (Boot.Servers.Accounts.IdOfKey(SopGameProperty.Instance.SignedKey), Boot.Servers.Accounts.IdOfKey(key)));
+			}
+			Assert.False(GameConnectManager.Instance.gameConnectPopup.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void GoogleSignInWithNoAccountOnTheDeviceAsksToUpdatePlayServices()
+		{
+			string key = SopGameProperty.Instance.SignedKey;
+			SettingSection settings = Settings();
+			// Only the guest row: the device has no Google account to list or bind.
+			Assert.Equal((1, 0), (settings.loginUserGrid.transform.childCount, settings.BindedUserGrid.transform.childCount));
+
+			// SettingLoginItem.cs:23 relays a row's click to SettingSection.LoginWithUserName.
+			settings.LoginWithUserName("player@example.com");
+			Window<PromptPopup>().OnConfirmButton();
+			PromptPopup update = null;
+			Frames.Until(() => (update = Object.FindObjectOfType<PromptPopup>()) != null && update.ContentsLabel.text == TextHelper.GetText(1891));
+			List<string> urls = OpenedUrls(update.OnConfirmButton);
+
+			Assert.Contains("id=com.google.android.gms", urls.Single());
+			Assert.Equal(key, SopGameProperty.Instance.SignedKey);
+			CloseWindows();
+		}
+
+		[Fact]
+		public void BindingAGoogleAccountWithNoneOnTheDeviceShowsTheFailure()
+		{
+			// SettingSection.cs:90, the bind row's confirmed account.
+			List<bool> results = BindResults(() => SopLoginAndBindHelper.Instance.BindThirdPartAccountWithName("player@example.com"),
+				pResults => Toast().StartsWith("player@example.com"));
+
+			Assert.Empty(results);
+			Assert.False(AuthManager.Instance.IsBinded);
+		}
+
+		[Fact]
+		public void BindingByKeyWithNoThirdPartyAccountIsRefusedByThePlatform()
+		{
+			SettingSection settings = Settings();
+
+			List<bool> results = BindResults(settings.OnBindUser, pResults => pResults.Count > 0);
+
+			Assert.Equal(new[] { false }, results);
+			Assert.False(AuthManager.Instance.IsBinded);
+			CloseWindows();
+		}
+
+		[Fact]
+		public void ALostConnectionShowsTheReconnectPopupWhoseOkReloadsTheBase()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			// The game server drops the player's connection.
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.SessionOf(AuthManager.Instance.UserID).Close();
+			}
+			Frames.UntilLive(() => popup.gameObject.activeSelf);
+
+			Assert.Equal((TextHelper.GetText(551), TextHelper.GetText(66)), (popup.labelContext.text, popup.labelButtonConfirm.text));
+			Assert.Contains("/forum/", OpenedUrls(popup.OnButtonClose).Single());
+			Assert.True(popup.gameObject.activeSelf);
+			popup.OnButtonOK();
+			Assert.Equal(0, Base.GetBuildingTypeCount(1));
+			Frames.UntilLive(BaseLoaded);
+
+			Assert.False(popup.gameObject.activeSelf);
+			Assert.NotNull(OnServer(u => Boot.Servers.State.SessionOf(u.UserId)));
+		}
+
+		[Fact]
+		public void BackAsksToQuitAndCancelReturnsToTheReconnectNotice()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+
+			// The reconnect notice is up (GameConnectManager.cs:188-189), then Back (168-172).
+			popup.InitGameConnect();
+			popup.InitGameExit();
+
+			Assert.Equal((GameMaintenanceType.AskingQuit, TextHelper.GetText(7), TextHelper.GetText(1)), (popup.pPopType, popup.labelContext.text, popup.labelButtonConfirm.text));
+			popup.OnButtonClose();
+			Assert.Equal((GameMaintenanceType.None, TextHelper.GetText(551), true), (popup.pPopType, popup.labelContext.text, popup.gameObject.activeSelf));
+			NGUITools.SetActive(popup.gameObject, false);
+		}
+
+		[Fact]
+		public void BackOnTheBaseAsksToQuitAgainOnceThePromptIsClosed()
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				// GameConnectManager.cs:178: Back with no notice up.
+				NotificationCenter.Instance.Notify(GameMenuManagerNotification.ANDROID_DEVICE_ESCAPE);
+				PromptPopup prompt = Window<PromptPopup>();
+				Assert.Equal(TextHelper.GetText(7), prompt.ContentsLabel.text);
+				prompt.PopupFrame.OnCloseButton();
+				Frames.Until(() => Object.FindObjectOfType<PromptPopup>() == null);
+			}
 		}
 
 		[Fact]
@@ -403,35 +500,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BackAsksToQuitAndCancelReturnsToTheReconnectNotice()
-		{
-			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
-
-			// The reconnect notice is up (GameConnectManager.cs:188-189), then Back (168-172).
-			popup.InitGameConnect();
-			popup.InitGameExit();
-
-			Assert.Equal((GameMaintenanceType.AskingQuit, TextHelper.GetText(7), TextHelper.GetText(1)), (popup.pPopType, popup.labelContext.text, popup.labelButtonConfirm.text));
-			popup.OnButtonClose();
-			Assert.Equal((GameMaintenanceType.None, TextHelper.GetText(551), true), (popup.pPopType, popup.labelContext.text, popup.gameObject.activeSelf));
-			NGUITools.SetActive(popup.gameObject, false);
-		}
-
-		[Fact]
-		public void BackOnTheBaseAsksToQuitAgainOnceThePromptIsClosed()
-		{
-			for (int i = 0; i < 2; i++)
-			{
-				// GameConnectManager.cs:178: Back with no notice up.
-				NotificationCenter.Instance.Notify(GameMenuManagerNotification.ANDROID_DEVICE_ESCAPE);
-				PromptPopup prompt = Window<PromptPopup>();
-				Assert.Equal(TextHelper.GetText(7), prompt.ContentsLabel.text);
-				prompt.PopupFrame.OnCloseButton();
-				Frames.Until(() => Object.FindObjectOfType<PromptPopup>() == null);
-			}
-		}
-
-		[Fact]
 		public void WithNoTouchTheScreenGoesBackToTheSystemSleepSetting()
 		{
 			Screen.sleepTimeout = SleepTimeout.NeverSleep;
@@ -440,145 +508,80 @@ namespace Game.Tests
 			Frames.Until(() => Screen.sleepTimeout == SleepTimeout.SystemSetting, 30 * 184);
 		}
 
-		/// <summary>Signs in as the start does (SopLoginAndBindHelper.cs:200), or as pStart does,
-		/// until the platform's id and key are ready.</summary>
-		static (string Id, string Key) SignIn(Action pStart = null)
+		[Fact]
+		public void TheSettingsShowThePlatformAccountAndTheVersion()
 		{
-			(string Id, string Key)? ready = null;
-			NotifyDelegate<string, string, string> listener = (pId, pKey, pGuest) => ready = (pId, pKey);
-			NotificationCenter.Instance.AddListener<string, string, string>(SopManagerNotification.MSG_IGGID_READY, listener);
-			try
-			{
-				(pStart ?? SopLoginAndBindHelper.Instance.SopLogin)();
-				Frames.UntilLive(() => ready != null);
-			}
-			finally
-			{
-				NotificationCenter.Instance.RemoveListener<string, string, string>(SopManagerNotification.MSG_IGGID_READY, listener);
-			}
-			return ready.Value;
-		}
+			SettingSection settings = Settings();
 
-		static long PlatformIdOf(string pKey)
-		{
-			lock (Boot.Servers.State)
-			{
-				return Boot.Servers.Accounts.IdOfKey(pKey);
-			}
+			Assert.Equal(SopGameProperty.Instance.JalvedorId, settings.IGGIDLabel.text);
+			Assert.Equal(string.Format(TextHelper.GetText(34085), "1.0.28"), settings.labelVersion.text);
+			CloseWindows();
 		}
 
 		[Fact]
-		public void TheStartSignsTheDeviceInAsAPlatformGuestAndAddsTheShortcut()
+		public void MusicTurnedOffIsKeptAndShown()
 		{
-			long id = long.Parse(SopGameProperty.Instance.JalvedorId);
+			SettingSection settings = Settings();
 
-			Assert.Equal(id, PlatformIdOf(SopGameProperty.Instance.SignedKey));
-			Assert.Equal((id, id), (AuthManager.Instance.JalvedorId, AuthManager.Instance.UserID));
-			Assert.Equal(("4", "1"), (PlayerPrefs.GetString("LoginType"), PlayerPrefs.GetString("ShortCut")));
-			// The install tracker has no referral, so nothing is collected.
-			Assert.False(PlayerPrefs.HasKey("AdxCollectId"));
+			settings.OnMusicClick();
+
+			Assert.Equal(("Off", TextHelper.GetText(34088), true), (PlayerPrefs.GetString("Music"), settings.MusicLabel.text, settings.MusicButton.IsGrayscaled));
+			Assert.False(SettingServices.Instance.isMusicOn);
+			settings.OnMusicClick();
+			Assert.Equal(("On", TextHelper.GetText(34076), false), (PlayerPrefs.GetString("Music"), settings.MusicLabel.text, settings.MusicButton.IsGrayscaled));
+			CloseWindows();
 		}
 
 		[Fact]
-		public void ASavedKeyIsCheckedAtSignInAndAnUnknownOneSignsTheDeviceInAgain()
+		public void SoundEffectsTurnedOffAreKept()
 		{
-			string id = SopGameProperty.Instance.JalvedorId;
-			string key = SopGameProperty.Instance.SignedKey;
+			SettingSection settings = Settings();
 
-			Assert.Equal((id, key), SignIn());
-			PlayerPrefs.SetString("ACCESSKEY", "stale");
-			(string Id, string Key) renewed = SignIn();
+			settings.OnSoundClick();
 
-			Assert.Equal(id, renewed.Id);
-			Assert.NotEqual(key, renewed.Key);
-			Assert.Equal((long.Parse(id), renewed.Key), (PlatformIdOf(renewed.Key), SopGameProperty.Instance.SignedKey));
+			Assert.Equal(("Off", TextHelper.GetText(34088), true), (PlayerPrefs.GetString("Sound"), settings.SoundLabel.text, settings.SoundIcon.IsGrayscaled));
+			settings.OnSoundClick();
+			Assert.Equal(("On", false), (PlayerPrefs.GetString("Sound"), settings.SoundIcon.IsGrayscaled));
+			CloseWindows();
 		}
 
 		[Fact]
-		public void AKeyThePlatformDidNotIssueIsRefusedAtLoginAndTheReconnectNoticeShows()
+		public void AChosenLanguageIsKeptAndItsTextsReloaded()
 		{
-			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
-			string key = SopGameProperty.Instance.SignedKey;
-			SopGameProperty.Instance.SetSignedKey("stale");
-			try
-			{
-				// The reload's login (GameConnectManager.cs:259).
-				NetworkManager.Instance.InitConnection();
-				Frames.UntilLive(() => popup.gameObject.activeSelf);
-			}
-			finally
-			{
-				SopGameProperty.Instance.SetSignedKey(key);
-			}
+			SettingSection settings = Settings();
+			settings.FlagSprite.spriteName = string.Empty;
+			bool changed = false;
+			SettingServices.Instance.OnLanguageChange += () => changed = true;
 
-			Assert.Null(OnServer(u => Boot.Servers.State.SessionOf(u.UserId)));
-			popup.OnButtonOK();
-			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
-			Assert.False(popup.gameObject.activeSelf);
+			settings.OnLanguageClick();
+			Window<SelectLanguageSection>().OnSelectEnglish();
+			Frames.Until(() => changed);
+
+			Assert.Equal(SettingServices.PREF_VALUE_ENGLISH, PlayerPrefs.GetString("Language"));
+			Assert.Equal("flag_usa", settings.FlagSprite.spriteName);
+			Assert.NotEmpty(TextHelper.GetText(34085));
+			CloseWindows();
 		}
 
 		[Fact]
-		public void WithThePlatformUnreachableTheKeyCheckWaitsOnTheReconnectNoticeAndRetries()
+		public void TheSupportButtonsOpenThePlatformPagesSignedWithThePlayersKey()
 		{
-			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
-			string key = SopGameProperty.Instance.SignedKey;
+			SettingSection settings = Settings();
 
-			(string Id, string Key) ready = SignIn(() =>
+			List<string> urls = OpenedUrls(() =>
 			{
-				IWebProxy platform = HttpClient.DefaultProxy;
-				HttpClient.DefaultProxy = new WebProxy("http://" + GameServers.HOST + ":1");
-				try
-				{
-					SopLoginAndBindHelper.Instance.SopLogin();
-					Frames.UntilLive(() => popup.gameObject.activeSelf);
-				}
-				finally
-				{
-					HttpClient.DefaultProxy = platform;
-				}
-				Assert.Equal(TextHelper.GetText(551), popup.labelContext.text);
-				popup.OnButtonOK();
+				settings.OnFroumClick();
+				settings.OnTermOfServerClick();
+				settings.OnSendATicketClick();
+				settings.OnPrivacyPolicyClick();
+				settings.OnLiveSupportClick();
 			});
 
-			Assert.Equal(key, ready.Key);
-			Assert.False(popup.gameObject.activeSelf);
-		}
-
-		[Fact]
-		public void ARoleNameIsCheckedBeforeItIsSentAndATakenOneIsRefused()
-		{
-			RoleSection.OpenWindow();
-			RoleSection role = Window<RoleSection>();
-			string name = OnServer(u => u.Name);
-			// RoleSection.cs:53-85: empty, too long, not starting with a letter, not a letter or digit.
-			foreach ((string Name, int Text) refused in new[] { ("", 152), ("Abcdefghijklmnopq", 156), ("9lives", 154), ("Big boss", 153) })
-			{
-				role.nameInput.value = refused.Name;
-				role.OnConfirmName();
-				Assert.StartsWith(TextHelper.GetText(refused.Text), Toast());
-			}
-			lock (Boot.Servers.State)
-			{
-				Boot.Servers.State.GetOrCreateUser(999999).Name = "Taken1";
-			}
-			try
-			{
-				role.nameInput.value = "Taken1";
-				role.OnConfirmName();
-				Frames.UntilLive(() => Toast().StartsWith(TextHelper.GetText(552)));
-			}
-			finally
-			{
-				lock (Boot.Servers.State)
-				{
-					Boot.Servers.State.Users.Remove(999999);
-				}
-			}
-
-			Assert.Equal(name, OnServer(u => u.Name));
-			Assert.NotNull(Object.FindObjectOfType<RoleSection>());
-			role.OnClose();
-			Frames.Until(() => Object.FindObjectOfType<RoleSection>() == null);
+			Assert.Equal(new[] { "forum", "agreement", "service", "privacy", "livechat" }, urls.Select(u => new[] { "forum", "agreement", "service", "privacy", "livechat" }.First(u.Contains)));
+			string key = "signed_key=" + SopGameProperty.Instance.SignedKey;
+			Assert.All(new[] { urls[0], urls[2], urls[4] }, u => Assert.Contains(key, u));
+			Assert.Contains("uid=" + SopGameProperty.Instance.JalvedorId, urls[4]);
+			CloseWindows();
 		}
 	}
 }
