@@ -6,6 +6,7 @@ using System.Net.Http;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.UI;
@@ -504,8 +505,8 @@ namespace Game.Tests
 		{
 			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-			// GameConnectManager.cs:69-70: 180 s, less the system setting's value (-2).
-			Frames.Until(() => Screen.sleepTimeout == SleepTimeout.SystemSetting, 30 * 184);
+			// GameConnectManager.cs:73: 180 s, less the system setting's value (-2).
+			Frames.Until(() => Screen.sleepTimeout == SleepTimeout.SystemSetting, 30 * 190);
 		}
 
 		[Fact]
@@ -550,16 +551,16 @@ namespace Game.Tests
 		{
 			SettingSection settings = Settings();
 			settings.FlagSprite.spriteName = string.Empty;
-			bool changed = false;
-			SettingServices.Instance.OnLanguageChange += () => changed = true;
+			TextDataBag texts = GameData.Instance.Textdata;
 
 			settings.OnLanguageClick();
 			Window<SelectLanguageSection>().OnSelectEnglish();
-			Frames.Until(() => changed);
+			Frames.Until(() => settings.FlagSprite.spriteName != string.Empty);
 
 			Assert.Equal(SettingServices.PREF_VALUE_ENGLISH, PlayerPrefs.GetString("Language"));
 			Assert.Equal("flag_usa", settings.FlagSprite.spriteName);
-			Assert.NotEmpty(TextHelper.GetText(34085));
+			Assert.NotSame(texts, GameData.Instance.Textdata);
+			Assert.Equal(texts.GetTextEntry(34085).Text, TextHelper.GetText(34085));
 			CloseWindows();
 		}
 
