@@ -53,6 +53,13 @@ namespace Game.Tests
 			return OnServer(u => u.Buildings.All(b => Base.GetRegisteredBuildingEntity(b.IndexId) != null));
 		}
 
+		/// <summary>Reloads the game as the reconnect notice's OK does, until the base is back.</summary>
+		static void Reload()
+		{
+			NotificationCenter.Instance.Notify(GameConnectManagerNotification.MSG_REQUEST_RELOAD_GAME);
+			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
+		}
+
 		/// <summary>The window of type T, once it is open.</summary>
 		static T Window<T>() where T : Component
 		{
@@ -274,6 +281,7 @@ namespace Game.Tests
 		[Fact]
 		public void ANamedRoleIsKeptByTheServerAndClosesTheRoleWindow()
 		{
+			string name = OnServer(u => u.Name);
 			// MainMenu.cs:340 opens it for a player with no role; its confirm button sends the name.
 			RoleSection.OpenWindow();
 			RoleSection role = Window<RoleSection>();
@@ -284,6 +292,9 @@ namespace Game.Tests
 
 			Assert.True(PlayerManager.Instance.IsPlayerRoleValid);
 			Assert.Equal("Rook7", OnServer(u => u.Name));
+			OnServer(u => u.Name = name);
+			Reload();
+			Assert.Equal(name, PlayerManager.Instance.PlayerName);
 		}
 
 		[Fact]
