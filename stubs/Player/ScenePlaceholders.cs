@@ -287,6 +287,14 @@ namespace Player
 					}
 					shop.ShopItemPrefab = Prefab<ShopItem>(root, "ShopItem"); // ShopSection.cs:231
 					shop.ShopPurchaseItemPrefab = Prefab<ShopPurchaseItem>(root, "ShopPurchaseItem"); // ShopSection.cs:237
+					shop.ShopPromotionItemPrefab = Prefab<ShopPromotionItem>(root, "ShopPromotionItem"); // ShopSection.cs:173
+					// ShopSection.cs:45-48: the category menu's buttons, one a category.
+					shop.ChoiceButtons = new ShopChoiceButton[6];
+					for (int i = 0; i < 6; i++)
+					{
+						shop.ChoiceButtons[i] = Add<ShopChoiceButton>(Child(shop.ChoiceMenuGameObject, "ChoiceButton" + i));
+						shop.ChoiceButtons[i].ButtonType = (ShopSection.ShopCatagoryType)(i + 1);
+					}
 				}
 			},
 			{ "TowerGarrison", root => // GarrisonSection.cs:19
@@ -316,6 +324,8 @@ namespace Player
 		{
 			// MusicManager.cs:30-31 takes the music set from this prefab.
 			{ "Prefabs/Audio/MusicSet", prefab => Add<MusicDataSet>(prefab) },
+			// OverScreenText.cs:29-37: the floating text's label and its fade.
+			{ "Prefabs/UIPrefabs/Popups/OverText", prefab => { Add<UILabel>(prefab); Add<TweenAlpha>(prefab); } },
 			// BuildingAssetManager.cs:104-106 loads each building as "<AssetName>_base_prefab".
 			{ "Assets/Buildings/townhall_base_prefab.prefab", Building },
 			{ "Assets/Buildings/heroaltar_base_prefab.prefab", Building },

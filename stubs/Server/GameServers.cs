@@ -88,6 +88,15 @@ namespace Server
 			gameListener = new MessageListener(pGamePort, gameServer.Handlers, State);
 			loginListener = new MessageListener(pLoginPort, new LoginServer(State, Accounts, GamePort).Handlers, State);
 			platformServer = new PlatformServer(pHttpPort, Accounts, State, LoginPort, aTableFolder);
+			platformServer.Paid += (long pUserId, int pGems) =>
+			{
+				UserState aUser;
+				if (State.Users.TryGetValue(pUserId, out aUser))
+				{
+					aUser.Gems += pGems;
+					gameServer.Money(aUser, MoneyType.Gems);
+				}
+			};
 			if (pRealTime)
 			{
 				long aLastTick = GameState.Now();

@@ -34,6 +34,12 @@ namespace Server
 		/// </summary>
 		public const int ERROR_REFUSED = 1;
 
+		/// <summary>
+		/// code of a pay notification for an order the platform does not know (the client's
+		/// SopBillManager.OnPayNotifyToJALVEDORFromSopServer).
+		/// </summary>
+		public const int ORDER_UNKNOWN = 1000;
+
 		#endregion
 
 		#region Variables
@@ -48,6 +54,11 @@ namespace Server
 		#endregion
 
 		#region Properties
+
+		/// <summary>
+		/// Raised, under the state's lock, when a paid order gives a user (the id) gems (the count).
+		/// </summary>
+		public event Action<long, int> Paid;
 
 		public int Port
 		{
@@ -74,6 +85,7 @@ namespace Server
 				{ "guest_user_login_jalvedor", GuestLogin },
 				{ "get_iggid_by_key", IdByKey },
 				{ "get_game_card.php", GameCards },
+				{ "callback.php", PayNotify },
 			};
 			listener = new TcpListener(IPAddress.Loopback, pPort);
 			listener.Start();
@@ -189,6 +201,30 @@ namespace Server
 				}
 			}
 			return aCards;
+		}
+
+		/// <summary>
+		/// The store's pay notification (signed_data: the purchase's receipt, u_id: the user): the
+		/// points of the product bought (StoreAndroid.xml) are paid to the user as gems. code 0, or
+		/// ORDER_UNKNOWN for a product the store list does not have.
+		/// </summary>
+		private object PayNotify(NameValueCollection pQuery)
+		{
+			JsonElement aReceipt = JsonDocument.Parse(pQuery["signed_data"]).RootElement;
+			string aOrder = aReceipt.GetProperty("orderId").GetString();
+			string aProduct = aReceipt.GetProperty("productId").GetString();
+			RootStore aStore;
+			using (FileStream aFile = File.OpenRead(Path.Combine(tableFolder, "StoreAndroid.xml")))
+			{
+				aStore = (RootStore)new XmlSerializer(typeof(RootStore)).Deserialize(aFile);
+			}
+			NodeStoreItem aItem = aStore.StoreItems.Find(i => i.AppleStoreProductId == aProduct);
+			if (aItem == null || Paid == null)
+			{
+				return new { notification_id = string.Empty, order_id = aOrder, code = ORDER_UNKNOWN, msg = "no such order" };
+			}
+			Paid(long.Parse(pQuery["u_id"]), int.Parse(aItem.Points));
+			return new { notification_id = aOrder, order_id = aOrder, code = 0, msg = "ok" };
 		}
 
 		#endregion

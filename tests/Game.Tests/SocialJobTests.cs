@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
@@ -389,6 +390,98 @@ namespace Game.Tests
 			// Achievement.xml: the last level pays 20 honor.
 			Frames.UntilLive(() => Player.Honor == honor + 20);
 			Assert.Equal(honor + 20, OnServer(u => u.Honor));
+		}
+
+		[Fact]
+		public void TheDailyAwardReportsTheDaysLoggedInOnEnd()
+		{
+			// DailyLoginManager.cs:75, the award's public request.
+			DailyLoginManager.Instance.RequestGainDailyAward();
+			Frames.UntilLive(() => DailyLoginManager.Instance.CurDayLoginGainAwardFlag != -1);
+
+			Assert.Equal((OnServer(u => u.ContinueLoginDay), 1), (DailyLoginManager.Instance.ContinueLoginDay, DailyLoginManager.Instance.CurDayLoginGainAwardFlag));
+			Assert.Equal(Boot.Servers.State.Day, OnServer(u => u.DailyAwardDay));
+		}
+
+		[Fact]
+		public void TheFreeGoldOfferWallGrantsNothing()
+		{
+			GiftBoxSection box = OpenGiftBox();
+			int gems = Player.Gems;
+			// The gift box's free-gold button (GiftBoxSection.cs:157).
+			box.ButtonFreeGetClick();
+			Frames.Run(30);
+
+			Assert.Equal(gems, Player.Gems);
+			Assert.Equal(gems, OnServer(u => u.Gems));
+			Close(box);
+		}
+
+		#endregion
+
+		#region Shop
+
+		[Fact]
+		public void AShopCategoryListsItsBuildingsWithTheirPrices()
+		{
+			// MainMenu's shop button (MainMenu.cs:363), then the defence category's button.
+			MainMenu.Instance.OnShopButtonPress();
+			ShopSection shop = null;
+			Frames.Until(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ChoiceMenuGameObject.activeSelf);
+			shop.ChoiceButtons.Single(b => b.ButtonType == ShopSection.ShopCatagoryType.Defence).gameObject.SendMessage("OnClick", null);
+			Frames.Run(1);
+
+			int[] ids = GameData.Instance.ShopData.getBuildingCatagoryBuildingIDS((int)ShopSection.ShopCatagoryType.Defence);
+			ShopItem[] rows = shop.ItemRoot.GetComponentsInChildren<ShopItem>();
+			Assert.False(shop.ChoiceMenuGameObject.activeSelf);
+			Assert.Equal(ids.Select(i => GameData.Instance.Textdata.GetTextEntry(GameData.Instance.BuildingData.GetBaseBuildingDataById(i).NameId).Text),
+				rows.Select(r => r.NameLabel.text));
+			Assert.Equal(TextHelper.GetText(1606), shop.mSectionWindow.TitleLabel.text);
+			Close(shop);
+		}
+
+		/// <summary>MainMenu's gems button (MainMenu.cs:394), until the platform's gem packs show.</summary>
+		static ShopPromotionItem[] OpenStash(out ShopSection pShop)
+		{
+			MainMenu.Instance.OnGemsButtonPress();
+			ShopSection shop = null;
+			Frames.UntilLive(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ItemRoot.GetComponentsInChildren<ShopPromotionItem>().Length > 0);
+			pShop = shop;
+			return shop.ItemRoot.GetComponentsInChildren<ShopPromotionItem>();
+		}
+
+		[Fact]
+		public void TheStashShowsThePlatformsGemPacksAndAnUnpaidPurchaseGrantsNothing()
+		{
+			ShopSection shop;
+			ShopPromotionItem[] packs = OpenStash(out shop);
+			// StoreAndroid.xml, the platform's game cards.
+			Assert.Equal(("100", SopGameProperty.Instance.CurrencyString + " 0.99"), (packs[0].labelPoints.text, packs[0].labelPrice.text));
+			int gems = Player.Gems;
+
+			packs[0].ButtonGetClick();
+			Frames.Run(30);
+
+			Assert.Equal(gems, Player.Gems);
+			Assert.Equal(gems, OnServer(u => u.Gems));
+			Close(shop);
+		}
+
+		[Fact]
+		public void APaidGemPackIsCreditedByThePlatformAndShownWithItsNotice()
+		{
+			ShopSection shop;
+			ShopPromotionItem[] packs = OpenStash(out shop);
+			int gems = Player.Gems;
+			Unibiller.ApproveNextPurchaseForTest("{\"orderId\":\"order-1\",\"productId\":\"gems_100\"}");
+
+			packs[0].ButtonGetClick();
+			Frames.UntilLive(() => Player.Gems == gems + 100);
+
+			Assert.Equal(gems + 100, OnServer(u => u.Gems));
+			// The floating text (OverScreenText.cs:18) tells of the payment (SopBillManager.cs:494).
+			Frames.UntilLive(() => Object.FindObjectsOfType<UILabel>().Any(l => l.text.Split('\n')[0] == TextHelper.GetText(1872)));
+			Close(shop);
 		}
 
 		#endregion
