@@ -270,6 +270,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AttackingARankedPlayerAsksForFightersFirstThenWarnsThatTheOwnShieldIsLost()
+		{
+			// A shield for the next hour, as a bought one sets it (PlayerManager.cs:305).
+			int shield = Player.ProtectTimeStamp;
+			Player.ProtectTimeStamp = JALVEDOR.Time.GetCurrentTimeStampSec() + 3600;
+			RankingSection ranking = OpenRanking();
+			RankingItem row = ranking.pUIGridRanking.GetComponentsInChildren<RankingItem>().First(r => r.Data.UserId != AuthManager.Instance.UserID);
+
+			row.OnButtonAttackGetClick();
+			PromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
+
+			// RankingSection.cs:301-308: without fighters the attack asks for them; with them, the shield's loss is told.
+			Assert.Equal(TextHelper.GetText(UIUtil.DoesPlayerHaveFighters() ? 1645 : 1633), prompt.ContentsLabel.text);
+			Assert.Null(OnServer(u => u.Battle));
+			Player.ProtectTimeStamp = shield;
+			Close(ranking);
+			// The attack declined, the ranking is not to reopen on the next return to the base.
+			NotificationCenter.Instance.Notify<Action>("JALVEDOR.NC.Context.GameScene.SAVED_MENU_STATE", null);
+		}
+
+		[Fact]
 		public void TheReportsWindowListsTheBattleReportsWithTheirLosses()
 		{
 			lock (Boot.Servers.State)
