@@ -294,9 +294,9 @@ namespace Game.Tests
 		[Fact]
 		public void TheReportsWindowListsTheBattleReportsWithTheirLosses()
 		{
+			Mail mail = new Mail();
 			lock (Boot.Servers.State)
 			{
-				Mail mail = new Mail();
 				mail.Info.Init();
 				mail.Info.AutoId = (int)Boot.Servers.State.NextReportId();
 				mail.Info.SrcUserId = 9001;
@@ -315,6 +315,14 @@ namespace Game.Tests
 
 			Assert.Equal(("-120", "-80"), (row.labelMoney.text, row.labelMana.text));
 			Assert.Equal(9001L, row.GetUserID());
+
+			// The row's battle-result button: the report's result is shown over the battle's HUD.
+			row.ButtonShowBattleResultGetClick();
+			Frames.UntilLive(() => OnServer(u => mail.Info.ReadFlag) == 1);
+			BattleMenu menu = null;
+			Frames.UntilLive(() => (menu = Object.FindObjectOfType<BattleMenu>()) != null && menu.BattleFinishedHUDRoot.activeSelf);
+			menu.OnExitReport();
+			Frames.Until(() => Object.FindObjectOfType<BattleMenu>() == null && Object.FindObjectOfType<ReportsSection>() != null);
 			Close(Object.FindObjectOfType<ReportsSection>());
 		}
 
