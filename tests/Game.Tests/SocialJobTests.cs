@@ -318,9 +318,10 @@ namespace Game.Tests
 
 			// The row's battle-result button: the report's result is shown over the battle's HUD.
 			row.ButtonShowBattleResultGetClick();
-			Frames.UntilLive(() => OnServer(u => mail.Info.ReadFlag) == 1);
 			BattleMenu menu = null;
-			Frames.UntilLive(() => (menu = Object.FindObjectOfType<BattleMenu>()) != null && menu.BattleFinishedHUDRoot.activeSelf);
+			Frames.UntilLive(() => (menu = Object.FindObjectOfType<BattleMenu>()) != null && !menu.BattleMainHUDRoot.activeSelf);
+			Assert.True(menu.BattleFinishedHUDRoot.activeSelf);
+			Assert.Equal(1, OnServer(u => mail.Info.ReadFlag));
 			menu.OnExitReport();
 			Frames.Until(() => Object.FindObjectOfType<BattleMenu>() == null && Object.FindObjectOfType<ReportsSection>() != null);
 			Close(Object.FindObjectOfType<ReportsSection>());
