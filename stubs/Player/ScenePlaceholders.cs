@@ -54,6 +54,8 @@ namespace Player
 				{
 					Add<SubsectionManager>(root);
 					Add<MainMenu>(root);
+					// NewReportsScript.cs:17-33: the reports button's badge of new reports.
+					Add<NewReportsScript>(Child(root, "NewReports"));
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}
 			},

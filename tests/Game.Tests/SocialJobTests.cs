@@ -292,7 +292,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheReportsWindowListsTheBattleReportsWithTheirLosses()
+		public void ANewReportIsCountedOnTheBadgeListedWithItsLossesAndItsResultShown()
 		{
 			Mail mail = new Mail();
 			lock (Boot.Servers.State)
@@ -306,8 +306,20 @@ namespace Game.Tests
 				mail.Info.Money = 120;
 				mail.Info.Crystal = 80;
 				mail.Content = "";
-				Boot.Servers.State.Users[AuthManager.Instance.UserID].Mails.Add(mail);
+				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+				me.Mails.Add(mail);
+				// The new reports' notice, as a defence reported sends it.
+				Boot.Servers.Game.Send(me, Social.NewMailNotice(me));
 			}
+			NewReportsScript badge = Object.FindObjectOfType<NewReportsScript>();
+			UILabel count = badge.GetComponentInChildren<UILabel>();
+			// The badge shows the unread reports' count, or nothing without any.
+			Func<string> unread = () =>
+			{
+				int n = OnServer(u => u.Mails.Count(m => m.Info.ReadFlag == 0));
+				return n > 0 ? n.ToString() : string.Empty;
+			};
+			Frames.UntilLive(() => count.text == unread() && count.text != string.Empty);
 			// MainMenu's reports button (MainMenu.cs:368).
 			MainMenu.Instance.OnReportsButtonPress();
 			BattleReportItem row = null;
@@ -322,6 +334,7 @@ namespace Game.Tests
 			Frames.UntilLive(() => (menu = Object.FindObjectOfType<BattleMenu>()) != null && !menu.BattleMainHUDRoot.activeSelf);
 			Assert.True(menu.BattleFinishedHUDRoot.activeSelf);
 			Assert.Equal(1, OnServer(u => mail.Info.ReadFlag));
+			Frames.UntilLive(() => count.text == unread());
 			menu.OnExitReport();
 			Frames.Until(() => Object.FindObjectOfType<BattleMenu>() == null && Object.FindObjectOfType<ReportsSection>() != null);
 			Close(Object.FindObjectOfType<ReportsSection>());

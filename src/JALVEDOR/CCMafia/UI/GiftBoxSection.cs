@@ -119,8 +119,8 @@ namespace JALVEDOR.CCMafia.UI
 		}
 
 		/// <summary>
-		/// Rows are keyed by type and Id, so calling this again updates the existing rows in place. Rows
-		/// whose data has gone, or whose cash reward is no longer visible, are never removed.
+		/// Rows are keyed by type and Id, so calling this again updates the existing rows in place.
+		/// Rows whose data has gone, or whose cash reward is no longer visible, are never removed.
 		/// </summary>
 		void OnGiftBoxDataGetChanged (GiftBoxData pData)
 		{
