@@ -15,8 +15,8 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>The social, gift and shop jobs in the booted game: chat, friends, rankings, mail,
-	/// the gift box, events, the daily award, achievements and the shop, each started by the call
-	/// its button or handler makes.</summary>
+	/// the gift box, the daily award, achievements and the shop, each started by the call its
+	/// button or handler makes.</summary>
 	public class SocialJobTests : IDisposable
 	{
 		static long nextOtherUser = 9100;
@@ -26,13 +26,13 @@ namespace Game.Tests
 			Boot.Game();
 			if (!PlayerManager.Instance.IsPlayerRoleValid)
 			{
-				// The role window's confirm (RoleSection.cs), as chat and rankings ask for a role.
+				// The role window's confirm (RoleSection.cs:89), as chat and rankings ask for a role.
 				NotificationCenter.Instance.Notify<string>("JALVEDOR.NC.Manager.Player.CREATE_ROLE", "Tester");
 				Frames.UntilLive(() => PlayerManager.Instance.IsPlayerRoleValid);
 			}
 		}
 
-		/// <summary>Empties the world chat log the other tests read from its first line.</summary>
+		/// <summary>Empties the world chat log, which other tests read from its first line.</summary>
 		public void Dispose()
 		{
 			DataCenter.Instance.GetData<ChatLogSharedData>(ChatLogSharedData.SHARED_DATA_WORLD).Data.ChatLog.Clear();
