@@ -266,6 +266,10 @@ namespace Player
 						Set(ranking, toggle, Add<UIToggleEx>(Child(root, toggle)));
 					}
 					ranking.gameObjectRankingItemPrefab = Prefab<RankingItem>(root, "RankingItem"); // RankingSection.cs:209,253
+					// RankingSection.cs:444-446: each tab's grid in its own panel, shown for the tab.
+					ranking.pUIGridRanking = Add<UIGrid>(Child(Child(root, "RankingPanel"), "pUIGridRanking"));
+					ranking.pUIGridArena = Add<UIGrid>(Child(Child(root, "ArenaPanel"), "pUIGridArena"));
+					ranking.pUIGridGuild = Add<UIGrid>(Child(Child(root, "GuildPanel"), "pUIGridGuild"));
 				}
 			},
 			{ "Role", root => Add<RoleSection>(root) }, // RoleSection.cs:13

@@ -270,6 +270,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheArenaTabRanksThePlayersByHonorInItsOwnList()
+		{
+			RankingSection ranking = OpenRanking();
+			// The arena tab's button (RankingSection.cs:387).
+			ranking.OnButtonArena();
+			Frames.UntilLive(() => ranking.pUIGridArena.GetComponentsInChildren<RankingItem>().Length > 0);
+
+			string[] ranked;
+			lock (Boot.Servers.State)
+			{
+				ranked = Boot.Servers.State.Users.Values.OrderByDescending(u => u.Honor).ThenBy(u => u.UserId).Take(10).Select(u => u.Name).ToArray();
+			}
+			RankingItem[] rows = ranking.pUIGridArena.GetComponentsInChildren<RankingItem>();
+			Assert.Equal(ranked, rows.Select(r => r.NameLabel.text));
+			Assert.Equal("1", rows[0].RankingIDLabel.text);
+			Assert.False(ranking.pUIGridRanking.gameObject.activeInHierarchy);
+			Close(ranking);
+		}
+
+		[Fact]
 		public void AttackingARankedPlayerAsksForFightersFirstThenWarnsThatTheOwnShieldIsLost()
 		{
 			// A shield for the next hour, as a bought one sets it (PlayerManager.cs:305).
