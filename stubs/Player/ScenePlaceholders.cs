@@ -285,6 +285,10 @@ namespace Player
 						Set(ranking, toggle, Add<UIToggleEx>(Child(root, toggle)));
 					}
 					ranking.gameObjectRankingItemPrefab = Prefab<RankingItem>(root, "RankingItem"); // RankingSection.cs:209,253
+					// RankingSection.cs:444-446: each tab's grid in its own panel, shown for the tab.
+					ranking.pUIGridRanking = Add<UIGrid>(Child(Child(root, "RankingPanel"), "pUIGridRanking"));
+					ranking.pUIGridArena = Add<UIGrid>(Child(Child(root, "ArenaPanel"), "pUIGridArena"));
+					ranking.pUIGridGuild = Add<UIGrid>(Child(Child(root, "GuildPanel"), "pUIGridGuild"));
 				}
 			},
 			{ "Role", root => Add<RoleSection>(root) }, // RoleSection.cs:13
@@ -308,6 +312,14 @@ namespace Player
 					}
 					shop.ShopItemPrefab = Prefab<ShopItem>(root, "ShopItem"); // ShopSection.cs:231
 					shop.ShopPurchaseItemPrefab = Prefab<ShopPurchaseItem>(root, "ShopPurchaseItem"); // ShopSection.cs:237
+					shop.ShopPromotionItemPrefab = Prefab<ShopPromotionItem>(root, "ShopPromotionItem"); // ShopSection.cs:173
+					// ShopSection.cs:45-48: the category menu's buttons, one a category.
+					shop.ChoiceButtons = new ShopChoiceButton[6];
+					for (int i = 0; i < 6; i++)
+					{
+						shop.ChoiceButtons[i] = Add<ShopChoiceButton>(Child(shop.ChoiceMenuGameObject, "ChoiceButton" + i));
+						shop.ChoiceButtons[i].ButtonType = (ShopSection.ShopCatagoryType)(i + 1);
+					}
 				}
 			},
 			{ "TowerGarrison", root => // GarrisonSection.cs:19

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
@@ -14,8 +15,8 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>The social, gift and shop jobs in the booted game: chat, friends, rankings, mail,
-	/// the gift box, events, the daily award, achievements and the shop, each started by the call
-	/// its button or handler makes.</summary>
+	/// the gift box, the daily award, achievements and the shop, each started by the call its
+	/// button or handler makes.</summary>
 	public class SocialJobTests : IDisposable
 	{
 		static long nextOtherUser = 9100;
@@ -25,13 +26,13 @@ namespace Game.Tests
 			Boot.Game();
 			if (!PlayerManager.Instance.IsPlayerRoleValid)
 			{
-				// The role window's confirm (RoleSection.cs), as chat and rankings ask for a role.
+				// The role window's confirm (RoleSection.cs:89), as chat and rankings ask for a role.
 				NotificationCenter.Instance.Notify<string>("JALVEDOR.NC.Manager.Player.CREATE_ROLE", "Tester");
 				Frames.UntilLive(() => PlayerManager.Instance.IsPlayerRoleValid);
 			}
 		}
 
-		/// <summary>Empties the world chat log the other tests read from its first line.</summary>
+		/// <summary>Empties the world chat log, which other tests read from its first line.</summary>
 		public void Dispose()
 		{
 			DataCenter.Instance.GetData<ChatLogSharedData>(ChatLogSharedData.SHARED_DATA_WORLD).Data.ChatLog.Clear();
@@ -268,6 +269,48 @@ namespace Game.Tests
 			Close(ranking);
 		}
 
+		[Fact]
+		public void TheArenaTabRanksThePlayersByHonorInItsOwnList()
+		{
+			RankingSection ranking = OpenRanking();
+			// The arena tab's button (RankingSection.cs:387).
+			ranking.OnButtonArena();
+			Frames.UntilLive(() => ranking.pUIGridArena.GetComponentsInChildren<RankingItem>().Length > 0);
+
+			string[] ranked;
+			lock (Boot.Servers.State)
+			{
+				ranked = Boot.Servers.State.Users.Values.OrderByDescending(u => u.Honor).ThenBy(u => u.UserId).Take(10).Select(u => u.Name).ToArray();
+			}
+			RankingItem[] rows = ranking.pUIGridArena.GetComponentsInChildren<RankingItem>();
+			Assert.Equal(ranked, rows.Select(r => r.NameLabel.text));
+			Assert.Equal("1", rows[0].RankingIDLabel.text);
+			Assert.False(ranking.pUIGridRanking.gameObject.activeInHierarchy);
+			Close(ranking);
+		}
+
+		[Fact]
+		public void AttackingARankedPlayerAsksForFightersFirstThenWarnsThatTheOwnShieldIsLost()
+		{
+			// A shield for the next hour, as a bought one sets it (PlayerManager.cs:305).
+			int shield = Player.ProtectTimeStamp;
+			Player.ProtectTimeStamp = JALVEDOR.Time.GetCurrentTimeStampSec() + 3600;
+			RankingSection ranking = OpenRanking();
+			RankingItem row = ranking.pUIGridRanking.GetComponentsInChildren<RankingItem>().First(r => r.Data.UserId != AuthManager.Instance.UserID);
+
+			row.OnButtonAttackGetClick();
+			PromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
+
+			// RankingSection.cs:301-308: without fighters the attack asks for them; with them, the shield's loss is told.
+			Assert.Equal(TextHelper.GetText(UIUtil.DoesPlayerHaveFighters() ? 1645 : 1633), prompt.ContentsLabel.text);
+			Assert.Null(OnServer(u => u.Battle));
+			Player.ProtectTimeStamp = shield;
+			Close(ranking);
+			// The attack declined, the ranking is not to reopen on the next return to the base.
+			NotificationCenter.Instance.Notify<Action>("JALVEDOR.NC.Context.GameScene.SAVED_MENU_STATE", null);
+		}
+
 		#endregion
 
 		#region Gift box, events, daily award and achievements
@@ -362,6 +405,98 @@ namespace Game.Tests
 			// Achievement.xml: the last level pays 20 honor.
 			Frames.UntilLive(() => Player.Honor == honor + 20);
 			Assert.Equal(honor + 20, OnServer(u => u.Honor));
+		}
+
+		[Fact]
+		public void TheDailyAwardReportsTheDaysLoggedInOnEnd()
+		{
+			// DailyLoginManager.cs:75, the award's public request.
+			DailyLoginManager.Instance.RequestGainDailyAward();
+			Frames.UntilLive(() => DailyLoginManager.Instance.CurDayLoginGainAwardFlag != -1);
+
+			Assert.Equal((OnServer(u => u.ContinueLoginDay), 1), (DailyLoginManager.Instance.ContinueLoginDay, DailyLoginManager.Instance.CurDayLoginGainAwardFlag));
+			Assert.Equal(Boot.Servers.State.Day, OnServer(u => u.DailyAwardDay));
+		}
+
+		[Fact]
+		public void TheFreeGoldOfferWallGrantsNothing()
+		{
+			GiftBoxSection box = OpenGiftBox();
+			int gems = Player.Gems;
+			// The gift box's free-gold button (GiftBoxSection.cs:157).
+			box.ButtonFreeGetClick();
+			Frames.Run(30);
+
+			Assert.Equal(gems, Player.Gems);
+			Assert.Equal(gems, OnServer(u => u.Gems));
+			Close(box);
+		}
+
+		#endregion
+
+		#region Shop
+
+		[Fact]
+		public void AShopCategoryListsItsBuildingsWithTheirPrices()
+		{
+			// MainMenu's shop button (MainMenu.cs:363), then the defence category's button.
+			MainMenu.Instance.OnShopButtonPress();
+			ShopSection shop = null;
+			Frames.Until(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ChoiceMenuGameObject.activeSelf);
+			shop.ChoiceButtons.Single(b => b.ButtonType == ShopSection.ShopCatagoryType.Defence).gameObject.SendMessage("OnClick", null);
+			Frames.Run(1);
+
+			int[] ids = GameData.Instance.ShopData.getBuildingCatagoryBuildingIDS((int)ShopSection.ShopCatagoryType.Defence);
+			ShopItem[] rows = shop.ItemRoot.GetComponentsInChildren<ShopItem>();
+			Assert.False(shop.ChoiceMenuGameObject.activeSelf);
+			Assert.Equal(ids.Select(i => GameData.Instance.Textdata.GetTextEntry(GameData.Instance.BuildingData.GetBaseBuildingDataById(i).NameId).Text),
+				rows.Select(r => r.NameLabel.text));
+			Assert.Equal(TextHelper.GetText(1606), shop.mSectionWindow.TitleLabel.text);
+			Close(shop);
+		}
+
+		/// <summary>MainMenu's gems button (MainMenu.cs:394), until the platform's gem packs show.</summary>
+		static ShopPromotionItem[] OpenStash(out ShopSection pShop)
+		{
+			MainMenu.Instance.OnGemsButtonPress();
+			ShopSection shop = null;
+			Frames.UntilLive(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ItemRoot.GetComponentsInChildren<ShopPromotionItem>().Length > 0);
+			pShop = shop;
+			return shop.ItemRoot.GetComponentsInChildren<ShopPromotionItem>();
+		}
+
+		[Fact]
+		public void TheStashShowsThePlatformsGemPacksAndAnUnpaidPurchaseGrantsNothing()
+		{
+			ShopSection shop;
+			ShopPromotionItem[] packs = OpenStash(out shop);
+			// StoreAndroid.xml, the platform's game cards.
+			Assert.Equal(("100", SopGameProperty.Instance.CurrencyString + " 0.99"), (packs[0].labelPoints.text, packs[0].labelPrice.text));
+			int gems = Player.Gems;
+
+			packs[0].ButtonGetClick();
+			Frames.Run(30);
+
+			Assert.Equal(gems, Player.Gems);
+			Assert.Equal(gems, OnServer(u => u.Gems));
+			Close(shop);
+		}
+
+		[Fact]
+		public void APaidGemPackIsCreditedByThePlatformAndShownWithItsNotice()
+		{
+			ShopSection shop;
+			ShopPromotionItem[] packs = OpenStash(out shop);
+			int gems = Player.Gems;
+			Unibiller.ApproveNextPurchaseForTest("{\"orderId\":\"order-1\",\"productId\":\"gems_100\"}");
+
+			packs[0].ButtonGetClick();
+			Frames.UntilLive(() => Player.Gems == gems + 100);
+
+			Assert.Equal(gems + 100, OnServer(u => u.Gems));
+			// The floating text (OverScreenText.cs:18) tells of the payment (SopBillManager.cs:494).
+			Frames.UntilLive(() => Object.FindObjectsOfType<UILabel>().Any(l => l.text.Split('\n')[0] == TextHelper.GetText(1872)));
+			Close(shop);
 		}
 
 		#endregion
