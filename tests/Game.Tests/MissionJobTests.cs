@@ -200,5 +200,48 @@ namespace Game.Tests
 			WindowManager.Instance.PopAllDialogs();
 			OnServer(u => { u.Mails.Clear(); return 0; });
 		}
+
+		[Fact]
+		public void WithNoAttemptLeftTheAttackButtonSellsTheAttemptsForGems()
+		{
+			OnServer(u => u.MissionCount = 1);
+			Attack(PickMission());
+			LeaveBattle();
+			int gems = UIUtil.getPlayerGems();
+			Assert.Equal(0, Missions.MissionCount);
+
+			PickMission().OnAttackButtonPress();
+			CostPromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<CostPromptPopup>()) != null);
+			prompt.OnConfirmButton();
+			Frames.UntilLive(() => Missions.MissionCount > 0 && UIUtil.getPlayerGems() != gems);
+
+			// Dungen.xml: five attempts for 10 gems.
+			Assert.Equal((5, gems - 10), (Missions.MissionCount, UIUtil.getPlayerGems()));
+			Assert.Equal((5, gems - 10), OnServer(u => (u.MissionCount, u.Gems)));
+			Assert.Equal("5", Object.FindObjectOfType<MissionSection>().TriesCountLabel.text);
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(10);
+		}
+
+		[Fact]
+		public void UsedAttemptsComeBackWhenTheRefillTimeHasPassed()
+		{
+			OnServer(u => u.MissionRefreshEnd = 0);
+			Attack(PickMission());
+			LeaveBattle();
+			int attempts = Missions.MissionCount;
+			MissionSection section = PickMission().GetComponentInParent<MissionSection>();
+			Assert.Equal(attempts.ToString(), section.TriesCountLabel.text);
+			// Dungen.xml: the attempts refill an hour after the first is used.
+			Assert.Contains(section.TriesInfoLabel.text, new[] { 3600, 3599, 3598 }.Select(UIUtil.GetTimeString));
+
+			Boot.Servers.AdvanceClock(3600);
+			Frames.UntilLive(() => Missions.MissionCount == 5);
+
+			Assert.Equal(("5", TextHelper.GetText(60022)), (section.TriesCountLabel.text, section.TriesInfoLabel.text));
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(10);
+		}
 	}
 }
