@@ -339,6 +339,9 @@ namespace Player
 			// (with the MeshFilter it requires, MeshAnimator.cs:61); BattleMobileUnitSpawner.cs:128
 			// and MobileUnit.cs:28 take its PathFollower.
 			{ "Assets/Units/thug_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// The gunman (Soldier.xml soldier 2) the same way; a battle pre-caches the army's soldiers
+			// before its loading is done (PlayerAttackingArmyManager.cs:72).
+			{ "Assets/Units/gunman_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
 			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
@@ -348,6 +351,7 @@ namespace Player
 		{
 			// MobileUnitAssetManager.cs:65-67 reads the soldier's mesh animations from this asset.
 			{ "Assets/Units/thug_animation.bytes", UnitAnimations },
+			{ "Assets/Units/gunman_animation.bytes", UnitAnimations },
 			{ "Assets/Units/boss_animation.bytes", UnitAnimations },
 			{ "Assets/Units/sniper_animation.bytes", UnitAnimations },
 		};

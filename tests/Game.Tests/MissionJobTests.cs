@@ -8,6 +8,7 @@ using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
+using JALVEDOR.Animation;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC.Battle;
 using JALVEDOR.NC.Manager;
@@ -242,6 +243,31 @@ namespace Game.Tests
 			Assert.Equal(("5", TextHelper.GetText(60022)), (section.TriesCountLabel.text, section.TriesInfoLabel.text));
 			WindowManager.Instance.PopAllDialogs();
 			Frames.Run(10);
+		}
+
+		[Fact]
+		public void TheVictoryTableauStandsTwoUnitsAndLaysTheFallenOnes()
+		{
+			UnityEngine.GameObject scene = new UnityEngine.GameObject("VictoryScene");
+			UnityEngine.Transform[] places = Enumerable.Range(0, 3).Select(i => new UnityEngine.GameObject("Place" + i).transform).ToArray();
+			for (int i = 0; i < places.Length; i++)
+			{
+				places[i].position = new UnityEngine.Vector3(i, 0, 1);
+			}
+			VictoryScene tableau = scene.AddComponent<VictoryScene>();
+			tableau.standingLocations = places.Take(2).ToArray();
+			tableau.deadLocations = places.Skip(2).ToArray();
+
+			Func<string, MeshAnimator[]> playing = pClip => Object.FindObjectsOfType<MeshAnimator>().Where(a => a.IsPlaying && a.CurrentAnimation.Name == pClip && a.transform.position.z == 1).ToArray();
+			Frames.Until(() => playing("Die").Length == 1);
+
+			Assert.Equal(new[] { 0f, 1f }, playing("Idle").Select(a => a.transform.position.x).OrderBy(x => x));
+			Assert.Equal(2f, playing("Die").Single().transform.position.x);
+			foreach (UnityEngine.GameObject unit in playing("Idle").Concat(playing("Die")).Select(a => a.gameObject).Concat(places.Select(p => p.gameObject)).Append(scene))
+			{
+				Object.Destroy(unit);
+			}
+			Frames.Run(1);
 		}
 	}
 }
