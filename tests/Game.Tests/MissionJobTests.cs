@@ -197,6 +197,7 @@ namespace Game.Tests
 			menu.OnExitButtonPress();
 			Frames.Run(2);
 			Assert.True(reports.animatedRoot.activeSelf);
+			Assert.Equal(2, reports.pUIGrid.transform.childCount);
 			Assert.Null(Object.FindObjectOfType<BattleMenu>());
 			WindowManager.Instance.PopAllDialogs();
 			OnServer(u => { u.Mails.Clear(); return 0; });
@@ -269,5 +270,6 @@ namespace Game.Tests
 			}
 			Frames.Run(1);
 		}
+
 	}
 }

@@ -57,13 +57,13 @@ namespace JALVEDOR.CCMafia.UI
 			// get Email information from BattleReportData.
 			Dictionary<int, MSG_RESP_EMAILINFO_TEMP> pEmailInfoMap = pBattleReportData.GetCurrentPageEmailInfoMap();
 
-			// Every change adds new item objects; rows already in the grid are not removed here.
+			// Every change adds a row for each mail not listed yet; rows already in the grid stay.
 			ArrayList pEMailKeyList = new ArrayList(pEmailInfoMap.Keys);
 
 			for (int i = 0; i < pEMailKeyList.Count; ++i)
 			{
 				int pEmailKey = (int) pEMailKeyList[i];
-				if (pEmailInfoMap.ContainsKey(pEmailKey))
+				if (pEmailInfoMap.ContainsKey(pEmailKey) && pUIGrid.transform.Find(WINDOW_SCENE_NAME + (pReportItemMaxCount - pEmailKey)) == null)
 				{
 					MSG_RESP_EMAILINFO_TEMP pCurMsg = pEmailInfoMap[pEmailKey];
 					InstantiateMailItem(pCurMsg, 
