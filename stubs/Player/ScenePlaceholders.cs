@@ -319,6 +319,21 @@ namespace Player
 		{
 			// MusicManager.cs:30-31 takes the music set from this prefab.
 			{ "Prefabs/Audio/MusicSet", prefab => Add<MusicDataSet>(prefab) },
+			// MissionSection.cs:214-215 loads the first area's battle set: a button for each of the
+			// area's battles (Dungen.xml), with the collider it switches (MissionSelectBattleItem.cs:71).
+			{ "Prefabs/UIPrefabs/SubSections/Mission/mission_battle_set_0", prefab =>
+				{
+					foreach (EctypeItemData battle in GameData.Instance.DungenData.GetDungeon(0).GetDungeonBattles())
+					{
+						if (battle.ID > 0)
+						{
+							GameObject item = Child(prefab, "MissionSelectBattleItem" + battle.ID);
+							item.AddComponent<BoxCollider>();
+							Add<MissionSelectBattleItem>(item).MissionBattleID = battle.ID;
+						}
+					}
+				}
+			},
 			// BuildingAssetManager.cs:104-106 loads each building as "<AssetName>_base_prefab".
 			{ "Assets/Buildings/townhall_base_prefab.prefab", Building },
 			{ "Assets/Buildings/heroaltar_base_prefab.prefab", Building },

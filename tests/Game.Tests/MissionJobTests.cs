@@ -76,16 +76,17 @@ namespace Game.Tests
 			Frames.Run(10);
 		}
 
-		/// <summary>Opens the mission window from the base and picks mission 1 (Dungen.xml), as its
-		/// battle item does (MissionSelectBattleItem.cs).</summary>
+		/// <summary>Opens the mission window from the base, its first area, and there the mission 1
+		/// (Dungen.xml).</summary>
 		static MissionRewardDisplay PickMission()
 		{
 			HaveFighters();
 			MainMenu.Instance.OnBattleMissionButtonPress();
-			MissionRewardDisplay display = null;
-			Frames.Until(() => (display = Object.FindObjectOfType<MissionSection>()?.RewardDisplay) != null);
-			display.SetData(1, UnityEngine.Vector3.zero);
-			return display;
+			MissionSection section = null;
+			Frames.Until(() => (section = Object.FindObjectOfType<MissionSection>()) != null && section.MissionSelectRoot.activeSelf);
+			section.MissionSelectArray[0].gameObject.SendMessage("OnClick", null); // NGUI's click on the area
+			Object.FindObjectsOfType<MissionSelectBattleItem>().Single(i => i.MissionBattleID == 1).Select();
+			return section.RewardDisplay;
 		}
 
 		/// <summary>Presses the attack button until the mission's battle has opened.</summary>
