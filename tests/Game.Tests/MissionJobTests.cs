@@ -134,8 +134,13 @@ namespace Game.Tests
 			Assert.Equal(3, OnServer(u => u.MissionStars[1]));
 			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
 			Assert.True(menu.BattleFinishedHUDRoot.activeSelf);
+			Assert.Equal("victory", Object.FindObjectOfType<BattleResutlsFX>().TitleAndBacking.TitleSprite.spriteName);
 			menu.OnExitButtonPress();
 			BackAtBase();
+			// The mission window counts the stars won.
+			Assert.Equal("3", PickMission().GetComponentInParent<MissionSection>().FlameCountLabel.text);
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(10);
 		}
 
 		[Fact]
