@@ -144,6 +144,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnInvincibleBaseStandsTheDestroyControl()
+		{
+			Attack(PickMission());
+			BattleSettingsData settings = DataCenter.Instance.GetData<BattleSettingsData>(BattleSettingsData.BATTLE_SETTINGS).Data;
+			BattleData battle = DataCenter.Instance.GetData<BattleData>(BattleData.BATTLE_DATA_ID).Data;
+			// The battle settings window's switch (DebugBattleSettings.cs).
+			settings.IsDefendingBuildingInvincible = true;
+
+			NotificationCenter.Instance.Notify(BattleSettingsNotification.KILL_DEFENDING_BUILDINGS);
+			Frames.Run(10);
+
+			settings.IsDefendingBuildingInvincible = false;
+			Assert.Equal(4, battle.BuildingData.Count);
+			Assert.All(battle.BuildingData.Values, b => Assert.Equal(b.MaxHealth, b.Health));
+			LeaveBattle();
+		}
+
+		[Fact]
 		public void TheTroopsTutorialFightsWithTheGuideArmyAndCompletesItsStep()
 		{
 			int attempts = OnServer(u => u.MissionCount);
