@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using JALVEDOR.Animation;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Mission;
@@ -8,11 +9,10 @@ using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
-using JALVEDOR.Animation;
 using JALVEDOR.GameContext;
+using JALVEDOR.NC;
 using JALVEDOR.NC.Battle;
 using JALVEDOR.NC.Manager;
-using JALVEDOR.NC;
 using JALVEDOR.UI;
 using Server;
 using Xunit;
@@ -27,6 +27,7 @@ namespace Game.Tests
 		public MissionJobTests()
 		{
 			Boot.Game();
+			BackAtBase();
 		}
 
 		static MissionSharedData Missions
@@ -66,8 +67,8 @@ namespace Game.Tests
 			BackAtBase();
 		}
 
-		/// <summary>Waits for the base and closes the tutorial window its return opens
-		/// (GameSceneContext.cs:62, MainMenu.cs:195-222).</summary>
+		/// <summary>Waits for the base and closes the windows left open, such as the tutorial window
+		/// its return opens (GameSceneContext.cs:62, MainMenu.cs:195-222).</summary>
 		static void BackAtBase()
 		{
 			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
@@ -165,7 +166,6 @@ namespace Game.Tests
 		public void TheTroopsTutorialFightsWithTheGuideArmyAndCompletesItsStep()
 		{
 			int attempts = OnServer(u => u.MissionCount);
-			WindowManager.Instance.PopAllDialogs();
 			bool opened = false;
 			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_OPENED", pEnd => opened = true);
 			// The troops step starts while it is not completed (MainMenu.cs:197-199).
