@@ -109,6 +109,8 @@ namespace Game.Tests
 			Attack(display);
 
 			Assert.Equal(1, GameContextManager.Instance.GetCurrentContext<MissionBattleGameContext>().MissionId);
+			// The honor a win brings (Dungen.xml) among the loot.
+			Assert.Equal("5", Object.FindObjectOfType<BattleMenu>().CredLootLabel.text);
 			Assert.Equal(attempts - 1, Missions.MissionCount);
 			Assert.Equal(1, OnServer(u => u.Battle.MissionId));
 			LeaveBattle();
