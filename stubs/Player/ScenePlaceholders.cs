@@ -389,6 +389,21 @@ namespace Player
 			},
 			// OverScreenText.cs:35-43: the floating text's label and the fade that hides it.
 			{ "Prefabs/UIPrefabs/Popups/OverText", prefab => { GameObject label = Child(prefab, "Label"); label.AddComponent<UILabel>(); label.AddComponent<TweenAlpha>().to = 0f; } },
+			// MissionSection.cs:214-215 loads the first area's battle set: a button for each of the
+			// area's battles (Dungen.xml), with the collider it switches (MissionSelectBattleItem.cs:71).
+			{ "Prefabs/UIPrefabs/SubSections/Mission/mission_battle_set_0", prefab =>
+				{
+					foreach (EctypeItemData battle in GameData.Instance.DungenData.GetDungeon(0).GetDungeonBattles())
+					{
+						if (battle.ID > 0)
+						{
+							GameObject item = Child(prefab, "MissionSelectBattleItem" + battle.ID);
+							item.AddComponent<BoxCollider>();
+							Add<MissionSelectBattleItem>(item).MissionBattleID = battle.ID;
+						}
+					}
+				}
+			},
 			// BuildingAssetManager.cs:104-106 loads each building as "<AssetName>_base_prefab".
 			{ "Assets/Buildings/townhall_base_prefab.prefab", Building },
 			{ "Assets/Buildings/heroaltar_base_prefab.prefab", Building },
@@ -409,6 +424,9 @@ namespace Player
 			// (with the MeshFilter it requires, MeshAnimator.cs:61); BattleMobileUnitSpawner.cs:128
 			// and MobileUnit.cs:28 take its PathFollower.
 			{ "Assets/Units/thug_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// The gunman (Soldier.xml soldier 2) the same way; a battle pre-caches the army's soldiers
+			// before its loading is done (PlayerAttackingArmyManager.cs:72).
+			{ "Assets/Units/gunman_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
 			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
@@ -418,6 +436,7 @@ namespace Player
 		{
 			// MobileUnitAssetManager.cs:65-67 reads the soldier's mesh animations from this asset.
 			{ "Assets/Units/thug_animation.bytes", UnitAnimations },
+			{ "Assets/Units/gunman_animation.bytes", UnitAnimations },
 			{ "Assets/Units/boss_animation.bytes", UnitAnimations },
 			{ "Assets/Units/sniper_animation.bytes", UnitAnimations },
 		};

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using JALVEDOR.Animation;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Mission;
@@ -9,9 +10,9 @@ using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
+using JALVEDOR.NC;
 using JALVEDOR.NC.Battle;
 using JALVEDOR.NC.Manager;
-using JALVEDOR.NC;
 using JALVEDOR.UI;
 using Server;
 using Xunit;
@@ -26,6 +27,7 @@ namespace Game.Tests
 		public MissionJobTests()
 		{
 			Boot.Game();
+			BackAtBase();
 		}
 
 		static MissionSharedData Missions
@@ -65,8 +67,8 @@ namespace Game.Tests
 			BackAtBase();
 		}
 
-		/// <summary>Waits for the base and closes the tutorial window its return opens
-		/// (GameSceneContext.cs:62, MainMenu.cs:195-222).</summary>
+		/// <summary>Waits for the base and closes the windows left open, such as the tutorial window
+		/// its return opens (GameSceneContext.cs:62, MainMenu.cs:195-222).</summary>
 		static void BackAtBase()
 		{
 			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
@@ -75,16 +77,17 @@ namespace Game.Tests
 			Frames.Run(10);
 		}
 
-		/// <summary>Opens the mission window from the base and picks mission 1 (Dungen.xml), as its
-		/// battle item does (MissionSelectBattleItem.cs).</summary>
+		/// <summary>Opens the mission window from the base, its first area, and there the mission 1
+		/// (Dungen.xml).</summary>
 		static MissionRewardDisplay PickMission()
 		{
 			HaveFighters();
 			MainMenu.Instance.OnBattleMissionButtonPress();
-			MissionRewardDisplay display = null;
-			Frames.Until(() => (display = Object.FindObjectOfType<MissionSection>()?.RewardDisplay) != null);
-			display.SetData(1, UnityEngine.Vector3.zero);
-			return display;
+			MissionSection section = null;
+			Frames.Until(() => (section = Object.FindObjectOfType<MissionSection>()) != null && section.MissionSelectRoot.activeSelf);
+			section.MissionSelectArray[0].gameObject.SendMessage("OnClick", null); // NGUI's click on the area
+			Object.FindObjectsOfType<MissionSelectBattleItem>().Single(i => i.MissionBattleID == 1).Select();
+			return section.RewardDisplay;
 		}
 
 		/// <summary>Presses the attack button until the mission's battle has opened.</summary>
@@ -106,6 +109,8 @@ namespace Game.Tests
 			Attack(display);
 
 			Assert.Equal(1, GameContextManager.Instance.GetCurrentContext<MissionBattleGameContext>().MissionId);
+			// The honor a win brings (Dungen.xml) among the loot.
+			Assert.Equal("5", Object.FindObjectOfType<BattleMenu>().CredLootLabel.text);
 			Assert.Equal(attempts - 1, Missions.MissionCount);
 			Assert.Equal(1, OnServer(u => u.Battle.MissionId));
 			LeaveBattle();
@@ -132,15 +137,37 @@ namespace Game.Tests
 			Assert.Equal(3, OnServer(u => u.MissionStars[1]));
 			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
 			Assert.True(menu.BattleFinishedHUDRoot.activeSelf);
+			Assert.Equal("victory", Object.FindObjectOfType<BattleResutlsFX>().TitleAndBacking.TitleSprite.spriteName);
 			menu.OnExitButtonPress();
 			BackAtBase();
+			// The mission window counts the stars won.
+			Assert.Equal("3", PickMission().GetComponentInParent<MissionSection>().FlameCountLabel.text);
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(10);
+		}
+
+		[Fact]
+		public void AnInvincibleBaseStandsTheDestroyControl()
+		{
+			Attack(PickMission());
+			BattleSettingsData settings = DataCenter.Instance.GetData<BattleSettingsData>(BattleSettingsData.BATTLE_SETTINGS).Data;
+			BattleData battle = DataCenter.Instance.GetData<BattleData>(BattleData.BATTLE_DATA_ID).Data;
+			// The battle settings window's switch (DebugBattleSettings.cs).
+			settings.IsDefendingBuildingInvincible = true;
+
+			NotificationCenter.Instance.Notify(BattleSettingsNotification.KILL_DEFENDING_BUILDINGS);
+			Frames.Run(10);
+
+			settings.IsDefendingBuildingInvincible = false;
+			Assert.Equal(4, battle.BuildingData.Count);
+			Assert.All(battle.BuildingData.Values, b => Assert.Equal(b.MaxHealth, b.Health));
+			LeaveBattle();
 		}
 
 		[Fact]
 		public void TheTroopsTutorialFightsWithTheGuideArmyAndCompletesItsStep()
 		{
 			int attempts = OnServer(u => u.MissionCount);
-			WindowManager.Instance.PopAllDialogs();
 			bool opened = false;
 			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_OPENED", pEnd => opened = true);
 			// The troops step starts while it is not completed (MainMenu.cs:197-199).
@@ -197,9 +224,79 @@ namespace Game.Tests
 			menu.OnExitButtonPress();
 			Frames.Run(2);
 			Assert.True(reports.animatedRoot.activeSelf);
+			Assert.Equal(2, reports.pUIGrid.transform.childCount);
 			Assert.Null(Object.FindObjectOfType<BattleMenu>());
 			WindowManager.Instance.PopAllDialogs();
 			OnServer(u => { u.Mails.Clear(); return 0; });
 		}
+
+		[Fact]
+		public void WithNoAttemptLeftTheAttackButtonSellsTheAttemptsForGems()
+		{
+			OnServer(u => u.MissionCount = 1);
+			Attack(PickMission());
+			LeaveBattle();
+			int gems = UIUtil.getPlayerGems();
+			Assert.Equal(0, Missions.MissionCount);
+
+			PickMission().OnAttackButtonPress();
+			CostPromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<CostPromptPopup>()) != null);
+			prompt.OnConfirmButton();
+			Frames.UntilLive(() => Missions.MissionCount > 0 && UIUtil.getPlayerGems() != gems);
+
+			// Dungen.xml: five attempts for 10 gems.
+			Assert.Equal((5, gems - 10), (Missions.MissionCount, UIUtil.getPlayerGems()));
+			Assert.Equal((5, gems - 10), OnServer(u => (u.MissionCount, u.Gems)));
+			Assert.Equal("5", Object.FindObjectOfType<MissionSection>().TriesCountLabel.text);
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(10);
+		}
+
+		[Fact]
+		public void UsedAttemptsComeBackWhenTheRefillTimeHasPassed()
+		{
+			OnServer(u => u.MissionRefreshEnd = 0);
+			Attack(PickMission());
+			LeaveBattle();
+			int attempts = Missions.MissionCount;
+			MissionSection section = PickMission().GetComponentInParent<MissionSection>();
+			Assert.Equal(attempts.ToString(), section.TriesCountLabel.text);
+			// Dungen.xml: the attempts refill an hour after the first is used.
+			Assert.Contains(section.TriesInfoLabel.text, new[] { 3600, 3599, 3598 }.Select(UIUtil.GetTimeString));
+
+			Boot.Servers.AdvanceClock(3600);
+			Frames.UntilLive(() => Missions.MissionCount == 5);
+
+			Assert.Equal(("5", TextHelper.GetText(60022)), (section.TriesCountLabel.text, section.TriesInfoLabel.text));
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(10);
+		}
+
+		[Fact]
+		public void TheVictoryTableauStandsTwoUnitsAndLaysTheFallenOnes()
+		{
+			UnityEngine.GameObject scene = new UnityEngine.GameObject("VictoryScene");
+			UnityEngine.Transform[] places = Enumerable.Range(0, 3).Select(i => new UnityEngine.GameObject("Place" + i).transform).ToArray();
+			for (int i = 0; i < places.Length; i++)
+			{
+				places[i].position = new UnityEngine.Vector3(i, 0, 1);
+			}
+			VictoryScene tableau = scene.AddComponent<VictoryScene>();
+			tableau.standingLocations = places.Take(2).ToArray();
+			tableau.deadLocations = places.Skip(2).ToArray();
+
+			Func<string, MeshAnimator[]> playing = pClip => Object.FindObjectsOfType<MeshAnimator>().Where(a => a.IsPlaying && a.CurrentAnimation.Name == pClip && a.transform.position.z == 1).ToArray();
+			Frames.Until(() => playing("Die").Length == 1);
+
+			Assert.Equal(new[] { 0f, 1f }, playing("Idle").Select(a => a.transform.position.x).OrderBy(x => x));
+			Assert.Equal(2f, playing("Die").Single().transform.position.x);
+			foreach (UnityEngine.GameObject unit in playing("Idle").Concat(playing("Die")).Select(a => a.gameObject).Concat(places.Select(p => p.gameObject)).Append(scene))
+			{
+				Object.Destroy(unit);
+			}
+			Frames.Run(1);
+		}
+
 	}
 }
