@@ -101,17 +101,50 @@ namespace Player
 					Announce(camera.GetComponent<Camera>(), "JALVEDOR.NC.Context.FightClubContext.LOGIC_SCENE_CAMERA_LOADED");
 				}
 			},
-			// FightClubContext.cs:109,139; FightClubBattleManager.cs:56.
-			{ FightClubContext.ENVIRONMENT_SCENE, root => Announce(root, "JALVEDOR.NC.Context.FightClubContext.ENVIRONMENT_LOADED") },
+			// FightClubContext.cs:109,139; FightClubBattleManager.cs:56; the markers
+			// FightClubBattleController.cs:127-131 reads, each team's spawns under one lane object
+			// (:296).
+			{ FightClubContext.ENVIRONMENT_SCENE, root =>
+				{
+					foreach (FightClubConsts.Team team in Enum.GetValues(typeof(FightClubConsts.Team)))
+					{
+						float side = team == FightClubConsts.Team.Attacker ? -1 : 1;
+						GameObject home = At(root, "Base" + team, side * 18, 0);
+						Set(Add<BaseLocation>(home), "team", team);
+						Add<BuildingEntityGraphics>(home); // FightClubBuildingEntity.cs:54
+						foreach (FightClubConsts.DeploymentPosition lane in Enum.GetValues(typeof(FightClubConsts.DeploymentPosition)))
+						{
+							GameObject spawns = At(root, "Spawns" + team + lane, side * 12, 8 - 8 * (int)lane);
+							foreach (FightClubConsts.SubPosition depth in Enum.GetValues(typeof(FightClubConsts.SubPosition)))
+							{
+								SpawnLocation spawn = Add<SpawnLocation>(At(spawns, "Spawn" + depth, side * (12 + 2 * (int)depth), 8 - 8 * (int)lane));
+								Set(spawn, "team", team);
+								Set(spawn, "lane", lane);
+								Set(spawn, "depth", depth);
+							}
+							if (team == FightClubConsts.Team.Attacker)
+							{
+								Set(Add<WaypointLocation>(At(root, "Waypoint" + lane, 0, 8 - 8 * (int)lane)), "lane", lane);
+							}
+						}
+					}
+					Announce(root, "JALVEDOR.NC.Context.FightClubContext.ENVIRONMENT_LOADED");
+				}
+			},
+			// Each HUD picks its team's spawn spots (HeroSpawnLocationSelector.cs:40).
 			{ FightClubContext.PRE_BATTLE_HUD_SCENE, root =>
 				{
-					Add<FightClubBattleHud>(root).objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubBattleHud.cs:373
+					FightClubBattleHud hud = Add<FightClubBattleHud>(root);
+					hud.objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubBattleHud.cs:373
+					hud.BaseHpBars = new[] { Child(root, "AttackerHp").AddComponent<UIProgressBar>(), Child(root, "DefenderHp").AddComponent<UIProgressBar>() }; // FightClubBattleHud.cs:327: a bar per team
+					Set(Add<HeroSpawnLocationSelector>(root), "teamForSpawningLocations", FightClubConsts.Team.Attacker);
 					Announce(root, "JALVEDOR.NC.Context.FightClubContext.MENU_LOADED");
 				}
 			},
 			{ FightClubContext.DEFENSE_HUD_SCENE, root =>
 				{
 					Add<FightClubDefenseHud>(root).objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubDefenseHud.cs:97
+					Set(Add<HeroSpawnLocationSelector>(root), "teamForSpawningLocations", FightClubConsts.Team.Defender);
 					Announce(root, "JALVEDOR.NC.Context.FightClubContext.MENU_LOADED");
 				}
 			},
@@ -181,7 +214,9 @@ namespace Player
 			},
 			{ "FightClub", root => // FightClubSection.cs:18
 				{
-					Add<FightClubSection>(root).pObjectPrefab = Prefab<FightClubItem>(root, "FightClubItem"); // FightClubSection.cs:220
+					FightClubItem item;
+					Add<FightClubSection>(root).pObjectPrefab = Prefab(root, "FightClubItem", out item); // FightClubSection.cs:220
+					item.objectShowSelected.SetActive(false); // FightClubItem.cs:34: a tile starts unselected
 				}
 			},
 			{ "FightClubBattleResult", root => // FightClubBattleResult.cs:17
@@ -451,6 +486,14 @@ namespace Player
 			// GroundCollider.cs:31 places a new building through Camera.main.
 			camera.tag = "MainCamera";
 			return camera;
+		}
+
+		/// <summary>A child standing at world point (x, 0, z).</summary>
+		static GameObject At(GameObject pParent, string pName, float pX, float pZ)
+		{
+			GameObject child = Child(pParent, pName);
+			child.transform.position = new Vector3(pX, 0, pZ);
+			return child;
 		}
 
 		static GameObject Child(GameObject pParent, string pName)

@@ -2,11 +2,14 @@
 // after the asset with a text extension: .txt, .json, .xml, .bytes, ...). Art is not in the
 // repository, so any other asset loads as a blank placeholder of the asked type: an empty
 // prefab (an object outside the scene) for GameObject or no type, a prefab holding the asked
-// component, or an empty asset. A load gives the same object each time.
+// component, or an empty asset; a data asset (ScriptableObject) takes its fields from a JSON
+// text file of its name when there is one. A load gives the same object each time.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -83,6 +86,18 @@ namespace UnityEngine
 			return asset;
 		}
 
+		/// <summary>Sets a data asset's serialized fields from the JSON object of its text file
+		/// under src/Resources, as Unity reads them from the asset.</summary>
+		static void Fill(Object asset, string json)
+		{
+			JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+			foreach (JsonProperty value in JsonDocument.Parse(json).RootElement.EnumerateObject())
+			{
+				FieldInfo field = asset.GetType().GetField(value.Name);
+				field.SetValue(asset, value.Value.Deserialize(field.FieldType, options));
+			}
+		}
+
 		/// <summary>A blank asset of the given type, named after the file of its path, standing in for
 		/// art that is not there; a blank prefab is handed to PlayerLoop.PrefabBuilder to fill, a text
 		/// asset takes its bytes from PlayerLoop.TextAssetBuilder.</summary>
@@ -110,6 +125,11 @@ namespace UnityEngine
 			else if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
 				asset = ScriptableObject.CreateInstance(type);
+				TextAsset data = ReadTextAsset(path);
+				if (data != null)
+				{
+					Fill(asset, data.text);
+				}
 			}
 			else
 			{

@@ -267,8 +267,8 @@ namespace JALVEDOR.CCMafia.FightClub
 		
 		private void OnRequestBattleEnd(FightClubBattleResult result)
 		{
-			// Wins and losses are sent to the server; any other result just exits the arena.
-			if (result == FightClubBattleResult.Won || result == FightClubBattleResult.Lost)
+			// Only losses are sent to the server; any other result just exits the arena.
+			if (result == FightClubBattleResult.Lost)
 			{
 				MSG_REQUEST_RACINGBATTLEEND msg = MsgFactory.Create<MSG_REQUEST_RACINGBATTLEEND>();
 				msg.UserId = AuthManager.Instance.UserID;

@@ -96,8 +96,8 @@ namespace JALVEDOR.CCMafia.UI
             battleSharedDataContainer.OnDataChanged += BattleDataGetChanged;
             #endregion
 
-            NotificationCenter.Instance.AddListener<FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.PRE_END_BATTLE", BattlePreEndedEventHandler);
-            NotificationCenter.Instance.AddListener<FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.END_BATTLE", OnRequestBattleEnd);
+            NotificationCenter.Instance.AddListener<FightClub.FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.PRE_END_BATTLE", BattlePreEndedEventHandler);
+            NotificationCenter.Instance.AddListener<FightClub.FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.END_BATTLE", OnRequestBattleEnd);
             NotificationCenter.Instance.AddListener("JALVEDOR.NC.Context.FightClubContext.VISIBLE", OnLoaded);
         }
 
@@ -139,8 +139,8 @@ namespace JALVEDOR.CCMafia.UI
             battleSharedDataContainer.OnDataChanged -= BattleDataGetChanged;
             #endregion
 		
-            NotificationCenter.Instance.RemoveListener<FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.PRE_END_BATTLE", BattlePreEndedEventHandler);
-            NotificationCenter.Instance.RemoveListener<FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.END_BATTLE", OnRequestBattleEnd);
+            NotificationCenter.Instance.RemoveListener<FightClub.FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.PRE_END_BATTLE", BattlePreEndedEventHandler);
+            NotificationCenter.Instance.RemoveListener<FightClub.FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.END_BATTLE", OnRequestBattleEnd);
             NotificationCenter.Instance.RemoveListener("JALVEDOR.NC.Context.FightClubContext.VISIBLE", OnLoaded);
         }
 
@@ -149,15 +149,15 @@ namespace JALVEDOR.CCMafia.UI
             isVisible = true;
         }
 
-        public void BattlePreEndedEventHandler(FightClubBattleResult pResult)
+        public void BattlePreEndedEventHandler(FightClub.FightClubBattleResult pResult)
         {
             NGUITools.SetActive(objectButtonExit, false);
             // Exit button hidden once the result is known; the listener removes itself so it runs
             // one time only.
-            NotificationCenter.Instance.RemoveListener<FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.PRE_END_BATTLE", BattlePreEndedEventHandler);
+            NotificationCenter.Instance.RemoveListener<FightClub.FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.PRE_END_BATTLE", BattlePreEndedEventHandler);
         }
 
-        private void OnRequestBattleEnd(FightClubBattleResult pResult)
+        private void OnRequestBattleEnd(FightClub.FightClubBattleResult pResult)
         {
             // Marks the end as already sent, so a later timer expiry sends no second EXIT_BATTLE.
             isBattleEndedNotificationSent = true;

@@ -1,0 +1,173 @@
+using System;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.FightClub;
+using JALVEDOR.CCMafia.Hero;
+using JALVEDOR.CCMafia.Network;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Context;
+using JALVEDOR.UI;
+using Server;
+using Xunit;
+using Object = UnityEngine.Object;
+using Result = JALVEDOR.CCMafia.FightClub.FightClubBattleResult;
+
+namespace Game.Tests
+{
+	/// <summary>The arena's jobs in the booted game: the lobby, a challenge and its fight, the
+	/// defence line-up, each started by the call its button or handler makes.</summary>
+	public class ArenaJobTests
+	{
+		public ArenaJobTests()
+		{
+			Boot.Game();
+		}
+
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		static FightClubData Arena
+		{
+			get { return DataCenter.Instance.GetData<FightClubData>("JALVEDOR.SharedData.FightClubData").Data; }
+		}
+
+		static BattleData Battle
+		{
+			get { return DataCenter.Instance.GetData<BattleData>(BattleData.BATTLE_DATA_ID).Data; }
+		}
+
+		/// <summary>A hero of type pHeroId at level 5 (above the heroes other tests hire, so the arena
+		/// lists it for its Mark), given on the server and reloaded by the hero manager.</summary>
+		static int OwnHero(int pHeroId)
+		{
+			int index = OnServer(u =>
+			{
+				HeroState hero = Boot.Servers.State.AddHero(u, pHeroId);
+				hero.Exp = (uint)Boot.Servers.State.HeroLevelsData.GetHeroLevelsData(4).Exp;
+				return hero.IndexId;
+			});
+			HeroManager.Instance.RequestHeroInfo();
+			PlayerHeroData heroes = DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data;
+			Frames.UntilLive(() => heroes.GetHeroInfoByID(index) != null);
+			return index;
+		}
+
+		/// <summary>A new ranked user below the player whose defence holds a level-1 hero of type
+		/// pHeroId in the centre lane, as its client saves it (FightClubBattleManager.cs:316-327).</summary>
+		static long Rival(int pHeroId)
+		{
+			lock (Boot.Servers.State)
+			{
+				UserState rival = Boot.Servers.State.GenerateUser();
+				HeroState hero = Boot.Servers.State.AddHero(rival, pHeroId);
+				MSG_RacingHeroInfo info = new MSG_RacingHeroInfo();
+				info.HeroId = (short)hero.IndexId;
+				info.Level = 1;
+				info.SkillLevel = 1;
+				info.TalentId = (byte)hero.TalentId;
+				info.Pos = (byte)FightClubConsts.DeploymentPosition.Center;
+				rival.ArenaDefense.Add(info);
+				rival.ArenaRank = Boot.Servers.State.Users.Values.Max(u => u.ArenaRank) + 1;
+				return rival.UserId;
+			}
+		}
+
+		/// <summary>The arena's window (TargetFollowingMenuButtonFactory.cs:201), once the server's
+		/// answer is in.</summary>
+		static FightClubSection OpenLobby()
+		{
+			uint rank = 0;
+			DataContainer<FightClubData>.DataChangedDelegate answered = pData => rank = pData.RankingId;
+			DataCenter.Instance.GetData<FightClubData>("JALVEDOR.SharedData.FightClubData").OnDataChanged += answered;
+			FightClubSection.OpenWindow();
+			FightClubSection section = null;
+			Frames.UntilLive(() => rank != 0 && (section = Object.FindObjectOfType<FightClubSection>()) != null);
+			DataCenter.Instance.GetData<FightClubData>("JALVEDOR.SharedData.FightClubData").OnDataChanged -= answered;
+			return section;
+		}
+
+		/// <summary>Selects the rival's tile and challenges it (FightClubItem.cs:28, FightClubSection.cs:320),
+		/// until the arena is loaded.</summary>
+		static FightClubBattleHud Challenge(FightClubSection pSection, long pRival)
+		{
+			pSection.gridPanel.GetComponentsInChildren<FightClubItem>().Single(i => i.Data.UserId == pRival).gameObject.SendMessage("OnClick", null);
+			bool loaded = false;
+			NotificationCenter.Instance.AddSingleListener(FightClubContextNotification.LOADED, () => loaded = true);
+			pSection.OnChallenge();
+			Frames.UntilLive(() => loaded);
+			return Object.FindObjectOfType<FightClubBattleHud>();
+		}
+
+		/// <summary>The hero's HUD tile, then a spawn spot of the team in the centre lane
+		/// (FightClubDeployItem.cs:28, SpawnLocation.cs:38), until the hero stands there.</summary>
+		static void Deploy(UnityEngine.GameObject pHud, int pHero, FightClubConsts.Team pTeam)
+		{
+			int units = Battle.HeroData.Count;
+			pHud.GetComponentsInChildren<FightClubDeployItem>().Single(i => ((FightClubBattleHeroEntity)typeof(FightClubDeployItem).GetField("Data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(i)).Id == pHero).gameObject.SendMessage("OnClick", null);
+			Object.FindObjectsOfType<SpawnLocation>().First(l => l.GetTeam() == pTeam && l.GetLane() == FightClubConsts.DeploymentPosition.Center).gameObject.SendMessage("OnClick", null);
+			Frames.UntilLive(() => Battle.HeroData.Count == units + 1);
+		}
+
+		/// <summary>The result popup's exit (FightClubBattleResult.cs:181), back to the base, where the
+		/// lobby asks the server again.</summary>
+		static void LeaveResult(JALVEDOR.CCMafia.UI.FightClubBattleResult pPopup)
+		{
+			pPopup.ButtonExitGetClick();
+			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null && !FightClubDataManager.Instance.IsAwaitingData);
+		}
+
+		[Fact]
+		public void TheLobbyListsTheRankedOpponentsAndTheFightsLeft()
+		{
+			long rival = Rival(441);
+
+			FightClubSection section = OpenLobby();
+
+			FightClubItem tile = section.gridPanel.GetComponentsInChildren<FightClubItem>().Single(i => i.Data.UserId == rival);
+			Assert.Equal((OnServer(u => Boot.Servers.State.Users[rival].Name), OnServer(u => Boot.Servers.State.Users[rival].ArenaRank.ToString())), (tile.labelName.text, tile.labelLevel.text));
+			Assert.Equal((OnServer(u => u.ArenaRank.ToString()), OnServer(u => u.RacingNum.ToString())), (section.labelRankingId.text, section.labelBattleChances.text));
+			Assert.NotEqual("", section.labelRacingRefreshTime.text);
+
+			WindowManager.Instance.PopDialog();
+			Frames.Until(() => section == null);
+		}
+
+		[Fact]
+		public void AChallengeWonTakesTheOpponentsRank()
+		{
+			int hero = OwnHero(441);
+			long rival = Rival(442);
+			FightClubSection section = OpenLobby();
+			int fights = Arena.BattleChances;
+
+			FightClubBattleHud hud = Challenge(section, rival);
+
+			Assert.NotNull(GameContextManager.Instance.GetCurrentContext<FightClubContext>());
+			Assert.Equal(OnServer(u => Boot.Servers.State.Users[rival].Name), hud.labelEnemyName.text);
+			Assert.Equal(fights - 1, Arena.BattleChances);
+			Deploy(hud.gameObject, hero, FightClubConsts.Team.Attacker);
+			Result? result = null;
+			NotificationCenter.Instance.AddSingleListener<Result>(FightClubContextNotification.END_BATTLE, pResult => result = pResult);
+			hud.ButtonStartGetClick();
+			Frames.Until(() => result != null, 180 * 30);
+			JALVEDOR.CCMafia.UI.FightClubBattleResult popup = null;
+			Frames.Until(() => (popup = Object.FindObjectOfType<JALVEDOR.CCMafia.UI.FightClubBattleResult>()) != null);
+
+			Assert.Equal(Result.Won, result);
+			Assert.Equal(("victory", "1", Boot.Servers.State.ArenaRoadData.Winhonor.ToString()), (popup.spriteWinFlag.spriteName, popup.labelUp.text, popup.labelChanged.text));
+			LeaveResult(popup);
+			Assert.Equal(OnServer(u => (uint)u.ArenaRank), Arena.RankingId);
+			Assert.True(OnServer(u => u.ArenaRank < Boot.Servers.State.Users[rival].ArenaRank));
+		}
+	}
+}
