@@ -370,6 +370,8 @@ namespace Player
 			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
 			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// The floating text's label and its fade (OverScreenText.cs:37-41).
+			{ "Prefabs/UIPrefabs/Popups/OverText", prefab => { GameObject text = Child(prefab, "Text"); Add<UILabel>(text); Add<TweenAlpha>(text); } },
 		};
 
 		static readonly Dictionary<string, Func<byte[]>> textAssets = new Dictionary<string, Func<byte[]>>

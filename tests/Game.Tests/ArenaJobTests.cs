@@ -46,14 +46,16 @@ namespace Game.Tests
 			get { return DataCenter.Instance.GetData<BattleData>(BattleData.BATTLE_DATA_ID).Data; }
 		}
 
-		/// <summary>A hero of type pHeroId at level 5 (above the heroes other tests hire, so the arena
-		/// lists it for its Mark), given on the server and reloaded by the hero manager.</summary>
+		static int nextLevel = 4;
+
+		/// <summary>A hero of type pHeroId above the player's other heroes (so the arena lists it for
+		/// its Mark), given on the server and reloaded by the hero manager.</summary>
 		static int OwnHero(int pHeroId)
 		{
 			int index = OnServer(u =>
 			{
 				HeroState hero = Boot.Servers.State.AddHero(u, pHeroId);
-				hero.Exp = (uint)Boot.Servers.State.HeroLevelsData.GetHeroLevelsData(4).Exp;
+				hero.Exp = (uint)Boot.Servers.State.HeroLevelsData.GetHeroLevelsData(nextLevel++).Exp;
 				return hero.IndexId;
 			});
 			HeroManager.Instance.RequestHeroInfo();
@@ -108,14 +110,21 @@ namespace Game.Tests
 			return Object.FindObjectOfType<FightClubBattleHud>();
 		}
 
-		/// <summary>The hero's HUD tile, then a spawn spot of the team in the centre lane
-		/// (FightClubDeployItem.cs:28, SpawnLocation.cs:38), until the hero stands there.</summary>
+		/// <summary>The HUD tile of the hero pHero, then a spawn spot of the team in the
+		/// centre lane (FightClubDeployItem.cs:28, SpawnLocation.cs:38), until the hero stands there.</summary>
 		static void Deploy(UnityEngine.GameObject pHud, int pHero, FightClubConsts.Team pTeam)
 		{
 			int units = Battle.HeroData.Count;
-			pHud.GetComponentsInChildren<FightClubDeployItem>().Single(i => ((FightClubBattleHeroEntity)typeof(FightClubDeployItem).GetField("Data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(i)).Id == pHero).gameObject.SendMessage("OnClick", null);
+			System.Reflection.FieldInfo data = typeof(FightClubDeployItem).GetField("Data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			pHud.GetComponentsInChildren<FightClubDeployItem>().Single(i => ((FightClubBattleHeroEntity)data.GetValue(i)).Id == pHero).gameObject.SendMessage("OnClick", null);
 			Object.FindObjectsOfType<SpawnLocation>().First(l => l.GetTeam() == pTeam && l.GetLane() == FightClubConsts.DeploymentPosition.Center).gameObject.SendMessage("OnClick", null);
 			Frames.UntilLive(() => Battle.HeroData.Count == units + 1);
+		}
+
+		/// <summary>The line the floating text shows (OverScreenText.cs:20).</summary>
+		static bool Shown(int pTextId)
+		{
+			return Object.FindObjectsOfType<UILabel>().Any(l => l.text.Split('\n').Contains(TextHelper.GetText(pTextId)));
 		}
 
 		/// <summary>The result popup's exit (FightClubBattleResult.cs:181), back to the base, where the
@@ -168,6 +177,59 @@ namespace Game.Tests
 			LeaveResult(popup);
 			Assert.Equal(OnServer(u => (uint)u.ArenaRank), Arena.RankingId);
 			Assert.True(OnServer(u => u.ArenaRank < Boot.Servers.State.Users[rival].ArenaRank));
+		}
+
+		[Fact]
+		public void LeavingTheFightIsALossThatGivesTheRankBack()
+		{
+			int hero = OwnHero(441);
+			long rival = Rival(442);
+			FightClubSection section = OpenLobby();
+			uint rank = Arena.RankingId;
+			FightClubBattleHud hud = Challenge(section, rival);
+			Deploy(hud.gameObject, hero, FightClubConsts.Team.Attacker);
+			hud.ButtonStartGetClick();
+			Frames.Run(30);
+
+			// The exit button during the fight (FightClubBattleHud.cs:395).
+			hud.ButtonEndingBattleGetClick();
+			JALVEDOR.CCMafia.UI.FightClubBattleResult popup = null;
+			Frames.Until(() => (popup = Object.FindObjectOfType<JALVEDOR.CCMafia.UI.FightClubBattleResult>()) != null);
+
+			Assert.Equal(("failure", Boot.Servers.State.ArenaRoadData.Losehonor.ToString()), (popup.spriteWinFlag.spriteName, popup.labelChanged.text));
+			LeaveResult(popup);
+			Assert.Equal((rank, (int)rank), (Arena.RankingId, OnServer(u => u.ArenaRank)));
+		}
+
+		[Fact]
+		public void ASavedDefenceIsKeptByTheServerAndStandsAgainOnReturn()
+		{
+			int hero = OwnHero(442);
+			bool loaded = false;
+			NotificationCenter.Instance.AddSingleListener(FightClubContextNotification.LOADED, () => loaded = true);
+			// The defence button's handler (TargetFollowingMenuButtonFactory.cs:211-215).
+			NotificationCenter.Instance.Notify(FightClubContextNotification.REQUEST_RACING_INFO);
+			NotificationCenter.Instance.Notify(FightClubContextNotification.ENTER, -1L, 0U);
+			Frames.UntilLive(() => loaded);
+			FightClubDefenseHud hud = Object.FindObjectOfType<FightClubDefenseHud>();
+			int units = Battle.HeroData.Count;
+			Deploy(hud.gameObject, hero, FightClubConsts.Team.Defender);
+
+			hud.ButtonOKGetClick();
+			Frames.UntilLive(() => OnServer(u => u.ArenaDefense.Count) == units + 1);
+
+			Assert.True(Shown(60309));
+			Assert.Contains(442, OnServer(u => u.ArenaDefense.Select(h => u.Hero(h.HeroId).HeroId).ToList()));
+			hud.ButtonExitGetClick();
+			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+
+			loaded = false;
+			NotificationCenter.Instance.AddSingleListener(FightClubContextNotification.LOADED, () => loaded = true);
+			NotificationCenter.Instance.Notify(FightClubContextNotification.REQUEST_RACING_INFO);
+			NotificationCenter.Instance.Notify(FightClubContextNotification.ENTER, -1L, 0U);
+			Frames.UntilLive(() => loaded && Battle.HeroData.Count == units + 1);
+			Object.FindObjectOfType<FightClubDefenseHud>().ButtonExitGetClick();
+			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
 		}
 	}
 }
