@@ -215,8 +215,16 @@ namespace Player
 			{ "FightClub", root => // FightClubSection.cs:18
 				{
 					FightClubItem item;
-					Add<FightClubSection>(root).pObjectPrefab = Prefab(root, "FightClubItem", out item); // FightClubSection.cs:220
+					FightClubSection section = Add<FightClubSection>(root);
+					section.pObjectPrefab = Prefab(root, "FightClubItem", out item); // FightClubSection.cs:220
 					item.objectShowSelected.SetActive(false); // FightClubItem.cs:34: a tile starts unselected
+					// FightClubSection.cs:103-142: a line for each report the server sends (3,
+					// MAX_RACINGREPORTNUM).
+					section.ReportItemList = new FightClubReport[3];
+					for (int i = 0; i < section.ReportItemList.Length; i++)
+					{
+						section.ReportItemList[i] = Add<FightClubReport>(Child(root, "Report" + i));
+					}
 				}
 			},
 			{ "FightClubBattleResult", root => // FightClubBattleResult.cs:17

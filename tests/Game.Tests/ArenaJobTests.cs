@@ -152,6 +152,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AReportLineOpensItsResultAndLeadsBackToTheLobby()
+		{
+			OnServer(u =>
+			{
+				MSG_RacingReportInfo report = new MSG_RacingReportInfo();
+				report.Init();
+				report.ReportId = Boot.Servers.State.NextReportId();
+				report.Time = (uint)(Boot.Servers.State.Clock - 60);
+				report.Type = 1;
+				report.RankChange = -2;
+				BaseMessages.Text("Raider", report.Name);
+				u.ArenaReports.Add(report);
+				return report.ReportId;
+			});
+			FightClubSection section = OpenLobby();
+
+			FightClubReport line = section.ReportItemList[0];
+			// A defence that cost two ranks (FightClubDataManager.cs:290).
+			Assert.Equal(string.Format(TextHelper.GetText(60304), TextHelper.FormateTimeTrim(60, 5), "Raider", 2), line.labelContext.text);
+			line.ButtonGetClick();
+			JALVEDOR.CCMafia.UI.FightClubBattleResult popup = null;
+			Frames.Until(() => (popup = Object.FindObjectOfType<JALVEDOR.CCMafia.UI.FightClubBattleResult>()) != null);
+			Assert.Equal(("failure", Arena.RankingId.ToString()), (popup.spriteWinFlag.spriteName, popup.labelRank.text));
+
+			popup.ButtonExitGetClick();
+			Frames.UntilLive(() => (section = Object.FindObjectOfType<FightClubSection>()) != null && popup == null);
+			Assert.NotNull(GameContextManager.Instance.GetCurrentContext<GameSceneContext>());
+			WindowManager.Instance.PopDialog();
+			Frames.Until(() => section == null);
+		}
+
+		[Fact]
 		public void AChallengeWonTakesTheOpponentsRank()
 		{
 			int hero = OwnHero(441);
@@ -230,6 +262,25 @@ namespace Game.Tests
 			Frames.UntilLive(() => loaded && Battle.HeroData.Count == units + 1);
 			Object.FindObjectOfType<FightClubDefenseHud>().ButtonExitGetClick();
 			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+		}
+
+		[Fact]
+		public void WithNoFightsLeftAChallengeIsRefusedOnTheSpot()
+		{
+			long rival = Rival(441);
+			int fights = OnServer(u => { u.RacingDay = Boot.Servers.State.Day; int left = u.RacingNum; u.RacingNum = 0; return left; });
+			FightClubSection section = OpenLobby();
+			section.gridPanel.GetComponentsInChildren<FightClubItem>().Single(i => i.Data.UserId == rival).gameObject.SendMessage("OnClick", null);
+
+			section.OnChallenge();
+			Frames.Run(2);
+
+			Assert.True(Shown(60321));
+			Assert.Equal("0", section.labelBattleChances.text);
+			Assert.NotEqual(rival, OnServer(u => u.ArenaOpponent));
+			OnServer(u => u.RacingNum = fights);
+			WindowManager.Instance.PopDialog();
+			Frames.Until(() => section == null);
 		}
 	}
 }
