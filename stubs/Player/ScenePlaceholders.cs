@@ -102,8 +102,8 @@ namespace Player
 				}
 			},
 			// FightClubContext.cs:109,139; FightClubBattleManager.cs:56; the markers
-			// FightClubBattleController.cs:127-131 reads, each team's spawns under one lane object
-			// (:296).
+			// FightClubBattleController.cs:138-140 reads, each team's spawns under one lane object
+			// (:374), a base's graphics (FightClubBuildingEntity.cs:54).
 			{ FightClubContext.ENVIRONMENT_SCENE, root =>
 				{
 					foreach (FightClubConsts.Team team in Enum.GetValues(typeof(FightClubConsts.Team)))
@@ -111,7 +111,7 @@ namespace Player
 						float side = team == FightClubConsts.Team.Attacker ? -1 : 1;
 						GameObject home = At(root, "Base" + team, side * 18, 0);
 						Set(Add<BaseLocation>(home), "team", team);
-						Add<BuildingEntityGraphics>(home); // FightClubBuildingEntity.cs:54
+						Add<BuildingEntityGraphics>(home);
 						foreach (FightClubConsts.DeploymentPosition lane in Enum.GetValues(typeof(FightClubConsts.DeploymentPosition)))
 						{
 							GameObject spawns = At(root, "Spawns" + team + lane, side * 12, 8 - 8 * (int)lane);

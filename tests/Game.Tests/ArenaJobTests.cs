@@ -169,7 +169,7 @@ namespace Game.Tests
 			FightClubSection section = OpenLobby();
 
 			FightClubReport line = section.ReportItemList[0];
-			// A defence that cost two ranks (FightClubDataManager.cs:290).
+			// A defence that cost two ranks (FightClubDataManager.cs:284).
 			Assert.Equal(string.Format(TextHelper.GetText(60304), TextHelper.FormateTimeTrim(60, 5), "Raider", 2), line.labelContext.text);
 			line.ButtonGetClick();
 			JALVEDOR.CCMafia.UI.FightClubBattleResult popup = null;
