@@ -116,17 +116,50 @@ namespace Player
 					Announce(camera.GetComponent<Camera>(), "JALVEDOR.NC.Context.FightClubContext.LOGIC_SCENE_CAMERA_LOADED");
 				}
 			},
-			// FightClubContext.cs:109,139; FightClubBattleManager.cs:56.
-			{ FightClubContext.ENVIRONMENT_SCENE, root => Announce(root, "JALVEDOR.NC.Context.FightClubContext.ENVIRONMENT_LOADED") },
+			// FightClubContext.cs:109,139; FightClubBattleManager.cs:56; the markers
+			// FightClubBattleController.cs:138-140 reads, each team's spawns under one lane object
+			// (:374), a base's graphics (FightClubBuildingEntity.cs:54).
+			{ FightClubContext.ENVIRONMENT_SCENE, root =>
+				{
+					foreach (FightClubConsts.Team team in Enum.GetValues(typeof(FightClubConsts.Team)))
+					{
+						float side = team == FightClubConsts.Team.Attacker ? -1 : 1;
+						GameObject home = At(root, "Base" + team, side * 18, 0);
+						Set(Add<BaseLocation>(home), "team", team);
+						Add<BuildingEntityGraphics>(home);
+						foreach (FightClubConsts.DeploymentPosition lane in Enum.GetValues(typeof(FightClubConsts.DeploymentPosition)))
+						{
+							GameObject spawns = At(root, "Spawns" + team + lane, side * 12, 8 - 8 * (int)lane);
+							foreach (FightClubConsts.SubPosition depth in Enum.GetValues(typeof(FightClubConsts.SubPosition)))
+							{
+								SpawnLocation spawn = Add<SpawnLocation>(At(spawns, "Spawn" + depth, side * (12 + 2 * (int)depth), 8 - 8 * (int)lane));
+								Set(spawn, "team", team);
+								Set(spawn, "lane", lane);
+								Set(spawn, "depth", depth);
+							}
+							if (team == FightClubConsts.Team.Attacker)
+							{
+								Set(Add<WaypointLocation>(At(root, "Waypoint" + lane, 0, 8 - 8 * (int)lane)), "lane", lane);
+							}
+						}
+					}
+					Announce(root, "JALVEDOR.NC.Context.FightClubContext.ENVIRONMENT_LOADED");
+				}
+			},
+			// Each HUD picks its team's spawn spots (HeroSpawnLocationSelector.cs:40).
 			{ FightClubContext.PRE_BATTLE_HUD_SCENE, root =>
 				{
-					Add<FightClubBattleHud>(root).objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubBattleHud.cs:373
+					FightClubBattleHud hud = Add<FightClubBattleHud>(root);
+					hud.objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubBattleHud.cs:373
+					hud.BaseHpBars = new[] { Child(root, "AttackerHp").AddComponent<UIProgressBar>(), Child(root, "DefenderHp").AddComponent<UIProgressBar>() }; // FightClubBattleHud.cs:327: a bar per team
+					Set(Add<HeroSpawnLocationSelector>(root), "teamForSpawningLocations", FightClubConsts.Team.Attacker);
 					Announce(root, "JALVEDOR.NC.Context.FightClubContext.MENU_LOADED");
 				}
 			},
 			{ FightClubContext.DEFENSE_HUD_SCENE, root =>
 				{
 					Add<FightClubDefenseHud>(root).objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubDefenseHud.cs:97
+					Set(Add<HeroSpawnLocationSelector>(root), "teamForSpawningLocations", FightClubConsts.Team.Defender);
 					Announce(root, "JALVEDOR.NC.Context.FightClubContext.MENU_LOADED");
 				}
 			},
@@ -206,7 +239,17 @@ namespace Player
 			},
 			{ "FightClub", root => // FightClubSection.cs:18
 				{
-					Add<FightClubSection>(root).pObjectPrefab = Prefab<FightClubItem>(root, "FightClubItem"); // FightClubSection.cs:220
+					FightClubItem item;
+					FightClubSection section = Add<FightClubSection>(root);
+					section.pObjectPrefab = Prefab(root, "FightClubItem", out item); // FightClubSection.cs:220
+					item.objectShowSelected.SetActive(false); // FightClubItem.cs:34: a tile starts unselected
+					// FightClubSection.cs:103-142: a line for each report the server sends (3,
+					// MAX_RACINGREPORTNUM).
+					section.ReportItemList = new FightClubReport[3];
+					for (int i = 0; i < section.ReportItemList.Length; i++)
+					{
+						section.ReportItemList[i] = Add<FightClubReport>(Child(root, "Report" + i));
+					}
 				}
 			},
 			{ "FightClubBattleResult", root => // FightClubBattleResult.cs:17
@@ -430,6 +473,8 @@ namespace Player
 			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
 			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// The floating text's label and its fade (OverScreenText.cs:37-41).
+			{ "Prefabs/UIPrefabs/Popups/OverText", prefab => { GameObject text = Child(prefab, "Text"); Add<UILabel>(text); Add<TweenAlpha>(text); } },
 		};
 
 		static readonly Dictionary<string, Func<byte[]>> textAssets = new Dictionary<string, Func<byte[]>>
@@ -578,6 +623,14 @@ namespace Player
 			// GroundCollider.cs:31 places a new building through Camera.main.
 			camera.tag = "MainCamera";
 			return camera;
+		}
+
+		/// <summary>A child standing at world point (x, 0, z).</summary>
+		static GameObject At(GameObject pParent, string pName, float pX, float pZ)
+		{
+			GameObject child = Child(pParent, pName);
+			child.transform.position = new Vector3(pX, 0, pZ);
+			return child;
 		}
 
 		static GameObject Child(GameObject pParent, string pName)
