@@ -475,6 +475,10 @@ namespace Player
 			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			// The floating text's label and its fade (OverScreenText.cs:37-41).
 			{ "Prefabs/UIPrefabs/Popups/OverText", prefab => { GameObject text = Child(prefab, "Text"); Add<UILabel>(text); Add<TweenAlpha>(text); } },
+			// A projectile (ProjectileAssetManager.cs:36) flies by its flyer (GenericProjectileEntity.cs:18,36),
+			// one that follows its target (DamageMediator.cs:393,414).
+			{ "Prefabs/Projectiles/arrow", prefab => Add<GuidedProjectileFlyer>(prefab) },
+			{ "Prefabs/Projectiles/bullet", prefab => Add<GuidedProjectileFlyer>(prefab) },
 		};
 
 		static readonly Dictionary<string, Func<byte[]>> textAssets = new Dictionary<string, Func<byte[]>>
