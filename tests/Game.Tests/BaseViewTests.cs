@@ -16,6 +16,7 @@ using JALVEDOR.NC.Manager;
 using JALVEDOR.UI;
 using Server;
 using Xunit;
+using UnityEngine;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
@@ -157,6 +158,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBaseCameraPansAndZoomsAsTheGesturesReportIt()
+		{
+			WorldCameraController camera = GameContextManager.Instance.GetCurrentContext<GameSceneContext>().CameraController;
+			Transform movement = camera.transform.parent.parent.parent.parent, zoom = camera.transform.parent;
+			Vector3 from = movement.position;
+			float near = zoom.localPosition.z;
+			// The gestures' callbacks (SwipeGesture.cs:62, PinchGesture.cs:69): a drag to the right, then fingers closing.
+			SwipeGesture.SwipeDetectedCallback(new Vector2(20, 0));
+			PinchGesture.PinchDetectedCallback(-20);
+			Frames.Run(60);
+
+			// A swipe moves the map diagonally and away from the drag (WorldCameraController.cs:294, 371).
+			Assert.True(movement.position.x < from.x && movement.position.z < from.z);
+			Assert.Equal(near - 20, zoom.localPosition.z, 1);
+			PinchGesture.PinchDetectedCallback(20);
+			Frames.Run(60);
+		}
+
+		[Fact]
 		public void AnotherPlayersBaseIsVisitedAndLeftBackHome()
 		{
 			UserState rival;
@@ -167,6 +187,7 @@ namespace Game.Tests
 				rival.Buildings.First(b => b.BuildingId == (int)BuildingDataBag.BuildingType.Barrack).Soldiers[1] = 2;
 				buildings = rival.Buildings.Count;
 			}
+			Transform baseCamera = GameContextManager.Instance.GetCurrentContext<GameSceneContext>().CameraController.transform;
 			// A chat line's view button (ChatSection.cs:201).
 			NotificationCenter.Instance.Notify<long>("JALVEDOR.NC.Context.PlayerViewContext.PLAYERVIEW_CONTEXT_REQUEST_VIEW_PLAYER_BASE", rival.UserId);
 			PlayerViewMenu menu = null;
@@ -176,12 +197,16 @@ namespace Game.Tests
 			PlayerViewGameSceneContext view = GameContextManager.Instance.GetCurrentContext<PlayerViewGameSceneContext>();
 			Assert.Equal(buildings, view.ViewedManager.BuildingManager.BuildingCreatedCount);
 			Assert.Equal(2, view.ParentObject.GetComponentsInChildren<PathFollower>(true).Length);
+			// The own base's camera stops hearing gestures while it is covered (GameSceneContext.cs:95).
+			Vector3 seen = baseCamera.position;
+			SwipeGesture.SwipeDetectedCallback(new Vector2(20, 0));
 
 			menu.OnButtonReturnGetClick();
 			Frames.Run(2);
 
 			Assert.NotNull(GameContextManager.Instance.GetCurrentContext<GameSceneContext>());
 			Assert.True(menu == null);
+			Assert.Equal(seen, baseCamera.position);
 		}
 	}
 }
