@@ -124,9 +124,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ABuildingUnderConstructionShowsItsTimerUntilDone()
+		public void TheHudBattleButtonOpensItsOptionsAndClosesTheBuildingMenu()
 		{
+			PlayerBuildingEntity hall = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.TownHall);
+			Tap(hall);
+			TargetFollowingMenu menu = Object.FindObjectOfType<TargetFollowingMenu>();
+			Assert.NotNull(menu);
+
+			MainMenu.Instance.OnBattleButtonPress();
+			Frames.Run(1);
+			Assert.True(MainMenu.Instance.BattleOptionsRoot.activeSelf);
+			Assert.True(menu == null);
+			// Selecting a building closes the options again (MainMenu.cs:183).
+			Tap(hall);
+			Assert.False(MainMenu.Instance.BattleOptionsRoot.activeSelf);
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+			Frames.Run(1);
+		}
+
+		[Fact]
+		public void ABuildingUnderConstructionShowsItsTimerAndTakesABuilderUntilDone()
+		{
+			PlayerData player = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data;
+			UILabel builders = MainMenu.Instance.ResourcesMenu.BuildersLabel;
+			int free = player.WorkersMax - player.WorkersUsed;
 			PlayerBuildingEntity vault = Place(BuildingDataBag.BuildingType.ManaVault, 300);
+			Frames.Run(1);
+			Assert.Equal(TextHelper.GetDividedText(free - 1, player.WorkersMax), builders.text);
 			TargetFollowingTimer timer = Object.FindObjectsOfType<TargetFollowingTimer>().Single(t => (int)typeof(TargetFollowingTimer).GetField("buildingIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(t) == vault.IndexId);
 			UILabel label = (UILabel)typeof(TargetFollowingTimer).GetField("TimeLabel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(timer);
 
@@ -136,6 +160,7 @@ namespace Game.Tests
 			Frames.UntilLive(() => vault.Level == 0);
 			Frames.Run(1);
 			Assert.True(timer == null);
+			Assert.Equal(TextHelper.GetDividedText(free, player.WorkersMax), builders.text);
 		}
 
 		[Fact]
