@@ -210,6 +210,7 @@ namespace Game.Tests
 			{
 				rival = Boot.Servers.State.GenerateUser();
 				rival.Buildings.First(b => b.BuildingId == (int)BuildingDataBag.BuildingType.Barrack).Soldiers[1] = 2;
+				rival.Buildings.Add(new BuildingState { IndexId = rival.NextIndexId(), BuildingId = (int)BuildingDataBag.BuildingType.HeroBase, PosX = 10, PosY = 10, Storage = Boot.Servers.State.AddHero(rival, 441).IndexId });
 				buildings = rival.Buildings.Count;
 			}
 			Transform baseCamera = GameContextManager.Instance.GetCurrentContext<GameSceneContext>().CameraController.transform;
@@ -221,7 +222,8 @@ namespace Game.Tests
 
 			PlayerViewGameSceneContext view = GameContextManager.Instance.GetCurrentContext<PlayerViewGameSceneContext>();
 			Assert.Equal(buildings, view.ViewedManager.BuildingManager.BuildingCreatedCount);
-			Assert.Equal(2, view.ParentObject.GetComponentsInChildren<PathFollower>(true).Length);
+			// The barrack's two soldiers and the hero base's hero walk there.
+			Assert.Equal(3, view.ParentObject.GetComponentsInChildren<PathFollower>(true).Length);
 			// The own base's camera stops hearing gestures while it is covered (GameSceneContext.cs:95).
 			Vector3 seen = baseCamera.position;
 			SwipeGesture.SwipeDetectedCallback(new Vector2(20, 0));
