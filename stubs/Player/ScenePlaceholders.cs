@@ -59,6 +59,7 @@ namespace Player
 					Add<MainMenu>(root).ResourcesMenu = resources; // HudResourcesCollectionAnim.cs:102-106 flies to its icons,
 					resources.MoneyIcon.AddComponent<Animator>(); // which pop as the coins arrive (HudResourcesCollectionAnim.cs:340)
 					resources.BoozeIcon.AddComponent<Animator>();
+					Add<AvailibleBuildingIcon>(Child(root, "ShopButtonBadge")); // the shop button's count of buildings still to build
 					Overlays(root);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}

@@ -71,9 +71,9 @@ namespace Game.Tests
 
 		/// <summary>The shop item's button (ShopItem.cs:204), then the ghost's build button
 		/// (TargetFollowingBuildButtons.cs:63), its price given first.</summary>
-		static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, int pGold)
+		static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, Func<UserState, int> pGive)
 		{
-			OnServer(u => u.Gold += pGold);
+			OnServer(pGive);
 			bool placing = false;
 			int? created = null;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
@@ -88,7 +88,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABuiltHeroAltarGivesTheHeroSlotsOfItsLevel()
 		{
-			Place(BuildingDataBag.BuildingType.HeroAltar, 500);
+			Place(BuildingDataBag.BuildingType.HeroAltar, u => u.Gold += 500);
 
 			// The altar's first level holds 3 heroes and resurrects at 1 (Building.xml).
 			Assert.Equal((3, 1), (Heroes.GetMaxHeroGridNumber(), Heroes.HeroRessurrection));
@@ -148,7 +148,7 @@ namespace Game.Tests
 			PlayerData player = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data;
 			UILabel builders = MainMenu.Instance.ResourcesMenu.BuildersLabel;
 			int free = player.WorkersMax - player.WorkersUsed;
-			PlayerBuildingEntity vault = Place(BuildingDataBag.BuildingType.ManaVault, 300);
+			PlayerBuildingEntity vault = Place(BuildingDataBag.BuildingType.ManaVault, u => u.Gold += 300);
 			Frames.Run(1);
 			Assert.Equal(TextHelper.GetDividedText(free - 1, player.WorkersMax), builders.text);
 			TargetFollowingTimer timer = Object.FindObjectsOfType<TargetFollowingTimer>().Single(t => (int)typeof(TargetFollowingTimer).GetField("buildingIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(t) == vault.IndexId);
@@ -199,6 +199,17 @@ namespace Game.Tests
 			Assert.Equal(near - 20, zoom.localPosition.z, 1);
 			PinchGesture.PinchDetectedCallback(20);
 			Frames.Run(60);
+		}
+
+		[Fact]
+		public void TheShopBadgeCountsTheBuildingsStillToBuild()
+		{
+			AvailibleBuildingIcon badge = Object.FindObjectOfType<AvailibleBuildingIcon>();
+			int before = int.Parse(badge.AmountLabel.text);
+			Place(BuildingDataBag.BuildingType.TrainingCenter, u => u.Mana += 800);
+
+			// The town hall's first level allows one training center (Building.xml Number_Of_Buildings).
+			Assert.Equal((before - 1).ToString(), badge.AmountLabel.text);
 		}
 
 		[Fact]
