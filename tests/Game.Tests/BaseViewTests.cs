@@ -143,6 +143,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheMenusLevelUpButtonOpensTheUpgradeWindow()
+		{
+			PlayerBuildingEntity hall = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.TownHall);
+			Tap(hall);
+			// The town hall's second button is its level-up (TargetFollowingMenu.cs:108).
+			Object.FindObjectOfType<TargetFollowingMenu>().GetComponentsInChildren<TargetFollowingMenuButton>()[1].ButtonClicked();
+			BuildingInfoSection window = null;
+			Frames.Until(() => (window = Object.FindObjectOfType<BuildingInfoSection>()) != null);
+
+			Assert.True(window.BuildingLevelUpDisplay.gameObject.activeSelf);
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Until(() => window == null);
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+			Frames.Run(1);
+		}
+
+		[Fact]
 		public void ABuildingUnderConstructionShowsItsTimerAndTakesABuilderUntilDone()
 		{
 			PlayerData player = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data;
