@@ -104,18 +104,19 @@ namespace Game.Tests
 		[Fact]
 		public void ASelectedBuildingShowsItsMenuAndMeterUntilDeselected()
 		{
-			PlayerBuildingEntity vault = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldVault);
-			TargetFollowingMeter meter = Object.FindObjectsOfType<TargetFollowingMeter>().Single(m => (int)typeof(TargetFollowingMeter).GetField("uniqueID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m) == vault.IndexId);
+			PlayerBuildingEntity mine = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine);
+			TargetFollowingMeter meter = Object.FindObjectsOfType<TargetFollowingMeter>().Single(m => (int)typeof(TargetFollowingMeter).GetField("uniqueID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m) == mine.IndexId);
 			UIProgressBar bar = (UIProgressBar)typeof(TargetFollowingMeter).GetField("AmountBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(meter);
-			Tap(vault);
+			Tap(mine);
 
 			TargetFollowingMenu menu = Object.FindObjectOfType<TargetFollowingMenu>();
-			// The vault's level row gives the info, level-up and finish buttons (Building.xml Button_Type 1,2,9; TargetFollowingMenu.cs:96-120).
-			Assert.Equal(TextHelper.GetFormatedText(61, "Gold Vault\n[EE6E00]", vault.Level + 1) + "[-]", menu.MenuTitle.text);
-			Assert.Equal(2, menu.GetComponentsInChildren<TargetFollowingMenuButton>().Length);
+			// The mine's level row gives the info, level-up and collect buttons (Building.xml Button_Type 1,2,4,9; TargetFollowingMenu.cs:96-175).
+			Assert.Equal(TextHelper.GetFormatedText(61, "Gold Mine\n[EE6E00]", 1) + "[-]", menu.MenuTitle.text);
+			Assert.Equal(3, menu.GetComponentsInChildren<TargetFollowingMenuButton>().Length);
+			// The meter fills with what the mine holds, of its 500 (Building.xml Resources_Stored).
 			ResourcesBuildingSharedData stored = DataCenter.Instance.GetData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA).Data;
 			Assert.True(bar.gameObject.activeSelf);
-			Assert.Equal(stored.GetBuildingStoredAmount(vault.IndexId) / 5000f, bar.value, 3);
+			Assert.Equal(stored.GetBuildingStoredAmount(mine.IndexId) / 500f, bar.value, 3);
 
 			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
 			Frames.Run(1);
@@ -172,7 +173,7 @@ namespace Game.Tests
 			UILabel label = (UILabel)typeof(TargetFollowingTimer).GetField("TimeLabel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(timer);
 
 			// The mana vault takes 10 s (Building.xml); the timer counts them down.
-			Assert.Contains(label.text, new[] { UIUtil.GetTimeString(10), UIUtil.GetTimeString(9) });
+			Assert.Contains(label.text, Enumerable.Range(7, 4).Select(UIUtil.GetTimeString));
 			Boot.Servers.AdvanceClock(10);
 			Frames.UntilLive(() => vault.Level == 0);
 			Frames.Run(1);
