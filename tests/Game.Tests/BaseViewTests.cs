@@ -220,6 +220,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ABuildingsMenuFollowsItAcrossTheScreenAsTheCameraPans()
+		{
+			PlayerBuildingEntity mine = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine);
+			Tap(mine);
+			Transform menu = Object.FindObjectOfType<TargetFollowingMenu>().transform;
+			SwipeGesture.SwipeDetectedCallback(new Vector2(20, 0));
+			Frames.Run(2);
+			Vector3 shown = menu.localPosition;
+			Frames.Run(30);
+
+			// The camera glides on after the swipe, and the menu is placed again each frame it
+			// moves (TargetFollowingUI.cs:51, TargetFollowingUIManagerBase.cs:64).
+			Assert.NotEqual(shown, menu.localPosition);
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+			Frames.Run(1);
+		}
+
+		[Fact]
 		public void TheShopBadgeCountsTheBuildingsStillToBuild()
 		{
 			AvailibleBuildingIcon badge = Object.FindObjectOfType<AvailibleBuildingIcon>();

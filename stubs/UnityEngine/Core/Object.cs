@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object: the base of every engine object; identity, names, destruction
 // (at the end of the frame, as in Unity), Instantiate (copies the object tree and its components'
-// fields) and the look-ups by type. A destroyed object compares equal to null, as in Unity.
+// serialized fields) and the look-ups by type. A destroyed object compares equal to null, as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -269,7 +269,11 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					f.SetValue(to, Remap(f.GetValue(from), map));
+					// Only serialized fields are copied; the others keep the new instance's initial values.
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized)
+					{
+						f.SetValue(to, Remap(f.GetValue(from), map));
+					}
 				}
 			}
 		}

@@ -20,6 +20,16 @@ namespace UnityEngine
 
 		public bool hasChanged { get; set; }
 
+		/// <summary>A change here moves the children with it, so they have changed too.</summary>
+		void Changed()
+		{
+			hasChanged = true;
+			foreach (Transform child in children)
+			{
+				child.Changed();
+			}
+		}
+
 		#region Hierarchy
 
 		public Transform parent
@@ -104,19 +114,19 @@ namespace UnityEngine
 		public Vector3 localPosition
 		{
 			get { return localPositionValue; }
-			set { localPositionValue = value; hasChanged = true; }
+			set { localPositionValue = value; Changed(); }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return localRotationValue; }
-			set { localRotationValue = value; hasChanged = true; }
+			set { localRotationValue = value; Changed(); }
 		}
 
 		public Vector3 localScale
 		{
 			get { return localScaleValue; }
-			set { localScaleValue = value; hasChanged = true; }
+			set { localScaleValue = value; Changed(); }
 		}
 
 		public Vector3 localEulerAngles
