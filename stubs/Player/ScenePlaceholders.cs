@@ -68,6 +68,7 @@ namespace Player
 					resources.MoneyIcon.AddComponent<Animator>(); // which pop as the coins arrive (HudResourcesCollectionAnim.cs:340)
 					resources.BoozeIcon.AddComponent<Animator>();
 					Add<NewReportsScript>(Child(root, "NewReports")); // the reports button's new-report badge (NewReportsScript.cs:18-37)
+					Add<AvailibleBuildingIcon>(Child(root, "ShopButtonBadge")); // the shop button's count of buildings still to build
 					Overlays(root);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}
