@@ -474,8 +474,6 @@ namespace Player
 			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
 			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
-			// The floating text's label and its fade (OverScreenText.cs:37-41).
-			{ "Prefabs/UIPrefabs/Popups/OverText", prefab => { GameObject text = Child(prefab, "Text"); Add<UILabel>(text); Add<TweenAlpha>(text); } },
 			// A projectile (ProjectileAssetManager.cs:36) flies by its flyer (GenericProjectileEntity.cs:18,36),
 			// one that follows its target (DamageMediator.cs:393,414).
 			{ "Prefabs/Projectiles/arrow", prefab => Add<GuidedProjectileFlyer>(prefab) },

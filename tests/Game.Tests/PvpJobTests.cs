@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
@@ -172,8 +173,13 @@ namespace Game.Tests
 		}
 
 		/// <summary>A tap on the battle's ground where the pointer last hit (BattleGroundInputController.OnTouchEvent).</summary>
-		static void Tap()
+		internal static void Tap()
 		{
+			// The tap lands where NGUI's last raycast hit (BattleGroundInputController.cs:106): tile
+			// (35, 35), clear of the starter base's row and its defended ring.
+			object hit = new UnityEngine.RaycastHit();
+			typeof(UnityEngine.RaycastHit).GetField("<point>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hit, new UnityEngine.Vector3(-3.25f, 0f, -3.25f));
+			UICamera.lastHit = (UnityEngine.RaycastHit)hit;
 			UnityEngine.GameObject ground = Object.FindObjectOfType<GroundCollider>().gameObject;
 			ground.SendMessage("OnPress", true);
 			ground.SendMessage("OnPress", false);

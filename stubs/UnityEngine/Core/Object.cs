@@ -267,10 +267,13 @@ namespace UnityEngine
 		{
 			for (Type type = from.GetType(); type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component); type = type.BaseType)
 			{
+				// The stand-ins' own components (engine, NGUI) keep their whole state, as the engine
+				// serializes theirs.
+				bool aStandIn = type.Assembly == typeof(Object).Assembly || type.Assembly.GetName().Name == "NGUI";
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					// Only serialized fields are copied; the others keep the new instance's initial values.
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized)
+					if (aStandIn || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized))
 					{
 						f.SetValue(to, Remap(f.GetValue(from), map));
 					}
