@@ -13,10 +13,12 @@ using JALVEDOR.Animation;
 using JALVEDOR.Animation.Serializer;
 using JALVEDOR.CCMafia;
 using JALVEDOR.CCMafia.Audio;
+using JALVEDOR.CCMafia.Battle;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.FightClub;
+using JALVEDOR.CCMafia.Tools.MissionEditor;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.NC;
 using UnityEngine;
@@ -39,21 +41,35 @@ namespace Player
 			// GameSceneContext.cs:117,144: the ground collider's object.
 			{ "PlayerBasePage", root =>
 				{
-					Add<WorldCameraController>(CameraRig(root));
+					GameObject camera = CameraRig(root);
+					Add<WorldCameraController>(camera);
+					Add<JALVEDOR.CCMafia.Helpers.PlayerBaseSharedCameraSetup>(camera); // TargetFollowingUIManager.cs:29 follows buildings on it
 					GameObject ground = Child(root, "GroundCollider");
 					Add<GroundCollider>(ground);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_LOADED");
 					Announce(ground, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
 				}
 			},
-			// GameSceneContext.cs:114: the environment announces itself.
-			{ "PlayerBaseStage", root => Announce(root, "JALVEDOR.NC.Context.GameScene.ENVIRONMENT_LOADED") },
+			// GameSceneContext.cs:114: the environment announces itself; PlayerProtectionAnimationLoader.cs:17,33
+			// shows the shield's effect over the base.
+			{ "PlayerBaseStage", root =>
+				{
+					Add<PlayerProtectionAnimationLoader>(root).ProtectionAnimPrefab = Prefab<ParticleSystem>(root, "ProtectionAnim");
+					Announce(root, "JALVEDOR.NC.Context.GameScene.ENVIRONMENT_LOADED");
+				}
+			},
 			// GameSceneContext.cs:115; SubsectionManager.cs:8-13 starts the WindowManager;
 			// MainMenu.cs:45-79 is the HUD the base's buttons live on.
 			{ "MainHud", root =>
 				{
 					Add<SubsectionManager>(root);
-					Add<MainMenu>(root);
+					HudResourcesDisplay resources = Add<HudResourcesDisplay>(Child(root, "ResourcesMenu"));
+					Add<MainMenu>(root).ResourcesMenu = resources; // HudResourcesCollectionAnim.cs:102-106 flies to its icons,
+					resources.MoneyIcon.AddComponent<Animator>(); // which pop as the coins arrive (HudResourcesCollectionAnim.cs:340)
+					resources.BoozeIcon.AddComponent<Animator>();
+					Add<NewReportsScript>(Child(root, "NewReports")); // the reports button's new-report badge (NewReportsScript.cs:18-37)
+					Add<AvailibleBuildingIcon>(Child(root, "ShopButtonBadge")); // the shop button's count of buildings still to build
+					Overlays(root);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}
 			},
@@ -101,17 +117,50 @@ namespace Player
 					Announce(camera.GetComponent<Camera>(), "JALVEDOR.NC.Context.FightClubContext.LOGIC_SCENE_CAMERA_LOADED");
 				}
 			},
-			// FightClubContext.cs:109,139; FightClubBattleManager.cs:56.
-			{ FightClubContext.ENVIRONMENT_SCENE, root => Announce(root, "JALVEDOR.NC.Context.FightClubContext.ENVIRONMENT_LOADED") },
+			// FightClubContext.cs:109,139; FightClubBattleManager.cs:56; the markers
+			// FightClubBattleController.cs:138-140 reads, each team's spawns under one lane object
+			// (:374), a base's graphics (FightClubBuildingEntity.cs:54).
+			{ FightClubContext.ENVIRONMENT_SCENE, root =>
+				{
+					foreach (FightClubConsts.Team team in Enum.GetValues(typeof(FightClubConsts.Team)))
+					{
+						float side = team == FightClubConsts.Team.Attacker ? -1 : 1;
+						GameObject home = At(root, "Base" + team, side * 18, 0);
+						Set(Add<BaseLocation>(home), "team", team);
+						Add<BuildingEntityGraphics>(home);
+						foreach (FightClubConsts.DeploymentPosition lane in Enum.GetValues(typeof(FightClubConsts.DeploymentPosition)))
+						{
+							GameObject spawns = At(root, "Spawns" + team + lane, side * 12, 8 - 8 * (int)lane);
+							foreach (FightClubConsts.SubPosition depth in Enum.GetValues(typeof(FightClubConsts.SubPosition)))
+							{
+								SpawnLocation spawn = Add<SpawnLocation>(At(spawns, "Spawn" + depth, side * (12 + 2 * (int)depth), 8 - 8 * (int)lane));
+								Set(spawn, "team", team);
+								Set(spawn, "lane", lane);
+								Set(spawn, "depth", depth);
+							}
+							if (team == FightClubConsts.Team.Attacker)
+							{
+								Set(Add<WaypointLocation>(At(root, "Waypoint" + lane, 0, 8 - 8 * (int)lane)), "lane", lane);
+							}
+						}
+					}
+					Announce(root, "JALVEDOR.NC.Context.FightClubContext.ENVIRONMENT_LOADED");
+				}
+			},
+			// Each HUD picks its team's spawn spots (HeroSpawnLocationSelector.cs:40).
 			{ FightClubContext.PRE_BATTLE_HUD_SCENE, root =>
 				{
-					Add<FightClubBattleHud>(root).objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubBattleHud.cs:373
+					FightClubBattleHud hud = Add<FightClubBattleHud>(root);
+					hud.objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubBattleHud.cs:373
+					hud.BaseHpBars = new[] { Child(root, "AttackerHp").AddComponent<UIProgressBar>(), Child(root, "DefenderHp").AddComponent<UIProgressBar>() }; // FightClubBattleHud.cs:327: a bar per team
+					Set(Add<HeroSpawnLocationSelector>(root), "teamForSpawningLocations", FightClubConsts.Team.Attacker);
 					Announce(root, "JALVEDOR.NC.Context.FightClubContext.MENU_LOADED");
 				}
 			},
 			{ FightClubContext.DEFENSE_HUD_SCENE, root =>
 				{
 					Add<FightClubDefenseHud>(root).objectBattleHeroPrefab = Prefab<FightClubDeployItem>(root, "FightClubDeployItem"); // FightClubDefenseHud.cs:97
+					Set(Add<HeroSpawnLocationSelector>(root), "teamForSpawningLocations", FightClubConsts.Team.Defender);
 					Announce(root, "JALVEDOR.NC.Context.FightClubContext.MENU_LOADED");
 				}
 			},
@@ -122,7 +171,13 @@ namespace Player
 			{ "BattleReport", root => // ReportsSection.cs:20
 				{
 					ReportsSection reports = Add<ReportsSection>(root);
-					reports.gameObjectReportItemPrefab = Prefab<BattleReportItem>(root, "ReportItem"); // ReportsSection.cs:82
+					BattleReportItem item;
+					reports.gameObjectReportItemPrefab = Prefab(root, "ReportItem", out item); // ReportsSection.cs:82
+					item.gameObjectWinnerStar = new GameObject[3]; // BattleReportItem.cs:100-119: a row's three stars
+					for (int i = 0; i < 3; i++)
+					{
+						item.gameObjectWinnerStar[i] = Child(item.gameObject, "Star" + i);
+					}
 				}
 			},
 			{ "BossRecruit", root => // HeroHireSection.cs:22
@@ -158,7 +213,11 @@ namespace Player
 					WorldChatTab world;
 					chat.worldChatPrefab = Prefab(root, "WorldChatTab", out world);
 					world.chatItemPrefab = Prefab<ChatItem>(root, "WorldChatItem");
-					world.chatInfoBoxPrefab = Prefab<ChatUserInfo>(root, "ChatUserInfo");
+					ChatUserInfo box;
+					world.chatInfoBoxPrefab = Prefab(root, "ChatUserInfo", out box);
+					box.priavteMessageButton.AddComponent<UISprite>(); // ChatUserInfo.cs:50,60 grey it out (UIUtil.cs:33)
+					// ChatPolling.cs:16 posts the poll ChatManager.cs:89 answers with the world's lines, while the tab shows.
+					world.gameObject.AddComponent<ChatPolling>();
 					PrivateChatTab whisper;
 					chat.privateChatPrefab = Prefab(root, "PrivateChatTab", out whisper);
 					whisper.chatItemPrefab = Prefab<ChatItem>(root, "PrivateChatItem");
@@ -181,7 +240,17 @@ namespace Player
 			},
 			{ "FightClub", root => // FightClubSection.cs:18
 				{
-					Add<FightClubSection>(root).pObjectPrefab = Prefab<FightClubItem>(root, "FightClubItem"); // FightClubSection.cs:220
+					FightClubItem item;
+					FightClubSection section = Add<FightClubSection>(root);
+					section.pObjectPrefab = Prefab(root, "FightClubItem", out item); // FightClubSection.cs:220
+					item.objectShowSelected.SetActive(false); // FightClubItem.cs:34: a tile starts unselected
+					// FightClubSection.cs:103-142: a line for each report the server sends (3,
+					// MAX_RACINGREPORTNUM).
+					section.ReportItemList = new FightClubReport[3];
+					for (int i = 0; i < section.ReportItemList.Length; i++)
+					{
+						section.ReportItemList[i] = Add<FightClubReport>(Child(root, "Report" + i));
+					}
 				}
 			},
 			{ "FightClubBattleResult", root => // FightClubBattleResult.cs:17
@@ -260,6 +329,10 @@ namespace Player
 						Set(ranking, toggle, Add<UIToggleEx>(Child(root, toggle)));
 					}
 					ranking.gameObjectRankingItemPrefab = Prefab<RankingItem>(root, "RankingItem"); // RankingSection.cs:209,253
+					// RankingSection.cs:444-446: each tab's grid in its own panel, shown for the tab.
+					ranking.pUIGridRanking = Add<UIGrid>(Child(Child(root, "RankingPanel"), "pUIGridRanking"));
+					ranking.pUIGridArena = Add<UIGrid>(Child(Child(root, "ArenaPanel"), "pUIGridArena"));
+					ranking.pUIGridGuild = Add<UIGrid>(Child(Child(root, "GuildPanel"), "pUIGridGuild"));
 				}
 			},
 			{ "Role", root => Add<RoleSection>(root) }, // RoleSection.cs:13
@@ -283,6 +356,14 @@ namespace Player
 					}
 					shop.ShopItemPrefab = Prefab<ShopItem>(root, "ShopItem"); // ShopSection.cs:231
 					shop.ShopPurchaseItemPrefab = Prefab<ShopPurchaseItem>(root, "ShopPurchaseItem"); // ShopSection.cs:237
+					shop.ShopPromotionItemPrefab = Prefab<ShopPromotionItem>(root, "ShopPromotionItem"); // ShopSection.cs:173
+					// ShopSection.cs:45-48: the category menu's buttons, one a category.
+					shop.ChoiceButtons = new ShopChoiceButton[6];
+					for (int i = 0; i < 6; i++)
+					{
+						shop.ChoiceButtons[i] = Add<ShopChoiceButton>(Child(shop.ChoiceMenuGameObject, "ChoiceButton" + i));
+						shop.ChoiceButtons[i].ButtonType = (ShopSection.ShopCatagoryType)(i + 1);
+					}
 				}
 			},
 			{ "TowerGarrison", root => // GarrisonSection.cs:19
@@ -306,12 +387,67 @@ namespace Player
 				}
 			},
 			{ "WebView", root => Add<WebViewSection>(root) }, // WebViewSection.cs:14
+			// The test scenes, each named after the behaviour it holds.
+			{ "BlobShadowPerformanceTest", root => Add<BlobShadowPerformanceTest>(root) }, // BlobShadowPerformanceTest.cs:4
+			{ "AssetManagerTest", root => Add<AssetManagerTest>(root) }, // AssetManagerTest.cs:4
+			// PerformanceTestScene.cs:40-44: the inspector's prefab, spawned four times.
+			{ "PerformanceTestScene", root => Set(Add<JALVEDOR.PerformanceTestScene>(root), "_numberToSpawn", 4) },
+			// SkillTestScene.cs:41-45: the inspector's skill caster (SkillTestScene.cs:272), spawned
+			// four times, with the scene's buttons on.
+			{ "SkillTestScene", root =>
+				{
+					SkillTestScene skill = Add<SkillTestScene>(root);
+					Set(skill, "_spawnInPrefab", Prefab<MobileUnitSkillEffectPlayer>(root, "SkillCaster"));
+					Set(skill, "_numberToSpawn", 4);
+					Set(skill, "_enableGUI", true);
+				}
+			},
+			{ "ContextTest", root => Add<ContextTest>(root) }, // ContextTest.cs:7
+			// The mission editor with its menu (MissionEditor.cs:17, MissionEditorMenu.cs:45) and the
+			// dungeon table it edits (MissionEditor.cs:15,37).
+			{ "MissionEditor", root =>
+				{
+					MissionEditor editor = Add<MissionEditor>(root);
+					editor.menu = Add<MissionEditorMenu>(Child(root, "menu"));
+					byte[] table = File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, "GameData", "Xmls", "Dungen.xml"));
+					editor.DungenXml = (TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { table }, null);
+				}
+			},
 		};
 
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>
 		{
-			// MusicManager.cs:30-31 takes the music set from this prefab.
-			{ "Prefabs/Audio/MusicSet", prefab => Add<MusicDataSet>(prefab) },
+			// MusicManager.cs:30-31 takes the music set from this prefab; MusicManager.cs:76 plays
+			// the clip of each track.
+			{ "Prefabs/Audio/MusicSet", prefab =>
+				{
+					List<MusicDataSet.MusicData> tracks = new List<MusicDataSet.MusicData>();
+					foreach (Music track in Enum.GetValues(typeof(Music)))
+					{
+						AudioClip clip = BlankAsset<AudioClip>();
+						clip.name = track.ToString();
+						tracks.Add(new MusicDataSet.MusicData { musicId = track, musicClip = clip });
+					}
+					Add<MusicDataSet>(prefab).musicArray = tracks.ToArray();
+				}
+			},
+			// OverScreenText.cs:35-43: the floating text's label and the fade that hides it.
+			{ "Prefabs/UIPrefabs/Popups/OverText", prefab => { GameObject label = Child(prefab, "Label"); label.AddComponent<UILabel>(); label.AddComponent<TweenAlpha>().to = 0f; } },
+			// MissionSection.cs:214-215 loads the first area's battle set: a button for each of the
+			// area's battles (Dungen.xml), with the collider it switches (MissionSelectBattleItem.cs:71).
+			{ "Prefabs/UIPrefabs/SubSections/Mission/mission_battle_set_0", prefab =>
+				{
+					foreach (EctypeItemData battle in GameData.Instance.DungenData.GetDungeon(0).GetDungeonBattles())
+					{
+						if (battle.ID > 0)
+						{
+							GameObject item = Child(prefab, "MissionSelectBattleItem" + battle.ID);
+							item.AddComponent<BoxCollider>();
+							Add<MissionSelectBattleItem>(item).MissionBattleID = battle.ID;
+						}
+					}
+				}
+			},
 			// BuildingAssetManager.cs:104-106 loads each building as "<AssetName>_base_prefab".
 			{ "Assets/Buildings/townhall_base_prefab.prefab", Building },
 			{ "Assets/Buildings/heroaltar_base_prefab.prefab", Building },
@@ -325,13 +461,16 @@ namespace Player
 			{ "Assets/Buildings/magictower_base_prefab.prefab", Building },
 			{ "Assets/Buildings/cannontower_base_prefab.prefab", Building },
 			{ "Assets/Buildings/relichall_base_prefab.prefab", Building },
-			{ "Assets/Buildings/wall_base_prefab.prefab", Building },
+			{ "Assets/Buildings/wall_base_prefab.prefab", Wall },
 			{ "Assets/Buildings/herobase_base_prefab.prefab", Building },
 			{ "Assets/Buildings/trainingcenter_base_prefab.prefab", Building },
 			// A soldier: MobileUnitAssetManager.cs:36-42 sets up its MeshRenderer and MeshAnimator
 			// (with the MeshFilter it requires, MeshAnimator.cs:61); BattleMobileUnitSpawner.cs:128
 			// and MobileUnit.cs:28 take its PathFollower.
 			{ "Assets/Units/thug_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// The gunman (Soldier.xml soldier 2) the same way; a battle pre-caches the army's soldiers
+			// before its loading is done (PlayerAttackingArmyManager.cs:72).
+			{ "Assets/Units/gunman_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
 			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
 			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
@@ -345,6 +484,7 @@ namespace Player
 		{
 			// MobileUnitAssetManager.cs:65-67 reads the soldier's mesh animations from this asset.
 			{ "Assets/Units/thug_animation.bytes", UnitAnimations },
+			{ "Assets/Units/gunman_animation.bytes", UnitAnimations },
 			{ "Assets/Units/boss_animation.bytes", UnitAnimations },
 			{ "Assets/Units/sniper_animation.bytes", UnitAnimations },
 		};
@@ -365,6 +505,13 @@ namespace Player
 		{
 			Building(pPrefab);
 			Add<FactoryReadyToCollectNotificationGraphics>(pPrefab).delegateEvents = Add<UIDelegateEvents>(Child(pPrefab, "delegateEvents"));
+		}
+
+		/// <summary>A wall also has the joins it shows towards its neighbours (WallManager.cs:55-58).</summary>
+		static void Wall(GameObject pPrefab)
+		{
+			Building(pPrefab);
+			Add<WallEntityHelper>(pPrefab);
 		}
 
 		/// <summary>Hands the engine stand-in the scene, prefab and text-asset builders.</summary>
@@ -442,6 +589,30 @@ namespace Player
 			Announce(camera, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_CAMERA_LOADED");
 		}
 
+		/// <summary>The overlays over the base's buildings, made from the prefabs
+		/// TargetFollowingUIManager.cs:16-20 names (TargetFollowingMenu.cs:82 its buttons').</summary>
+		static void Overlays(GameObject pRoot)
+		{
+			TargetFollowingUIManager overlays = Add<TargetFollowingUIManager>(Child(pRoot, "TargetFollowingUIManager"));
+			TargetFollowingMenu menu;
+			Set(overlays, "BuildingMenuPrefab", Prefab(pRoot, "BuildingMenu", out menu));
+			menu.MenuButtonPrefab = Prefab<TargetFollowingMenuButton>(pRoot, "MenuButton");
+			Set(overlays, "BuildButtonsPrefab", Prefab<TargetFollowingBuildButtons>(pRoot, "BuildButtons"));
+			Set(overlays, "TimerBarPrefab", Prefab<TargetFollowingTimer>(pRoot, "TimerBar"));
+			Set(overlays, "MeterPrefab", Prefab<TargetFollowingMeter>(pRoot, "Meter"));
+			// HudResourcesCollectionAnim.cs:97-110: the coins and the booze that fly from a mine.
+			HudResourcesCollectionAnim anim;
+			Set(overlays, "ResourcesCollectionAnimPrefab", Prefab(pRoot, "ResourcesCollectionAnim", out anim));
+			foreach (BuildingDataBag.BuildingType type in new[] { BuildingDataBag.BuildingType.GoldMine, BuildingDataBag.BuildingType.ManaMine })
+			{
+				CollectionAnimUnit unit = new CollectionAnimUnit { BuildingType = type, AnimPrefab = Child(anim.gameObject, type + "Item") };
+				Add<HudResourcesCollectionAnimItem>(unit.AnimPrefab);
+				unit.AnimPrefab.SetActive(false); // a template: only the pool's copies fly (HudResourcesCollectionAnim.cs:94-97)
+				Fill(unit, anim.gameObject);
+				anim.animUnits.Add(unit);
+			}
+		}
+
 		/// <summary>The world camera under its movement, perspective, rotation and zoom parents.</summary>
 		static GameObject CameraRig(GameObject pRoot)
 		{
@@ -455,6 +626,14 @@ namespace Player
 			// GroundCollider.cs:31 places a new building through Camera.main.
 			camera.tag = "MainCamera";
 			return camera;
+		}
+
+		/// <summary>A child standing at world point (x, 0, z).</summary>
+		static GameObject At(GameObject pParent, string pName, float pX, float pZ)
+		{
+			GameObject child = Child(pParent, pName);
+			child.transform.position = new Vector3(pX, 0, pZ);
+			return child;
 		}
 
 		static GameObject Child(GameObject pParent, string pName)

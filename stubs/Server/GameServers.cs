@@ -48,6 +48,22 @@ namespace Server
 		/// </summary>
 		public PlatformAccounts Accounts { get; private set; }
 
+		/// <summary>
+		/// The platform; lock State while the servers run.
+		/// </summary>
+		public PlatformServer Platform
+		{
+			get { return platformServer; }
+		}
+
+		/// <summary>
+		/// The game server, whose events tell of work done elsewhere (a battle won).
+		/// </summary>
+		public GameServer Game
+		{
+			get { return gameServer; }
+		}
+
 		public int LoginPort
 		{
 			get { return loginListener.Port; }
@@ -80,6 +96,15 @@ namespace Server
 			gameListener = new MessageListener(pGamePort, gameServer.Handlers, State);
 			loginListener = new MessageListener(pLoginPort, new LoginServer(State, Accounts, GamePort).Handlers, State);
 			platformServer = new PlatformServer(pHttpPort, Accounts, State, LoginPort, aTableFolder);
+			platformServer.Paid += (long pUserId, int pGems) =>
+			{
+				UserState aUser;
+				if (State.Users.TryGetValue(pUserId, out aUser))
+				{
+					aUser.Gems += pGems;
+					gameServer.Money(aUser, MoneyType.Gems);
+				}
+			};
 			if (pRealTime)
 			{
 				long aLastTick = GameState.Now();

@@ -34,6 +34,12 @@ namespace Server
 		/// </summary>
 		public const int ERROR_REFUSED = 1;
 
+		/// <summary>
+		/// code of a pay notification for an order the platform does not know (the client's
+		/// SopBillManager.OnPayNotifyToJALVEDORFromSopServer).
+		/// </summary>
+		public const int ORDER_UNKNOWN = 1000;
+
 		#endregion
 
 		#region Variables
@@ -48,6 +54,29 @@ namespace Server
 		#endregion
 
 		#region Properties
+
+		/// <summary>
+		/// The update block of the server configuration, every value a string: maintenance and its
+		/// message, the published versions and the store url, the flags and the bulletin. Lock the
+		/// state to change it while the server runs.
+		/// </summary>
+		public Dictionary<string, string> Update { get; } = new Dictionary<string, string>
+		{
+			{ "isMaintain", "0" },
+			{ "Message", string.Empty },
+			{ "url", string.Empty },
+			{ "version", PUBLISHED_VERSION },
+			{ "version_prompt", PUBLISHED_VERSION },
+			{ "content", string.Empty },
+			{ "CashShowFlag", "1" },
+			{ "RateShowFlag", "0" },
+			{ "bulletin_content", string.Empty },
+		};
+
+		/// <summary>
+		/// Raised, under the state's lock, when a paid order gives a user (the id) gems (the count).
+		/// </summary>
+		public event Action<long, int> Paid;
 
 		public int Port
 		{
@@ -73,7 +102,9 @@ namespace Server
 				{ "event_config", EventConfig },
 				{ "guest_user_login_jalvedor", GuestLogin },
 				{ "get_iggid_by_key", IdByKey },
+				{ "BindToJalvedorByKey", BindByKey },
 				{ "get_game_card.php", GameCards },
+				{ "callback.php", PayNotify },
 			};
 			listener = new TcpListener(IPAddress.Loopback, pPort);
 			listener.Start();
@@ -90,25 +121,13 @@ namespace Server
 		#region Routes
 
 		/// <summary>
-		/// The update and maintenance state (every value a string) and the login server list: the
-		/// login server stand-in.
+		/// The update and maintenance state and the login server list: the login server stand-in.
 		/// </summary>
 		private object ServerConfig(NameValueCollection pQuery)
 		{
 			return new
 			{
-				Update = new
-				{
-					isMaintain = "0",
-					Message = string.Empty,
-					url = string.Empty,
-					version = PUBLISHED_VERSION,
-					version_prompt = PUBLISHED_VERSION,
-					content = string.Empty,
-					CashShowFlag = "1",
-					RateShowFlag = "0",
-					bulletin_content = string.Empty,
-				},
+				Update = Update,
 				LoginServer = new[] { new { IP = GameServers.HOST, PORT = loginPort.ToString() } },
 			};
 		}
@@ -156,6 +175,25 @@ namespace Server
 		}
 
 		/// <summary>
+		/// Bind by key (signed_key, b_key, s_type, m_key, m_data): the account of a live key bound to
+		/// the account b_key of the platform s_type, or a refusal when the signature does not match,
+		/// the key is not live or there is no account to bind to.
+		/// </summary>
+		private object BindByKey(NameValueCollection pQuery)
+		{
+			long aId = accounts.Bind(pQuery["signed_key"], pQuery["b_key"] ?? string.Empty, pQuery["s_type"], pQuery["m_key"], pQuery["m_data"]);
+			if (aId == 0)
+			{
+				return new { errCode = ERROR_REFUSED, errStr = "nothing to bind" };
+			}
+			Dictionary<string, object> aResult = new Dictionary<string, object>
+			{
+				{ "0", new { @return = "1", iggid = aId.ToString(), access_key = pQuery["signed_key"] } },
+			};
+			return new { errCode = 0, errStr = string.Empty, result = aResult };
+		}
+
+		/// <summary>
 		/// The game cards on sale for the platform p_name: the products of the game's own store
 		/// list for it (Store{p_name}.xml), none if it has no list.
 		/// </summary>
@@ -189,6 +227,30 @@ namespace Server
 				}
 			}
 			return aCards;
+		}
+
+		/// <summary>
+		/// The store's pay notification (signed_data: the purchase's receipt, u_id: the user): the
+		/// points of the product bought (StoreAndroid.xml) are paid to the user as gems. code 0, or
+		/// ORDER_UNKNOWN for a product the store list does not have.
+		/// </summary>
+		private object PayNotify(NameValueCollection pQuery)
+		{
+			JsonElement aReceipt = JsonDocument.Parse(pQuery["signed_data"]).RootElement;
+			string aOrder = aReceipt.GetProperty("orderId").GetString();
+			string aProduct = aReceipt.GetProperty("productId").GetString();
+			RootStore aStore;
+			using (FileStream aFile = File.OpenRead(Path.Combine(tableFolder, "StoreAndroid.xml")))
+			{
+				aStore = (RootStore)new XmlSerializer(typeof(RootStore)).Deserialize(aFile);
+			}
+			NodeStoreItem aItem = aStore.StoreItems.Find(i => i.AppleStoreProductId == aProduct);
+			if (aItem == null || Paid == null)
+			{
+				return new { notification_id = string.Empty, order_id = aOrder, code = ORDER_UNKNOWN, msg = "no such order" };
+			}
+			Paid(long.Parse(pQuery["u_id"]), int.Parse(aItem.Points));
+			return new { notification_id = aOrder, order_id = aOrder, code = 0, msg = "ok" };
 		}
 
 		#endregion

@@ -70,7 +70,7 @@ namespace Game.Tests
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
 			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)pType);
 			Frames.Until(() => placing);
-			NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+			UnityEngine.Object.FindObjectOfType<JALVEDOR.CCMafia.UI.TargetFollowingBuildButtons>().OnConfirm();
 			Frames.UntilLive(() => created != null);
 			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
 		}
@@ -186,7 +186,7 @@ namespace Game.Tests
 			for (int i = 1; i <= pCount; i++)
 			{
 				Frames.UntilLive(() => ghosts == i);
-				NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+				UnityEngine.Object.FindObjectOfType<JALVEDOR.CCMafia.UI.TargetFollowingBuildButtons>().OnConfirm();
 			}
 			Frames.UntilLive(() => ghosts == pCount + 1 && walls.Count == pCount);
 			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
@@ -586,13 +586,13 @@ namespace Game.Tests
 			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
 			Frames.UntilLive(() => got != null);
 			int hero = got.Single();
-			OnServer(u => (u.Gold += 1000, u.Honor += 50));
+			OnServer(u => (u.Gold += 1000, u.Honor += 50, u.Hero(hero).Exp = 100));
 			(int gold, int honor) = OnServer(u => (u.Gold, u.Honor));
 			// The upgrade section's star button (HeroUpgradeSection.cs:222).
 			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_REQUEST_UPGRADESTAR_HERO, hero);
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroID == 443 && Player.Gold == gold - 1000);
 
-			// Hero 441 at level 2 (a new hero's, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
+			// Hero 441 at level 2 (100 experience, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
 			Assert.Equal((443, gold - 1000, honor - 50), OnServer(u => (u.Hero(hero).HeroId, u.Gold, u.Honor)));
 		}
 

@@ -100,9 +100,7 @@ namespace Game.Tests
 			NotificationCenter.Instance.Notify<long>("JALVEDOR.NC.Context.PlayerViewContext.PLAYERVIEW_CONTEXT_REQUEST_ATTACK_PLAYER_BASE", defender.UserId);
 			Frames.UntilLive(() => opened);
 			Object.FindObjectOfType<BattleMenu>().DeployItemRoot.GetComponentsInChildren<DeployUnitItem>().First(i => i.GetIsHero()).Select();
-			UnityEngine.GameObject ground = Object.FindObjectOfType<GroundCollider>().gameObject;
-			ground.SendMessage("OnPress", true);
-			ground.SendMessage("OnPress", false);
+			PvpJobTests.Tap();
 			Frames.UntilLive(() => Battle.HeroData.Values.Any(h => h.AttackUnit));
 			Frames.UntilLive(() => OnServer(u => u.Battle.LaidHeroes.Contains(pHero)));
 			return Battle.HeroData.Values.Single(h => h.AttackUnit);

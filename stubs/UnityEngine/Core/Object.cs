@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object: the base of every engine object; identity, names, destruction
 // (at the end of the frame, as in Unity), Instantiate (copies the object tree and its components'
-// fields) and the look-ups by type. A destroyed object compares equal to null, as in Unity.
+// serialized fields) and the look-ups by type. A destroyed object compares equal to null, as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -267,9 +267,16 @@ namespace UnityEngine
 		{
 			for (Type type = from.GetType(); type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component); type = type.BaseType)
 			{
+				// The stand-ins' own components (engine, NGUI) keep their whole state, as the engine
+				// serializes theirs.
+				bool aStandIn = type.Assembly == typeof(Object).Assembly || type.Assembly.GetName().Name == "NGUI";
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					f.SetValue(to, Remap(f.GetValue(from), map));
+					// Only serialized fields are copied; the others keep the new instance's initial values.
+					if (aStandIn || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized))
+					{
+						f.SetValue(to, Remap(f.GetValue(from), map));
+					}
 				}
 			}
 		}

@@ -1,0 +1,504 @@
+using System;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.Network;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.DC;
+using JALVEDOR.NC;
+using JALVEDOR.UI;
+using Server;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>The social, gift and shop jobs in the booted game: chat, friends, rankings, mail,
+	/// the gift box, the daily award, achievements and the shop, each started by the call its
+	/// button or handler makes.</summary>
+	public class SocialJobTests : IDisposable
+	{
+		static long nextOtherUser = 9100;
+
+		public SocialJobTests()
+		{
+			Boot.Game();
+			if (!PlayerManager.Instance.IsPlayerRoleValid)
+			{
+				// The role window's confirm (RoleSection.cs:89), as chat and rankings ask for a role.
+				NotificationCenter.Instance.Notify<string>("JALVEDOR.NC.Manager.Player.CREATE_ROLE", "Tester");
+				Frames.UntilLive(() => PlayerManager.Instance.IsPlayerRoleValid);
+			}
+		}
+
+		/// <summary>Empties the world chat log, which other tests read from its first line.</summary>
+		public void Dispose()
+		{
+			DataCenter.Instance.GetData<ChatLogSharedData>(ChatLogSharedData.SHARED_DATA_WORLD).Data.ChatLog.Clear();
+		}
+
+		static PlayerData Player
+		{
+			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
+		}
+
+		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
+		static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		/// <summary>Another player, signed in on its own connection with a named role.</summary>
+		static ServerLink OtherPlayer(out long pUserId)
+		{
+			pUserId = nextOtherUser++;
+			ServerLink link = ServerLink.SignIn(Boot.Servers, pUserId);
+			link.LoadBase(pUserId);
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.Users[pUserId].Name = "Other" + pUserId;
+			}
+			return link;
+		}
+
+		static MSG_REQUEST_CHAT Chat(int pType, long pTo, string pText)
+		{
+			MSG_REQUEST_CHAT chat = MsgFactory.Create<MSG_REQUEST_CHAT>();
+			chat.Type = (byte)pType;
+			chat.ObjUserId = pTo;
+			System.Text.Encoding.UTF8.GetBytes(pText).CopyTo(chat.Content, 0);
+			return chat;
+		}
+
+		/// <summary>MainMenu's chat button (MainMenu.cs:336), until the world tab shows its rows.</summary>
+		static ChatSection OpenChat()
+		{
+			MainMenu.Instance.OnChatButtonPress();
+			ChatSection chat = null;
+			Frames.Until(() => (chat = Object.FindObjectOfType<ChatSection>()) != null && Object.FindObjectOfType<WorldChatTab>() != null
+				&& Object.FindObjectOfType<WorldChatTab>().Items.Count == 16);
+			return chat;
+		}
+
+		#region Chat and friends
+
+		[Fact]
+		public void AWorldChatLineSentFromTheWindowShowsInItsRowsAndTheSendWaitsItsCooldown()
+		{
+			ChatSection chat = OpenChat();
+			WorldChatTab world = Object.FindObjectOfType<WorldChatTab>();
+			world.chatList.value = world.chatList.items[1];
+			world.OnSendClick();
+			Frames.UntilLive(() => world.Items[0].ChatData != null && world.Items[0].ChatData.Message == world.chatList.items[1]);
+
+			Assert.Equal(world.chatList.items[1], world.Items[0].TextLabel.text);
+			Assert.Equal(world.chatList.items[1], GameServers.CString(OnServer(u => Boot.Servers.State.WorldChat.Last().Content)));
+			Assert.False(world.sendButton.enabled);
+			Frames.Run(15 * 30 + 1);
+			Assert.True(world.sendButton.enabled);
+			Close(chat);
+		}
+
+		[Fact]
+		public void APrivateLineReachesTheOtherPlayerAndTheirAnswerShowsInThePrivateTab()
+		{
+			long other;
+			using (ServerLink link = OtherPlayer(out other))
+			{
+				ChatSection chat = OpenChat();
+				// The friend row's or the info box's private-chat button (FriendsTab.cs:80, ChatUserInfo.cs:77).
+				chat.OnBeginPrivateChat(other, "Other" + other);
+				PrivateChatTab whisper = Object.FindObjectOfType<PrivateChatTab>();
+				Frames.Until(() => whisper.gameObject.activeSelf && whisper.Items.Count == 16);
+				whisper.inputLabel.value = "psst";
+				whisper.OnSendClick();
+
+				MSG_RESPONSE_CHAT received = link.Next<MSG_RESPONSE_CHAT>();
+				Assert.Equal((AuthManager.Instance.UserID, "psst"), (received.UserId, GameServers.CString(received.Content)));
+				Frames.Run(1);
+				Assert.Equal("psst", whisper.Items[0].TextLabel.text);
+				Assert.False(whisper.sendButton.enabled);
+
+				link.Send(Chat(1, AuthManager.Instance.UserID, "hi back"));
+				Frames.UntilLive(() => whisper.Items[0].ChatData.Message == "hi back");
+				Assert.Equal(("hi back", other), (whisper.Items[0].TextLabel.text, whisper.Items[0].ChatData.UserId));
+				Frames.Run(4 * 30 + 1);
+				Assert.True(whisper.sendButton.enabled);
+				Close(chat);
+			}
+		}
+
+		[Fact]
+		public void AMutedPlayersLaterLinesAreDropped()
+		{
+			long other;
+			using (ServerLink link = OtherPlayer(out other))
+			{
+				ChatSection chat = OpenChat();
+				chat.OnPrivateMode();
+				PrivateChatTab whisper = Object.FindObjectOfType<PrivateChatTab>();
+				Frames.Until(() => whisper.Items.Count == 16);
+				link.Send(Chat(1, AuthManager.Instance.UserID, "first"));
+				Frames.UntilLive(() => whisper.Items[0].ChatData != null && whisper.Items[0].ChatData.Message == "first");
+
+				whisper.Items[0].OnMuteClick();
+				Frames.Run(1);
+				Assert.True(whisper.Items[0].muteOnSprite.gameObject.activeSelf);
+				link.Send(Chat(1, AuthManager.Instance.UserID, "second"));
+				link.Send(Chat(0, 0, "world"));
+				link.Drain();
+				ChatLogSharedData worldLog = DataCenter.Instance.GetData<ChatLogSharedData>(ChatLogSharedData.SHARED_DATA_WORLD).Data;
+				NotificationCenter.Instance.Notify("JALVEDOR.NC.Manager.Chat.CHAT_POLL");
+				Frames.UntilLive(() => worldLog.ChatLog.Length > 0 && worldLog.ChatLog.GetItem(0).Message == "world");
+				Assert.Equal("first", whisper.Items[0].ChatData.Message);
+
+				// Unmuted again, for the tests that follow.
+				whisper.Items[0].OnMuteClick();
+				Close(chat);
+			}
+		}
+
+		[Fact]
+		public void APlayerFromTheWorldChatIsAddedAsAFriendShownOnline()
+		{
+			long other;
+			using (ServerLink link = OtherPlayer(out other))
+			{
+				link.Send(Chat(0, 0, "anyone?"));
+				link.Drain();
+				ChatSection chat = OpenChat();
+				WorldChatTab world = Object.FindObjectOfType<WorldChatTab>();
+				Frames.UntilLive(() => world.Items[0].ChatData != null && world.Items[0].ChatData.UserId == other);
+
+				world.Items[0].OnClick();
+				ChatUserInfo info = Object.FindObjectOfType<ChatUserInfo>();
+				Assert.Equal("Other" + other, info.NameLabel.text);
+				Frames.UntilLive(() => !info.priavteMessageButton.GetComponent<UISprite>().IsGrayscaled);
+				info.OnAddFriend_NGUI();
+				FriendsTab friends = Object.FindObjectOfType<FriendsTab>();
+				Frames.UntilLive(() => Row(friends, other) != null);
+				Assert.Equal("Other" + other, Row(friends, other).nameLabel.text);
+				Assert.Contains(other, OnServer(u => u.Friends.ToList()));
+				// The tab asks for the friends' states each time it shows (FriendsTab.cs:59).
+				chat.OnWorldMode();
+				chat.OnFriendsMode();
+				Frames.UntilLive(() => Row(friends, other).ChatEnabled);
+				Close(chat);
+			}
+		}
+
+		[Fact]
+		public void AFriendGoneOfflineCannotBeWhisperedAndARemovedFriendLeavesTheList()
+		{
+			long other;
+			ChatSection chat;
+			FriendsTab friends;
+			using (ServerLink link = OtherPlayer(out other))
+			{
+				NotificationCenter.Instance.Notify<FriendData>("JALVEDOR.NC.Manager.Chat.CHAT_AddFriend", new FriendData { Id = other, Name = "Other" + other });
+				Frames.UntilLive(() => DataCenter.Instance.GetData<ChatFriendSharedData>(ChatFriendSharedData.SHARED_DATA).Data.IsFriend(other));
+				chat = OpenChat();
+				chat.OnFriendsMode();
+				friends = Object.FindObjectOfType<FriendsTab>();
+				Frames.UntilLive(() => Row(friends, other) != null && Row(friends, other).ChatEnabled);
+			}
+			Frames.UntilLive(() => Boot.Servers.State.SessionOf(other) == null);
+			// The world tab's toggle, then the friends tab's again (ChatSection.cs:68,84).
+			chat.OnWorldMode();
+			chat.OnFriendsMode();
+			Frames.UntilLive(() => !Row(friends, other).ChatEnabled);
+
+			Row(friends, other).OnRemove_NGUI();
+			RemoveFriendConfirm confirm = Object.FindObjectOfType<RemoveFriendConfirm>();
+			Assert.Equal("Other" + other, confirm.NameLabel.text);
+			confirm.OnRemove_NGUI();
+			Frames.UntilLive(() => !OnServer(u => u.Friends.Contains(other)));
+			Assert.Null(Row(friends, other));
+			Close(chat);
+		}
+
+		static FriendItem Row(FriendsTab pTab, long pId)
+		{
+			return pTab.GetComponentsInChildren<FriendItem>().FirstOrDefault(f => f.gameObject.activeSelf && f.FriendId == pId);
+		}
+
+		#endregion
+
+		#region Rankings and mail
+
+		/// <summary>MainMenu's ranking button (MainMenu.cs:353), until the page's rows are drawn.</summary>
+		static RankingSection OpenRanking()
+		{
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.GetOrCreateUser(9001).Name = "Ranked";
+			}
+			MainMenu.Instance.OnRankingButtonPress();
+			Frames.UntilLive(() => RankingSection.Instance != null && RankingSection.Instance.pUIGridRanking.GetComponentsInChildren<RankingItem>().Length > 0);
+			return RankingSection.Instance;
+		}
+
+		/// <summary>The windows' back button (WindowManager.PopAllDialogs), until the window is gone.</summary>
+		static void Close(Object pWindow)
+		{
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Until(() => pWindow == null);
+		}
+
+		[Fact]
+		public void TheRankingListsThePlayersByMightWithThePlayersOwnPlace()
+		{
+			RankingSection ranking = OpenRanking();
+
+			UserState[] ranked;
+			lock (Boot.Servers.State)
+			{
+				ranked = Boot.Servers.State.Users.Values.OrderByDescending(u => Boot.Servers.State.Might(u)).ThenBy(u => u.UserId).ToArray();
+			}
+			RankingItem[] rows = ranking.pUIGridRanking.GetComponentsInChildren<RankingItem>();
+			Assert.Equal(ranked.Take(10).Select(u => u.Name), rows.Select(r => r.NameLabel.text));
+			Assert.Equal(ranked.Take(10).Select(u => Boot.Servers.State.Might(u).ToString()), rows.Select(r => r.BattlePowerLabel.text));
+			int own = Array.FindIndex(ranked, u => u.UserId == AuthManager.Instance.UserID);
+			Assert.Equal((own + 1).ToString(), ranking.labelPlayerRankingID.text);
+			Assert.Equal(TextHelper.GetDividedText(1, (ranked.Length + 9) / 10), ranking.labelPage.text);
+			Assert.True(ranking.pUIGridRanking.gameObject.activeInHierarchy);
+			Close(ranking);
+		}
+
+		[Fact]
+		public void TheArenaTabRanksThePlayersByHonorInItsOwnList()
+		{
+			RankingSection ranking = OpenRanking();
+			// The arena tab's button (RankingSection.cs:387).
+			ranking.OnButtonArena();
+			Frames.UntilLive(() => ranking.pUIGridArena.GetComponentsInChildren<RankingItem>().Length > 0);
+
+			string[] ranked;
+			lock (Boot.Servers.State)
+			{
+				ranked = Boot.Servers.State.Users.Values.OrderByDescending(u => u.Honor).ThenBy(u => u.UserId).Take(10).Select(u => u.Name).ToArray();
+			}
+			RankingItem[] rows = ranking.pUIGridArena.GetComponentsInChildren<RankingItem>();
+			Assert.Equal(ranked, rows.Select(r => r.NameLabel.text));
+			Assert.Equal("1", rows[0].RankingIDLabel.text);
+			Assert.False(ranking.pUIGridRanking.gameObject.activeInHierarchy);
+			Close(ranking);
+		}
+
+		[Fact]
+		public void AttackingARankedPlayerAsksForFightersFirstThenWarnsThatTheOwnShieldIsLost()
+		{
+			// A shield for the next hour, as a bought one sets it (PlayerManager.cs:305).
+			int shield = Player.ProtectTimeStamp;
+			Player.ProtectTimeStamp = JALVEDOR.Time.GetCurrentTimeStampSec() + 3600;
+			RankingSection ranking = OpenRanking();
+			RankingItem row = ranking.pUIGridRanking.GetComponentsInChildren<RankingItem>().First(r => r.Data.UserId != AuthManager.Instance.UserID);
+
+			row.OnButtonAttackGetClick();
+			PromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
+
+			// RankingSection.cs:301-308: without fighters the attack asks for them; with them, the shield's loss is told.
+			Assert.Equal(TextHelper.GetText(UIUtil.DoesPlayerHaveFighters() ? 1645 : 1633), prompt.ContentsLabel.text);
+			Assert.Null(OnServer(u => u.Battle));
+			Player.ProtectTimeStamp = shield;
+			Close(ranking);
+			// The attack declined, the ranking is not to reopen on the next return to the base.
+			NotificationCenter.Instance.Notify<Action>("JALVEDOR.NC.Context.GameScene.SAVED_MENU_STATE", null);
+		}
+
+		#endregion
+
+		#region Gift box, events, daily award and achievements
+
+		/// <summary>MainMenu's gift box button (MainMenu.cs:373), until its rows are drawn.</summary>
+		static GiftBoxSection OpenGiftBox()
+		{
+			MainMenu.Instance.OnGiftBoxButtonPress();
+			GiftBoxSection box = null;
+			Frames.Until(() => (box = Object.FindObjectOfType<GiftBoxSection>()) != null && Object.FindObjectOfType<GiftBoxItem>() != null);
+			return box;
+		}
+
+		static GiftBoxItem GiftRow(GiftBoxSection pBox, GiftBoxDataType pType, int pId)
+		{
+			return (GiftBoxItem)pBox.pHashtableObject[pType + ":" + pId];
+		}
+
+		static GiftBoxData Gifts
+		{
+			get { return DataCenter.Instance.GetData<GiftBoxData>(GiftBoxData.GIFT_BOX_DATA_ID).Data; }
+		}
+
+		[Fact]
+		public void TheDailyLoginCashRewardIsMarkedDoneThenPaysItsGems()
+		{
+			OnServer(u => u.CashRewardInfo = 0);
+			GiftBoxSection box = OpenGiftBox();
+			int id = (int)JALVEDOR.CCMafia.Config.ItemProductId.Login;
+			GiftBoxItem login = GiftRow(box, GiftBoxDataType.CashReward, id);
+			Assert.Equal(TextHelper.GetText(36001), login.lableTitle.text);
+			int gems = Player.Gems;
+
+			login.ButtonGetClick();
+			Frames.UntilLive(() => Gifts.GetCashRewardSharedDataById(id).Status == GiftBoxDataStatus.UnClaimed);
+			Assert.True(login.ButtonReward.isEnabled);
+			login.ButtonGetClick();
+			Frames.UntilLive(() => Gifts.GetCashRewardSharedDataById(id).Status == GiftBoxDataStatus.Claimed && Player.Gems != gems);
+
+			// CashReward.xml: the daily login pays 10 gems.
+			Assert.Equal(gems + 10, Player.Gems);
+			Assert.True(login.objectCompletely.activeSelf);
+			Assert.Equal((0x20002u, gems + 10), OnServer(u => (u.CashRewardInfo, u.Gems)));
+			Close(box);
+		}
+
+		[Fact]
+		public void AWonAttackCompletesTheAttackTaskWhoseRewardIsClaimedFromTheGiftBox()
+		{
+			UserState rival;
+			lock (Boot.Servers.State)
+			{
+				rival = Boot.Servers.State.GetOrCreateUser(9001);
+				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+				me.Achievements[1] = new AchievementTask { TaskId = 1, Num = 4 };
+				Boot.Servers.Game.OnBattleFinished(me, rival, 1);
+			}
+			GiftBoxSection box = OpenGiftBox();
+			GiftBoxItem task = GiftRow(box, GiftBoxDataType.AchievementTask, 1);
+			Frames.UntilLive(() => task.ButtonReward.isEnabled);
+			int gold = Player.Gold;
+
+			task.ButtonGetClick();
+			Frames.UntilLive(() => Player.Gold != gold);
+
+			// Achievement.xml: five attacks won pay 500 gold; then twenty are asked for.
+			Assert.Equal(gold + 500, Player.Gold);
+			Assert.Equal(TextHelper.GetText(37102), task.lableTitle.text);
+			Assert.False(task.ButtonReward.isEnabled);
+			Assert.Equal((1, 0), OnServer(u => (u.Achievements[1].LevelId, (int)u.Achievements[1].CompleteFlag)));
+			Close(box);
+		}
+
+		[Fact]
+		public void TheAchievementMirrorFollowsTheServerAndItsClaimPaysTheLevelsHonor()
+		{
+			AchievementSharedData achievements = DataCenter.Instance.GetData<AchievementSharedData>(AchievementSharedData.SHARED_DATA).Data;
+			lock (Boot.Servers.State)
+			{
+				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+				me.Achievements[1] = new AchievementTask { TaskId = 1, LevelId = 1, Num = 19 };
+				Boot.Servers.Game.OnBattleFinished(me, Boot.Servers.State.GetOrCreateUser(9001), 2);
+			}
+			Frames.UntilLive(() => achievements.GetAchievementInfo(1).isCompleted);
+			Assert.Equal((2, 20u), (achievements.GetAchievementInfo(1).Level, achievements.GetAchievementInfo(1).progressAmount));
+			int honor = Player.Honor;
+
+			// The achievement manager's claim (AchievementManager.cs:32).
+			NotificationCenter.Instance.Notify<int>("JALVEDOR.NC.Manager.Achievement.ACHIEVEMENT_GAIN_REWARD", 1);
+			Frames.UntilLive(() => achievements.GetAchievementInfo(1).isGained);
+
+			// Achievement.xml: the last level pays 20 honor.
+			Frames.UntilLive(() => Player.Honor == honor + 20);
+			Assert.Equal(honor + 20, OnServer(u => u.Honor));
+		}
+
+		[Fact]
+		public void TheDailyAwardReportsTheDaysLoggedInOnEnd()
+		{
+			// DailyLoginManager.cs:75, the award's public request.
+			DailyLoginManager.Instance.RequestGainDailyAward();
+			Frames.UntilLive(() => DailyLoginManager.Instance.CurDayLoginGainAwardFlag != -1);
+
+			Assert.Equal((OnServer(u => u.ContinueLoginDay), 1), (DailyLoginManager.Instance.ContinueLoginDay, DailyLoginManager.Instance.CurDayLoginGainAwardFlag));
+			Assert.Equal(Boot.Servers.State.Day, OnServer(u => u.DailyAwardDay));
+		}
+
+		[Fact]
+		public void TheFreeGoldOfferWallGrantsNothing()
+		{
+			GiftBoxSection box = OpenGiftBox();
+			int gems = Player.Gems;
+			// The gift box's free-gold button (GiftBoxSection.cs:157).
+			box.ButtonFreeGetClick();
+			Frames.Run(30);
+
+			Assert.Equal(gems, Player.Gems);
+			Assert.Equal(gems, OnServer(u => u.Gems));
+			Close(box);
+		}
+
+		#endregion
+
+		#region Shop
+
+		[Fact]
+		public void AShopCategoryListsItsBuildingsWithTheirPrices()
+		{
+			// MainMenu's shop button (MainMenu.cs:363), then the defence category's button.
+			MainMenu.Instance.OnShopButtonPress();
+			ShopSection shop = null;
+			Frames.Until(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ChoiceMenuGameObject.activeSelf);
+			shop.ChoiceButtons.Single(b => b.ButtonType == ShopSection.ShopCatagoryType.Defence).gameObject.SendMessage("OnClick", null);
+			Frames.Run(1);
+
+			int[] ids = GameData.Instance.ShopData.getBuildingCatagoryBuildingIDS((int)ShopSection.ShopCatagoryType.Defence);
+			ShopItem[] rows = shop.ItemRoot.GetComponentsInChildren<ShopItem>();
+			Assert.False(shop.ChoiceMenuGameObject.activeSelf);
+			Assert.Equal(ids.Select(i => GameData.Instance.Textdata.GetTextEntry(GameData.Instance.BuildingData.GetBaseBuildingDataById(i).NameId).Text),
+				rows.Select(r => r.NameLabel.text));
+			Assert.Equal(TextHelper.GetText(1606), shop.mSectionWindow.TitleLabel.text);
+			Close(shop);
+		}
+
+		/// <summary>MainMenu's gems button (MainMenu.cs:394), until the platform's gem packs show.</summary>
+		static ShopPromotionItem[] OpenStash(out ShopSection pShop)
+		{
+			MainMenu.Instance.OnGemsButtonPress();
+			ShopSection shop = null;
+			Frames.UntilLive(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ItemRoot.GetComponentsInChildren<ShopPromotionItem>().Length > 0);
+			pShop = shop;
+			return shop.ItemRoot.GetComponentsInChildren<ShopPromotionItem>();
+		}
+
+		[Fact]
+		public void TheStashShowsThePlatformsGemPacksAndAnUnpaidPurchaseGrantsNothing()
+		{
+			ShopSection shop;
+			ShopPromotionItem[] packs = OpenStash(out shop);
+			// StoreAndroid.xml, the platform's game cards.
+			Assert.Equal(("100", SopGameProperty.Instance.CurrencyString + " 0.99"), (packs[0].labelPoints.text, packs[0].labelPrice.text));
+			int gems = Player.Gems;
+
+			packs[0].ButtonGetClick();
+			Frames.Run(30);
+
+			Assert.Equal(gems, Player.Gems);
+			Assert.Equal(gems, OnServer(u => u.Gems));
+			Close(shop);
+		}
+
+		[Fact]
+		public void APaidGemPackIsCreditedByThePlatformAndShownWithItsNotice()
+		{
+			ShopSection shop;
+			ShopPromotionItem[] packs = OpenStash(out shop);
+			int gems = Player.Gems;
+			Unibiller.ApproveNextPurchaseForTest("{\"orderId\":\"order-1\",\"productId\":\"gems_100\"}");
+
+			packs[0].ButtonGetClick();
+			Frames.UntilLive(() => Player.Gems == gems + 100);
+
+			Assert.Equal(gems + 100, OnServer(u => u.Gems));
+			// The floating text (OverScreenText.cs:18) tells of the payment (SopBillManager.cs:494).
+			Frames.UntilLive(() => Object.FindObjectsOfType<UILabel>().Any(l => l.text.Split('\n')[0] == TextHelper.GetText(1872)));
+			Close(shop);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,364 @@
+using System.Collections.Generic;
+using System.Linq;
+using JALVEDOR.Animation;
+using JALVEDOR.CCMafia.Asset;
+using JALVEDOR.CCMafia.Audio;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.DebugMenu;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Tools.MissionEditor;
+using JALVEDOR.CCMafia.UI;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The developer tools, test scenes, audio and asset jobs in the booted game, each
+	/// started by the call its handler makes or by loading its scene.</summary>
+	public class ToolJobTests
+	{
+		public ToolJobTests()
+		{
+			Boot.Game();
+		}
+
+		/// <summary>Loads the test scene over the running game, as the host's placeholder builder
+		/// makes it, and runs a frame.</summary>
+		static GameObject LoadScene(string pName)
+		{
+			Application.LoadLevelAdditive(pName);
+			Frames.Run(2);
+			return GameObject.Find(pName);
+		}
+
+		[Fact]
+		public void TheBasePlaysItsOwnMusicWhileTheMusicIsOn()
+		{
+			AudioSource music = GameObject.Find("_MusicAudioSource").GetComponent<AudioSource>();
+			Frames.Until(() => music.clip.name == Music.PlayerBase.ToString());
+			Assert.True(music.isPlaying);
+			Assert.True(music.loop);
+
+			// The settings' music switch (SettingSection.cs:191-192).
+			SettingServices.Instance.ToggleMusic();
+			Assert.False(music.isPlaying);
+			SettingServices.Instance.ToggleMusic();
+			Assert.True(music.isPlaying);
+		}
+
+		[Fact]
+		public void ABoughtShieldShowsItsEffectOverTheBase()
+		{
+			PlayerProtectionAnimationLoader stage = Object.FindObjectOfType<PlayerProtectionAnimationLoader>();
+			DataContainer<PlayerData> player = DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID);
+			UserState user = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+			int stamp = player.Data.ProtectTimeStamp;
+			long end;
+			lock (Boot.Servers.State)
+			{
+				end = user.ProtectEnd;
+				user.Gems += 10;
+			}
+			// The shield prompt's confirm (CostPromptPopup.cs:458).
+			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_PROTECTION, 1);
+			Frames.UntilLive(() => stage.transform.Cast<Transform>().Any(c => c.name == "ProtectionAnim(Clone)"));
+
+			Assert.True(player.Data.ProtectTimeStamp > JALVEDOR.Time.GetCurrentTimeStampSec());
+			Assert.Single(stage.transform.Cast<Transform>(), c => c.name == "ProtectionAnim(Clone)");
+			// The shield as it was before, for the other tests.
+			lock (Boot.Servers.State)
+			{
+				user.ProtectEnd = end;
+			}
+			player.Data.ProtectTimeStamp = stamp;
+			player.NotifyChange();
+		}
+
+		[Fact]
+		public void AFetchedSoldierStandsIdleWithItsShadow()
+		{
+			GameObject unit = null;
+			// The soldier spawners' call (SkillTestScene.cs:157, 235).
+			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
+			Frames.Until(() => unit != null);
+
+			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
+			Assert.Equal("Idle", animator.CurrentAnimation.Name);
+			Assert.True(animator.IsPlaying);
+			BlobShadow shadow = unit.GetComponent<BlobShadow>();
+			Assert.Same(unit.transform, shadow.ShadowObject.transform.parent);
+			Assert.True(shadow.ShadowObject.GetComponent<Renderer>().enabled);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
+		public void TheAlternativeLoaderMakesAUnitWithItsLevelsMaterialPlayingIdle()
+		{
+			GameObject unit = null;
+			AssetLoader.Instance.GetUnit(1, 1, AssetLoader.GameContext.Base, pUnit => unit = pUnit);
+			Frames.Until(() => unit != null);
+
+			Assert.Equal("thug_base_prefab(Clone)", unit.name);
+			Assert.Equal("thug_1_material", unit.GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
+			Assert.Equal("Idle", unit.GetComponentInChildren<MeshAnimator>().CurrentAnimation.Name);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
+		public void AUnitsAnimationLoopsWhenRepeatedAndElseHoldsItsLastFrame()
+		{
+			GameObject unit = null;
+			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
+			Frames.Until(() => unit != null);
+			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
+			Frames.Run(1);
+			int loops = 0;
+			animator.AnimationLooped += pClip => loops++;
+
+			// Ten frames at 30 a second (the unit's animation asset): a second goes round about three times.
+			animator.Play("Walk", true);
+			Frames.Run(30);
+			Assert.True(loops >= 2);
+			Assert.True(animator.IsPlaying);
+			Assert.InRange(animator.CurrentFrame, 0, 9);
+
+			animator.Play("Die");
+			Frames.Run(15);
+			Assert.False(animator.IsPlaying);
+			Assert.Equal(9, animator.CurrentFrame);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
+		public void TheAssetManagerTestLoadsItsCoreBundlesThenItsPrefab()
+		{
+			GameObject scene = LoadScene("AssetManagerTest");
+			Frames.Until(() => GameObject.Find("001_crib_1_base_prefab(Clone)") != null);
+
+			Object.Destroy(GameObject.Find("001_crib_1_base_prefab(Clone)"));
+			Object.Destroy(scene);
+		}
+
+		[Fact]
+		public void AnAssetTheIndexDoesNotNameComesBackEmptyAndIsLogged()
+		{
+			List<string> errors = new List<string>();
+			Application.LogCallback listen = (pText, pTrace, pType) => { if (pType == LogType.Error) errors.Add(pText); };
+			Application.logMessageReceived += listen;
+			bool answered = false;
+			Object asset = null;
+
+			JALVEDOR.Asset.AssetManager.Instance.LoadAsset("no_such_asset", pAsset => { answered = true; asset = pAsset; });
+			Application.logMessageReceived -= listen;
+
+			Assert.True(answered);
+			Assert.Null(asset);
+			Assert.Contains("Unable to find asset for no_such_asset", errors);
+		}
+
+		[Fact]
+		public void ThePerformanceTestSpawnsItsPrefabAndShowsTheMemoryFigures()
+		{
+			bool loaded = false;
+			System.Action done = () => loaded = true;
+			JALVEDOR.PerformanceTestScene.Loaded += done;
+			GameObject scene = LoadScene("PerformanceTestScene");
+			Frames.Until(() => loaded);
+			Frames.Run(1);
+			JALVEDOR.PerformanceTestScene.Loaded -= done;
+
+			AssertSpawnedAndSummed(scene, "_spawnInPrefab");
+		}
+
+		[Fact]
+		public void TheSkillTestFiresItsSkillsAtItsTarget()
+		{
+			GameObject scene = LoadScene("SkillTestScene");
+			// SkillTestScene.cs:157-166: the target soldier stands at (0, 0, 5).
+			System.Func<Transform> target = () => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "thug_base_prefab(Clone)" && t.position == new Vector3(0f, 0f, 5f));
+			Frames.Until(() => target() != null);
+
+			GUI.ClickForTest(scene.GetComponent<SkillTestScene>(), "Spawn Skill");
+			// SkillTestScene.cs:335-352: the enhancement, then twelve ticks of damage half a second apart.
+			System.Func<string, int> effects = pName => target().Cast<Transform>().Count(e => e.name.StartsWith(pName));
+			Frames.Run(5 * 30);
+			Assert.InRange(effects("timedDamageEffect"), 8, 10);
+			Frames.Until(() => effects("timedDamageEffect") == 12);
+			Frames.Run(30);
+			Assert.Equal(12, effects("timedDamageEffect"));
+			Assert.Equal(1, effects("enhancementEffect"));
+			Object.Destroy(target().gameObject);
+			AssertSpawnedAndSummed(scene, "SkillCaster");
+		}
+
+		/// <summary>The test scene made its four copies, and its summary tells of them and of the
+		/// memory in use; then the scene goes.</summary>
+		static void AssertSpawnedAndSummed(GameObject pScene, string pPrefab)
+		{
+			Transform[] copies = Object.FindObjectsOfType<Transform>().Where(t => t.name == pPrefab + "(Clone)").ToArray();
+			Assert.Equal(4, copies.Length);
+			string summary = pScene.GetComponentInChildren<GUIText>().text;
+			Assert.StartsWith("Spawning 4 of '" + pPrefab + "'", summary);
+			Assert.Contains("MonoHeapSize:", summary);
+			Object.Destroy(pScene);
+			foreach (Transform copy in copies)
+			{
+				Object.Destroy(copy.gameObject);
+			}
+		}
+
+		[Fact]
+		public void ABuildingsSoundPlaysOnItsChannelAndCutsTheSoundBeforeOnIt()
+		{
+			// A building's sound player as its prefab sets it (src/SoundFXManager.cs:8-23, BuildingEntityGraphics.cs:117).
+			BuildingSoundFXPlayer building = new GameObject("Building").AddComponent<BuildingSoundFXPlayer>();
+			building.soundEvents = new List<BuildingInputSoundFXEvent>
+			{
+				new BuildingInputSoundFXEvent { Trigger = BuildingInputTrigger.OnSelect, SoundFXId = "GenericError_1" },
+				new BuildingInputSoundFXEvent { Trigger = BuildingInputTrigger.OnPlace, SoundFXId = "Battle_Drop_Unit" },
+				new BuildingInputSoundFXEvent { Trigger = BuildingInputTrigger.OnDestroy, SoundFXId = "Battle_Drop_Boss" },
+			};
+
+			building.PlaySoundForEvent(BuildingInputTrigger.OnSelect);
+			building.PlaySoundForEvent(BuildingInputTrigger.OnPlace);
+			building.PlaySoundForEvent(BuildingInputTrigger.OnDestroy);
+			building.PlaySoundForEvent(BuildingInputTrigger.OnUpgrade);
+
+			// SoundFXChannel.json: the error on channel 0, the two drops on channel 1.
+			string[] playing = SoundFXManager.Instance.gameObject.GetComponents<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).OrderBy(n => n).ToArray();
+			Assert.Equal(new[] { "Battle_Drop_Boss", "GenericError_1" }, playing);
+			Object.Destroy(building.gameObject);
+		}
+
+		[Fact]
+		public void TheContextTestPushesReplacesAndPopsContextsByItsKeys()
+		{
+			List<string> log = new List<string>();
+			Application.LogCallback listen = (pText, pTrace, pType) => { if (pText.StartsWith("Context ")) log.Add(pText); };
+			Application.logMessageReceived += listen;
+			GameObject scene = LoadScene("ContextTest");
+
+			Input.PressForTest(KeyCode.Q);
+			Frames.Until(() => GameContextManager.Instance.GetCurrentContext<PrintContext>() != null);
+			Input.PressForTest(KeyCode.R);
+			Frames.Run(5);
+			Input.PressForTest(KeyCode.P);
+			Frames.Until(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			Application.logMessageReceived -= listen;
+
+			Assert.Equal(new[] { "Context 1 started!", "Context 1 finished!", "Context 4 started!", "Context 4 finished!" }, log);
+			Object.Destroy(scene);
+		}
+
+		[Fact]
+		public void TheDebugMenuShowsOneSubmenuAtATimeAndReturnsToTheMainMenu()
+		{
+			// DebugLoad.cs:348 creates the controller; F1 shows its main menu (DebugMenuController.cs:63-82).
+			DebugMenuController menu = new GameObject("DebugMenu").AddComponent<DebugMenuController>();
+			Input.PressForTest(KeyCode.F1);
+			Frames.Run(2);
+			Assert.True(menu.touchCaptureOverlay.activeSelf);
+
+			menu.PushSubMenu(DebugMenuController.MenuType.DebugMenu2);
+			GameObject menu2 = GameObject.Find("_debug_DebugMenu2");
+			menu.PushSubMenu(DebugMenuController.MenuType.BattleTarget);
+			GameObject target = GameObject.Find("_debug_DebugBattleTarget");
+			Assert.True(target.activeSelf);
+			Assert.False(menu2.activeSelf);
+			Assert.False(menu.touchCaptureOverlay.activeSelf);
+
+			menu.PopSubMenu();
+			Assert.True(menu2.activeSelf);
+			Assert.False(target.activeSelf);
+			// F1 closes the submenus back to the main menu, and then the main menu.
+			Input.PressForTest(KeyCode.F1);
+			Frames.Run(2);
+			Assert.False(menu2.activeSelf);
+			Assert.True(menu.touchCaptureOverlay.activeSelf);
+			Input.PressForTest(KeyCode.F1);
+			Frames.Run(2);
+			Assert.False(menu.touchCaptureOverlay.activeSelf);
+			Object.Destroy(menu.gameObject);
+		}
+
+		[Fact]
+		public void TheSecondDebugMenuResetsTheTutorialOnTheServerAndBuildsAFreeLookCamera()
+		{
+			UserState user = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+			int guide;
+			lock (Boot.Servers.State)
+			{
+				guide = user.Guide;
+				user.Guide = 1;
+			}
+			// DebugLoad.cs:331-334 adds it when the launcher's debug menu is on.
+			DebugMenu2 menu = new GameObject("DebugMenu2").AddComponent<DebugMenu2>();
+
+			GUI.ClickForTest(menu, "Reset Tutorial");
+			Frames.UntilLive(() => { lock (Boot.Servers.State) { return user.Guide == 0; } });
+			GUI.ClickForTest(menu, "FP Cam");
+			GameObject player = GameObject.Find("player");
+
+			Assert.NotNull(player.GetComponent<PlayerController>());
+			Assert.Equal(MouseLook.RotationAxes.MouseX, player.GetComponent<MouseLook>().axes);
+			Transform head = player.transform.Find("playerHead");
+			Assert.Equal(MouseLook.RotationAxes.MouseY, head.GetComponent<MouseLook>().axes);
+			Assert.NotNull(head.GetComponent<Camera>());
+			lock (Boot.Servers.State)
+			{
+				user.Guide = guide;
+			}
+			Object.Destroy(player);
+			Object.Destroy(menu.gameObject);
+		}
+
+		[Fact]
+		public void TheMissionEditorListsTheMissionsOfTheChosenGroup()
+		{
+			GameObject scene = LoadScene("MissionEditor");
+			MissionEditor editor = MissionEditor.Instance;
+
+			// The group and mission popups' choices (MissionEditorMenu.cs:177-188).
+			editor.menu.groupPopup.value = "Group 0 Downtown";
+			editor.menu.OnGroupSelected();
+			Assert.Equal(new[] { "Mission 1 Corner Store", "Mission -1 " }, editor.menu.missionPopup.items);
+			editor.menu.missionPopup.value = "Mission 1 Corner Store";
+			editor.menu.OnMissionSelected();
+
+			// Dungen.xml: the corner store's four buildings, the town hall at its middle.
+			Assert.Equal((0, 1), (editor.GroupId, editor.MissionId));
+			MissionData mission = editor.DungenData.GetMissionDataById(editor.GroupId, editor.MissionId);
+			Assert.Equal(new[] { 1, 6, 7, 9 }, mission.buildingDatas.Select(b => b.BuildingId));
+			Assert.Equal(((ushort)42, (ushort)42), (mission.buildingDatas[0].PosX, mission.buildingDatas[0].PosY));
+			Assert.Equal("Select a building", editor.menu.infoLabel.text);
+			Object.Destroy(scene);
+		}
+
+		[Fact]
+		public void TheBlobShadowTestMovesItsShadowsInRings()
+		{
+			GameObject scene = LoadScene("BlobShadowPerformanceTest");
+			GameObject[] parents = Object.FindObjectsOfType<BlobShadow>().Select(s => s.gameObject).Where(o => o.name.StartsWith("ShadowTestParent")).ToArray();
+			Frames.Run(3);
+
+			Assert.Equal(512, parents.Length);
+			foreach (GameObject parent in parents)
+			{
+				int i = int.Parse(parent.name.Substring("ShadowTestParent".Length));
+				Assert.Equal((i % 30) * 0.3f + 0.5f, parent.transform.position.magnitude, 3);
+				Assert.NotNull(parent.GetComponent<BlobShadow>().ShadowObject);
+			}
+			Object.Destroy(scene);
+			foreach (GameObject parent in parents)
+			{
+				Object.Destroy(parent);
+			}
+		}
+	}
+}
