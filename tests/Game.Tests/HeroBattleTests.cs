@@ -46,6 +46,10 @@ namespace Game.Tests
 		static int HeroOnBase()
 		{
 			Boot.Game();
+			// A battle left just before pops back to the base: it is active again with its camera
+			// (GameSceneContext.OnActivate), and the context manager idles a frame later.
+			Frames.Until(() => UnityEngine.Camera.main != null);
+			Frames.Run(1);
 			PlayerBaseBuildingManager buildings = GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager;
 			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
 			if (heroBase == null)
@@ -101,7 +105,7 @@ namespace Game.Tests
 			Frames.UntilLive(() => opened);
 			Object.FindObjectOfType<BattleMenu>().DeployItemRoot.GetComponentsInChildren<DeployUnitItem>().First(i => i.GetIsHero()).Select();
 			PvpJobTests.Tap();
-			Frames.UntilLive(() => Battle.HeroData.Values.Any(h => h.AttackUnit));
+			Frames.Until(() => Battle.HeroData.Values.Any(h => h.AttackUnit));
 			Frames.UntilLive(() => OnServer(u => u.Battle.LaidHeroes.Contains(pHero)));
 			return Battle.HeroData.Values.Single(h => h.AttackUnit);
 		}

@@ -199,15 +199,14 @@ namespace UnityEngine
 
 		static void RunDestroys()
 		{
-			foreach (KeyValuePair<Object, float> d in destroys.ToArray())
+			// Taken out by time, not by Equals: a destroyed object equals nothing.
+			KeyValuePair<Object, float>[] due = destroys.FindAll(d => d.Value <= Time.time).ToArray();
+			destroys.RemoveAll(d => d.Value <= Time.time);
+			foreach (KeyValuePair<Object, float> d in due)
 			{
-				if (d.Value <= Time.time)
+				if (!d.Key.destroyed)
 				{
-					destroys.Remove(d);
-					if (!d.Key.destroyed)
-					{
-						d.Key.DestroyNow();
-					}
+					d.Key.DestroyNow();
 				}
 			}
 		}
