@@ -5,6 +5,7 @@ using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
@@ -168,6 +169,37 @@ namespace Game.Tests
 			{
 				Leave();
 			}
+		}
+
+		[Fact]
+		public void ADroppedConnectionFreezesTheBattleAndTheReconnectLeadsBackToTheBase()
+		{
+			HeroSharedBattleData data = Deploy(HeroOnBase());
+			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			// The game server drops the player's connection (CCMafiaServerConnection posts
+			// MSG_GAME_DISCONNECT).
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.SessionOf(AuthManager.Instance.UserID).Close();
+			}
+			Frames.UntilLive(() => popup.gameObject.activeSelf);
+			// The units stop at the end of their animation's loop
+			// (AbstractBattleMobileUnit.OnAnimationLooped).
+			Frames.Run(30);
+			(UnityEngine.Vector3, float, string) before = (data.Transform.position, data.Energy, menu.BattleTimeLabel.text);
+			Frames.Run(60);
+
+			Assert.Equal(before, (data.Transform.position, data.Energy, menu.BattleTimeLabel.text));
+
+			// The reconnect notice's OK logs in again; the login answer (505) takes the battle down.
+			popup.OnButtonOK();
+			PlayerBaseBuildingManager buildings = null;
+			Frames.UntilLive(() => UnityEngine.Camera.main != null && (buildings = GameContextManager.Instance.GetCurrentContext<GameSceneContext>()?.BuildingManager) != null
+				&& OnServer(u => Boot.Servers.State.SessionOf(u.UserId) != null && u.Buildings.All(b => buildings.GetRegisteredBuildingEntity(b.IndexId) != null)));
+
+			Assert.True(menu == null);
+			Assert.False(popup.gameObject.activeSelf);
 		}
 	}
 }
