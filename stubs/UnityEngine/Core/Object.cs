@@ -36,7 +36,8 @@ namespace UnityEngine
 		public override bool Equals(object other)
 		{
 			Object o = other as Object;
-			if (o == null && other != null)
+			// Only another kind of object is unequal here; a destroyed object still equals itself.
+			if (ReferenceEquals(o, null) && other != null)
 			{
 				return false;
 			}
