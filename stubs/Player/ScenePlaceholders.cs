@@ -83,6 +83,11 @@ namespace Player
 					menu.DeployScrollPanel.gameObject.AddComponent<UIPanel>(); // BattleMenu.cs:102
 					menu.DeployUnitPrefab = Prefab<DeployUnitItem>(root, "DeployUnitItem"); // BattleMenu.cs:361,367
 					menu.CasualtyItemPrefab = Prefab<CasualtyItem>(root, "CasualtyItem"); // BattleMenu.cs:373-385
+					// TargetFollowingBattleUIManager.cs:64,139: a status bar over each unit, its talent's
+					// effect made from UIFXPrefab (TargetFollowingStatus.cs:96).
+					TargetFollowingStatus bar;
+					Set(Add<TargetFollowingBattleUIManager>(Child(root, "TargetFollowingBattleUIManager")), "StatusBarPrefab", Prefab(root, "StatusBar", out bar));
+					Set(bar, "UIFXPrefab", Prefab<ParticleSystem>(root, "TalentFX"));
 					Announce(root, "JALVEDOR.NC.Context.BattleContext.LOGIC_BATTLEMENU_LOADED");
 				}
 			},

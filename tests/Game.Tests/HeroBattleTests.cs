@@ -134,6 +134,9 @@ namespace Game.Tests
 				// Each hit gains the hero's MP_gain (10 in Hero.xml), up to 100.
 				Frames.Until(() => data.Energy > 0, 30000);
 				Frames.Until(() => data.Energy == data.MaxEnergy, 30000);
+				// The status bar over the hero (TargetFollowingStatus) shows the full energy.
+				UIProgressBar bar = Object.FindObjectsOfType<TargetFollowingStatus>().Select(s => s.transform.Find("EnergyBar")).Single(e => e.gameObject.activeSelf).GetComponent<UIProgressBar>();
+				Assert.Equal(1f, bar.value);
 				// The next hit fires the skill (Rally, HeroSkills.xml), which empties the bar.
 				Frames.Until(() => data.Energy < data.MaxEnergy, 30000);
 
