@@ -124,6 +124,13 @@ namespace Game.Tests
 			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
 		}
 
+		/// <summary>The status bar over the attacking hero: the one bar that shows an energy
+		/// (TargetFollowingStatus.SetData).</summary>
+		static UnityEngine.Transform HeroBar()
+		{
+			return Object.FindObjectsOfType<TargetFollowingStatus>().Select(s => s.transform).Single(b => b.Find("EnergyBar").gameObject.activeSelf);
+		}
+
 		[Fact]
 		public void AHerosHitsFillItsEnergyAndAFullBarFiresItsSkill()
 		{
@@ -134,9 +141,8 @@ namespace Game.Tests
 				// Each hit gains the hero's MP_gain (10 in Hero.xml), up to 100.
 				Frames.Until(() => data.Energy > 0, 30000);
 				Frames.Until(() => data.Energy == data.MaxEnergy, 30000);
-				// The status bar over the hero (TargetFollowingStatus) shows the full energy.
-				UIProgressBar bar = Object.FindObjectsOfType<TargetFollowingStatus>().Select(s => s.transform.Find("EnergyBar")).Single(e => e.gameObject.activeSelf).GetComponent<UIProgressBar>();
-				Assert.Equal(1f, bar.value);
+				// The status bar over the hero shows the full energy.
+				Assert.Equal(1f, HeroBar().Find("EnergyBar").GetComponent<UIProgressBar>().value);
 				// The next hit fires the skill (Rally, HeroSkills.xml), which empties the bar.
 				Frames.Until(() => data.Energy < data.MaxEnergy, 30000);
 
@@ -167,6 +173,9 @@ namespace Game.Tests
 				// Zeal (HeroTalents.xml) fires on each of the hero's hits and adds 5 energy.
 				Assert.Equal((1, 2), (talent, data.TalentId));
 				Assert.Same(data, Battle.HeroData[unit]);
+				UnityEngine.Transform icon = HeroBar().Find("TalentSprite");
+				Assert.Equal("talent_zeal", icon.GetComponent<UISprite>().spriteName);
+				Assert.True(icon.GetComponentInChildren<UnityEngine.ParticleSystem>().isPlaying);
 			}
 			finally
 			{
