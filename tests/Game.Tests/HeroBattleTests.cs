@@ -104,7 +104,7 @@ namespace Game.Tests
 			NotificationCenter.Instance.AddSingleListener<int, string, bool>("JALVEDOR.NC.Manager.PVPBattle.PVP_BATTLE_HAS_OPENED", (pStart, pName, pChosen) => opened = true);
 			NotificationCenter.Instance.Notify<long>("JALVEDOR.NC.Context.PlayerViewContext.PLAYERVIEW_CONTEXT_REQUEST_ATTACK_PLAYER_BASE", defender.UserId);
 			Frames.UntilLive(() => opened);
-			Object.FindObjectOfType<BattleMenu>().DeployItemRoot.GetComponentsInChildren<DeployUnitItem>().First(i => i.GetIsHero()).Select();
+			Object.FindObjectOfType<BattleMenu>().DeployItemRoot.GetComponentsInChildren<DeployUnitItem>().First(i => i.GetIsHero() && i.GetID() == pHero).Select();
 			PvpJobTests.Tap();
 			Frames.Until(() => Battle.HeroData.Values.Any(h => h.AttackUnit));
 			Frames.UntilLive(() => OnServer(u => u.Battle.LaidHeroes.Contains(pHero)));

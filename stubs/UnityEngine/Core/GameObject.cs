@@ -359,8 +359,9 @@ namespace UnityEngine
 				c.DestroyComponent();
 			}
 			transformComponent.SetParentRaw(null);
-			destroyed = true;
+			// Taken out of the list while it still equals itself (a destroyed object equals nothing).
 			all.Remove(this);
+			destroyed = true;
 		}
 	}
 

@@ -36,8 +36,7 @@ namespace UnityEngine
 		public override bool Equals(object other)
 		{
 			Object o = other as Object;
-			// Only another kind of object is unequal here; a destroyed object still equals itself.
-			if (ReferenceEquals(o, null) && other != null)
+			if (o == null && other != null)
 			{
 				return false;
 			}

@@ -199,7 +199,7 @@ namespace UnityEngine
 
 		static void RunDestroys()
 		{
-			// Taken out by time, not by Equals: a destroyed object equals nothing.
+			// The due entries are taken out by their time, without a search per entry.
 			KeyValuePair<Object, float>[] due = destroys.FindAll(d => d.Value <= Time.time).ToArray();
 			destroys.RemoveAll(d => d.Value <= Time.time);
 			foreach (KeyValuePair<Object, float> d in due)
