@@ -199,15 +199,14 @@ namespace UnityEngine
 
 		static void RunDestroys()
 		{
-			foreach (KeyValuePair<Object, float> d in destroys.ToArray())
+			float now = Time.time;
+			List<KeyValuePair<Object, float>> due = destroys.FindAll(d => d.Value <= now);
+			destroys.RemoveAll(d => d.Value <= now);
+			foreach (KeyValuePair<Object, float> d in due)
 			{
-				if (d.Value <= Time.time)
+				if (!d.Key.destroyed)
 				{
-					destroys.Remove(d);
-					if (!d.Key.destroyed)
-					{
-						d.Key.DestroyNow();
-					}
+					d.Key.DestroyNow();
 				}
 			}
 		}
