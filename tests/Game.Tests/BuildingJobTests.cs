@@ -22,32 +22,8 @@ namespace Game.Tests
 	/// <summary>The player base's building, wall, resource and army camp jobs in the booted game, each started
 	/// by the call its button or handler makes, through the client's own managers and the server
 	/// stand-in.</summary>
-	public class BuildingJobTests
+	public class BuildingJobTests : BootedGame
 	{
-		public BuildingJobTests()
-		{
-			Boot.Game();
-		}
-
-		static PlayerData Player
-		{
-			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
-		}
-
-		static PlayerBaseBuildingManager Buildings
-		{
-			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
-		}
-
-		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
-		static T OnServer<T>(Func<UserState, T> pRead)
-		{
-			lock (Boot.Servers.State)
-			{
-				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
-			}
-		}
-
 		/// <summary>Places a wall from the shop (ShopItem.cs:204) and confirms pCount ghosts of the
 		/// chain it starts (TargetFollowingBuildButtons.cs:63), then cancels the next ghost if any.</summary>
 		static List<PlayerBuildingEntity> PlaceWalls(int pCount)
@@ -63,7 +39,7 @@ namespace Game.Tests
 			for (int i = 1; i <= pCount; i++)
 			{
 				Frames.UntilLive(() => ghosts == i);
-				NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
+				Object.FindObjectOfType<TargetFollowingBuildButtons>().OnConfirm();
 			}
 			Frames.UntilLive(() => walls.Count == pCount);
 			Frames.Run(1);
@@ -72,7 +48,7 @@ namespace Game.Tests
 			// The chain offers no next wall where every side is taken (WallManager.AutoCreateNextWall).
 			if (ghosts > pCount)
 			{
-				NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_CANCEL_GHOST_BUILDING);
+				Object.FindObjectOfType<TargetFollowingBuildButtons>().OnCancel();
 				Frames.Run(1);
 			}
 			return walls;
