@@ -21,21 +21,8 @@ namespace Game.Tests
 {
 	/// <summary>The arena's jobs in the booted game: the lobby, a challenge and its fight, the
 	/// defence line-up, each started by the call its button or handler makes.</summary>
-	public class ArenaJobTests
+	public class ArenaJobTests : BootedGame
 	{
-		public ArenaJobTests()
-		{
-			Boot.Game();
-		}
-
-		static T OnServer<T>(Func<UserState, T> pRead)
-		{
-			lock (Boot.Servers.State)
-			{
-				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
-			}
-		}
-
 		static FightClubData Arena
 		{
 			get { return DataCenter.Instance.GetData<FightClubData>("JALVEDOR.SharedData.FightClubData").Data; }
@@ -132,7 +119,8 @@ namespace Game.Tests
 		static void LeaveResult(JALVEDOR.CCMafia.UI.FightClubBattleResult pPopup)
 		{
 			pPopup.ButtonExitGetClick();
-			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null && !FightClubDataManager.Instance.IsAwaitingData);
+			UntilBaseShown();
+			Frames.UntilLive(() => !FightClubDataManager.Instance.IsAwaitingData);
 		}
 
 		[Fact]
@@ -253,7 +241,7 @@ namespace Game.Tests
 			Assert.True(Shown(60309));
 			Assert.Contains(442, OnServer(u => u.ArenaDefense.Select(h => u.Hero(h.HeroId).HeroId).ToList()));
 			hud.ButtonExitGetClick();
-			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			UntilBaseShown();
 
 			loaded = false;
 			NotificationCenter.Instance.AddSingleListener(FightClubContextNotification.LOADED, () => loaded = true);
@@ -261,7 +249,7 @@ namespace Game.Tests
 			NotificationCenter.Instance.Notify(FightClubContextNotification.ENTER, -1L, 0U);
 			Frames.UntilLive(() => loaded && Battle.HeroData.Count == units + 1);
 			Object.FindObjectOfType<FightClubDefenseHud>().ButtonExitGetClick();
-			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			UntilBaseShown();
 		}
 
 		[Fact]

@@ -21,32 +21,8 @@ namespace Game.Tests
 {
 	/// <summary>The player base's jobs in the booted game, each started by the call its button or
 	/// handler makes, through the client's own managers and the server stand-in.</summary>
-	public class BaseJobTests
+	public class BaseJobTests : BootedGame
 	{
-		public BaseJobTests()
-		{
-			Boot.Game();
-		}
-
-		static PlayerData Player
-		{
-			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
-		}
-
-		static PlayerBaseBuildingManager Buildings
-		{
-			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
-		}
-
-		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
-		static T OnServer<T>(Func<UserState, T> pRead)
-		{
-			lock (Boot.Servers.State)
-			{
-				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
-			}
-		}
-
 		static PlayerBuildingEntity First(BuildingDataBag.BuildingType pType)
 		{
 			return (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(pType);
@@ -428,11 +404,6 @@ namespace Game.Tests
 
 			// A slot costs 10 gems (Hero.xml's TakeHeroCash).
 			Assert.Equal((slots + 1, gems - 10), OnServer(u => (u.ChargeHeroNum, u.Gems)));
-		}
-
-		static PlayerHeroData Heroes
-		{
-			get { return DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data; }
 		}
 
 		/// <summary>The hire section's hire-one button (HeroHireSection.cs:368), its 150 gems given first.</summary>

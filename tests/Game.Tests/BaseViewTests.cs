@@ -24,32 +24,8 @@ namespace Game.Tests
 	/// <summary>The player base's view jobs in the booted game: another player's base, the hero
 	/// roster, the camera, the HUD and the overlays over buildings, each started by the call its
 	/// button, handler or server message makes.</summary>
-	public class BaseViewTests
+	public class BaseViewTests : BootedGame
 	{
-		public BaseViewTests()
-		{
-			Boot.Game();
-		}
-
-		static PlayerHeroData Heroes
-		{
-			get { return DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data; }
-		}
-
-		static PlayerBaseBuildingManager Buildings
-		{
-			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
-		}
-
-		/// <summary>Changes the signed-in user's state on the server.</summary>
-		static T OnServer<T>(Func<UserState, T> pChange)
-		{
-			lock (Boot.Servers.State)
-			{
-				return pChange(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
-			}
-		}
-
 		[Fact]
 		public void TheHeroRosterFollowsTheServersHeroInfo()
 		{

@@ -19,32 +19,8 @@ namespace Game.Tests
 {
 	/// <summary>The game's jobs in the booted game, started by the call its button or handler
 	/// makes, through the client's own managers and the server stand-in.</summary>
-	public class GameJobTests
+	public class GameJobTests : BootedGame
 	{
-		public GameJobTests()
-		{
-			Boot.Game();
-		}
-
-		static PlayerData Player
-		{
-			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
-		}
-
-		static PlayerBaseBuildingManager Buildings
-		{
-			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
-		}
-
-		/// <summary>Reads the signed-in user's state on the server.</summary>
-		static T OnServer<T>(Func<UserState, T> pRead)
-		{
-			lock (Boot.Servers.State)
-			{
-				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
-			}
-		}
-
 		[Fact]
 		public void ABuildingIsUnderConstructionUntilItsTimeHasPassedAndCostsItsPrice()
 		{

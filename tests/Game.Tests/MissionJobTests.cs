@@ -22,41 +22,16 @@ namespace Game.Tests
 {
 	/// <summary>The mission battles, the tutorial battle and the defence reports, started by the
 	/// call their button or handler makes.</summary>
-	public class MissionJobTests
+	public class MissionJobTests : BootedGame
 	{
 		public MissionJobTests()
 		{
-			Boot.Game();
 			BackAtBase();
 		}
 
 		static MissionSharedData Missions
 		{
 			get { return DataCenter.Instance.GetData<MissionSharedData>(MissionSharedData.SHARED_DATA).Data; }
-		}
-
-		/// <summary>Reads the signed-in user's state on the server.</summary>
-		static T OnServer<T>(Func<UserState, T> pRead)
-		{
-			lock (Boot.Servers.State)
-			{
-				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
-			}
-		}
-
-		/// <summary>Trains a soldier in the barrack when the player has none, as the battle buttons
-		/// require (MainMenu.cs:288).</summary>
-		static void HaveFighters()
-		{
-			if (UIUtil.DoesPlayerHaveFighters())
-			{
-				return;
-			}
-			BuildingState barrack = OnServer(u => u.Buildings.First(b => b.BuildingId == 3));
-			NotificationCenter.Instance.Notify<int, int>("JALVEDOR.NC.Manager.ArmyCamp.ARMY_CAMP_CREATE_SOLDIER", barrack.IndexId, 1);
-			Frames.UntilLive(() => OnServer(u => barrack.Training.Count > 0));
-			Boot.Servers.AdvanceClock(20);
-			Frames.UntilLive(UIUtil.DoesPlayerHaveFighters);
 		}
 
 		/// <summary>Leaves a battle that is still in preparation: the end button finishes it and the
@@ -71,7 +46,7 @@ namespace Game.Tests
 		/// its return opens (GameSceneContext.cs:62, MainMenu.cs:195-222).</summary>
 		static void BackAtBase()
 		{
-			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			UntilBaseShown();
 			Frames.Run(10);
 			WindowManager.Instance.PopAllDialogs();
 			Frames.Run(10);

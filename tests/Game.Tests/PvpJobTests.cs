@@ -19,30 +19,11 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>The PVP battle jobs, from the base: attacking, deploying, the fight, the result.</summary>
-	public class PvpJobTests
+	public class PvpJobTests : BootedGame
 	{
 		static UserState Me
 		{
 			get { return Boot.Servers.State.Users[AuthManager.Instance.UserID]; }
-		}
-
-		/// <summary>Trains a thug in the barrack when the player has no soldiers.</summary>
-		static void HaveSoldiers()
-		{
-			Boot.Game();
-			if (UIUtil.DoesPlayerHaveFighters())
-			{
-				return;
-			}
-			BuildingState barrack;
-			lock (Boot.Servers.State)
-			{
-				barrack = Me.Buildings.First(b => b.BuildingId == 3);
-			}
-			NotificationCenter.Instance.Notify<int, int>("JALVEDOR.NC.Manager.ArmyCamp.ARMY_CAMP_CREATE_SOLDIER", barrack.IndexId, 1);
-			Frames.UntilLive(() => { lock (Boot.Servers.State) { return barrack.Training.Count > 0; } });
-			Boot.Servers.AdvanceClock(20);
-			Frames.UntilLive(UIUtil.DoesPlayerHaveFighters);
 		}
 
 		/// <summary>Runs pAttack and waits until the battle has opened; gives the opponent's name and
@@ -50,7 +31,7 @@ namespace Game.Tests
 		/// the starter gold; the finish brings the client's gold up to it).</summary>
 		static string Attack(Action pAttack, out int pCost)
 		{
-			HaveSoldiers();
+			HaveFighters();
 			string name = null;
 			int gold;
 			lock (Boot.Servers.State)
@@ -84,7 +65,7 @@ namespace Game.Tests
 			{
 				menu.OnExitButtonPress();
 			}
-			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			UntilBaseShown();
 		}
 
 		static BattleData Battle
@@ -120,7 +101,6 @@ namespace Game.Tests
 		[Fact]
 		public void AChosenPlayerIsAttackedWithoutTheNextButton()
 		{
-			Boot.Game();
 			UserState chosen;
 			lock (Boot.Servers.State)
 			{
@@ -215,7 +195,6 @@ namespace Game.Tests
 		/// deploys a soldier on the ground.</summary>
 		static UserState Deploy(Action<UserState> pBuild)
 		{
-			Boot.Game();
 			UserState defender;
 			lock (Boot.Servers.State)
 			{
@@ -271,7 +250,7 @@ namespace Game.Tests
 		[Fact]
 		public void ATowerShootsTheSoldierDeadAndTheLossIsReportedAndListed()
 		{
-			HaveSoldiers();
+			HaveFighters();
 			Func<int> thugs = () => { lock (Boot.Servers.State) { return Me.Buildings.Where(b => b.BuildingId == 3).Sum(b => b.Soldiers.TryGetValue(1, out int n) ? n : 0); } };
 			int before = thugs();
 			// An archer tower in reach of the place the soldier lands.

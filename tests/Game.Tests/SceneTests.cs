@@ -12,13 +12,11 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	public class SceneTests
+	public class SceneTests : BootedGame
 	{
 		[Fact]
 		public void AWindowOpensFromTheBaseWithItsParametersAndClosesAgain()
 		{
-			Boot.Game();
-
 			MainMenu.Instance.OnReputationButtonPress();
 			InfoPopup popup = null;
 			Frames.Until(() => (popup = Object.FindObjectOfType<InfoPopup>()) != null);
@@ -35,17 +33,8 @@ namespace Game.Tests
 		[Fact]
 		public void APvpBattleIsEnteredFromTheBaseAndLeftBackToIt()
 		{
-			Boot.Game();
 			UserState user = Boot.Servers.State.Users[AuthManager.Instance.UserID];
-			BuildingState barrack;
-			lock (Boot.Servers.State)
-			{
-				barrack = user.Buildings.First(b => b.BuildingId == 3);
-			}
-			NotificationCenter.Instance.Notify<int, int>("JALVEDOR.NC.Manager.ArmyCamp.ARMY_CAMP_CREATE_SOLDIER", barrack.IndexId, 1);
-			Frames.UntilLive(() => { lock (Boot.Servers.State) { return barrack.Training.Count > 0; } });
-			Boot.Servers.AdvanceClock(20);
-			Frames.UntilLive(UIUtil.DoesPlayerHaveFighters);
+			HaveFighters();
 			bool opened = false;
 			NotificationCenter.Instance.AddSingleListener<int, string, bool>("JALVEDOR.NC.Manager.PVPBattle.PVP_BATTLE_HAS_OPENED", (pStart, pName, pChosen) => opened = true);
 
@@ -59,7 +48,7 @@ namespace Game.Tests
 			}
 
 			Object.FindObjectOfType<BattleMenu>().OnEndBattleButtonPress();
-			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			UntilBaseShown();
 
 			Assert.Null(Object.FindObjectOfType<BattleMenu>());
 		}

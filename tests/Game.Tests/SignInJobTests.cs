@@ -25,32 +25,12 @@ namespace Game.Tests
 	/// <summary>The sign-in, connection and settings jobs in the booted game, each started by the
 	/// call its button, handler or native callback makes, through the client's own code, the
 	/// platform and the servers' stand-in.</summary>
-	public class SignInJobTests
+	public class SignInJobTests : BootedGame
 	{
-		public SignInJobTests()
-		{
-			Boot.Game();
-		}
-
-		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
-		static T OnServer<T>(Func<UserState, T> pRead)
-		{
-			lock (Boot.Servers.State)
-			{
-				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
-			}
-		}
-
-		/// <summary>The player base's buildings.</summary>
-		static PlayerBaseBuildingManager Base
-		{
-			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
-		}
-
 		/// <summary>Whether the base holds every building the server keeps for the player.</summary>
 		static bool BaseLoaded()
 		{
-			return OnServer(u => u.Buildings.All(b => Base.GetRegisteredBuildingEntity(b.IndexId) != null));
+			return OnServer(u => u.Buildings.All(b => Buildings.GetRegisteredBuildingEntity(b.IndexId) != null));
 		}
 
 		/// <summary>Reloads the game as the reconnect notice's OK does, until the base is back.</summary>
@@ -414,7 +394,7 @@ namespace Game.Tests
 			Assert.Contains("/forum/", OpenedUrls(popup.OnButtonClose).Single());
 			Assert.True(popup.gameObject.activeSelf);
 			popup.OnButtonOK();
-			Assert.Equal(0, Base.GetBuildingTypeCount(1));
+			Assert.Equal(0, Buildings.GetBuildingTypeCount(1));
 			Frames.UntilLive(BaseLoaded);
 
 			Assert.False(popup.gameObject.activeSelf);

@@ -17,13 +17,12 @@ namespace Game.Tests
 	/// <summary>The social, gift and shop jobs in the booted game: chat, friends, rankings, mail,
 	/// the gift box, the daily award, achievements and the shop, each started by the call its
 	/// button or handler makes.</summary>
-	public class SocialJobTests : IDisposable
+	public class SocialJobTests : BootedGame, IDisposable
 	{
 		static long nextOtherUser = 9100;
 
 		public SocialJobTests()
 		{
-			Boot.Game();
 			if (!PlayerManager.Instance.IsPlayerRoleValid)
 			{
 				// The role window's confirm (RoleSection.cs:89), as chat and rankings ask for a role.
@@ -36,20 +35,6 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			DataCenter.Instance.GetData<ChatLogSharedData>(ChatLogSharedData.SHARED_DATA_WORLD).Data.ChatLog.Clear();
-		}
-
-		static PlayerData Player
-		{
-			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
-		}
-
-		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
-		static T OnServer<T>(Func<UserState, T> pRead)
-		{
-			lock (Boot.Servers.State)
-			{
-				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
-			}
 		}
 
 		/// <summary>Another player, signed in on its own connection with a named role.</summary>

@@ -21,13 +21,8 @@ namespace Game.Tests
 {
 	/// <summary>The developer tools, test scenes, audio and asset jobs in the booted game, each
 	/// started by the call its handler makes or by loading its scene.</summary>
-	public class ToolJobTests
+	public class ToolJobTests : BootedGame
 	{
-		public ToolJobTests()
-		{
-			Boot.Game();
-		}
-
 		/// <summary>Loads the test scene over the running game, as the host's placeholder builder
 		/// makes it, and runs a frame.</summary>
 		static GameObject LoadScene(string pName)
@@ -249,7 +244,7 @@ namespace Game.Tests
 			Input.PressForTest(KeyCode.R);
 			Frames.Run(5);
 			Input.PressForTest(KeyCode.P);
-			Frames.Until(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+			UntilBaseShown();
 			Application.logMessageReceived -= listen;
 
 			Assert.Equal(new[] { "Context 1 started!", "Context 1 finished!", "Context 4 started!", "Context 4 finished!" }, log);

@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.Hero;
+using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.DC;
+using JALVEDOR.GameContext;
+using JALVEDOR.NC;
+using JALVEDOR.UI;
+using Server;
+
+namespace Game.Tests
+{
+	/// <summary>A test class on the booted game (Boot.Game): the player's data, the base's buildings
+	/// and the signed-in user's state on the server.</summary>
+	public abstract class BootedGame
+	{
+		protected BootedGame()
+		{
+			Boot.Game();
+		}
+
+		protected static PlayerData Player
+		{
+			get { return DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).Data; }
+		}
+
+		protected static PlayerHeroData Heroes
+		{
+			get { return DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data; }
+		}
+
+		protected static PlayerBaseBuildingManager Buildings
+		{
+			get { return GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager; }
+		}
+
+		/// <summary>Reads or changes the signed-in user's state on the server.</summary>
+		protected static T OnServer<T>(Func<UserState, T> pRead)
+		{
+			lock (Boot.Servers.State)
+			{
+				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
+			}
+		}
+
+		/// <summary>Runs frames until the player base is on top again and shown (its context is
+		/// activated some frames after it is back on top).</summary>
+		protected static void UntilBaseShown()
+		{
+			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null && Buildings.ParentObject.activeInHierarchy);
+		}
+
+		/// <summary>Trains a soldier in the barrack when the player has none, as the battle buttons
+		/// require (MainMenu.cs:288).</summary>
+		protected static void HaveFighters()
+		{
+			if (UIUtil.DoesPlayerHaveFighters())
+			{
+				return;
+			}
+			BuildingState barrack = OnServer(u => u.Buildings.First(b => b.BuildingId == 3));
+			NotificationCenter.Instance.Notify<int, int>("JALVEDOR.NC.Manager.ArmyCamp.ARMY_CAMP_CREATE_SOLDIER", barrack.IndexId, 1);
+			Frames.UntilLive(() => OnServer(u => barrack.Training.Count > 0));
+			Boot.Servers.AdvanceClock(20);
+			Frames.UntilLive(UIUtil.DoesPlayerHaveFighters);
+		}
+	}
+}
