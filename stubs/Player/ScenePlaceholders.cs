@@ -409,8 +409,13 @@ namespace Player
 				{
 					MissionEditor editor = Add<MissionEditor>(root);
 					editor.menu = Add<MissionEditorMenu>(Child(root, "menu"));
+					Add<GroundCollider>(Child(root, "GroundCollider")); // MissionEditorContext.cs:74
+					GameObject camera = Child(root, "Camera");
+					camera.AddComponent<Camera>();
+					camera.tag = "MainCamera"; // GroundCollider.cs:31 places a new building through Camera.main
 					byte[] table = File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, "GameData", "Xmls", "Dungen.xml"));
 					editor.DungenXml = (TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { table }, null);
+					editor.DungenXml.name = "Dungen"; // named after its file, which the save writes (MissionEditorDataParser.cs:197)
 				}
 			},
 		};

@@ -1,10 +1,14 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using JALVEDOR.Animation;
 using JALVEDOR.CCMafia.Asset;
 using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.DebugMenu;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Tools.MissionEditor;
@@ -338,6 +342,53 @@ namespace Game.Tests
 			Assert.Equal(((ushort)42, (ushort)42), (mission.buildingDatas[0].PosX, mission.buildingDatas[0].PosY));
 			Assert.Equal("Select a building", editor.menu.infoLabel.text);
 			Object.Destroy(scene);
+		}
+
+		[Fact]
+		public void TheMissionEditorSavesALoadedMissionWithABuildingCreatedAndOneDeleted()
+		{
+			string file = Path.Combine(Application.streamingAssetsPath, "GameData", "Xmls", "Dungen.xml");
+			string table = File.ReadAllText(file);
+			// The editor is its own first scene, started before any game data loads
+			// (MissionEditor.cs:30-33): it gets game data not yet loaded, then the game's back.
+			FieldInfo data = typeof(GameData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+			object loaded = data.GetValue(null);
+			data.SetValue(null, null);
+			GameObject scene = LoadScene("MissionEditor");
+			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<MissionEditorContext>() != null);
+			data.SetValue(null, loaded);
+			MissionEditor editor = MissionEditor.Instance;
+			MissionEditorBuildingManager buildings = GameContextManager.Instance.GetCurrentContext<MissionEditorContext>().BuildingManager;
+			try
+			{
+				// The menu's load, create, select, delete and save (MissionEditorMenu.cs:201-235).
+				editor.menu.OnLoadMission();
+				editor.menu.buildingPopup.value = "GoldMine";
+				editor.menu.levelInput.value = "1";
+				editor.menu.OnCreateBuilding();
+				Frames.Until(() => new[] { 0, 1, 2, 3, 4 }.All(i => buildings.GetRegisteredBuildingEntity(i)?.SceneObject != null), 100);
+				buildings.SetSelectedBuilding((PlayerBuildingEntity)buildings.GetRegisteredBuildingEntity(0));
+				Assert.StartsWith("Building Index 0\nBuilding ID 1\n", editor.menu.infoLabel.text);
+				editor.menu.OnDeleteBuilding();
+				Assert.Null(buildings.GetRegisteredBuildingEntity(0));
+				editor.menu.OnSaveMission();
+				Assert.Equal("Data Saved", editor.menu.infoLabel.text);
+				Object.Destroy(scene);
+				GameContextManager.Instance.PopContext();
+				Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+
+				// The editor opened again reads the saved mission.
+				scene = LoadScene("MissionEditor");
+				MissionData mission = MissionEditor.Instance.DungenData.GetMissionDataById(0, 1);
+				Assert.Equal(new[] { 6, 7, 9, 4 }, mission.buildingDatas.Select(b => b.BuildingId));
+				Assert.Equal(1, mission.buildingDatas[3].Level);
+			}
+			finally
+			{
+				File.WriteAllText(file, table);
+				Object.Destroy(scene);
+				Frames.Run(1);
+			}
 		}
 
 		[Fact]

@@ -305,10 +305,12 @@ namespace JALVEDOR.NC {
                     for (int i = 0; i < auxiliarCallbackList.Count; i++) {
                         DelegateData delData = auxiliarCallbackList[i];
 
-                        // Listeners of every arity share one set per key, so a listener registered
-                        // with different parameter types fails this cast with
-                        // InvalidCastException.
-                        NotifyDelegate call = (NotifyDelegate)delData.Callback;
+                        // Listeners of every arity share one set per key; each firing calls only
+                        // those of its own parameter types.
+                        NotifyDelegate call = delData.Callback as NotifyDelegate;
+                        if (call == null) {
+                            continue;
+                        }
                         call();
 
                         UpdateCount(delData);
@@ -329,7 +331,10 @@ namespace JALVEDOR.NC {
                     for (int i = 0; i < this.auxiliarCallbackList.Count; i++) {
                         DelegateData delData = this.auxiliarCallbackList[i];
 
-                        NotifyDelegate<Param0> call = (NotifyDelegate<Param0>)delData.Callback;
+                        NotifyDelegate<Param0> call = delData.Callback as NotifyDelegate<Param0>;
+                        if (call == null) {
+                            continue;
+                        }
                         call(pParam0);
 
                         UpdateCount(delData);
@@ -350,7 +355,10 @@ namespace JALVEDOR.NC {
                     for (int i = 0; i < this.auxiliarCallbackList.Count; i++) {
                         DelegateData delData = this.auxiliarCallbackList[i];
 
-                        NotifyDelegate<Param0, Param1> call = (NotifyDelegate<Param0, Param1>)delData.Callback;
+                        NotifyDelegate<Param0, Param1> call = delData.Callback as NotifyDelegate<Param0, Param1>;
+                        if (call == null) {
+                            continue;
+                        }
                         call(pParam0, pParam1);
 
                         UpdateCount(delData);
@@ -371,7 +379,10 @@ namespace JALVEDOR.NC {
                     for (int i = 0; i < this.auxiliarCallbackList.Count; i++) {
                         DelegateData delData = this.auxiliarCallbackList[i];
 
-                        NotifyDelegate<Param0, Param1, Param2> call = (NotifyDelegate<Param0, Param1, Param2>)delData.Callback;
+                        NotifyDelegate<Param0, Param1, Param2> call = delData.Callback as NotifyDelegate<Param0, Param1, Param2>;
+                        if (call == null) {
+                            continue;
+                        }
                         call(pParam0, pParam1, pParam2);
 
                         UpdateCount(delData);

@@ -23,8 +23,7 @@ namespace JALVEDOR.CCMafia.Tools.MissionEditor
         protected override void OnStart()
         {
             JALVEDOR.Asset.AssetManager.LoadDefaultIndex();
-            // The scene is built synchronously, and base.OnStart is passed as the callback but
-            // LoadScene never calls it.
+            // The scene is built synchronously, then base.OnStart completes the start.
             LoadScene(base.OnStart);
         }
 
@@ -75,6 +74,7 @@ namespace JALVEDOR.CCMafia.Tools.MissionEditor
             GroundCollider tempCollider = MonoBehaviour.FindObjectOfType<GroundCollider>();
 
             BuildingManager.UpdateGroundCollider(tempCollider);
+            pOnSceneLoaded();
         }
 
         private void LoadSoldier()

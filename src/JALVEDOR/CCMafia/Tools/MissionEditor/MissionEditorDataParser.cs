@@ -177,7 +177,7 @@ namespace JALVEDOR.CCMafia.Tools.MissionEditor
         }
 
         /// <summary>
-        /// Builds the whole document in memory.
+        /// Builds the whole document and writes it over the dungeon XML's file in the game data.
         /// </summary>
         public void SaveDungenData(DungenData pDungenData, TextAsset pDungenXml)
         {
@@ -194,6 +194,8 @@ namespace JALVEDOR.CCMafia.Tools.MissionEditor
             {
                 SaveMissionGroupData(pDungenData.groupDatas[i], i, dungenParent, doc);
             }
+            doc.AppendChild(dungenParent);
+            doc.Save(Application.streamingAssetsPath + "/GameData/Xmls/" + pDungenXml.name + ".xml");
         }
 
         public void SaveMissionGroupData(MissionGroupData pGroupData, int pIndex, XmlElement pDungenParent, XmlDocument pXmlDoc)
