@@ -74,6 +74,13 @@ namespace Server
 		};
 
 		/// <summary>
+		/// The events on show, each the strings of one event carnival row (Name, Comment, Time,
+		/// RewardComment, TaskID, ImageIcon, SmallIcon, Url, Remark); the carnival is open while
+		/// there is one. Lock the state to change it while the server runs.
+		/// </summary>
+		public List<Dictionary<string, string>> Events { get; } = new List<Dictionary<string, string>>();
+
+		/// <summary>
 		/// Raised, under the state's lock, when a paid order gives a user (the id) gems (the count).
 		/// </summary>
 		public event Action<long, int> Paid;
@@ -133,11 +140,11 @@ namespace Server
 		}
 
 		/// <summary>
-		/// The event carnival: closed, with no events.
+		/// The event carnival: open with its events while there are any.
 		/// </summary>
 		private object EventConfig(NameValueCollection pQuery)
 		{
-			return new { isOpen = "0", ActivityReport = new object[0] };
+			return new { isOpen = Events.Count > 0 ? "1" : "0", ActivityReport = Events };
 		}
 
 		/// <summary>

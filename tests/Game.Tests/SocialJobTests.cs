@@ -1,14 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Tutorial;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
+using JALVEDOR.SOP;
 using JALVEDOR.UI;
 using Server;
+using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -430,6 +435,78 @@ namespace Game.Tests
 			Assert.Equal(gems, Player.Gems);
 			Assert.Equal(gems, OnServer(u => u.Gems));
 			Close(box);
+		}
+
+		/// <summary>Reads the platform's event config again, as the sign-in does
+		/// (SopLoginAndBindHelper.cs:176-177), until the carnival is pOpen.</summary>
+		static void FetchEvents(bool pOpen)
+		{
+			new SopEventCarnivalManager().InitData(SopLoginAndBindHelper.Instance);
+			Frames.UntilLive(() => SopGameProperty.Instance.IsEventCarnivalOpen == pOpen);
+		}
+
+		[Fact]
+		public void TheMoreEventsEntryOpensThePlatformsEventsWhoseRowsOpenTheStashAndTheirPage()
+		{
+			lock (Boot.Servers.State)
+			{
+				foreach (string task in new[] { "1", "2" })
+				{
+					Boot.Servers.Platform.Events.Add(new Dictionary<string, string> { { "Name", "Event " + task }, { "Comment", "Come and play" },
+						{ "Time", "All week" }, { "RewardComment", "100 gems" }, { "TaskID", task }, { "ImageIcon", "1" }, { "SmallIcon", "1" },
+						{ "Url", "http://events.example/" + task }, { "Remark", string.Empty } });
+				}
+			}
+			// A player with no tutorial step running (EventCarnivalSection.cs:48).
+			FieldInfo step = typeof(TutorialManager).GetField("currentStep", BindingFlags.NonPublic | BindingFlags.Instance);
+			object running = step.GetValue(TutorialManager.Instance);
+			step.SetValue(TutorialManager.Instance, -1);
+			List<string> urls = new List<string>();
+			Application.LogCallback log = (pText, pStack, pType) =>
+			{
+				if (pText.StartsWith("Application.OpenURL: "))
+				{
+					urls.Add(pText.Substring("Application.OpenURL: ".Length));
+				}
+			};
+			Application.logMessageReceived += log;
+			try
+			{
+				FetchEvents(true);
+				GiftBoxSection box = OpenGiftBox();
+				// The gift box's "more events" entry (GiftBoxItem.cs:34).
+				NotificationCenter.Instance.Notify<int>("JALVEDOR.NC.Manager.GiftBox.GIFTBOX_REQUEST_REWARD", (int)JALVEDOR.CCMafia.Config.ItemProductId.Facebook);
+				EventCarnivalItem[] rows = null;
+				Frames.Until(() => box == null && EventCarnivalSection.Instance != null && (rows = EventCarnivalSection.Instance.GetComponentsInChildren<EventCarnivalItem>()).Length == 2);
+				Assert.Equal(new[] { "Event 1", "Event 2" }, rows.Select(r => r.labelTitle.text));
+				Assert.Equal(new[] { TextHelper.GetText(1878), TextHelper.GetText(1879) }, rows.Select(r => r.labelButtonComment.text));
+				Assert.Equal(TextHelper.GetText(1875), rows[0].labelEventType.text);
+
+				// The web row's button: its page with the player's key, under the event title.
+				rows[1].ButtonGetClick();
+				WebViewSection page = null;
+				Frames.Until(() => (page = Object.FindObjectOfType<WebViewSection>()) != null);
+				Assert.Equal(new[] { "http://events.example/2?signed_key=" + SopGameProperty.Instance.SignedKey }, urls);
+				Assert.Equal(TextHelper.GetText(1880), page.TitleName);
+				WindowManager.Instance.PopDialog();
+				Frames.Until(() => page == null);
+
+				// The shop row's button: the shop at its stash.
+				rows[0].ButtonGetClick();
+				ShopSection shop = null;
+				Frames.UntilLive(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ItemRoot.GetComponentsInChildren<ShopPromotionItem>().Length > 0);
+				Close(shop);
+			}
+			finally
+			{
+				Application.logMessageReceived -= log;
+				step.SetValue(TutorialManager.Instance, running);
+				lock (Boot.Servers.State)
+				{
+					Boot.Servers.Platform.Events.Clear();
+				}
+				FetchEvents(false);
+			}
 		}
 
 		#endregion
