@@ -415,7 +415,7 @@ namespace Player
 					camera.tag = "MainCamera"; // GroundCollider.cs:31 places a new building through Camera.main
 					byte[] table = File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, "GameData", "Xmls", "Dungen.xml"));
 					editor.DungenXml = (TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { table }, null);
-					editor.DungenXml.name = "Dungen"; // named after its file, which the save writes (MissionEditorDataParser.cs:197)
+					editor.DungenXml.name = "Dungen"; // named after its file, which the save writes (MissionEditorDataParser.cs:198)
 				}
 			},
 		};

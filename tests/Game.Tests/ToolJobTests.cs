@@ -355,13 +355,15 @@ namespace Game.Tests
 			object loaded = data.GetValue(null);
 			data.SetValue(null, null);
 			GameObject scene = LoadScene("MissionEditor");
-			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<MissionEditorContext>() != null);
-			data.SetValue(null, loaded);
-			MissionEditor editor = MissionEditor.Instance;
-			MissionEditorBuildingManager buildings = GameContextManager.Instance.GetCurrentContext<MissionEditorContext>().BuildingManager;
 			try
 			{
-				// The menu's load, create, select, delete and save (MissionEditorMenu.cs:201-235).
+				Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<MissionEditorContext>() != null);
+				data.SetValue(null, loaded);
+				MissionEditor editor = MissionEditor.Instance;
+				MissionEditorBuildingManager buildings = GameContextManager.Instance.GetCurrentContext<MissionEditorContext>().BuildingManager;
+
+				// The menu's load, create, delete and save (MissionEditorMenu.cs:200-236), a building
+				// selected as its tap does.
 				editor.menu.OnLoadMission();
 				editor.menu.buildingPopup.value = "GoldMine";
 				editor.menu.levelInput.value = "1";
@@ -385,9 +387,14 @@ namespace Game.Tests
 			}
 			finally
 			{
+				data.SetValue(null, loaded);
 				File.WriteAllText(file, table);
 				Object.Destroy(scene);
-				Frames.Run(1);
+				if (GameContextManager.Instance.GetCurrentContext<GameSceneContext>() == null)
+				{
+					GameContextManager.Instance.PopContext();
+				}
+				Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
 			}
 		}
 
