@@ -38,8 +38,5 @@ namespace UnityEngine
 
 	public sealed class Font : Object
 	{
-		internal Font()
-		{
-		}
 	}
 }

@@ -38,8 +38,5 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		internal AudioClip()
-		{
-		}
 	}
 }

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Bounds: 3D axis-aligned bounding box stored as center and extents.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public partial struct Bounds : IEquatable<Bounds>, IFormattable
+    public partial struct Bounds
     {
         private Vector3 m_Center;
         private Vector3 m_Extents;
@@ -25,15 +24,5 @@ namespace UnityEngine
         }
 
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-
-        public bool Equals(Bounds other) { return center.Equals(other.center) && extents.Equals(other.extents); }
-        public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
-        public override int GetHashCode() { return center.GetHashCode() ^ (extents.GetHashCode() << 2); }
-
-        public override string ToString() { return ToString("F1", CultureInfo.InvariantCulture); }
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            return "Center: " + m_Center.ToString(format, formatProvider) + ", Extents: " + m_Extents.ToString(format, formatProvider);
-        }
     }
 }

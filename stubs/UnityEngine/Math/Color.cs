@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Color: RGBA colour with float components in 0..1.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public partial struct Color : IEquatable<Color>, IFormattable
+    public partial struct Color
     {
         public float r;
         public float g;
@@ -32,17 +31,5 @@ namespace UnityEngine
         public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
 
         public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
-
-        public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
-        public override bool Equals(object other) { return other is Color && Equals((Color)other); }
-        public override int GetHashCode() { return ((Vector4)this).GetHashCode(); }
-
-        public override string ToString() { return ToString("F3", CultureInfo.InvariantCulture); }
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (string.IsNullOrEmpty(format)) format = "F3";
-            if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture;
-            return "RGBA(" + r.ToString(format, formatProvider) + ", " + g.ToString(format, formatProvider) + ", " + b.ToString(format, formatProvider) + ", " + a.ToString(format, formatProvider) + ")";
-        }
     }
 }

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Color32: RGBA colour with byte components in 0..255.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public partial struct Color32 : IFormattable
+    public partial struct Color32
     {
         public byte r;
         public byte g;
@@ -18,12 +17,5 @@ namespace UnityEngine
 
         public static implicit operator Color32(Color c) { return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a)); }
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-
-        public override string ToString() { return ToString(null, CultureInfo.InvariantCulture); }
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture;
-            return "RGBA(" + r.ToString(format, formatProvider) + ", " + g.ToString(format, formatProvider) + ", " + b.ToString(format, formatProvider) + ", " + a.ToString(format, formatProvider) + ")";
-        }
     }
 }

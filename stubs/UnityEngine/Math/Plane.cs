@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Plane: plane as unit normal and signed distance from the origin.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public partial struct Plane : IFormattable
+    public partial struct Plane
     {
         private Vector3 m_Normal;
         private float m_Distance;
@@ -35,14 +34,6 @@ namespace UnityEngine
             }
             enter = ndot / vdot;
             return enter > 0f;
-        }
-
-        public override string ToString() { return ToString("F1", CultureInfo.InvariantCulture); }
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (string.IsNullOrEmpty(format)) format = "F1";
-            if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture;
-            return "(normal:" + m_Normal.ToString(format, formatProvider) + ", distance:" + m_Distance.ToString(format, formatProvider) + ")";
         }
     }
 }

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Ray: origin plus a normalized direction.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public partial struct Ray : IFormattable
+    public partial struct Ray
     {
         private Vector3 m_Origin;
         private Vector3 m_Direction;
@@ -16,11 +15,5 @@ namespace UnityEngine
         public Vector3 direction { get { return m_Direction; } }
 
         public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
-
-        public override string ToString() { return ToString("F1", CultureInfo.InvariantCulture); }
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            return "Origin: " + m_Origin.ToString(format, formatProvider) + ", Dir: " + m_Direction.ToString(format, formatProvider);
-        }
     }
 }

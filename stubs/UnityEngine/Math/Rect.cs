@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Rect: 2D axis-aligned rectangle defined by x, y, width and height.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public partial struct Rect : IEquatable<Rect>, IFormattable
+    public partial struct Rect : IEquatable<Rect>
     {
         private float m_XMin;
         private float m_YMin;
@@ -49,13 +48,5 @@ namespace UnityEngine
         public bool Equals(Rect other) { return this == other; }
         public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
         public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
-
-        public override string ToString() { return ToString("F2", CultureInfo.InvariantCulture); }
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (string.IsNullOrEmpty(format)) format = "F2";
-            if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture;
-            return "(x:" + x.ToString(format, formatProvider) + ", y:" + y.ToString(format, formatProvider) + ", width:" + width.ToString(format, formatProvider) + ", height:" + height.ToString(format, formatProvider) + ")";
-        }
     }
 }
