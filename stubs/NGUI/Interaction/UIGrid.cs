@@ -37,14 +37,7 @@ public class UIGrid : UIWidgetContainer
 	/// <summary>Puts each active child in its cell, one cell width after the other.</summary>
 	public void Reposition()
 	{
-		List<Transform> aChildren = new List<Transform>();
-		foreach (Transform aChild in transform)
-		{
-			if (aChild.gameObject.activeSelf)
-			{
-				aChildren.Add(aChild);
-			}
-		}
+		List<Transform> aChildren = ActiveChildren();
 		if (sorted)
 		{
 			aChildren.Sort((pA, pB) => string.CompareOrdinal(pA.name, pB.name));

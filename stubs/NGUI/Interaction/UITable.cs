@@ -23,14 +23,7 @@ public class UITable : UIWidgetContainer
 	void Reposition()
 	{
 		laidOutCount = transform.childCount;
-		List<Transform> aChildren = new List<Transform>();
-		foreach (Transform aChild in transform)
-		{
-			if (aChild.gameObject.activeSelf)
-			{
-				aChildren.Add(aChild);
-			}
-		}
+		List<Transform> aChildren = ActiveChildren();
 		aChildren.Sort((pA, pB) => string.CompareOrdinal(pA.name, pB.name));
 		float aY = 0f;
 		foreach (Transform aChild in aChildren)

@@ -135,19 +135,25 @@ namespace UnityEngine
 				}
 				else if (!now && was)
 				{
-					foreach (Component c in components.ToArray())
-					{
-						MonoBehaviour mb = c as MonoBehaviour;
-						if (mb != null)
-						{
-							mb.OnBecameInactive();
-						}
-					}
+					BecameInactive();
 				}
 			}
 			foreach (Transform child in transformComponent.Children.ToArray())
 			{
 				child.gameObject.RefreshActive(force);
+			}
+		}
+
+		/// <summary>Runs OnDisable on the behaviours of an object that stops being active.</summary>
+		void BecameInactive()
+		{
+			foreach (Component c in components.ToArray())
+			{
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null)
+				{
+					mb.OnBecameInactive();
+				}
 			}
 		}
 
@@ -345,14 +351,7 @@ namespace UnityEngine
 			if (activeInHierarchyFlag)
 			{
 				activeInHierarchyFlag = false;
-				foreach (Component c in components.ToArray())
-				{
-					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null)
-					{
-						mb.OnBecameInactive();
-					}
-				}
+				BecameInactive();
 			}
 			foreach (Component c in components.ToArray())
 			{
