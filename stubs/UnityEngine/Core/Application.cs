@@ -138,7 +138,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Stand-in for UnityEngine.AsyncOperation: done when the engine has finished the work.</summary>
-	public class AsyncOperation : YieldInstruction, IYieldWait
+	public class AsyncOperation : IYieldWait
 	{
 		public bool isDone { get; private set; }
 

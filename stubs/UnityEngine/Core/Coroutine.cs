@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Coroutine and the yield instructions (YieldInstruction,
-// WaitForSeconds, WaitForEndOfFrame): a coroutine runs its first step when it
+// Stand-in for UnityEngine.Coroutine and the yield instructions (WaitForSeconds,
+// WaitForEndOfFrame): a coroutine runs its first step when it
 // starts and goes on after what it yields: null (next frame), seconds, the end of the frame, a
 // nested IEnumerator, another Coroutine, or anything that keeps it waiting (AsyncOperation, WWW).
 using System;
@@ -8,17 +8,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction
-	{
-	}
-
 	/// <summary>What a coroutine waits on until it reports done (AsyncOperation, WWW).</summary>
 	internal interface IYieldWait
 	{
 		bool IsDone { get; }
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 
@@ -28,11 +24,11 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
+	public sealed class WaitForEndOfFrame
 	{
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		object waitingOn;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GUI, GUILayout, GUILayoutOption, GUISkin, GUIStyle, GUIElement and
+// Stand-in for UnityEngine.GUI, GUILayout, GUILayoutOption, GUISkin, GUIStyle and
 // GUIText (the immediate-mode debug interface): the player draws nothing and takes no clicks, so
 // no button is pressed but in the one GUI pass a test's own call runs, fields keep their text and
 // selections stay as they are.
@@ -171,11 +171,7 @@ namespace UnityEngine
 		public int fontSize { get; set; }
 	}
 
-	public class GUIElement : Behaviour
-	{
-	}
-
-	public sealed class GUIText : GUIElement
+	public sealed class GUIText : Behaviour
 	{
 		public string text { get; set; }
 	}
