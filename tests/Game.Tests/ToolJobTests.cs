@@ -372,7 +372,7 @@ namespace Game.Tests
 				Assert.Equal("Data Saved", editor.menu.infoLabel.text);
 				Object.Destroy(scene);
 				GameContextManager.Instance.PopContext();
-				Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+				UntilBaseShown();
 
 				// The editor opened again reads the saved mission.
 				scene = LoadScene("MissionEditor");
@@ -389,7 +389,7 @@ namespace Game.Tests
 				{
 					GameContextManager.Instance.PopContext();
 				}
-				Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
+				UntilBaseShown();
 			}
 		}
 
