@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
@@ -11,6 +12,7 @@ using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using JALVEDOR.UI;
 using Server;
+using UnityEngine;
 
 namespace Game.Tests
 {
@@ -45,6 +47,29 @@ namespace Game.Tests
 			{
 				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
 			}
+		}
+
+		/// <summary>The URLs the game opens while pAction runs.</summary>
+		protected static List<string> OpenedUrls(Action pAction)
+		{
+			List<string> urls = new List<string>();
+			Application.LogCallback log = (pText, pStack, pType) =>
+			{
+				if (pText.StartsWith("Application.OpenURL: "))
+				{
+					urls.Add(pText.Substring("Application.OpenURL: ".Length));
+				}
+			};
+			Application.logMessageReceived += log;
+			try
+			{
+				pAction();
+			}
+			finally
+			{
+				Application.logMessageReceived -= log;
+			}
+			return urls;
 		}
 
 		/// <summary>Runs frames until the player base is on top again and shown (its context is

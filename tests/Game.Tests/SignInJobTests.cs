@@ -71,29 +71,6 @@ namespace Game.Tests
 			Frames.Until(() => Object.FindObjectOfType<SettingSection>() == null && Object.FindObjectOfType<PromptPopup>() == null);
 		}
 
-		/// <summary>The URLs the game opens while pAction runs.</summary>
-		static List<string> OpenedUrls(Action pAction)
-		{
-			List<string> urls = new List<string>();
-			Application.LogCallback log = (pText, pStack, pType) =>
-			{
-				if (pText.StartsWith("Application.OpenURL: "))
-				{
-					urls.Add(pText.Substring("Application.OpenURL: ".Length));
-				}
-			};
-			Application.logMessageReceived += log;
-			try
-			{
-				pAction();
-			}
-			finally
-			{
-				Application.logMessageReceived -= log;
-			}
-			return urls;
-		}
-
 		/// <summary>The bind results posted while pAction runs and the frames after it.</summary>
 		static List<bool> BindResults(Action pAction, Func<List<bool>, bool> pDone)
 		{

@@ -446,15 +446,6 @@ namespace Game.Tests
 			FieldInfo step = typeof(TutorialManager).GetField("currentStep", BindingFlags.NonPublic | BindingFlags.Instance);
 			object running = step.GetValue(TutorialManager.Instance);
 			step.SetValue(TutorialManager.Instance, -1);
-			List<string> urls = new List<string>();
-			Application.LogCallback log = (pText, pStack, pType) =>
-			{
-				if (pText.StartsWith("Application.OpenURL: "))
-				{
-					urls.Add(pText.Substring("Application.OpenURL: ".Length));
-				}
-			};
-			Application.logMessageReceived += log;
 			try
 			{
 				FetchEvents(true);
@@ -468,9 +459,12 @@ namespace Game.Tests
 				Assert.Equal(TextHelper.GetText(1875), rows[0].labelEventType.text);
 
 				// The web row's button: its page with the player's key, under the event title.
-				rows[1].ButtonGetClick();
 				WebViewSection page = null;
-				Frames.Until(() => (page = Object.FindObjectOfType<WebViewSection>()) != null);
+				List<string> urls = OpenedUrls(() =>
+				{
+					rows[1].ButtonGetClick();
+					Frames.Until(() => (page = Object.FindObjectOfType<WebViewSection>()) != null);
+				});
 				Assert.Equal(new[] { "http://events.example/2?signed_key=" + SopGameProperty.Instance.SignedKey }, urls);
 				Assert.Equal(TextHelper.GetText(1880), page.TitleName);
 				WindowManager.Instance.PopDialog();
@@ -484,7 +478,6 @@ namespace Game.Tests
 			}
 			finally
 			{
-				Application.logMessageReceived -= log;
 				step.SetValue(TutorialManager.Instance, running);
 				lock (Boot.Servers.State)
 				{
