@@ -199,9 +199,9 @@ namespace UnityEngine
 
 		static void RunDestroys()
 		{
-			// The due entries are taken out by their time, without a search per entry.
-			KeyValuePair<Object, float>[] due = destroys.FindAll(d => d.Value <= Time.time).ToArray();
-			destroys.RemoveAll(d => d.Value <= Time.time);
+			float now = Time.time;
+			List<KeyValuePair<Object, float>> due = destroys.FindAll(d => d.Value <= now);
+			destroys.RemoveAll(d => d.Value <= now);
 			foreach (KeyValuePair<Object, float> d in due)
 			{
 				if (!d.Key.destroyed)
