@@ -8,9 +8,6 @@ namespace JALVEDOR.NC
 	{
 		internal Notification(string pKey, NotificationData pData)
 		{
-			Key = pKey;
 		}
-
-		public string Key { get; private set; }
 	}
 }

@@ -14,12 +14,8 @@ namespace JALVEDOR.CCMafia.UI
 
 		private const string PARAM_BUILDING_LEVEL = "__building_level__";
 
-		int buildingLevel;
-
 		public override void SetupDialog(Dictionary<string, object> parameters, Action onSetupDone)
 		{
-			buildingLevel = (int)parameters[PARAM_BUILDING_LEVEL];
-
 			SetTitle();
 
 			base.SetupDialog(parameters, onSetupDone);

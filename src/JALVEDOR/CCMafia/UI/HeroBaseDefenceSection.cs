@@ -14,12 +14,8 @@ namespace JALVEDOR.CCMafia.UI
 
 		private const string PARAM_BUILDING_ID = "__building_id__";
 
-		int buildingID;
-
 		public override void SetupDialog(Dictionary<string, object> parameters, Action onSetupDone)
 		{
-			buildingID = (int)parameters[PARAM_BUILDING_ID];
-
 			SetTitle();
 
 			base.SetupDialog(parameters, onSetupDone);

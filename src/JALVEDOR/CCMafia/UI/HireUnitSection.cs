@@ -15,14 +15,8 @@ namespace JALVEDOR.CCMafia.UI
 		private const string PARAM_BUILDING_ID		= "__building_id__";
 		private const string PARAM_BUILDING_LEVEL	= "__building_level__";
 
-		int buildingID;
-		int buildingLevel;
-
 		public override void SetupDialog(Dictionary<string, object> parameters, Action onSetupDone)
 		{
-			buildingID = (int)parameters[PARAM_BUILDING_ID];
-			buildingLevel = (int)parameters[PARAM_BUILDING_LEVEL];
-
 			SetTitle();
 
 			base.SetupDialog(parameters, onSetupDone);

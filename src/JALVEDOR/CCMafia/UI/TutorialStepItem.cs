@@ -11,18 +11,13 @@ namespace JALVEDOR.CCMafia.UI
 	public class TutorialStepItem : MonoBehaviour
 	{
 		public TutorialManager.GameTutorial Step;
-		/// <summary>
-		/// The control's place, from 1, in the order the step goes through its controls.
-		/// </summary>
-		public int GuideStep;
 
 		/// <summary>
-		/// For controls built at run time; those placed in a scene have both set there.
+		/// For controls built at run time; those placed in a scene have it set there.
 		/// </summary>
 		public void SetGuideStep(TutorialManager.GameTutorial pStep, int pGuideStep)
 		{
 			Step = pStep;
-			GuideStep = pGuideStep;
 		}
 	}
 }
