@@ -35,22 +35,6 @@ namespace Game.Tests
 			Frames.UntilLive(() => pBuilding.RemainingUpgradeTime > 0);
 		}
 
-		/// <summary>The shop item's button (ShopItem.cs:204) and the ghost's build button
-		/// (TargetFollowingBuildButtons.cs:63), with its price given to the user first.</summary>
-		static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, Func<UserState, int> pGive)
-		{
-			OnServer(pGive);
-			bool placing = false;
-			int? created = null;
-			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
-			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)pType);
-			Frames.Until(() => placing);
-			UnityEngine.Object.FindObjectOfType<JALVEDOR.CCMafia.UI.TargetFollowingBuildButtons>().OnConfirm();
-			Frames.UntilLive(() => created != null);
-			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
-		}
-
 		[Fact]
 		public void AnUpgradeRaisesTheLevelWhenItsTimeHasPassed()
 		{

@@ -6,10 +6,12 @@ using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Hero;
+using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
+using JALVEDOR.NC.Manager;
 using JALVEDOR.UI;
 using Server;
 using UnityEngine;
@@ -47,6 +49,22 @@ namespace Game.Tests
 			{
 				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
 			}
+		}
+
+		/// <summary>The shop item's button (ShopItem.cs:204) and the ghost's build button
+		/// (TargetFollowingBuildButtons.cs:63), with its price given to the user first.</summary>
+		protected static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, Func<UserState, int> pGive)
+		{
+			OnServer(pGive);
+			bool placing = false;
+			int? created = null;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)pType);
+			Frames.Until(() => placing);
+			UnityEngine.Object.FindObjectOfType<TargetFollowingBuildButtons>().OnConfirm();
+			Frames.UntilLive(() => created != null);
+			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
 		}
 
 		/// <summary>The URLs the game opens while pAction runs.</summary>

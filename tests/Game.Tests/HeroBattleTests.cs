@@ -22,21 +22,8 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>A hero in a PVP battle: its energy, its skill and its talent.</summary>
-	public class HeroBattleTests
+	public class HeroBattleTests : BootedGame
 	{
-		static T OnServer<T>(Func<UserState, T> pRead)
-		{
-			lock (Boot.Servers.State)
-			{
-				return pRead(Boot.Servers.State.Users[AuthManager.Instance.UserID]);
-			}
-		}
-
-		static PlayerHeroData Heroes
-		{
-			get { return DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data; }
-		}
-
 		static BattleData Battle
 		{
 			get { return DataCenter.Instance.GetData<BattleData>("JALVEDOR.SharedData.BattleData").Data; }
@@ -46,25 +33,10 @@ namespace Game.Tests
 		/// and the boss (hero 441, 10 shards) taken and set on it when there is none.</summary>
 		static int HeroOnBase()
 		{
-			Boot.Game();
-			// A battle left just before pops back to the base: it is active again with its camera
-			// (GameSceneContext.OnActivate), and the context manager idles a frame later.
-			Frames.Until(() => UnityEngine.Camera.main != null);
-			Frames.Run(1);
-			PlayerBaseBuildingManager buildings = GameContextManager.Instance.GetCurrentContext<GameSceneContext>().BuildingManager;
-			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
+			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
 			if (heroBase == null)
 			{
-				OnServer(u => u.Gold += 1500);
-				bool placing = false;
-				int? created = null;
-				NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
-				NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
-				NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.HeroBase);
-				Frames.Until(() => placing);
-				NotificationCenter.Instance.Notify<bool>(BuildingManagerNotification.DO_CONFIRM_GHOST_BUILDING, false);
-				Frames.UntilLive(() => created != null);
-				heroBase = (PlayerHeroBaseBuildingEntity)buildings.GetRegisteredBuildingEntity(created.Value);
+				heroBase = (PlayerHeroBaseBuildingEntity)Place(BuildingDataBag.BuildingType.HeroBase, u => u.Gold += 1500);
 				Boot.Servers.AdvanceClock(60);
 				Frames.UntilLive(() => heroBase.Level == 0);
 			}
@@ -80,12 +52,13 @@ namespace Game.Tests
 			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
 			Frames.UntilLive(() => hired != null);
 			int hero = hired.Single();
-			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, hero);
-			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroSiteID == heroBase.IndexId);
-			// The hero's model is loaded before the base is left for the battle.
+			// The hero's model is loaded before the base is left for the battle (at once when its
+			// asset is already loaded).
 			bool stands = false;
 			Action<BuildingBoundMobileUnit> spawned = pUnit => stands = true;
 			heroBase.UnitSpawner.HeroSpawned += spawned;
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, hero);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroSiteID == heroBase.IndexId);
 			Frames.Until(() => stands);
 			heroBase.UnitSpawner.HeroSpawned -= spawned;
 			return hero;
@@ -109,19 +82,6 @@ namespace Game.Tests
 			Frames.Until(() => Battle.HeroData.Values.Any(h => h.AttackUnit));
 			Frames.UntilLive(() => OnServer(u => u.Battle.LaidHeroes.Contains(pHero)));
 			return Battle.HeroData.Values.Single(h => h.AttackUnit);
-		}
-
-		/// <summary>Ends the battle from its HUD and, once the result shows, exits back to the base.</summary>
-		static void Leave()
-		{
-			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
-			menu.OnEndBattleButtonPress();
-			Frames.UntilLive(() => menu == null || menu.BattleFinishedHUDRoot.activeSelf);
-			if (menu != null)
-			{
-				menu.OnExitButtonPress();
-			}
-			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null);
 		}
 
 		/// <summary>The status bar over the attacking hero: the one bar that shows an energy
@@ -150,7 +110,7 @@ namespace Game.Tests
 			}
 			finally
 			{
-				Leave();
+				PvpJobTests.Leave();
 			}
 		}
 
@@ -179,7 +139,7 @@ namespace Game.Tests
 			}
 			finally
 			{
-				Leave();
+				PvpJobTests.Leave();
 			}
 		}
 

@@ -56,7 +56,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Ends the battle from its HUD and, once the result shows, exits back to the base.</summary>
-		static void Leave()
+		internal static void Leave()
 		{
 			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
 			menu.OnEndBattleButtonPress();
