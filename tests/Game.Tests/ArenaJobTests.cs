@@ -3,6 +3,7 @@ using System.Linq;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.FightClub;
+using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
@@ -256,7 +257,7 @@ namespace Game.Tests
 		public void WithNoFightsLeftAChallengeIsRefusedOnTheSpot()
 		{
 			long rival = Rival(441);
-			int fights = OnServer(u => { u.RacingDay = Boot.Servers.State.Day; int left = u.RacingNum; u.RacingNum = 0; return left; });
+			(int, long) fights = OnServer(u => { (int, long) left = (u.RacingNum, u.RacingDay); u.RacingDay = Boot.Servers.State.Day; u.RacingNum = 0; return left; });
 			FightClubSection section = OpenLobby();
 			section.gridPanel.GetComponentsInChildren<FightClubItem>().Single(i => i.Data.UserId == rival).gameObject.SendMessage("OnClick", null);
 
@@ -266,9 +267,40 @@ namespace Game.Tests
 			Assert.True(Shown(60321));
 			Assert.Equal("0", section.labelBattleChances.text);
 			Assert.NotEqual(rival, OnServer(u => u.ArenaOpponent));
-			OnServer(u => u.RacingNum = fights);
+			OnServer(u => (u.RacingNum, u.RacingDay) = fights);
 			WindowManager.Instance.PopDialog();
 			Frames.Until(() => section == null);
+		}
+
+		[Fact]
+		public void ADroppedConnectionFreezesTheFightAndTheReconnectLeadsBackToTheBase()
+		{
+			int hero = OwnHero(441);
+			long rival = Rival(442);
+			FightClubBattleHud hud = Challenge(OpenLobby(), rival);
+			Deploy(hud.gameObject, hero, FightClubConsts.Team.Attacker);
+			hud.ButtonStartGetClick();
+			Frames.Run(30);
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			// The game server drops the player's connection (CCMafiaServerConnection posts
+			// MSG_GAME_DISCONNECT).
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.SessionOf(AuthManager.Instance.UserID).Close();
+			}
+			Frames.UntilLive(() => popup.gameObject.activeSelf);
+			Frames.Run(30);
+			string before = hud.labelTime.text + string.Join(";", Battle.HeroData.Values.Select(h => h.Transform.position));
+			Frames.Run(60);
+
+			Assert.Equal(before, hud.labelTime.text + string.Join(";", Battle.HeroData.Values.Select(h => h.Transform.position)));
+
+			// The reconnect notice's OK logs in again; the login answer (505) leaves the arena.
+			popup.OnButtonOK();
+			UntilBaseShown();
+			Frames.UntilLive(() => OnServer(u => u.Buildings.All(b => Buildings.GetRegisteredBuildingEntity(b.IndexId) != null)));
+			Assert.True(hud == null);
+			Assert.False(popup.gameObject.activeSelf);
 		}
 	}
 }
