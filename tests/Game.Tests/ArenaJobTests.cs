@@ -5,7 +5,6 @@ using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.FightClub;
 using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Hero;
-using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;

@@ -1,20 +1,15 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
-using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.Soldier;
 using JALVEDOR.DC;
-using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
-using Server;
 using Xunit;
 
 namespace Game.Tests

@@ -1,14 +1,11 @@
-using System;
 using System.Linq;
 using System.Reflection;
-using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
-using JALVEDOR.CCMafia.Units;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;

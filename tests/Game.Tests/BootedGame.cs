@@ -5,7 +5,6 @@ using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
-using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;

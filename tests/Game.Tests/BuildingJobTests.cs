@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
-using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
-using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
 using JALVEDOR.UI;
-using Server;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;

@@ -1,11 +1,8 @@
-using System.Linq;
 using JALVEDOR.CCMafia.Authentication;
-using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.PVP;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
-using JALVEDOR.UI;
 using Server;
 using Xunit;
 using Object = UnityEngine.Object;

@@ -13,7 +13,6 @@ using JALVEDOR.NC;
 using JALVEDOR.SOP;
 using JALVEDOR.UI;
 using Server;
-using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
