@@ -358,9 +358,8 @@ namespace UnityEngine
 				c.DestroyComponent();
 			}
 			transformComponent.SetParentRaw(null);
-			// Taken out of the list while it still equals itself (a destroyed object equals nothing).
-			all.Remove(this);
 			destroyed = true;
+			all.Remove(this);
 		}
 	}
 

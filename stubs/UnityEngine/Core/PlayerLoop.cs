@@ -199,14 +199,15 @@ namespace UnityEngine
 
 		static void RunDestroys()
 		{
-			float now = Time.time;
-			List<KeyValuePair<Object, float>> due = destroys.FindAll(d => d.Value <= now);
-			destroys.RemoveAll(d => d.Value <= now);
-			foreach (KeyValuePair<Object, float> d in due)
+			foreach (KeyValuePair<Object, float> d in destroys.ToArray())
 			{
-				if (!d.Key.destroyed)
+				if (d.Value <= Time.time)
 				{
-					d.Key.DestroyNow();
+					destroys.Remove(d);
+					if (!d.Key.destroyed)
+					{
+						d.Key.DestroyNow();
+					}
 				}
 			}
 		}
