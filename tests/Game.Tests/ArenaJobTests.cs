@@ -280,14 +280,7 @@ namespace Game.Tests
 			Deploy(hud.gameObject, hero, FightClubConsts.Team.Attacker);
 			hud.ButtonStartGetClick();
 			Frames.Run(30);
-			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
-			// The game server drops the player's connection (CCMafiaServerConnection posts
-			// MSG_GAME_DISCONNECT).
-			lock (Boot.Servers.State)
-			{
-				Boot.Servers.State.SessionOf(AuthManager.Instance.UserID).Close();
-			}
-			Frames.UntilLive(() => popup.gameObject.activeSelf);
+			GameConnectPop popup = DropConnection();
 			Frames.Run(30);
 			string before = hud.labelTime.text + string.Join(";", Battle.HeroData.Values.Select(h => h.Transform.position));
 			Frames.Run(60);
@@ -297,7 +290,7 @@ namespace Game.Tests
 			// The reconnect notice's OK logs in again; the login answer (505) leaves the arena.
 			popup.OnButtonOK();
 			UntilBaseShown();
-			Frames.UntilLive(() => OnServer(u => u.Buildings.All(b => Buildings.GetRegisteredBuildingEntity(b.IndexId) != null)));
+			Frames.UntilLive(BaseLoaded);
 			Assert.True(hud == null);
 			Assert.False(popup.gameObject.activeSelf);
 		}

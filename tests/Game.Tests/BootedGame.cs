@@ -5,6 +5,7 @@ using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.DC;
@@ -87,6 +88,25 @@ namespace Game.Tests
 				Application.logMessageReceived -= log;
 			}
 			return urls;
+		}
+
+		/// <summary>Whether the base holds every building the server keeps for the player.</summary>
+		protected static bool BaseLoaded()
+		{
+			return OnServer(u => u.Buildings.All(b => Buildings.GetRegisteredBuildingEntity(b.IndexId) != null));
+		}
+
+		/// <summary>The game server drops the player's connection (CCMafiaServerConnection posts
+		/// MSG_GAME_DISCONNECT); gives the reconnect notice, once it shows.</summary>
+		protected static GameConnectPop DropConnection()
+		{
+			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
+			lock (Boot.Servers.State)
+			{
+				Boot.Servers.State.SessionOf(AuthManager.Instance.UserID).Close();
+			}
+			Frames.UntilLive(() => popup.gameObject.activeSelf);
+			return popup;
 		}
 
 		/// <summary>Runs frames until the player base is on top again and shown (its context is

@@ -148,14 +148,7 @@ namespace Game.Tests
 		{
 			HeroSharedBattleData data = Deploy(HeroOnBase());
 			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
-			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
-			// The game server drops the player's connection (CCMafiaServerConnection posts
-			// MSG_GAME_DISCONNECT).
-			lock (Boot.Servers.State)
-			{
-				Boot.Servers.State.SessionOf(AuthManager.Instance.UserID).Close();
-			}
-			Frames.UntilLive(() => popup.gameObject.activeSelf);
+			GameConnectPop popup = DropConnection();
 			// The units stop at the end of their animation's loop
 			// (AbstractBattleMobileUnit.OnAnimationLooped).
 			Frames.Run(30);
@@ -166,9 +159,8 @@ namespace Game.Tests
 
 			// The reconnect notice's OK logs in again; the login answer (505) takes the battle down.
 			popup.OnButtonOK();
-			PlayerBaseBuildingManager buildings = null;
-			Frames.UntilLive(() => UnityEngine.Camera.main != null && (buildings = GameContextManager.Instance.GetCurrentContext<GameSceneContext>()?.BuildingManager) != null
-				&& OnServer(u => Boot.Servers.State.SessionOf(u.UserId) != null && u.Buildings.All(b => buildings.GetRegisteredBuildingEntity(b.IndexId) != null)));
+			UntilBaseShown();
+			Frames.UntilLive(BaseLoaded);
 
 			Assert.True(menu == null);
 			Assert.False(popup.gameObject.activeSelf);

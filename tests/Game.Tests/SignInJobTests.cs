@@ -25,12 +25,6 @@ namespace Game.Tests
 	/// platform and the servers' stand-in.</summary>
 	public class SignInJobTests : BootedGame
 	{
-		/// <summary>Whether the base holds every building the server keeps for the player.</summary>
-		static bool BaseLoaded()
-		{
-			return OnServer(u => u.Buildings.All(b => Buildings.GetRegisteredBuildingEntity(b.IndexId) != null));
-		}
-
 		/// <summary>Reloads the game as the reconnect notice's OK does, until the base is back.</summary>
 		static void Reload()
 		{
@@ -357,13 +351,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALostConnectionShowsTheReconnectPopupWhoseOkReloadsTheBase()
 		{
-			GameConnectPop popup = GameConnectManager.Instance.gameConnectPopup;
-			// The game server drops the player's connection.
-			lock (Boot.Servers.State)
-			{
-				Boot.Servers.State.SessionOf(AuthManager.Instance.UserID).Close();
-			}
-			Frames.UntilLive(() => popup.gameObject.activeSelf);
+			GameConnectPop popup = DropConnection();
 
 			Assert.Equal((TextHelper.GetText(551), TextHelper.GetText(66)), (popup.labelContext.text, popup.labelButtonConfirm.text));
 			Assert.Contains("/forum/", OpenedUrls(popup.OnButtonClose).Single());
