@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.FightClub;
-using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
-using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
-using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.Units;
 using JALVEDOR.DC;
-using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Battle;
 using JALVEDOR.NC.Manager;

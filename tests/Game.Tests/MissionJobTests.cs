@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Mission;
 using JALVEDOR.CCMafia.SharedData;

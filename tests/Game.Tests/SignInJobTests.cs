@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using JALVEDOR.CCMafia.Authentication;
-using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Network;
