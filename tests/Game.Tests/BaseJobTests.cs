@@ -126,31 +126,6 @@ namespace Game.Tests
 			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
 		}
 
-		/// <summary>Places a wall from the shop and confirms pCount ghosts of the chain it starts,
-		/// then cancels the next ghost (TargetFollowingBuildButtons' cancel button).</summary>
-		static List<PlayerBuildingEntity> PlaceWalls(int pCount)
-		{
-			OnServer(u => u.Gold += 50 * pCount);
-			int ghosts = 0;
-			List<PlayerBuildingEntity> walls = new List<PlayerBuildingEntity>();
-			NotifyDelegate<BuildingManagerNotification.BuildingInfo> built = pInfo => walls.Add((PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(pInfo.indexId));
-			NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
-			NotifyDelegate<BuildingManagerNotification.GhostBuildingInfo> ghost = pInfo => ghosts++;
-			NotificationCenter.Instance.AddListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.Wall);
-			for (int i = 1; i <= pCount; i++)
-			{
-				Frames.UntilLive(() => ghosts == i);
-				UnityEngine.Object.FindObjectOfType<JALVEDOR.CCMafia.UI.TargetFollowingBuildButtons>().OnConfirm();
-			}
-			Frames.UntilLive(() => ghosts == pCount + 1 && walls.Count == pCount);
-			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
-			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
-			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_CANCEL_GHOST_BUILDING);
-			Frames.Run(1);
-			return walls;
-		}
-
 		[Fact]
 		public void APlacedWallOffersTheNextWall()
 		{
@@ -250,6 +225,26 @@ namespace Game.Tests
 			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CANCEL_SOLDIER, Camp, 1);
 			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
 			Assert.Empty(OnServer(u => u.Building(Camp).Training));
+		}
+
+		[Fact]
+		public void TrainingShortOfManaPaysTheRestInGems()
+		{
+			int mana = OnServer(u => u.Mana);
+			int gems = OnServer(u => u.Gems += 1);
+			OnServer(u => u.Mana = 10);
+			// The hire-with-gems prompt's confirm (CostPromptPopup.OpenHireWithGemsWindow) for the 15 mana lacking.
+			CostPromptPopup.OpenHireWithGemsWindow(Camp, 1, 15);
+			CostPromptPopup prompt = null;
+			Frames.Until(() => (prompt = UnityEngine.Object.FindObjectOfType<CostPromptPopup>()) != null);
+			prompt.OnConfirmButton();
+			Frames.UntilLive(() => Army.GetCreatingSoldiers().Any() && Player.Mana == 0);
+
+			// Soldier 1 trains for 25 mana (Soldier.xml); 15 mana is 1 gem (UIUtil.ConvertResourceToGems).
+			Assert.Equal((1, 0, gems - 1), OnServer(u => (u.Building(Camp).Training.Single().Num, u.Mana, u.Gems)));
+			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CANCEL_SOLDIER, Camp, 1);
+			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
+			OnServer(u => u.Mana = mana);
 		}
 
 		[Fact]

@@ -67,6 +67,36 @@ namespace Game.Tests
 			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
 		}
 
+		/// <summary>Places a wall from the shop (ShopItem.cs:204) and confirms pCount ghosts of the
+		/// chain it starts (TargetFollowingBuildButtons.cs:63), then cancels the next ghost if any.</summary>
+		protected static List<PlayerBuildingEntity> PlaceWalls(int pCount)
+		{
+			OnServer(u => u.Gold += 50 * pCount);
+			int ghosts = 0;
+			List<PlayerBuildingEntity> walls = new List<PlayerBuildingEntity>();
+			NotifyDelegate<BuildingManagerNotification.BuildingInfo> built = pInfo => walls.Add((PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(pInfo.indexId));
+			NotifyDelegate<BuildingManagerNotification.GhostBuildingInfo> ghost = pInfo => ghosts++;
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			NotificationCenter.Instance.AddListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.Wall);
+			for (int i = 1; i <= pCount; i++)
+			{
+				Frames.UntilLive(() => ghosts == i);
+				UnityEngine.Object.FindObjectOfType<TargetFollowingBuildButtons>().OnConfirm();
+			}
+			Frames.UntilLive(() => walls.Count == pCount);
+			Frames.Run(1);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
+			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
+			// The chain offers no next wall where every side is taken (WallManager.AutoCreateNextWall).
+			if (ghosts > pCount)
+			{
+				UnityEngine.Object.FindObjectOfType<TargetFollowingBuildButtons>().OnCancel();
+				Frames.Run(1);
+			}
+			return walls;
+		}
+
 		/// <summary>The URLs the game opens while pAction runs.</summary>
 		protected static List<string> OpenedUrls(Action pAction)
 		{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.SharedData;
@@ -20,36 +21,6 @@ namespace Game.Tests
 	/// stand-in.</summary>
 	public class BuildingJobTests : BootedGame
 	{
-		/// <summary>Places a wall from the shop (ShopItem.cs:204) and confirms pCount ghosts of the
-		/// chain it starts (TargetFollowingBuildButtons.cs:63), then cancels the next ghost if any.</summary>
-		static List<PlayerBuildingEntity> PlaceWalls(int pCount)
-		{
-			OnServer(u => u.Gold += 50 * pCount);
-			int ghosts = 0;
-			List<PlayerBuildingEntity> walls = new List<PlayerBuildingEntity>();
-			NotifyDelegate<BuildingManagerNotification.BuildingInfo> built = pInfo => walls.Add((PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(pInfo.indexId));
-			NotifyDelegate<BuildingManagerNotification.GhostBuildingInfo> ghost = pInfo => ghosts++;
-			NotificationCenter.Instance.AddListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
-			NotificationCenter.Instance.AddListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)BuildingDataBag.BuildingType.Wall);
-			for (int i = 1; i <= pCount; i++)
-			{
-				Frames.UntilLive(() => ghosts == i);
-				Object.FindObjectOfType<TargetFollowingBuildButtons>().OnConfirm();
-			}
-			Frames.UntilLive(() => walls.Count == pCount);
-			Frames.Run(1);
-			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, ghost);
-			NotificationCenter.Instance.RemoveListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, built);
-			// The chain offers no next wall where every side is taken (WallManager.AutoCreateNextWall).
-			if (ghosts > pCount)
-			{
-				Object.FindObjectOfType<TargetFollowingBuildButtons>().OnCancel();
-				Frames.Run(1);
-			}
-			return walls;
-		}
-
 		/// <summary>A tap on the wall selects it (BuildingEntityInput.OnPress), then the menu's
 		/// full-row button (TargetFollowingMenuButtonFactory.cs:168) selects its row.</summary>
 		static WallRowEntity SelectRow(PlayerBuildingEntity pWall, out int[] pLevels)
@@ -76,6 +47,32 @@ namespace Game.Tests
 			Assert.Subset(new HashSet<PlayerBuildingEntity>(row.WallEntities), new HashSet<PlayerBuildingEntity>(walls));
 			Assert.Equal(row.WallEntities.Select(w => w.Level), levels);
 			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+		}
+
+		[Fact]
+		public void AWallRowMovedAndTurnedStandsSoOnTheServerOnceDeselected()
+		{
+			List<PlayerBuildingEntity> walls = PlaceWalls(3);
+			int[] levels;
+			WallRowEntity row = SelectRow(walls[1], out levels);
+			JALVEDOR.CCMafia.Buildings.Wall.RowDirection before = row.RowDirection;
+			// A press picks the row up and a release drops it (BuildingEntityInput.OnPress); the drag between
+			// is the input's own move, to a free corner (OnDrag reads a touch the engine stand-in never has).
+			BuildingEntityInput input = walls[1].SceneObject.GetComponent<BuildingEntityInput>();
+			walls[1].SceneObject.SendMessage("OnPress", true);
+			typeof(BuildingEntityInput).GetMethod("OnEntityMoved", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(input, new object[] { row.TopLeftCoords, row.TopLeftCoords - new Point2D(20, 20) });
+			walls[1].SceneObject.SendMessage("OnPress", false);
+			// The menu's rotate button (TargetFollowingMenuButtonFactory.cs:179); the deselect sends each
+			// wall's move (WallRowEntity.UpdateManagerOfWallMoving).
+			NotificationCenter.Instance.Notify(WallRowManagerNotification.DO_ROTATE_WALL_ROW);
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+			Func<PlayerBuildingEntity, bool> saved = w => OnServer(u => (u.Building(w.IndexId).PosX, u.Building(w.IndexId).PosY)) == (w.TopLeftCoords.x + w.EntityData.Lattice2, w.TopLeftCoords.y + w.EntityData.Lattice2);
+			Frames.UntilLive(() => row.WallEntities.All(saved));
+
+			Assert.NotEqual(before, row.RowDirection);
+			Assert.All(row.WallEntities, w => Assert.InRange(w.TopLeftCoords.x, 0, 30));
+			// A turned row shares one line where it shared one column, or the other way round.
+			Assert.Single(row.WallEntities.Select(w => row.RowDirection == JALVEDOR.CCMafia.Buildings.Wall.RowDirection.Horizontal ? w.TopLeftCoords.y : w.TopLeftCoords.x).Distinct());
 		}
 
 		[Fact]
