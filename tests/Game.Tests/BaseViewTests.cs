@@ -239,5 +239,33 @@ namespace Game.Tests
 			Assert.True(menu == null);
 			Assert.Equal(seen, baseCamera.position);
 		}
+
+		[Fact]
+		public void ABuildingFinishedDuringAVisitLeavesItsModelChangeHeardAtHome()
+		{
+			PlayerBuildingEntity mine = Place(BuildingDataBag.BuildingType.ManaMine, u => u.Gold += 300);
+			UserState rival;
+			lock (Boot.Servers.State)
+			{
+				rival = Boot.Servers.State.GenerateUser();
+			}
+			NotificationCenter.Instance.Notify<long>("JALVEDOR.NC.Context.PlayerViewContext.PLAYERVIEW_CONTEXT_REQUEST_VIEW_PLAYER_BASE", rival.UserId);
+			PlayerViewMenu menu = null;
+			Frames.UntilLive(() => (menu = Object.FindObjectOfType<PlayerViewMenu>()) != null && Object.FindObjectOfType<LoadingSection>() == null);
+			// The mine's new model is announced while the viewed base, which holds no building of its id,
+			// also hears the key (PlayerViewBuildingManager's WallManager).
+			Assert.DoesNotContain(mine.IndexId, rival.Buildings.Select(b => b.IndexId));
+			Boot.Servers.AdvanceClock(3600);
+			Frames.UntilLive(() => mine.RemainingUpgradeTime <= 0);
+			Frames.Run(5);
+			menu.OnButtonReturnGetClick();
+			Frames.Run(2);
+
+			int heard = 0;
+			NotificationCenter.Instance.AddSingleListener<int, Transform>(BuildingManagerNotification.BUILDING_MODEL_CHANGED, (pId, pModel) => heard++);
+			// The next new model's announcement (PlayerBuildingEntity.cs:277).
+			NotificationCenter.Instance.Notify<int, Transform>(BuildingManagerNotification.BUILDING_MODEL_CHANGED, mine.IndexId, mine.SceneObject.transform);
+			Assert.Equal(1, heard);
+		}
 	}
 }

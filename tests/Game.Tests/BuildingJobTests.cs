@@ -41,9 +41,13 @@ namespace Game.Tests
 		public void WallsPlacedInAChainAreSelectedAsOneRow()
 		{
 			List<PlayerBuildingEntity> walls = PlaceWalls(3);
+			// The pulse each wall played when it was placed ends (SelectableBuildingGraphics.StartSelectionAnimation).
+			Frames.Run(15);
 			int[] levels;
 			WallRowEntity row = SelectRow(walls[1], out levels);
 
+			// Every wall of the row pulses with it (WallRowEntity.StartWallSelectionAnimation).
+			Assert.All(new[] { walls[0], walls[2] }, w => Assert.Equal(new Vector3(1.3f, 1.3f, 1.3f), w.SceneObject.GetComponent<TweenScale>().to));
 			Assert.Subset(new HashSet<PlayerBuildingEntity>(row.WallEntities), new HashSet<PlayerBuildingEntity>(walls));
 			Assert.Equal(row.WallEntities.Select(w => w.Level), levels);
 			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);

@@ -123,5 +123,22 @@ namespace Game.Tests
 			Assert.Contains(heroes.GetHeroInfoByID(hired.Single()).HeroID, new[] { 441, 442 });
 			Assert.Equal((heroes.GetHeroInfoByID(hired.Single()).HeroID, 350), OnServer(u => (u.Hero(hired.Single()).HeroId, u.Gems)));
 		}
+
+		[Fact]
+		public void AHeroHiredForHonorRaisesTheDaysHonorHires()
+		{
+			int hires = Player.HonorHeroHireCount;
+			// HeroHonorLottery.xml: the day's first hire is 50 honor, the second 100, then 200 each.
+			int price = GameData.Instance.HeroHonorLotteryData.GetHireHonorCost(hires);
+			int honor = OnServer(u => u.Honor += price);
+			HeroConsts.Hero_Hire_Model? model = null;
+			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => model = pModel);
+			// The hire section's honor button (HeroHireSection.cs:411).
+			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Cred, 1, 0);
+			Frames.UntilLive(() => model != null && Player.Honor == honor - price);
+
+			Assert.Equal((HeroConsts.Hero_Hire_Model.Cred, hires + 1), (model.Value, Player.HonorHeroHireCount));
+			Assert.Equal((hires + 1, honor - price), OnServer(u => (u.HonorHeroNum, u.Honor)));
+		}
 	}
 }

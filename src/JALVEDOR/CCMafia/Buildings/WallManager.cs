@@ -149,7 +149,8 @@ namespace JALVEDOR.CCMafia.Buildings {
 
         protected virtual void ModelChangeHandler(int pUniqueID, Transform pSceneObjectTransform) {
             BuildingEntity entity = hs.GetRegisteredBuildingEntity(pUniqueID);
-            if (entity.IsWall()) {
+            // A viewed base hears the own base's changes too, for ids it may not hold.
+            if (entity != null && entity.IsWall()) {
                 UpdateWallMeshes(entity);
             }
         }

@@ -310,7 +310,7 @@ namespace JALVEDOR.CCMafia.Buildings
             foreach (var wallEntity in wallEntities)
             {
                 SelectableBuildingGraphics selectableGraphics = wallEntity.SceneObject.GetComponent<SelectableBuildingGraphics>();
-                selectableGraphics.StartSelectionAnimation();
+                selectableGraphics.StartCoroutine(selectableGraphics.StartSelectionAnimation());
             }
         }
 
@@ -319,7 +319,7 @@ namespace JALVEDOR.CCMafia.Buildings
             foreach (var wallEntity in wallEntities)
             {
                 SelectableBuildingGraphics selectableGraphics = wallEntity.SceneObject.GetComponent<SelectableBuildingGraphics>();
-                selectableGraphics.StartDeselectionAnimation();
+                selectableGraphics.StartCoroutine(selectableGraphics.StartDeselectionAnimation());
             }
         }
 
