@@ -457,30 +457,11 @@ namespace Game.Tests
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroTowerID == 0);
 		}
 
-		/// <summary>A new hero set on the one hero base, built first when there is none
-		/// (1500 gold and 60 s in Building.xml).</summary>
-		static int HeroOnBase(out PlayerHeroBaseBuildingEntity pBase)
-		{
-			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
-			if (heroBase == null)
-			{
-				heroBase = (PlayerHeroBaseBuildingEntity)Place(BuildingDataBag.BuildingType.HeroBase, u => u.Gold += 1500);
-				Boot.Servers.AdvanceClock(60);
-				Frames.UntilLive(() => heroBase.Level == 0);
-			}
-			int hero = Hire();
-			// The hero base manager's request (PlayerBaseHeroBaseManager.cs:35); its screen is not in src.
-			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, hero);
-			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroSiteID == heroBase.IndexId);
-			pBase = heroBase;
-			return hero;
-		}
-
 		[Fact]
 		public void AHeroSetOnAHeroBaseStandsThere()
 		{
-			PlayerHeroBaseBuildingEntity heroBase;
-			int hero = HeroOnBase(out heroBase);
+			int hero = Hire();
+			PlayerHeroBaseBuildingEntity heroBase = SetOnHeroBase(hero);
 
 			Assert.Equal(hero, heroBase.BuildingHeroStorage);
 			Assert.Equal(hero, OnServer(u => u.Building(heroBase.IndexId).Storage));
@@ -489,8 +470,8 @@ namespace Game.Tests
 		[Fact]
 		public void AHeroFallenInBattleIsRevivedForGems()
 		{
-			PlayerHeroBaseBuildingEntity heroBase;
-			int hero = HeroOnBase(out heroBase);
+			int hero = Hire();
+			SetOnHeroBase(hero);
 			// The battle's loss of the hero, on the server and as the battle posts it (MissionBattleManager.cs:261).
 			OnServer(u => u.Hero(hero).DeathEnd = Boot.Servers.State.Clock + 600);
 			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_KILLED, hero);
@@ -525,12 +506,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARaisedStarMakesTheHeroItsNextStar()
 		{
-			OnServer(u => u.Shards += 10);
-			List<int> got = null;
-			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => got = pHeroes);
-			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
-			Frames.UntilLive(() => got != null);
-			int hero = got.Single();
+			int hero = ExchangeForBoss();
 			OnServer(u => (u.Gold += 1000, u.Honor += 50, u.Hero(hero).Exp = 100));
 			(int gold, int honor) = OnServer(u => (u.Gold, u.Honor));
 			// The upgrade section's star button (HeroUpgradeSection.cs:222).

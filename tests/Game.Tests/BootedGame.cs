@@ -6,8 +6,10 @@ using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.GameConnect;
+using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Units;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
@@ -65,6 +67,41 @@ namespace Game.Tests
 			UnityEngine.Object.FindObjectOfType<TargetFollowingBuildButtons>().OnConfirm();
 			Frames.UntilLive(() => created != null);
 			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
+		}
+
+		/// <summary>The shard exchange's callback (HeroExchangeItem.cs:108) for the boss (hero 441), with its
+		/// 10 shards (ExchangeChip.xml) given first.</summary>
+		protected static int ExchangeForBoss()
+		{
+			OnServer(u => u.Shards += 10);
+			List<int> got = null;
+			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => got = pHeroes);
+			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
+			Frames.UntilLive(() => got != null);
+			return got.Single();
+		}
+
+		/// <summary>The hero base manager's request (PlayerBaseHeroBaseManager.cs:35; its screen is not in
+		/// src) for pHero on the one hero base, built first when there is none (1500 gold and 60 s in
+		/// Building.xml), until the hero's model stands there.</summary>
+		protected static PlayerHeroBaseBuildingEntity SetOnHeroBase(int pHero)
+		{
+			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
+			if (heroBase == null)
+			{
+				heroBase = (PlayerHeroBaseBuildingEntity)Place(BuildingDataBag.BuildingType.HeroBase, u => u.Gold += 1500);
+				Boot.Servers.AdvanceClock(60);
+				Frames.UntilLive(() => heroBase.Level == 0);
+			}
+			bool stands = false;
+			Action<BuildingBoundMobileUnit> spawned = pUnit => stands = true;
+			heroBase.UnitSpawner.HeroSpawned += spawned;
+			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, pHero);
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(pHero).HeroSiteID == heroBase.IndexId);
+			// At once when the hero's asset is already loaded.
+			Frames.Until(() => stands);
+			heroBase.UnitSpawner.HeroSpawned -= spawned;
+			return heroBase;
 		}
 
 		/// <summary>Places a wall from the shop (ShopItem.cs:204) and confirms pCount ghosts of the

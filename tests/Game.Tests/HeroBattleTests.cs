@@ -1,12 +1,9 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
-using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.UI;
-using JALVEDOR.CCMafia.Units;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Battle;
@@ -25,38 +22,17 @@ namespace Game.Tests
 			get { return DataCenter.Instance.GetData<BattleData>("JALVEDOR.SharedData.BattleData").Data; }
 		}
 
-		/// <summary>The hero standing on the hero base: the base built (1500 gold, 60 s in Building.xml)
-		/// and the boss (hero 441, 10 shards) taken and set on it when there is none.</summary>
+		/// <summary>The hero standing on the hero base, or the boss set on it when there is none.</summary>
 		static int HeroOnBase()
 		{
-			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
-			if (heroBase == null)
-			{
-				heroBase = (PlayerHeroBaseBuildingEntity)Place(BuildingDataBag.BuildingType.HeroBase, u => u.Gold += 1500);
-				Boot.Servers.AdvanceClock(60);
-				Frames.UntilLive(() => heroBase.Level == 0);
-			}
-			HeroEntity onBase = Heroes.GetHeroMap().Values.FirstOrDefault(h => h.HeroSiteID == heroBase.IndexId);
+			BuildingEntity heroBase = Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
+			HeroEntity onBase = heroBase == null ? null : Heroes.GetHeroMap().Values.FirstOrDefault(h => h.HeroSiteID == heroBase.IndexId);
 			if (onBase != null)
 			{
 				return onBase.ServerIndexId;
 			}
-			OnServer(u => u.Shards += 10);
-			List<int> hired = null;
-			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => hired = pHeroes);
-			// The shard exchange's callback (HeroExchangeItem.cs:108).
-			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
-			Frames.UntilLive(() => hired != null);
-			int hero = hired.Single();
-			// The hero's model is loaded before the base is left for the battle (at once when its
-			// asset is already loaded).
-			bool stands = false;
-			Action<BuildingBoundMobileUnit> spawned = pUnit => stands = true;
-			heroBase.UnitSpawner.HeroSpawned += spawned;
-			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, hero);
-			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroSiteID == heroBase.IndexId);
-			Frames.Until(() => stands);
-			heroBase.UnitSpawner.HeroSpawned -= spawned;
+			int hero = ExchangeForBoss();
+			SetOnHeroBase(hero);
 			return hero;
 		}
 
