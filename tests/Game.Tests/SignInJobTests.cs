@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using JALVEDOR.CCMafia.Authentication;
-using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.UI;
@@ -503,17 +502,18 @@ namespace Game.Tests
 		public void AChosenLanguageIsKeptAndItsTextsReloaded()
 		{
 			SettingSection settings = Settings();
-			settings.FlagSprite.spriteName = string.Empty;
-			TextDataBag texts = GameData.Instance.Textdata;
 
 			settings.OnLanguageClick();
-			Window<SelectLanguageSection>().OnSelectEnglish();
-			Frames.Until(() => settings.FlagSprite.spriteName != string.Empty);
+			Window<SelectLanguageSection>().OnSelectIndonesian();
+			Frames.Until(() => settings.FlagSprite.spriteName == "flag_indonesia");
+			settings.OnMusicClick();
 
-			Assert.Equal(SettingServices.PREF_VALUE_ENGLISH, PlayerPrefs.GetString("Language"));
-			Assert.Equal("flag_usa", settings.FlagSprite.spriteName);
-			Assert.NotSame(texts, GameData.Instance.Textdata);
-			Assert.Equal(texts.GetTextEntry(34085).Text, TextHelper.GetText(34085));
+			Assert.Equal((SettingServices.PREF_VALUE_INDONESIAN, "Mati"), (PlayerPrefs.GetString("Language"), settings.MusicLabel.text));
+			settings.OnLanguageClick();
+			Window<SelectLanguageSection>().OnSelectEnglish();
+			Frames.Until(() => settings.FlagSprite.spriteName == "flag_usa");
+			settings.OnMusicClick();
+			Assert.Equal((SettingServices.PREF_VALUE_ENGLISH, "On"), (PlayerPrefs.GetString("Language"), settings.MusicLabel.text));
 			CloseWindows();
 		}
 
