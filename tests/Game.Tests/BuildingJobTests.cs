@@ -110,6 +110,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void FinishingNowShortOfGemsSaysSoAndSpendsNothing()
+		{
+			PlayerBuildingEntity vault = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldVault);
+			int gems = OnServer(u => u.Gems);
+			// The menu's finish-now button (TargetFollowingMenuButtonFactory.cs:130) at one gem more
+			// than the player holds, then its prompt's confirm.
+			CostPromptPopup.OpenSpeedUpWindow(vault.IndexId, Player.Gems + 1);
+			CostPromptPopup prompt = null;
+			Frames.Until(() => (prompt = Object.FindObjectOfType<CostPromptPopup>()) != null);
+			prompt.OnConfirmButton();
+			PromptPopup shortOfGems = null;
+			Frames.Until(() => (shortOfGems = Object.FindObjectOfType<PromptPopup>()) != null);
+
+			Assert.Equal("Not enough gems.", shortOfGems.ContentsLabel.text);
+			Assert.Equal(gems, OnServer(u => u.Gems));
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(2);
+		}
+
+		[Fact]
 		public void TheDefendAreaShowsTheTilesTheBuildingsHold()
 		{
 			Texture2D area = null;
@@ -136,6 +156,7 @@ namespace Game.Tests
 			PromptPopup.OpenSellWindow(wall.IndexId);
 			PromptPopup prompt = null;
 			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
+			Assert.Equal("Sell this building?", prompt.ContentsLabel.text);
 			prompt.OnConfirmButton();
 			Frames.UntilLive(() => sold);
 			Frames.Run(1);

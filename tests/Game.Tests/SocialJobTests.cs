@@ -292,7 +292,7 @@ namespace Game.Tests
 			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
 
 			// RankingSection.cs:301-308: without fighters the attack asks for them; with them, the shield's loss is told.
-			Assert.Equal(TextHelper.GetText(UIUtil.DoesPlayerHaveFighters() ? 1645 : 1633), prompt.ContentsLabel.text);
+			Assert.Equal(UIUtil.DoesPlayerHaveFighters() ? "Attacking now ends your shield. Attack anyway?" : "You need soldiers or heroes to attack.", prompt.ContentsLabel.text);
 			Assert.Null(OnServer(u => u.Battle));
 			Player.ProtectTimeStamp = shield;
 			Close(ranking);
