@@ -269,8 +269,16 @@ namespace Player
 					Add<GiftBoxSection>(root).gameObjectGiftBoxItemPrefab = Prefab<GiftBoxItem>(root, "GiftBoxItem"); // GiftBoxSection.cs:190
 				}
 			},
-			{ "HeroBag", root => Add<HeroBagSection>(root) }, // HeroBagSection.cs:13
-			{ "HeroBaseDefence", root => Add<HeroBaseDefenceSection>(root) }, // HeroBaseDefenceSection.cs:13
+			{ "HeroBag", root => // HeroBagSection.cs:21
+				{
+					Add<HeroBagSection>(root).HeroItemPrefab = Prefab<HeroConsumeItem>(root, "HeroConsumeItem"); // HeroBagSection.cs:65
+				}
+			},
+			{ "HeroBaseDefence", root => // HeroBaseDefenceSection.cs:19
+				{
+					Add<HeroBaseDefenceSection>(root).HeroItemPrefab = Prefab<HeroConsumeItem>(root, "HeroConsumeItem"); // HeroBaseDefenceSection.cs:34
+				}
+			},
 			{ "HeroConsume", root => // HeroConsumeSection.cs:23
 				{
 					HeroConsumeSection consume = Add<HeroConsumeSection>(root);
@@ -290,7 +298,13 @@ namespace Player
 				}
 			},
 			{ "HeroUpgrade", root => Add<HeroUpgradeSection>(root) }, // HeroUpgradeSection.cs:20
-			{ "HireUnit", root => Add<HireUnitSection>(root) }, // HireUnitSection.cs:13
+			{ "HireUnit", root => // HireUnitSection.cs:19
+				{
+					HireUnitSection hire = Add<HireUnitSection>(root);
+					hire.HireUnitItemPrefab = Prefab<HireUnitItem>(root, "HireUnitItem"); // HireUnitSection.cs:43
+					hire.CreatingUnitItemPrefab = Prefab<CreatingUnitItem>(root, "CreatingUnitItem"); // HireUnitSection.cs:75
+				}
+			},
 			{ "InfoPopup", root => // InfoPopup.cs:14
 				{
 					Add<InfoPopup>(root).PopupFrame = Add<PromptBackWindow>(Child(root, "PopupFrame")); // InfoPopup.cs:24
