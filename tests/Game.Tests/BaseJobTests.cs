@@ -202,71 +202,76 @@ namespace Game.Tests
 			return Army.GetCompletedSoldiers().Where(s => s.SoldierId == 1).Sum(s => s.Quantity);
 		}
 
-		/// <summary>The training request the army camp manager listens to (PlayerBaseArmyCampManager.cs:77).</summary>
-		static void Train(int pCount)
+		/// <summary>The thug's rows in the hire window's queue.</summary>
+		static CreatingUnitItem[] Queued(HireUnitSection pWindow)
 		{
-			int mana = Player.Mana;
-			NotificationCenter.Instance.Notify<int, int, int>(ArmyCampManagerNotification.ARMY_CAMP_CREATE_MULTIPLE_SOLDIERS, Camp, 1, pCount);
-			Frames.UntilLive(() => Army.GetCreatingSoldiers().Any() && Player.Mana != mana);
+			return pWindow.QueueItemRoot.GetComponentsInChildren<CreatingUnitItem>();
 		}
 
 		[Fact]
 		public void CancellingTrainingTakesASoldierOffTheQueueAndPaysItsManaBack()
 		{
-			Train(2);
+			HireUnitSection window = TrainThugs(2);
 			int mana = Player.Mana;
-			// The cancel the army camp manager listens to (PlayerBaseArmyCampManager.cs:73); its screen is not in src.
-			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CANCEL_SOLDIER, Camp, 1);
+			// The queue row's click (CreatingUnitItem.OnClick).
+			Queued(window).Single().gameObject.SendMessage("OnClick", null);
 			Frames.UntilLive(() => Player.Mana == mana + 25);
 
 			// Soldier 1 trains for 25 mana (Soldier.xml).
-			Assert.Equal(1, Army.GetCreatingSoldiers().Single().Quantity);
+			Assert.Equal("x1", Queued(window).Single().CountLabel.text);
 			Assert.Equal((1, mana + 25), OnServer(u => (u.Building(Camp).Training.Single().Num, u.Mana)));
-			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CANCEL_SOLDIER, Camp, 1);
+			Queued(window).Single().gameObject.SendMessage("OnClick", null);
 			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
+			Assert.Empty(Queued(window));
 			Assert.Empty(OnServer(u => u.Building(Camp).Training));
+			CloseAll();
 		}
 
 		[Fact]
 		public void TrainingShortOfManaPaysTheRestInGems()
 		{
 			int mana = OnServer(u => u.Mana);
-			int gems = OnServer(u => u.Gems += 1);
-			OnServer(u => u.Mana = 10);
-			// The hire-with-gems prompt's confirm (CostPromptPopup.OpenHireWithGemsWindow) for the 15 mana lacking.
-			CostPromptPopup.OpenHireWithGemsWindow(Camp, 1, 15);
-			CostPromptPopup prompt = null;
-			Frames.Until(() => (prompt = UnityEngine.Object.FindObjectOfType<CostPromptPopup>()) != null);
-			prompt.OnConfirmButton();
-			Frames.UntilLive(() => Army.GetCreatingSoldiers().Any() && Player.Mana == 0);
+			SetMoney(u => { u.Gems += 1; u.Mana = 35; });
+			int gems = Player.Gems;
+			HireUnitSection window = TrainThugs(1);
+			Frames.UntilLive(() => Player.Mana == 10);
+			// The thug again, then the hire-with-gems prompt's confirm for the 15 mana lacking.
+			window.UnitItemRoot.GetComponentsInChildren<HireUnitItem>().Single(i => i.name == "01").gameObject.SendMessage("OnClick", null);
+			Window<CostPromptPopup>().OnConfirmButton();
+			Frames.UntilLive(() => Army.GetCreatingSoldiers().Single().Quantity == 2 && Player.Mana == 0 && Player.Gems == gems - 1);
 
 			// Soldier 1 trains for 25 mana (Soldier.xml); 15 mana is 1 gem (UIUtil.ConvertResourceToGems).
-			Assert.Equal((1, 0, gems - 1), OnServer(u => (u.Building(Camp).Training.Single().Num, u.Mana, u.Gems)));
-			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CANCEL_SOLDIER, Camp, 1);
-			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
-			OnServer(u => u.Mana = mana);
+			Assert.Equal((2, 0, gems - 1), OnServer(u => (u.Building(Camp).Training.Single().Num, u.Mana, u.Gems)));
+			OnServer(u => u.Mana = mana - 50);
+			Queued(window).Single().gameObject.SendMessage("OnClick", null);
+			Queued(window).Single().gameObject.SendMessage("OnClick", null);
+			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any() && Player.Mana == mana);
+			CloseAll();
 		}
 
 		[Fact]
 		public void SpeedingUpTrainingFinishesTheQueueForGems()
 		{
-			OnServer(u => u.Gems += 1);
+			SetMoney(u => u.Gems += 1);
 			int before = Trained();
-			Train(2);
-			int gems = OnServer(u => u.Gems);
-			// The speed-up prompt's confirm (CostPromptPopup.OpenSpeedUpHireWindow).
-			NotificationCenter.Instance.Notify<int>(ArmyCampManagerNotification.ARMY_CAMP_SPEED_SOLDIERS, Camp);
+			HireUnitSection window = TrainThugs(2);
+			int gems = Player.Gems;
+			// The finish-now button, then its prompt's confirm.
+			window.OnFinishNowButtonPress();
+			Window<CostPromptPopup>().OnConfirmButton();
 			Frames.UntilLive(() => Trained() == before + 2 && Player.Gems == gems - 1);
 
 			// Two soldiers' 40 s are worth 1 gem (UIUtil.ConvertSoldierTimeToGems).
-			Assert.Empty(Army.GetCreatingSoldiers());
+			Assert.Empty(Queued(window));
 			Assert.Equal((before + 2, 0, gems - 1), OnServer(u => (u.Building(Camp).Soldiers[1], u.Building(Camp).Training.Count, u.Gems)));
+			CloseAll();
 		}
 
 		[Fact]
 		public void ADismissedSoldierLeavesTheCamp()
 		{
-			Train(1);
+			TrainThugs(1);
+			CloseAll();
 			Boot.Servers.AdvanceClock(20);
 			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
 			int before = Trained();
@@ -280,7 +285,8 @@ namespace Game.Tests
 		[Fact]
 		public void ASoldierLostInBattleLeavesTheCamp()
 		{
-			Train(1);
+			TrainThugs(1);
+			CloseAll();
 			Boot.Servers.AdvanceClock(20);
 			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
 			int before = Trained();
@@ -370,41 +376,45 @@ namespace Game.Tests
 		[Fact]
 		public void AHeroBagSlotBoughtWithGemsOpensOneMoreSlot()
 		{
-			OnServer(u => u.Gems += 10);
-			int slots = Player.ChargeHeroNumber, gems = OnServer(u => u.Gems);
-			// The hero manager's add-grid request (HeroManager.cs:151); its screen is not in src.
-			NotificationCenter.Instance.Notify(HeroManagerNotification.HERO_REQUEST_ADD_NEW_HERO_GRID);
+			SetMoney(u => u.Gems += 10);
+			int slots = Player.ChargeHeroNumber, gems = Player.Gems;
+			HeroBagSection bag = HeroBag();
+			bag.OnBuySlotButtonPress();
 			Frames.UntilLive(() => Player.ChargeHeroNumber == slots + 1 && Player.Gems == gems - 10);
 
 			// A slot costs 10 gems (Hero.xml's TakeHeroCash).
+			Assert.Equal(TextHelper.GetDividedText(Heroes.GetHeroCount(), Heroes.GetMaxHeroGridNumber() + slots + 1), bag.HeroCountLabel.text);
 			Assert.Equal((slots + 1, gems - 10), OnServer(u => (u.ChargeHeroNum, u.Gems)));
+			CloseAll();
 		}
 
-		/// <summary>The hire section's hire-one button (HeroHireSection.cs:368), its 150 gems given first.</summary>
+		/// <summary>The hire window's hire-one button (HeroHireSection.cs:355), its 150 gems given first.</summary>
 		static int Hire()
 		{
-			OnServer(u => u.Gems += 150);
+			SetMoney(u => u.Gems += 150);
 			List<int> hired = null;
 			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => hired = pHeroes);
-			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Gold, 1, 0);
+			HireWindow(b => b.OnHireWithGemsButtonPress()).OnButtonHireOneHeroGetClick();
 			Frames.UntilLive(() => hired != null);
+			CloseAll();
 			return hired.Single();
 		}
 
 		[Fact]
-		public void ALockedHeroStaysLockedInTheRoster()
+		public void AHerosInfoShowsItAndItsLockButtonLocksIt()
 		{
 			int hero = Hire();
-			PlayerHeroData heroes = DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data;
-			bool redrawn = false;
-			DataContainer<PlayerHeroData>.DataChangedDelegate changed = pData => redrawn = true;
-			DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).OnDataChanged += changed;
-			// The hero info's lock button (HeroInfoSection.cs:271); only the client keeps the lock.
-			NotificationCenter.Instance.Notify<int, bool>(HeroManagerNotification.HERO_REQUEST_ISLOCK_HERO, hero, true);
-			Frames.Until(() => redrawn);
-			DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).OnDataChanged -= changed;
+			// The hero's tile in the bag (HeroConsumeItem.OnClick), then the info's lock button (HeroInfoSection.cs:269).
+			HeroBag().HeroItemRoot.GetComponentsInChildren<HeroConsumeItem>().Single(i => i.pMainHeroEntity.ServerIndexId == hero).gameObject.SendMessage("OnClick", null);
+			HeroInfoSection info = Window<HeroInfoSection>();
+			Assert.Equal(TextHelper.GetText(GameData.Instance.HeroData.GetHeroData(Heroes.GetHeroInfoByID(hero).HeroID).NameId), info.HeroName.text);
+			info.OnButtonUnLockGetClick();
+			Frames.Run(1);
 
-			Assert.True(heroes.GetHeroInfoByID(hero).Lock);
+			// Only the client keeps the lock.
+			Assert.True(Heroes.GetHeroInfoByID(hero).Lock);
+			Assert.True(info.gameObjectLock.activeSelf);
+			CloseAll();
 		}
 
 		[Fact]
@@ -490,23 +500,21 @@ namespace Game.Tests
 		[Fact]
 		public void ShardsAreExchangedForAHero()
 		{
-			OnServer(u => u.Shards += 10);
-			int shards = OnServer(u => u.Shards);
-			List<int> got = null;
-			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => got = pHeroes);
-			// The exchange prompt's callback (HeroExchangeItem.cs:108).
-			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
-			Frames.UntilLive(() => got != null && Player.Shards == shards - 10);
+			int shards = Player.Shards;
+			int hero = ExchangeForBoss();
 
-			// The boss (hero 441) costs 10 shards (ExchangeChip.xml).
-			Assert.Equal(441, Heroes.GetHeroInfoByID(got.Single()).HeroID);
-			Assert.Equal((441, shards - 10), OnServer(u => (u.Hero(got.Single()).HeroId, u.Shards)));
+			// The boss (hero 441) costs 10 shards (ExchangeChip.xml); the hire window names it.
+			Assert.Equal(TextHelper.GetFormatedText(1850, GameData.Instance.HeroData.GetHeroData(441).Name), Window<PromptPopup>().ContentsLabel.text);
+			Assert.Equal((441, shards), (Heroes.GetHeroInfoByID(hero).HeroID, Player.Shards));
+			Assert.Equal((441, shards), OnServer(u => (u.Hero(hero).HeroId, u.Shards)));
+			CloseAll();
 		}
 
 		[Fact]
 		public void ARaisedStarMakesTheHeroItsNextStar()
 		{
 			int hero = ExchangeForBoss();
+			CloseAll();
 			OnServer(u => (u.Gold += 1000, u.Honor += 50, u.Hero(hero).Exp = 100));
 			(int gold, int honor) = OnServer(u => (u.Gold, u.Honor));
 			// The upgrade section's star button (HeroUpgradeSection.cs:222).

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
@@ -69,21 +70,107 @@ namespace Game.Tests
 			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
 		}
 
-		/// <summary>The shard exchange's callback (HeroExchangeItem.cs:108) for the boss (hero 441), with its
-		/// 10 shards (ExchangeChip.xml) given first.</summary>
+		/// <summary>Changes the user's money on the server, whose money message (MSG_RESP_UPDATE_MONEY)
+		/// tells the client, until the HUD shows it.</summary>
+		protected static void SetMoney(Action<UserState> pChange)
+		{
+			lock (Boot.Servers.State)
+			{
+				UserState user = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+				pChange(user);
+				Boot.Servers.Game.Money(user, MoneyType.Gold, MoneyType.Honor, MoneyType.Mana, MoneyType.Gems, MoneyType.Shards);
+			}
+			Frames.UntilLive(() => OnServer(u => (u.Gold, u.Honor, u.Mana, u.Gems, u.Shards)) == (Player.Gold, Player.Honor, Player.Mana, Player.Gems, Player.Shards));
+		}
+
+		/// <summary>The window of type T, once it shows.</summary>
+		protected static T Window<T>() where T : Component
+		{
+			T window = null;
+			Frames.Until(() => (window = UnityEngine.Object.FindObjectOfType<T>()) != null);
+			return window;
+		}
+
+		/// <summary>A tap on the building (BuildingEntityInput.OnPress), then its menu's button with the
+		/// icon pIcon (TargetFollowingMenuButtonFactory.cs:21-36); gives the window it opens.</summary>
+		protected static T Enter<T>(BuildingEntity pBuilding, string pIcon) where T : Component
+		{
+			pBuilding.SceneObject.SendMessage("OnPress", false);
+			Frames.Run(1);
+			FieldInfo icon = typeof(TargetFollowingMenuButton).GetField("ButtonIcon", BindingFlags.NonPublic | BindingFlags.Instance);
+			UnityEngine.Object.FindObjectOfType<TargetFollowingMenu>().GetComponentsInChildren<TargetFollowingMenuButton>().Single(b => ((UISprite)icon.GetValue(b)).spriteName == pIcon).ButtonClicked();
+			return Window<T>();
+		}
+
+		/// <summary>Closes every window and deselects the building.</summary>
+		protected static void CloseAll()
+		{
+			Frames.Run(1);
+			WindowManager.Instance.PopAllDialogs();
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+			Frames.Until(() => UnityEngine.Object.FindObjectOfType<PopupWindowSceneController>() == null);
+		}
+
+		/// <summary>The barrack's Hire button (TargetFollowingMenuButtonFactory.cs:280), then its window's
+		/// thug (soldier 1) pCount times, until the camp trains them; the window stays open.</summary>
+		protected static HireUnitSection TrainThugs(int pCount)
+		{
+			BuildingEntity barrack = Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Barrack);
+			ArmyCampSharedData queue = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCreatingSoldierSharedDataId(barrack.IndexId)).Data;
+			int queued = queue.GetCreatingSoldiers().Sum(s => s.Quantity);
+			HireUnitSection window = Enter<HireUnitSection>(barrack, "button_menu_hire");
+			GameObject thug = window.UnitItemRoot.GetComponentsInChildren<HireUnitItem>().Single(i => i.name == "01").gameObject;
+			for (int i = 0; i < pCount; i++)
+			{
+				thug.SendMessage("OnClick", null);
+			}
+			Frames.UntilLive(() => queue.GetCreatingSoldiers().Sum(s => s.Quantity) == queued + pCount);
+			return window;
+		}
+
+		/// <summary>The hero bag's button pButton (HeroBag); gives the hire window it opens.</summary>
+		protected static HeroHireSection HireWindow(Action<HeroBagSection> pButton)
+		{
+			pButton(HeroBag());
+			return Window<HeroHireSection>();
+		}
+
+		/// <summary>The hero altar's Enter button (TargetFollowingMenuButtonFactory.cs:190), the altar
+		/// built first when there is none (500 gold and 30 s in Building.xml). The altar holds a slot
+		/// more than the heroes the tests have hired, as a higher altar level would (HeroManager.cs:189).</summary>
+		protected static HeroBagSection HeroBag()
+		{
+			PlayerBuildingEntity altar = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroAltar);
+			if (altar == null)
+			{
+				altar = Place(BuildingDataBag.BuildingType.HeroAltar, u => u.Gold += 500);
+			}
+			if (altar.Level < 0)
+			{
+				Boot.Servers.AdvanceClock(30);
+				Frames.UntilLive(() => altar.Level == 0);
+			}
+			Heroes.SetMaxHeroGridNumber(Math.Max(Heroes.GetMaxHeroGridNumber(), Heroes.GetHeroCount() + 1));
+			return Enter<HeroBagSection>(altar, "button_menu_enter");
+		}
+
+		/// <summary>The shard exchange's boss (hero 441) in the hire window (HeroExchangeItem.cs:83),
+		/// with its 10 shards (ExchangeChip.xml) given first, and its prompt's confirm; the windows
+		/// stay open, the hire window's prompt naming the hero to come.</summary>
 		protected static int ExchangeForBoss()
 		{
-			OnServer(u => u.Shards += 10);
+			SetMoney(u => u.Shards += 10);
 			List<int> got = null;
 			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => got = pHeroes);
-			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Coin, 1, 441);
+			HireWindow(b => b.OnExchangeShardsButtonPress()).HeroHireUIGrid.GetComponentInChildren<HeroExchangeItem>().gameObject.SendMessage("OnClick", null);
+			Window<PromptPopup>().OnConfirmButton();
 			Frames.UntilLive(() => got != null);
 			return got.Single();
 		}
 
-		/// <summary>The hero base manager's request (PlayerBaseHeroBaseManager.cs:35; its screen is not in
-		/// src) for pHero on the one hero base, built first when there is none (1500 gold and 60 s in
-		/// Building.xml), until the hero's model stands there.</summary>
+		/// <summary>The hero base's Enter button (TargetFollowingMenuButtonFactory.cs:302) and pHero in
+		/// its window, the base built first when there is none (1500 gold and 60 s in Building.xml),
+		/// until the hero's model stands there.</summary>
 		protected static PlayerHeroBaseBuildingEntity SetOnHeroBase(int pHero)
 		{
 			PlayerHeroBaseBuildingEntity heroBase = (PlayerHeroBaseBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroBase);
@@ -96,11 +183,13 @@ namespace Game.Tests
 			bool stands = false;
 			Action<BuildingBoundMobileUnit> spawned = pUnit => stands = true;
 			heroBase.UnitSpawner.HeroSpawned += spawned;
-			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_SET_BASE, heroBase.IndexId, pHero);
+			HeroBaseDefenceSection window = Enter<HeroBaseDefenceSection>(heroBase, "button_menu_enter");
+			window.HeroItemRoot.GetComponentsInChildren<HeroConsumeItem>().Single(i => i.pMainHeroEntity.ServerIndexId == pHero).gameObject.SendMessage("OnClick", null);
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(pHero).HeroSiteID == heroBase.IndexId);
 			// At once when the hero's asset is already loaded.
 			Frames.Until(() => stands);
 			heroBase.UnitSpawner.HeroSpawned -= spawned;
+			CloseAll();
 			return heroBase;
 		}
 
@@ -183,17 +272,16 @@ namespace Game.Tests
 			Frames.UntilLive(() => GameContextManager.Instance.GetCurrentContext<GameSceneContext>() != null && Buildings.ParentObject.activeInHierarchy);
 		}
 
-		/// <summary>Trains a soldier in the barrack when the player has none, as the battle buttons
-		/// require (MainMenu.cs:288).</summary>
+		/// <summary>Trains a thug in the barrack (TrainThugs) when the player has no fighter, as the
+		/// battle buttons require (MainMenu.cs:288).</summary>
 		protected static void HaveFighters()
 		{
 			if (UIUtil.DoesPlayerHaveFighters())
 			{
 				return;
 			}
-			BuildingState barrack = OnServer(u => u.Buildings.First(b => b.BuildingId == 3));
-			NotificationCenter.Instance.Notify<int, int>("JALVEDOR.NC.Manager.ArmyCamp.ARMY_CAMP_CREATE_SOLDIER", barrack.IndexId, 1);
-			Frames.UntilLive(() => OnServer(u => barrack.Training.Count > 0));
+			TrainThugs(1);
+			CloseAll();
 			Boot.Servers.AdvanceClock(20);
 			Frames.UntilLive(UIUtil.DoesPlayerHaveFighters);
 		}

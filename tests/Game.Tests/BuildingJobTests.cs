@@ -190,8 +190,8 @@ namespace Game.Tests
 			ArmyCampSharedData army = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCompletedSoldierSharedDataId(camp)).Data;
 			Func<int> trained = () => army.GetCompletedSoldiers().Where(s => s.SoldierId == 1).Sum(s => s.Quantity);
 			int before = trained();
-			NotificationCenter.Instance.Notify<int, int>(ArmyCampManagerNotification.ARMY_CAMP_CREATE_SOLDIER, camp, 1);
-			Frames.UntilLive(() => OnServer(u => u.Building(camp).Training.Count) > 0);
+			TrainThugs(1);
+			CloseAll();
 			Boot.Servers.AdvanceClock(20);
 			Frames.UntilLive(() => trained() == before + 1);
 			// Each thug (soldier 1, asset "thug" in Soldier.xml) walks in the camp as a unit of its own.

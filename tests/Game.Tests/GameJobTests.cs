@@ -7,6 +7,7 @@ using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Tutorial;
+using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
@@ -53,9 +54,9 @@ namespace Game.Tests
 			Func<int> trained = () => army.GetCompletedSoldiers().Where(s => s.SoldierId == 1).Sum(s => s.Quantity);
 			int before = trained();
 			int mana = Player.Mana;
-			// The training request the army camp manager listens to (PlayerBaseArmyCampManager.cs:77).
-			NotificationCenter.Instance.Notify<int, int, int>(ArmyCampManagerNotification.ARMY_CAMP_CREATE_MULTIPLE_SOLDIERS, camp, 1, 2);
-			Frames.UntilLive(() => army.GetCreatingSoldiers().Any() && Player.Mana != mana);
+			TrainThugs(2);
+			CloseAll();
+			Frames.UntilLive(() => Player.Mana == mana - 50);
 
 			// Soldier 1 trains in 20 s for 25 mana (Soldier.xml).
 			Assert.Equal((1, 2, mana - 50), (army.GetCreatingSoldiers()[0].SoldierId, army.GetCreatingSoldiers()[0].Quantity, Player.Mana));
@@ -111,17 +112,20 @@ namespace Game.Tests
 		[Fact]
 		public void HiringAHeroWithGemsDrawsAHeroOfTheTableForItsPrice()
 		{
-			OnServer(u => u.Gems = 500);
+			SetMoney(u => u.Gems = 500);
 			List<int> hired = null;
 			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => hired = pHeroes);
-			// The hire section's hire-one button (HeroHireSection.cs:368).
-			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Gold, 1, 0);
-			Frames.UntilLive(() => hired != null && Player.Gems == 350);
+			// The hero bag's hire-with-gems button, then the hire window's hire-one button.
+			HeroHireSection hire = HireWindow(b => b.OnHireWithGemsButtonPress());
+			hire.OnButtonHireOneHeroGetClick();
+			// The hired hero shows in the window's center place (HeroHireSection.cs:272).
+			Frames.UntilLive(() => hired != null && Player.Gems == 350 && hire.centerHireHeroItem.gameObject.activeSelf);
 
 			PlayerHeroData heroes = DataCenter.Instance.GetData<PlayerHeroData>(PlayerHeroData.HERO_INFO_LIST).Data;
 			// Hero.xml: heroes 441 and 442 for 150 gems each.
 			Assert.Contains(heroes.GetHeroInfoByID(hired.Single()).HeroID, new[] { 441, 442 });
 			Assert.Equal((heroes.GetHeroInfoByID(hired.Single()).HeroID, 350), OnServer(u => (u.Hero(hired.Single()).HeroId, u.Gems)));
+			CloseAll();
 		}
 
 		[Fact]
@@ -130,15 +134,17 @@ namespace Game.Tests
 			int hires = Player.HonorHeroHireCount;
 			// HeroHonorLottery.xml: the day's first hire is 50 honor, the second 100, then 200 each.
 			int price = GameData.Instance.HeroHonorLotteryData.GetHireHonorCost(hires);
-			int honor = OnServer(u => u.Honor += price);
+			SetMoney(u => u.Honor += price);
+			int honor = Player.Honor;
 			HeroConsts.Hero_Hire_Model? model = null;
 			NotificationCenter.Instance.AddSingleListener<HeroConsts.Hero_Hire_Model, List<int>>(HeroManagerNotification.HERO_RESPONSE_CREATEHERO, (pModel, pHeroes) => model = pModel);
-			// The hire section's honor button (HeroHireSection.cs:411).
-			NotificationCenter.Instance.Notify<HeroConsts.Hero_Hire_Model, int, int>(HeroManagerNotification.HERO_REQUEST_CREATEHERO, HeroConsts.Hero_Hire_Model.Cred, 1, 0);
+			// The hero bag's hire-with-honor button, then the hire window's honor button.
+			HireWindow(b => b.OnHireWithHonorButtonPress()).OnButtonHireHeroByCredGetClick();
 			Frames.UntilLive(() => model != null && Player.Honor == honor - price);
 
 			Assert.Equal((HeroConsts.Hero_Hire_Model.Cred, hires + 1), (model.Value, Player.HonorHeroHireCount));
 			Assert.Equal((hires + 1, honor - price), OnServer(u => (u.HonorHeroNum, u.Honor)));
+			CloseAll();
 		}
 	}
 }

@@ -32,6 +32,7 @@ namespace Game.Tests
 				return onBase.ServerIndexId;
 			}
 			int hero = ExchangeForBoss();
+			CloseAll();
 			SetOnHeroBase(hero);
 			return hero;
 		}

@@ -252,7 +252,7 @@ namespace JALVEDOR.CCMafia.UI
                         HeroEntity heroInfoByID = heroDataContainer.Data.GetHeroInfoByID(pHeroId);
                         if (heroInfoByID != null)
                         {
-                            HeroData heroData = GameData.Instance.HeroData.GetHeroData(pHeroId);
+                            HeroData heroData = GameData.Instance.HeroData.GetHeroData(heroInfoByID.HeroID);
                             if (heroData != null)
                             {
                                 PromptPopup.OpenWindow(TextHelper.GetText(1815), TextHelper.GetFormatedText(1850, heroData.Name), TextHelper.GetText(1));
