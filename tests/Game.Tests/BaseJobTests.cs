@@ -202,7 +202,7 @@ namespace Game.Tests
 			return Army.GetCompletedSoldiers().Where(s => s.SoldierId == 1).Sum(s => s.Quantity);
 		}
 
-		/// <summary>The thug's rows in the hire window's queue.</summary>
+		/// <summary>The rows of the hire window's queue.</summary>
 		static CreatingUnitItem[] Queued(HireUnitSection pWindow)
 		{
 			return pWindow.QueueItemRoot.GetComponentsInChildren<CreatingUnitItem>();

@@ -10,6 +10,7 @@ using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.UI;
 using JALVEDOR.CCMafia.SharedData;
+using JALVEDOR.CCMafia.Soldier;
 using JALVEDOR.CCMafia.Units;
 using JALVEDOR.DC;
 using JALVEDOR.GameContext;
@@ -115,6 +116,8 @@ namespace Game.Tests
 		/// thug (soldier 1) pCount times, until the camp trains them; the window stays open.</summary>
 		protected static HireUnitSection TrainThugs(int pCount)
 		{
+			// The soldier levels come last of a (re)loaded base (TrainingCenterManager.cs:136).
+			Frames.UntilLive(() => TrainingCenterManager.Instance.IsSoldierAvailable(1));
 			BuildingEntity barrack = Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Barrack);
 			ArmyCampSharedData queue = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCreatingSoldierSharedDataId(barrack.IndexId)).Data;
 			int queued = queue.GetCreatingSoldiers().Sum(s => s.Quantity);
@@ -156,7 +159,7 @@ namespace Game.Tests
 
 		/// <summary>The shard exchange's boss (hero 441) in the hire window (HeroExchangeItem.cs:83),
 		/// with its 10 shards (ExchangeChip.xml) given first, and its prompt's confirm; the windows
-		/// stay open, the hire window's prompt naming the hero to come.</summary>
+		/// stay open, and the hire window names the hero in a prompt (HeroHireSection.cs:258).</summary>
 		protected static int ExchangeForBoss()
 		{
 			SetMoney(u => u.Shards += 10);

@@ -31,14 +31,6 @@ namespace Game.Tests
 			Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
 		}
 
-		/// <summary>The window of type T, once it is open.</summary>
-		static T Window<T>() where T : Component
-		{
-			T window = null;
-			Frames.Until(() => (window = Object.FindObjectOfType<T>()) != null);
-			return window;
-		}
-
 		/// <summary>The floating text's last lines (OverScreenText.cs:20).</summary>
 		static string Toast()
 		{
