@@ -86,23 +86,33 @@ namespace JALVEDOR.CCMafia.UI
 		}
 
 		/// <summary>
-		/// The hire buttons: the hire window shows the mode the player hero data holds.
+		/// Opens the hire window at its gem hires.
 		/// </summary>
 		public void OnHireWithGemsButtonPress()
 		{
 			OpenHireWindow(HeroConsts.Hero_Hire_Model.Gold);
 		}
 
+		/// <summary>
+		/// Opens the hire window at its honor hire.
+		/// </summary>
 		public void OnHireWithHonorButtonPress()
 		{
 			OpenHireWindow(HeroConsts.Hero_Hire_Model.Cred);
 		}
 
+		/// <summary>
+		/// Opens the hire window at its shard exchange.
+		/// </summary>
 		public void OnExchangeShardsButtonPress()
 		{
 			OpenHireWindow(HeroConsts.Hero_Hire_Model.Coin);
 		}
 
+		/// <summary>
+		/// The hire window shows the mode the player's hero data holds (HeroHireSection.InitData),
+		/// and takes the slots there are as its capacity.
+		/// </summary>
 		private void OpenHireWindow(HeroConsts.Hero_Hire_Model pModel)
 		{
 			heroDataContainer.Data.hireModel = pModel;
