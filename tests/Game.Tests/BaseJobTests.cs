@@ -411,7 +411,7 @@ namespace Game.Tests
 		public void ARerolledTalentIsKeptWhenConfirmed()
 		{
 			int hero = Hire();
-			OnServer(u => u.Gems += 10);
+			OnServer(u => u.Gems += 300);
 			int gems = OnServer(u => u.Gems);
 			int rolled = -1;
 			bool kept = false;
@@ -419,13 +419,13 @@ namespace Game.Tests
 			NotificationCenter.Instance.AddSingleListener<int, int, int>(HeroManagerNotification.HERO_RESPONSE_CONFIRM_REROLL_TALENT, (pType, pHero, pTalent) => kept = true);
 			// The reroll dialog's roll (HeroReRollConfirmSection.SetupDialog), then its keep button.
 			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_REROLL_TALENT, hero, 0);
-			Frames.UntilLive(() => rolled != -1 && Player.Gems == gems - 10);
+			Frames.UntilLive(() => rolled != -1 && Player.Gems == gems - 300);
 			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_CONFIRM_REROLL_TALENT, hero, 1);
 			Frames.UntilLive(() => kept);
 
-			// A roll costs 10 gems (Talent.xml's Cash).
+			// A roll costs 300 gems (Talent.xml's Cash), as the hero info asks (HeroReRollConfirmSection.HERO_REROLL_COST).
 			Assert.Equal(rolled, Heroes.GetHeroInfoByID(hero).TalentId);
-			Assert.Equal((rolled, gems - 10), OnServer(u => ((int)u.Hero(hero).TalentId, u.Gems)));
+			Assert.Equal((rolled, gems - 300), OnServer(u => ((int)u.Hero(hero).TalentId, u.Gems)));
 		}
 
 		[Fact]

@@ -67,9 +67,9 @@ namespace Game.Tests
 			Tap(mine);
 
 			TargetFollowingMenu menu = Object.FindObjectOfType<TargetFollowingMenu>();
-			// The mine's level row gives the info, level-up and collect buttons (Building.xml Button_Type 1,2,4,9; TargetFollowingMenu.cs:96-175).
+			// The mine's level row gives the info, level-up, collect and remove buttons (Building.xml Button_Type 1,2,4,8,9; TargetFollowingMenu.cs:96-207).
 			Assert.Equal(TextHelper.GetFormatedText(61, "Gold Mine\n[EE6E00]", 1) + "[-]", menu.MenuTitle.text);
-			Assert.Equal(3, menu.GetComponentsInChildren<TargetFollowingMenuButton>().Length);
+			Assert.Equal(4, menu.GetComponentsInChildren<TargetFollowingMenuButton>().Length);
 			// The meter fills with what the mine holds, of its 500 (Building.xml Resources_Stored).
 			ResourcesBuildingSharedData stored = DataCenter.Instance.GetData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA).Data;
 			Assert.True(bar.gameObject.activeSelf);

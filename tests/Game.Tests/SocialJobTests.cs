@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Config;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
@@ -313,10 +314,13 @@ namespace Game.Tests
 			return box;
 		}
 
-		static GiftBoxItem GiftRow(GiftBoxSection pBox, GiftBoxDataType pType, int pId)
+		static GiftBoxItem GiftRow(GiftBoxSection pBox, int pId)
 		{
-			return (GiftBoxItem)pBox.pHashtableObject[pType + ":" + pId];
+			return (GiftBoxItem)pBox.pHashtableObject[pId];
 		}
+
+		/// <summary>The attacks-won task (Achievement.xml).</summary>
+		const int ATTACKS = (int)AchievementTaskId.OutAttackWin;
 
 		static GiftBoxData Gifts
 		{
@@ -329,7 +333,7 @@ namespace Game.Tests
 			OnServer(u => u.CashRewardInfo = 0);
 			GiftBoxSection box = OpenGiftBox();
 			int id = (int)JALVEDOR.CCMafia.Config.ItemProductId.Login;
-			GiftBoxItem login = GiftRow(box, GiftBoxDataType.CashReward, id);
+			GiftBoxItem login = GiftRow(box, id);
 			Assert.Equal(TextHelper.GetText(36001), login.lableTitle.text);
 			int gems = Player.Gems;
 
@@ -354,11 +358,11 @@ namespace Game.Tests
 			{
 				rival = Boot.Servers.State.GetOrCreateUser(9001);
 				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
-				me.Achievements[1] = new AchievementTask { TaskId = 1, Num = 4 };
+				me.Achievements[ATTACKS] = new AchievementTask { TaskId = ATTACKS, Num = 4 };
 				Boot.Servers.Game.OnBattleFinished(me, rival, 1);
 			}
 			GiftBoxSection box = OpenGiftBox();
-			GiftBoxItem task = GiftRow(box, GiftBoxDataType.AchievementTask, 1);
+			GiftBoxItem task = GiftRow(box, ATTACKS);
 			Frames.UntilLive(() => task.ButtonReward.isEnabled);
 			int gold = Player.Gold;
 
@@ -369,7 +373,7 @@ namespace Game.Tests
 			Assert.Equal(gold + 500, Player.Gold);
 			Assert.Equal(TextHelper.GetText(37102), task.lableTitle.text);
 			Assert.False(task.ButtonReward.isEnabled);
-			Assert.Equal((1, 0), OnServer(u => (u.Achievements[1].LevelId, (int)u.Achievements[1].CompleteFlag)));
+			Assert.Equal((1, 0), OnServer(u => (u.Achievements[ATTACKS].LevelId, (int)u.Achievements[ATTACKS].CompleteFlag)));
 			Close(box);
 		}
 
@@ -380,16 +384,16 @@ namespace Game.Tests
 			lock (Boot.Servers.State)
 			{
 				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
-				me.Achievements[1] = new AchievementTask { TaskId = 1, LevelId = 1, Num = 19 };
+				me.Achievements[ATTACKS] = new AchievementTask { TaskId = ATTACKS, LevelId = 1, Num = 19 };
 				Boot.Servers.Game.OnBattleFinished(me, Boot.Servers.State.GetOrCreateUser(9001), 2);
 			}
-			Frames.UntilLive(() => achievements.GetAchievementInfo(1).isCompleted);
-			Assert.Equal((2, 20u), (achievements.GetAchievementInfo(1).Level, achievements.GetAchievementInfo(1).progressAmount));
+			Frames.UntilLive(() => achievements.GetAchievementInfo(ATTACKS).isCompleted);
+			Assert.Equal((2, 20u), (achievements.GetAchievementInfo(ATTACKS).Level, achievements.GetAchievementInfo(ATTACKS).progressAmount));
 			int honor = Player.Honor;
 
 			// The achievement manager's claim (AchievementManager.cs:32).
-			NotificationCenter.Instance.Notify<int>("JALVEDOR.NC.Manager.Achievement.ACHIEVEMENT_GAIN_REWARD", 1);
-			Frames.UntilLive(() => achievements.GetAchievementInfo(1).isGained);
+			NotificationCenter.Instance.Notify<int>("JALVEDOR.NC.Manager.Achievement.ACHIEVEMENT_GAIN_REWARD", ATTACKS);
+			Frames.UntilLive(() => achievements.GetAchievementInfo(ATTACKS).isGained);
 
 			// Achievement.xml: the last level pays 20 honor.
 			Frames.UntilLive(() => Player.Honor == honor + 20);

@@ -326,7 +326,7 @@ namespace Game.Tests
 			// The group and mission popups' choices (MissionEditorMenu.cs:177-188).
 			editor.menu.groupPopup.value = "Group 0 Downtown";
 			editor.menu.OnGroupSelected();
-			Assert.Equal(new[] { "Mission 1 Corner Store", "Mission -1 " }, editor.menu.missionPopup.items);
+			Assert.Equal(new[] { "Mission 1 Corner Store", "Mission 2 Back Alley", "Mission -1 " }, editor.menu.missionPopup.items);
 			editor.menu.missionPopup.value = "Mission 1 Corner Store";
 			editor.menu.OnMissionSelected();
 

@@ -1,12 +1,13 @@
 namespace JALVEDOR.CCMafia.Config
 {
 	/// <summary>
-	/// KindId of the achievements the gift box handles by id.
+	/// KindId of the achievements the gift box handles by id, apart from the cash rewards' ids
+	/// (ItemProductId), as the gift box keys both kinds of row by id.
 	/// </summary>
 	public enum AchievementTaskId
 	{
-		OutAttackWin = 1,
-		DefenseSuccessfullBoutAmount = 2,
-		OutAttackWinRivalNo1 = 3
+		OutAttackWin = 101,
+		DefenseSuccessfullBoutAmount = 102,
+		OutAttackWinRivalNo1 = 103
 	}
 }

@@ -119,8 +119,8 @@ namespace JALVEDOR.CCMafia.UI
 		}
 
 		/// <summary>
-		/// Rows are keyed by type and Id, so calling this again updates the existing rows in place.
-		/// Rows whose data has gone, or whose cash reward is no longer visible, are never removed.
+		/// Rows are keyed by Id, so calling this again updates the existing rows in place. Rows
+		/// whose data has gone, or whose cash reward is no longer visible, are never removed.
 		/// </summary>
 		void OnGiftBoxDataGetChanged (GiftBoxData pData)
 		{
@@ -169,11 +169,9 @@ namespace JALVEDOR.CCMafia.UI
 
 			// An existing row is reused even if pIndex has changed, so its name keeps the index it
 			// was first given.
-			// A cash reward and a task may share an Id, so a row is keyed by both.
-			string aKey = pData.Type + ":" + pData.Id;
-			if (pHashtableObject.Contains (aKey)) {
+			if (pHashtableObject.Contains (pData.Id)) {
 				
-				GiftBoxItem pGiftBoxItem = pHashtableObject [aKey] as GiftBoxItem;
+				GiftBoxItem pGiftBoxItem = pHashtableObject [pData.Id] as GiftBoxItem;
 				if (pGiftBoxItem != null) {
 					pGiftBoxItem.InitData (pData);
 				}
@@ -193,7 +191,7 @@ namespace JALVEDOR.CCMafia.UI
 			if (pGiftBoxItem2 != null) {
 				pGiftBoxItem2.InitData (pData);
 			}
-			pHashtableObject [aKey] = pGiftBoxItem2;
+			pHashtableObject [pData.Id] = pGiftBoxItem2;
 			
 			this.UIGridResetPosition ();
 		}
