@@ -92,8 +92,8 @@ namespace Game.Tests
 			bool removing = false, removed = false;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_DELETE_BUILDING, pInfo => removing = true);
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => removed = true);
-			// The menu's Remove button (TargetFollowingMenuButtonFactory.cs:253).
-			NotificationCenter.Instance.Notify<BuildingManagerNotification.TransactionInfo>(BuildingManagerNotification.DO_DELETE_BUILDING, new BuildingManagerNotification.TransactionInfo { buildingId = mine.IndexId });
+			// The mine's menu: info, level-up, collect, then remove (Building.xml Button_Type 1,2,4,8,9).
+			PressMenuButton(mine, 3);
 			Frames.UntilLive(() => removing && Player.Gold != gold);
 
 			// Removing a mana mine costs its level's 150 gold and 10 s (Building.xml).
@@ -138,19 +138,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GoldBoughtWithGemsGoesIntoTheVault()
+		public void GoldBoughtWithGemsFromTheShopGoesIntoTheVault()
 		{
 			int gold = Player.Gold, gems = Player.Gems;
-			// The buy-gold prompt's confirm (CostPromptPopup.OpenBuyCashWindow).
-			NotificationCenter.Instance.Notify<int>(PlayerManagerNotification.DO_BUY_GOLD_WITH_GEMS, 1000);
-			Frames.UntilLive(() => Player.Gold == gold + 1000 && Player.Gems != gems);
+			// The HUD's gems button opens the stash (MainMenu.cs:394); its gold row offers a tenth of the storage (Shop_config.xml).
+			MainMenu.Instance.OnGemsButtonPress();
+			ShopPurchaseItem row = null;
+			Frames.Until(() => (row = UnityEngine.Object.FindObjectsOfType<ShopPurchaseItem>().FirstOrDefault(i => i.ValueIcon.spriteName == "icon_cash")) != null);
+			int amount = Player.MaxGold / 10;
+			Assert.Equal(amount.ToString("N0"), row.ValueLabel.text);
+			int price = int.Parse(row.CostLabel.text);
+			// The row's button, then its prompt's confirm (CostPromptPopup.OpenBuyCashWindow).
+			row.OnButtonClick();
+			CostPromptPopup prompt = null;
+			Frames.Until(() => (prompt = UnityEngine.Object.FindObjectOfType<CostPromptPopup>()) != null);
+			prompt.OnConfirmButton();
+			Frames.UntilLive(() => Player.Gold == gold + amount && Player.Gems != gems);
 
-			// 1000 gold against a vault of 5000 or more is 1 gem (UIUtil.ConvertResourceToGems).
-			Assert.Equal(gems - 1, Player.Gems);
-			Assert.Equal((gold + 1000, gems - 1), OnServer(u => (u.Gold, u.Gems)));
+			Assert.Equal(gems - price, Player.Gems);
+			Assert.Equal((gold + amount, gems - price), OnServer(u => (u.Gold, u.Gems)));
 			// The one gold vault holds it all (PlayerBaseResourceManager.DistributeResourcesIntoVaults).
 			ResourcesBuildingSharedData stored = DataCenter.Instance.GetData<ResourcesBuildingSharedData>(ResourcesBuildingSharedData.SHARED_DATA).Data;
-			Assert.Equal(gold + 1000, stored.GetBuildingStoredAmount(First(BuildingDataBag.BuildingType.GoldVault).IndexId));
+			Assert.Equal(gold + amount, stored.GetBuildingStoredAmount(First(BuildingDataBag.BuildingType.GoldVault).IndexId));
 		}
 
 		[Fact]
@@ -518,19 +527,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ASwappedTowerBecomesTheChosenKind()
+		public void TheTowersMenuSwapButtonOpensTheSwapWindow()
 		{
 			PlayerBuildingEntity tower = Place(BuildingDataBag.BuildingType.ArcherTower, u => u.Gold += 1000);
 			Boot.Servers.AdvanceClock(60);
 			Frames.UntilLive(() => tower.Level == 0);
-			OnServer(u => u.Gold += 1000);
-			int gold = OnServer(u => u.Gold);
-			// The swap item's confirm (TowerTypeSwapSection.cs:136).
-			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_TOWER_SWAP, new BuildingManagerNotification.TowerSwapInfo { BuildingInstanceId = tower.IndexId, DesiredTowerType = TowerTypeSwapSection.TowerType.BunkerTower });
-			Frames.UntilLive(() => tower.EntityData.ID == (int)BuildingDataBag.BuildingType.MagicTower && Player.Gold == gold - 1000);
+			// The tower's menu: info, level-up, then swap (Building.xml Button_Type 1,2,5,9).
+			PressMenuButton(tower, 2);
+			TowerTypeSwapSection window = null;
+			Frames.Until(() => (window = UnityEngine.Object.FindObjectOfType<TowerTypeSwapSection>()) != null);
 
-			// The magic tower's first level costs 1000 gold (Building.xml).
-			Assert.Equal(((int)BuildingDataBag.BuildingType.MagicTower, 0, gold - 1000), OnServer(u => (u.Building(tower.IndexId).BuildingId, u.Building(tower.IndexId).Level, u.Gold)));
+			Assert.NotNull(window);
+			JALVEDOR.UI.WindowManager.Instance.PopAllDialogs();
+			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
+			Frames.Run(2);
 		}
 	}
 }

@@ -69,6 +69,15 @@ namespace Game.Tests
 			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
 		}
 
+		/// <summary>A tap on the building (BuildingEntityInput.OnPress), then the press of its menu's
+		/// button at pIndex in the menu's order (TargetFollowingMenu.cs:96-207).</summary>
+		protected static void PressMenuButton(PlayerBuildingEntity pBuilding, int pIndex)
+		{
+			pBuilding.SceneObject.SendMessage("OnPress", false);
+			Frames.Run(1);
+			UnityEngine.Object.FindObjectOfType<TargetFollowingMenu>().GetComponentsInChildren<TargetFollowingMenuButton>()[pIndex].ButtonClicked();
+		}
+
 		/// <summary>The shard exchange's callback (HeroExchangeItem.cs:108) for the boss (hero 441), with its
 		/// 10 shards (ExchangeChip.xml) given first.</summary>
 		protected static int ExchangeForBoss()

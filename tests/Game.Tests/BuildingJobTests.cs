@@ -132,8 +132,8 @@ namespace Game.Tests
 			OnServer(u => u.Gold += 50);
 			bool sold = false;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => sold = pInfo.indexId == wall.IndexId);
-			// The menu's Sell button (TargetFollowingMenuButtonFactory.cs:226), then its prompt's confirm.
-			PromptPopup.OpenSellWindow(wall.IndexId);
+			// The wall's menu: info, full row, level-up, then sell (Building.xml Button_Type 1,2,7); then its prompt's confirm.
+			PressMenuButton(wall, 3);
 			PromptPopup prompt = null;
 			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
 			prompt.OnConfirmButton();
