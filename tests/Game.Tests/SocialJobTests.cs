@@ -378,6 +378,44 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AWinOverTheMightiestPlayerCompletesTheRivalTaskWhoseClaimGivesItsHero()
+		{
+			// The claim needs an altar and a free hero slot (GiftBoxManager.cs:500-514): the heroes held are
+			// fed to the first (HeroConsumeSection.cs:313).
+			if (Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroAltar) == null)
+			{
+				Place(BuildingDataBag.BuildingType.HeroAltar, u => u.Gold += 500);
+			}
+			int[] held = Heroes.GetHeroMap().Keys.ToArray();
+			foreach (int[] foods in held.Skip(1).Chunk(5))
+			{
+				NotificationCenter.Instance.Notify<int, int[], int>(JALVEDOR.NC.Manager.HeroManagerNotification.HERO_REQUEST_CONSUME_HERO, held[0], foods.Concat(new int[5]).Take(5).ToArray(), foods.Length);
+			}
+			Frames.UntilLive(() => Heroes.GetHeroCount() <= 1);
+			int honor = Player.Honor;
+			lock (Boot.Servers.State)
+			{
+				UserState rival = Boot.Servers.State.GetOrCreateUser(9001);
+				Dictionary<int, int> army = rival.Buildings.First(b => b.BuildingId == (int)BuildingDataBag.BuildingType.Barrack).Soldiers;
+				army[1] = 1000000;
+				Boot.Servers.Game.OnBattleFinished(Boot.Servers.State.Users[AuthManager.Instance.UserID], rival, 1);
+				army.Remove(1);
+			}
+			GiftBoxSection box = OpenGiftBox();
+			GiftBoxItem task = GiftRow(box, (int)AchievementTaskId.OutAttackWinRivalNo1);
+			Frames.UntilLive(() => task.ButtonReward.isEnabled);
+
+			task.ButtonGetClick();
+			Frames.UntilLive(() => Heroes.GetHeroMap().Values.Any(h => !held.Contains(h.ServerIndexId)) && Player.Honor != honor);
+
+			// Achievement.xml: the rival task gives the boss (hero 441) and 10 honor.
+			Assert.Equal(441, Heroes.GetHeroMap().Values.Single(h => !held.Contains(h.ServerIndexId)).HeroID);
+			Assert.Equal(honor + 10, Player.Honor);
+			Assert.Equal((1, honor + 10), OnServer(u => (u.Heroes.Count(h => h.HeroId == 441 && !held.Contains(h.IndexId)), u.Honor)));
+			Close(box);
+		}
+
+		[Fact]
 		public void TheAchievementMirrorFollowsTheServerAndItsClaimPaysTheLevelsHonor()
 		{
 			AchievementSharedData achievements = DataCenter.Instance.GetData<AchievementSharedData>(AchievementSharedData.SHARED_DATA).Data;
