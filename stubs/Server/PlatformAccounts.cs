@@ -82,17 +82,24 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Binds the account of the live key pKey to the account pBoundId of the platform pType:
-		/// the account id, or 0 when the signature does not match, the key is not live, pBoundId
-		/// is empty or already bound to another account.
+		/// Binds as the unsigned Bind does, or gives 0 when the signature does not match.
 		/// </summary>
 		public long Bind(string pKey, string pBoundId, string pType, string pSalt, string pSignature)
+		{
+			return Md5Hex(pKey + pBoundId + BIND_PUBLIC_KEY + pSalt + pType) == pSignature ? Bind(pKey, pBoundId, pType) : 0;
+		}
+
+		/// <summary>
+		/// Binds the account of the live key pKey to the account pBoundId of the platform pType:
+		/// the account id, or 0 when the key is not live, pBoundId is empty or already bound to
+		/// another account.
+		/// </summary>
+		public long Bind(string pKey, string pBoundId, string pType)
 		{
 			long aId = IdOfKey(pKey);
 			string aBound = pType + ":" + pBoundId;
 			long aOwner;
-			if (aId == 0 || pBoundId.Length == 0 || Md5Hex(pKey + pBoundId + BIND_PUBLIC_KEY + pSalt + pType) != pSignature
-				|| (idsByBoundAccount.TryGetValue(aBound, out aOwner) && aOwner != aId))
+			if (aId == 0 || pBoundId.Length == 0 || (idsByBoundAccount.TryGetValue(aBound, out aOwner) && aOwner != aId))
 			{
 				return 0;
 			}

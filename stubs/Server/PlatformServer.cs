@@ -110,6 +110,7 @@ namespace Server
 				{ "guest_user_login_jalvedor", GuestLogin },
 				{ "get_iggid_by_key", IdByKey },
 				{ "BindToJalvedorByKey", BindByKey },
+				{ "GuestBind3rdByKey", BindByThirdKey },
 				{ "get_game_card.php", GameCards },
 				{ "callback.php", PayNotify },
 			};
@@ -188,14 +189,30 @@ namespace Server
 		/// </summary>
 		private object BindByKey(NameValueCollection pQuery)
 		{
-			long aId = accounts.Bind(pQuery["signed_key"], pQuery["b_key"] ?? string.Empty, pQuery["s_type"], pQuery["m_key"], pQuery["m_data"]);
-			if (aId == 0)
+			return Bound(accounts.Bind(pQuery["signed_key"], pQuery["b_key"] ?? string.Empty, pQuery["s_type"], pQuery["m_key"], pQuery["m_data"]), pQuery["signed_key"]);
+		}
+
+		/// <summary>
+		/// A guest's bind to the account it signed in with on another platform (access_key,
+		/// 3rd_access_key, s_type): as the bind by key, unsigned.
+		/// </summary>
+		private object BindByThirdKey(NameValueCollection pQuery)
+		{
+			return Bound(accounts.Bind(pQuery["access_key"], pQuery["3rd_access_key"] ?? string.Empty, pQuery["s_type"]), pQuery["access_key"]);
+		}
+
+		/// <summary>
+		/// The answer to a bind: the account pId bound, with its key pKey, or a refusal when pId is 0.
+		/// </summary>
+		private static object Bound(long pId, string pKey)
+		{
+			if (pId == 0)
 			{
 				return new { errCode = ERROR_REFUSED, errStr = "nothing to bind" };
 			}
 			Dictionary<string, object> aResult = new Dictionary<string, object>
 			{
-				{ "0", new { @return = "1", iggid = aId.ToString(), access_key = pQuery["signed_key"] } },
+				{ "0", new { @return = "1", iggid = pId.ToString(), access_key = pKey } },
 			};
 			return new { errCode = 0, errStr = string.Empty, result = aResult };
 		}

@@ -27,6 +27,8 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", prefs);
 			Servers = new GameServers();
 			Servers.Start(0, 0, 0, false);
+			// The platform asks for ratings, so the gift box holds the five-star reward (GiftBoxManager.cs:610).
+			Servers.Platform.Update["RateShowFlag"] = "1";
 			HttpClient.DefaultProxy = new WebProxy("http://" + GameServers.HOST + ":" + Servers.HttpPort);
 			ScenePlaceholders.Install();
 			Application.LoadLevel(ScenePlaceholders.FIRST_SCENE);

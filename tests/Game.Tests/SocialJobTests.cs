@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Config;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
@@ -351,6 +352,75 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFiveStarRewardShownPastAMightOf500PaysOnceTheGameIsRated()
+		{
+			int id = (int)ItemProductId.FiveStar;
+			// A might of 500 shows the entry (GiftBoxManager.cs:173): the server tells the might of a grown army.
+			lock (Boot.Servers.State)
+			{
+				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+				Dictionary<int, int> army = me.Buildings.First(b => b.BuildingId == (int)BuildingDataBag.BuildingType.Barrack).Soldiers;
+				army[2] = 500;
+				Boot.Servers.Game.Money(me, MoneyType.Might);
+				army.Remove(2);
+			}
+			Frames.UntilLive(() => Player.Might >= 500);
+			GiftBoxSection box = OpenGiftBox();
+			GiftBoxItem rate = GiftRow(box, id);
+			Assert.Equal(TextHelper.GetText(36002), rate.lableTitle.text);
+			int gems = Player.Gems;
+
+			// The press asks the player to rate the game (SopManager.RateApplication); the player rates it,
+			// and the plugin says so to its receiver (SopMessageNotification.RateGooglePlayApplicationSucceeded).
+			rate.ButtonGetClick();
+			Frames.Run(2);
+			UnityEngine.GameObject.Find("PushNotification").SendMessage("RateGooglePlayApplicationSucceeded", "true");
+			Frames.UntilLive(() => Gifts.GetCashRewardSharedDataById(id).Status == GiftBoxDataStatus.UnClaimed);
+			rate.ButtonGetClick();
+			Frames.UntilLive(() => Player.Gems != gems);
+
+			// CashReward.xml: the five-star reward pays 20 gems.
+			Assert.Equal(gems + 20, Player.Gems);
+			Assert.Equal((0x40004u, gems + 20), OnServer(u => (u.CashRewardInfo & 0x40004u, u.Gems)));
+			Close(box);
+		}
+
+		[Fact]
+		public void TheLinkGoogleRewardPaysOnceTheChosenAccountIsBound()
+		{
+			int id = (int)ItemProductId.GoogleAccountId;
+			GiftBoxSection box = OpenGiftBox();
+			GiftBoxItem link = GiftRow(box, id);
+			int gems = Player.Gems;
+			try
+			{
+				// The press shows the device's accounts (SopManager.ShowGoogleAccount); the player picks one,
+				// and the plugin's binding sign-in says so to its receiver (SopMessageNotification.cs:45).
+				link.ButtonGetClick();
+				Frames.Run(2);
+				UnityEngine.GameObject.Find("PushNotification").SendMessage("GooglePlayBindingLoginSucceeded", "linked@example.com");
+				Frames.UntilLive(() => Gifts.GetCashRewardSharedDataById(id).Status == GiftBoxDataStatus.UnClaimed);
+				link.ButtonGetClick();
+				Frames.UntilLive(() => Player.Gems != gems);
+
+				// CashReward.xml: linking a Google account pays 20 gems.
+				Assert.True(AuthManager.Instance.IsBinded);
+				Assert.Equal(gems + 20, Player.Gems);
+				Assert.Equal((0x200020u, gems + 20), OnServer(u => (u.CashRewardInfo & 0x200020u, u.Gems)));
+			}
+			finally
+			{
+				// Unbound again for the sign-in tests (SopLoginAndBindHelper.cs:256-257, 294).
+				foreach ((string Field, object Value) unbound in new (string, object)[] { ("pBinded", "0"), ("pThirdPartAccountBinded", false) })
+				{
+					typeof(SopLoginAndBindHelper).GetField(unbound.Field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SopLoginAndBindHelper.Instance, unbound.Value);
+				}
+				UnityEngine.PlayerPrefs.DeleteKey("Bind");
+				Close(box);
+			}
+		}
+
+		[Fact]
 		public void AWonAttackCompletesTheAttackTaskWhoseRewardIsClaimedFromTheGiftBox()
 		{
 			UserState rival;
@@ -380,11 +450,13 @@ namespace Game.Tests
 		[Fact]
 		public void AWinOverTheMightiestPlayerCompletesTheRivalTaskWhoseClaimGivesItsHero()
 		{
-			// The claim needs an altar and a free hero slot (GiftBoxManager.cs:500-514): the heroes held are
+			// The claim needs a built altar and a free hero slot (GiftBoxManager.cs:500-514): the heroes held are
 			// fed to the first (HeroConsumeSection.cs:313).
 			if (Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroAltar) == null)
 			{
-				Place(BuildingDataBag.BuildingType.HeroAltar, u => u.Gold += 500);
+				PlayerBuildingEntity altar = Place(BuildingDataBag.BuildingType.HeroAltar, u => u.Gold += 500);
+				Boot.Servers.AdvanceClock(30);
+				Frames.UntilLive(() => altar.Level == 0);
 			}
 			int[] held = Heroes.GetHeroMap().Keys.ToArray();
 			foreach (int[] foods in held.Skip(1).Chunk(5))
