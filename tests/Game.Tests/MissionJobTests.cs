@@ -50,16 +50,16 @@ namespace Game.Tests
 			Frames.Run(10);
 		}
 
-		/// <summary>Opens the mission window from the base, its first area, and there the mission 1
-		/// (Dungen.xml).</summary>
-		static MissionRewardDisplay PickMission()
+		/// <summary>Opens the mission window from the base, its first area, and there the mission
+		/// pMission (Dungen.xml).</summary>
+		static MissionRewardDisplay PickMission(int pMission = 1)
 		{
 			HaveFighters();
 			MainMenu.Instance.OnBattleMissionButtonPress();
 			MissionSection section = null;
 			Frames.Until(() => (section = Object.FindObjectOfType<MissionSection>()) != null && section.MissionSelectRoot.activeSelf);
 			section.MissionSelectArray[0].gameObject.SendMessage("OnClick", null); // NGUI's click on the area
-			Object.FindObjectsOfType<MissionSelectBattleItem>().Single(i => i.MissionBattleID == 1).Select();
+			Object.FindObjectsOfType<MissionSelectBattleItem>().Single(i => i.MissionBattleID == pMission).Select();
 			return section.RewardDisplay;
 		}
 
@@ -91,7 +91,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheDebugMenusDestroyControlWinsTheMissionWithAllItsStars()
+		public void TheDebugMenusDestroyControlWinsTheMissionWithAllItsStarsWhichOpenTheNext()
 		{
 			Attack(PickMission());
 			bool started = false;
@@ -117,6 +117,11 @@ namespace Game.Tests
 			Assert.Equal("3", PickMission().GetComponentInParent<MissionSection>().FlameCountLabel.text);
 			WindowManager.Instance.PopAllDialogs();
 			Frames.Run(10);
+			// Mission 2 opens once mission 1 has a star (Dungen.xml LimitID).
+			Attack(PickMission(2));
+			Assert.Equal(2, GameContextManager.Instance.GetCurrentContext<MissionBattleGameContext>().MissionId);
+			Assert.Equal(2, OnServer(u => u.Battle.MissionId));
+			LeaveBattle();
 		}
 
 		[Fact]
