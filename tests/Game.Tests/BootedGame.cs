@@ -157,6 +157,15 @@ namespace Game.Tests
 			return Enter<HeroBagSection>(altar, "button_menu_enter");
 		}
 
+		/// <summary>A tap on the building (BuildingEntityInput.OnPress), then the press of its menu's
+		/// button at pIndex in the menu's order (TargetFollowingMenu.cs:96-207).</summary>
+		protected static void PressMenuButton(PlayerBuildingEntity pBuilding, int pIndex)
+		{
+			pBuilding.SceneObject.SendMessage("OnPress", false);
+			Frames.Run(1);
+			UnityEngine.Object.FindObjectOfType<TargetFollowingMenu>().GetComponentsInChildren<TargetFollowingMenuButton>()[pIndex].ButtonClicked();
+		}
+
 		/// <summary>The shard exchange's boss (hero 441) in the hire window (HeroExchangeItem.cs:83),
 		/// with its 10 shards (ExchangeChip.xml) given first, and its prompt's confirm; the windows
 		/// stay open, and the hire window names the hero in a prompt (HeroHireSection.cs:258).</summary>

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Config;
 using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.SharedData;
@@ -313,10 +315,13 @@ namespace Game.Tests
 			return box;
 		}
 
-		static GiftBoxItem GiftRow(GiftBoxSection pBox, GiftBoxDataType pType, int pId)
+		static GiftBoxItem GiftRow(GiftBoxSection pBox, int pId)
 		{
-			return (GiftBoxItem)pBox.pHashtableObject[pType + ":" + pId];
+			return (GiftBoxItem)pBox.pHashtableObject[pId];
 		}
+
+		/// <summary>The attacks-won task (Achievement.xml).</summary>
+		const int ATTACKS = (int)AchievementTaskId.OutAttackWin;
 
 		static GiftBoxData Gifts
 		{
@@ -329,7 +334,7 @@ namespace Game.Tests
 			OnServer(u => u.CashRewardInfo = 0);
 			GiftBoxSection box = OpenGiftBox();
 			int id = (int)JALVEDOR.CCMafia.Config.ItemProductId.Login;
-			GiftBoxItem login = GiftRow(box, GiftBoxDataType.CashReward, id);
+			GiftBoxItem login = GiftRow(box, id);
 			Assert.Equal(TextHelper.GetText(36001), login.lableTitle.text);
 			int gems = Player.Gems;
 
@@ -347,6 +352,75 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFiveStarRewardShownPastAMightOf500PaysOnceTheGameIsRated()
+		{
+			int id = (int)ItemProductId.FiveStar;
+			// A might of 500 shows the entry (GiftBoxManager.cs:173): the server tells the might of a grown army.
+			lock (Boot.Servers.State)
+			{
+				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
+				Dictionary<int, int> army = me.Buildings.First(b => b.BuildingId == (int)BuildingDataBag.BuildingType.Barrack).Soldiers;
+				army[2] = 500;
+				Boot.Servers.Game.Money(me, MoneyType.Might);
+				army.Remove(2);
+			}
+			Frames.UntilLive(() => Player.Might >= 500);
+			GiftBoxSection box = OpenGiftBox();
+			GiftBoxItem rate = GiftRow(box, id);
+			Assert.Equal(TextHelper.GetText(36002), rate.lableTitle.text);
+			int gems = Player.Gems;
+
+			// The press asks the player to rate the game (SopManager.RateApplication); the player rates it,
+			// and the plugin says so to its receiver (SopMessageNotification.RateGooglePlayApplicationSucceeded).
+			rate.ButtonGetClick();
+			Frames.Run(2);
+			UnityEngine.GameObject.Find("PushNotification").SendMessage("RateGooglePlayApplicationSucceeded", "true");
+			Frames.UntilLive(() => Gifts.GetCashRewardSharedDataById(id).Status == GiftBoxDataStatus.UnClaimed);
+			rate.ButtonGetClick();
+			Frames.UntilLive(() => Player.Gems != gems);
+
+			// CashReward.xml: the five-star reward pays 20 gems.
+			Assert.Equal(gems + 20, Player.Gems);
+			Assert.Equal((0x40004u, gems + 20), OnServer(u => (u.CashRewardInfo & 0x40004u, u.Gems)));
+			Close(box);
+		}
+
+		[Fact]
+		public void TheLinkGoogleRewardPaysOnceTheChosenAccountIsBound()
+		{
+			int id = (int)ItemProductId.GoogleAccountId;
+			GiftBoxSection box = OpenGiftBox();
+			GiftBoxItem link = GiftRow(box, id);
+			int gems = Player.Gems;
+			try
+			{
+				// The press shows the device's accounts (SopManager.ShowGoogleAccount); the player picks one,
+				// and the plugin's binding sign-in says so to its receiver (SopMessageNotification.cs:45).
+				link.ButtonGetClick();
+				Frames.Run(2);
+				UnityEngine.GameObject.Find("PushNotification").SendMessage("GooglePlayBindingLoginSucceeded", "linked@example.com");
+				Frames.UntilLive(() => Gifts.GetCashRewardSharedDataById(id).Status == GiftBoxDataStatus.UnClaimed);
+				link.ButtonGetClick();
+				Frames.UntilLive(() => Player.Gems != gems);
+
+				// CashReward.xml: linking a Google account pays 20 gems.
+				Assert.True(AuthManager.Instance.IsBinded);
+				Assert.Equal(gems + 20, Player.Gems);
+				Assert.Equal((0x200020u, gems + 20), OnServer(u => (u.CashRewardInfo & 0x200020u, u.Gems)));
+			}
+			finally
+			{
+				// Unbound again for the sign-in tests (SopLoginAndBindHelper.cs:256-257, 294).
+				foreach ((string Field, object Value) unbound in new (string, object)[] { ("pBinded", "0"), ("pThirdPartAccountBinded", false) })
+				{
+					typeof(SopLoginAndBindHelper).GetField(unbound.Field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SopLoginAndBindHelper.Instance, unbound.Value);
+				}
+				UnityEngine.PlayerPrefs.DeleteKey("Bind");
+				Close(box);
+			}
+		}
+
+		[Fact]
 		public void AWonAttackCompletesTheAttackTaskWhoseRewardIsClaimedFromTheGiftBox()
 		{
 			UserState rival;
@@ -354,11 +428,11 @@ namespace Game.Tests
 			{
 				rival = Boot.Servers.State.GetOrCreateUser(9001);
 				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
-				me.Achievements[1] = new AchievementTask { TaskId = 1, Num = 4 };
+				me.Achievements[ATTACKS] = new AchievementTask { TaskId = ATTACKS, Num = 4 };
 				Boot.Servers.Game.OnBattleFinished(me, rival, 1);
 			}
 			GiftBoxSection box = OpenGiftBox();
-			GiftBoxItem task = GiftRow(box, GiftBoxDataType.AchievementTask, 1);
+			GiftBoxItem task = GiftRow(box, ATTACKS);
 			Frames.UntilLive(() => task.ButtonReward.isEnabled);
 			int gold = Player.Gold;
 
@@ -369,7 +443,47 @@ namespace Game.Tests
 			Assert.Equal(gold + 500, Player.Gold);
 			Assert.Equal(TextHelper.GetText(37102), task.lableTitle.text);
 			Assert.False(task.ButtonReward.isEnabled);
-			Assert.Equal((1, 0), OnServer(u => (u.Achievements[1].LevelId, (int)u.Achievements[1].CompleteFlag)));
+			Assert.Equal((1, 0), OnServer(u => (u.Achievements[ATTACKS].LevelId, (int)u.Achievements[ATTACKS].CompleteFlag)));
+			Close(box);
+		}
+
+		[Fact]
+		public void AWinOverTheMightiestPlayerCompletesTheRivalTaskWhoseClaimGivesItsHero()
+		{
+			// The claim needs a built altar and a free hero slot (GiftBoxManager.cs:500-514): the heroes held are
+			// fed to the first (HeroConsumeSection.cs:313).
+			if (Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.HeroAltar) == null)
+			{
+				PlayerBuildingEntity altar = Place(BuildingDataBag.BuildingType.HeroAltar, u => u.Gold += 500);
+				Boot.Servers.AdvanceClock(30);
+				Frames.UntilLive(() => altar.Level == 0);
+			}
+			int[] held = Heroes.GetHeroMap().Keys.ToArray();
+			foreach (int[] foods in held.Skip(1).Chunk(5))
+			{
+				NotificationCenter.Instance.Notify<int, int[], int>(JALVEDOR.NC.Manager.HeroManagerNotification.HERO_REQUEST_CONSUME_HERO, held[0], foods.Concat(new int[5]).Take(5).ToArray(), foods.Length);
+			}
+			Frames.UntilLive(() => Heroes.GetHeroCount() <= 1);
+			int honor = Player.Honor;
+			lock (Boot.Servers.State)
+			{
+				UserState rival = Boot.Servers.State.GetOrCreateUser(9001);
+				Dictionary<int, int> army = rival.Buildings.First(b => b.BuildingId == (int)BuildingDataBag.BuildingType.Barrack).Soldiers;
+				army[1] = 1000000;
+				Boot.Servers.Game.OnBattleFinished(Boot.Servers.State.Users[AuthManager.Instance.UserID], rival, 1);
+				army.Remove(1);
+			}
+			GiftBoxSection box = OpenGiftBox();
+			GiftBoxItem task = GiftRow(box, (int)AchievementTaskId.OutAttackWinRivalNo1);
+			Frames.UntilLive(() => task.ButtonReward.isEnabled);
+
+			task.ButtonGetClick();
+			Frames.UntilLive(() => Heroes.GetHeroMap().Values.Any(h => !held.Contains(h.ServerIndexId)) && Player.Honor != honor);
+
+			// Achievement.xml: the rival task gives the boss (hero 441) and 10 honor.
+			Assert.Equal(441, Heroes.GetHeroMap().Values.Single(h => !held.Contains(h.ServerIndexId)).HeroID);
+			Assert.Equal(honor + 10, Player.Honor);
+			Assert.Equal((1, honor + 10), OnServer(u => (u.Heroes.Count(h => h.HeroId == 441 && !held.Contains(h.IndexId)), u.Honor)));
 			Close(box);
 		}
 
@@ -380,16 +494,16 @@ namespace Game.Tests
 			lock (Boot.Servers.State)
 			{
 				UserState me = Boot.Servers.State.Users[AuthManager.Instance.UserID];
-				me.Achievements[1] = new AchievementTask { TaskId = 1, LevelId = 1, Num = 19 };
+				me.Achievements[ATTACKS] = new AchievementTask { TaskId = ATTACKS, LevelId = 1, Num = 19 };
 				Boot.Servers.Game.OnBattleFinished(me, Boot.Servers.State.GetOrCreateUser(9001), 2);
 			}
-			Frames.UntilLive(() => achievements.GetAchievementInfo(1).isCompleted);
-			Assert.Equal((2, 20u), (achievements.GetAchievementInfo(1).Level, achievements.GetAchievementInfo(1).progressAmount));
+			Frames.UntilLive(() => achievements.GetAchievementInfo(ATTACKS).isCompleted);
+			Assert.Equal((2, 20u), (achievements.GetAchievementInfo(ATTACKS).Level, achievements.GetAchievementInfo(ATTACKS).progressAmount));
 			int honor = Player.Honor;
 
 			// The achievement manager's claim (AchievementManager.cs:32).
-			NotificationCenter.Instance.Notify<int>("JALVEDOR.NC.Manager.Achievement.ACHIEVEMENT_GAIN_REWARD", 1);
-			Frames.UntilLive(() => achievements.GetAchievementInfo(1).isGained);
+			NotificationCenter.Instance.Notify<int>("JALVEDOR.NC.Manager.Achievement.ACHIEVEMENT_GAIN_REWARD", ATTACKS);
+			Frames.UntilLive(() => achievements.GetAchievementInfo(ATTACKS).isGained);
 
 			// Achievement.xml: the last level pays 20 honor.
 			Frames.UntilLive(() => Player.Honor == honor + 20);
