@@ -96,9 +96,9 @@ namespace JALVEDOR.CCMafia.Asset {
 		public string GetBuildingPrefabName(int pBuildingId, int pBuildingLevel, GameAssetContext pContext) {
 			stringBuilder.Clear();
 			BaseBuildingData baseBuilding = GameData.Instance.BuildingData.GetBaseBuildingDataById(pBuildingId);
-			// Clamps the level into 0..LevelCount(). With 10 levels, -3 becomes 0 and 12 becomes
-			// 10.
-			pBuildingLevel = Mathf.Min(Mathf.Max(0, pBuildingLevel), baseBuilding.LevelCount());
+			// Clamps the level into 0..LevelCount() - 1. With 10 levels, -3 becomes 0 and 12 becomes
+			// 9.
+			pBuildingLevel = Mathf.Min(Mathf.Max(0, pBuildingLevel), baseBuilding.LevelCount() - 1);
 			GeneralBuildingLevelData building = GameData.Instance.BuildingData.GetBuildingLevelData(pBuildingId, pBuildingLevel);
 			stringBuilder.Append(building.AssetName);
 			stringBuilder.Append("_");

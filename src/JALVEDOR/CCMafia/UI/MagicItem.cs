@@ -47,8 +47,6 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			this.magicID = pMagicID;
 			this.magicLevel = pMagicLevel;
-			pMagicLevel = 0;
-			this.magicLevel = 0;
 			this.infoCallback = pCallback;
 			NGUITools.SetActive(this.TimeRoot, false);
 			this.finishTimeStamp = 0;

@@ -89,7 +89,7 @@ namespace JALVEDOR.CCMafia.Tools.MissionEditor
 
         /// <summary>
         /// Places a new building at the tile under the camera center, or at (20, 20) when there is
-        /// no ground plane.
+        /// no ground plane, and gives its data that tile.
         /// </summary>
         public void BuildingCreateHandler(BuildingData pBuildingData)
         {
@@ -101,7 +101,8 @@ namespace JALVEDOR.CCMafia.Tools.MissionEditor
                 topLeft = GridUtil.WorldPointToTileCoord(point, this.Grid, false, Vector3.zero);
             }
 
-            AddBuilding(pBuildingData.BuildingId, pBuildingData.Level, pBuildingData.IndexId, 0, (ushort)topLeft.x, (ushort)topLeft.y);
+            pBuildingData.SetPosition((ushort)topLeft.x, (ushort)topLeft.y);
+            AddBuilding(pBuildingData.BuildingId, pBuildingData.Level, pBuildingData.IndexId, 0, pBuildingData.PosX, pBuildingData.PosY);
 
             // Entity and mission data share IndexId, which later moves and deletes use to find the
             // data record.
