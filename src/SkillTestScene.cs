@@ -9,6 +9,7 @@ using JALVEDOR.CCMafia.AI;
 using JALVEDOR.CCMafia.Battle;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.SharedData;
 
 
 /// <summary>
@@ -82,6 +83,8 @@ public class SkillTestScene : MonoBehaviour
 
         // The Profiler is switched on because Update reads its memory figures every frame.
         Profiler.enabled = true;
+        // The battle settings each unit's debug logger reads; those the game made already stay.
+        BattleSettingsData.Create();
         // The battle pool is created here so that effect players awakened later can register their
         // prefabs with it.
         BattlePool.Create(gameObject);

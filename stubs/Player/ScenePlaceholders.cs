@@ -395,8 +395,15 @@ namespace Player
 			// The test scenes, each named after the behaviour it holds.
 			{ "BlobShadowPerformanceTest", root => Add<BlobShadowPerformanceTest>(root) }, // BlobShadowPerformanceTest.cs:4
 			{ "AssetManagerTest", root => Add<AssetManagerTest>(root) }, // AssetManagerTest.cs:4
-			// PerformanceTestScene.cs:40-44: the inspector's prefab, spawned four times.
-			{ "PerformanceTestScene", root => Set(Add<JALVEDOR.PerformanceTestScene>(root), "_numberToSpawn", 4) },
+			// PerformanceTestScene.cs:37-49: the inspector's prefab, spawned four times, with the
+			// scene's buttons on.
+			{ "PerformanceTestScene", root =>
+				{
+					JALVEDOR.PerformanceTestScene performance = Add<JALVEDOR.PerformanceTestScene>(root);
+					Set(performance, "_numberToSpawn", 4);
+					Set(performance, "_enableGUI", true);
+				}
+			},
 			// SkillTestScene.cs:41-45: the inspector's skill caster (SkillTestScene.cs:272), spawned
 			// four times, with the scene's buttons on.
 			{ "SkillTestScene", root =>

@@ -162,51 +162,65 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ThePerformanceTestSpawnsItsPrefabAndShowsTheMemoryFigures()
+		public void ThePerformanceTestSpawnsTheAssetPickedFromItsList()
 		{
 			bool loaded = false;
 			System.Action done = () => loaded = true;
 			JALVEDOR.PerformanceTestScene.Loaded += done;
 			GameObject scene = LoadScene("PerformanceTestScene");
 			Frames.Until(() => loaded);
-			Frames.Run(1);
 			JALVEDOR.PerformanceTestScene.Loaded -= done;
 
-			AssertSpawnedAndSummed(scene, "_spawnInPrefab");
+			PickAndSpawn(scene.GetComponent<JALVEDOR.PerformanceTestScene>(), "townhall(Id: 1 Lvl: 2)", "townhall");
 		}
 
 		[Fact]
-		public void TheSkillTestFiresItsSkillsAtItsTarget()
+		public void TheSkillTestRunAsItsOwnSceneFiresItsSkillsAtItsTarget()
 		{
-			GameObject scene = LoadScene("SkillTestScene");
-			// SkillTestScene.cs:157-166: the target soldier stands at (0, 0, 5).
-			System.Func<Transform> target = () => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "thug_base_prefab(Clone)" && t.position == new Vector3(0f, 0f, 5f));
-			Frames.Until(() => target() != null);
+			// The scene runs on its own, without the battle settings the game's start makes (GameSceneContext.cs:161).
+			BattleSettingsData settings = DataCenter.Instance.GetData<BattleSettingsData>(BattleSettingsData.BATTLE_SETTINGS).Data;
+			DataCenter.Instance.Remove(BattleSettingsData.BATTLE_SETTINGS);
+			try
+			{
+				GameObject scene = LoadScene("SkillTestScene");
+				// SkillTestScene.cs:157-166: the target soldier stands at (0, 0, 5).
+				System.Func<Transform> target = () => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "thug_base_prefab(Clone)" && t.position == new Vector3(0f, 0f, 5f));
+				Frames.Until(() => target() != null);
 
-			GUI.ClickForTest(scene.GetComponent<SkillTestScene>(), "Spawn Skill");
-			// SkillTestScene.cs:335-352: the enhancement, then twelve ticks of damage half a second apart.
-			System.Func<string, int> effects = pName => target().Cast<Transform>().Count(e => e.name.StartsWith(pName));
-			Frames.Run(5 * 30);
-			Assert.InRange(effects("timedDamageEffect"), 8, 10);
-			Frames.Until(() => effects("timedDamageEffect") == 12);
-			Frames.Run(30);
-			Assert.Equal(12, effects("timedDamageEffect"));
-			Assert.Equal(1, effects("enhancementEffect"));
-			Object.Destroy(target().gameObject);
-			AssertSpawnedAndSummed(scene, "SkillCaster");
+				GUI.ClickForTest(scene.GetComponent<SkillTestScene>(), "Spawn Skill");
+				// SkillTestScene.cs:335-352: the enhancement, then twelve ticks of damage half a second apart.
+				System.Func<string, int> effects = pName => target().Cast<Transform>().Count(e => e.name.StartsWith(pName));
+				Frames.Run(5 * 30);
+				Assert.InRange(effects("timedDamageEffect"), 8, 10);
+				Frames.Until(() => effects("timedDamageEffect") == 12);
+				Frames.Run(30);
+				Assert.Equal(12, effects("timedDamageEffect"));
+				Assert.Equal(1, effects("enhancementEffect"));
+				Object.Destroy(target().gameObject);
+				PickAndSpawn(scene.GetComponent<SkillTestScene>(), "boss(Id: 441 Lvl: 2)", "boss");
+			}
+			finally
+			{
+				DataCenter.Instance.CreateData(BattleSettingsData.BATTLE_SETTINGS, settings);
+			}
 		}
 
-		/// <summary>The test scene made its four copies, and its summary tells of them and of the
-		/// memory in use; then the scene goes.</summary>
-		static void AssertSpawnedAndSummed(GameObject pScene, string pPrefab)
+		/// <summary>The test scene's list button, then the asset's entry in its selection grid: the scene
+		/// swaps its copies for four of the asset, its summary tells of them and of the memory in use;
+		/// then the scene goes.</summary>
+		static void PickAndSpawn(MonoBehaviour pScene, string pEntry, string pAsset)
 		{
-			Transform[] copies = Object.FindObjectsOfType<Transform>().Where(t => t.name == pPrefab + "(Clone)").ToArray();
-			Assert.Equal(4, copies.Length);
+			GUI.ClickForTest(pScene, "Select New Asset");
+			GUI.ClickForTest(pScene, pEntry);
+			System.Func<Transform[]> copies = () => Object.FindObjectsOfType<Transform>().Where(t => t.name == pAsset + "_base_prefab(Clone)" && t.parent == null).ToArray();
+			Frames.Until(() => copies().Length == 4);
+			Frames.Run(1);
+
 			string summary = pScene.GetComponentInChildren<GUIText>().text;
-			Assert.StartsWith("Spawning 4 of '" + pPrefab + "'", summary);
+			Assert.Contains("Spawning 4 of '" + pAsset + "'", summary);
 			Assert.Contains("MonoHeapSize:", summary);
-			Object.Destroy(pScene);
-			foreach (Transform copy in copies)
+			Object.Destroy(pScene.gameObject);
+			foreach (Transform copy in copies())
 			{
 				Object.Destroy(copy.gameObject);
 			}

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.GUI, GUILayout, GUILayoutOption, GUISkin, GUIStyle and
 // GUIText (the immediate-mode debug interface): the player draws nothing and takes no clicks, so
-// no button is pressed but in the one GUI pass a test's own call runs, fields keep their text and
-// selections stay as they are.
+// no button or selection-grid entry is pressed but in the one GUI pass a test's own call runs (and
+// not while GUI.enabled is off), and fields keep their text.
 namespace UnityEngine
 {
 	public static class GUI
@@ -27,7 +27,8 @@ namespace UnityEngine
 		static string clicked;
 
 		/// <summary>Runs one GUI pass of pTarget (its OnGUI, and the windows it draws) with the button
-		/// labelled pText clicked, as a click on it would; for a test's own call only.</summary>
+		/// or selection-grid entry labelled pText clicked, as a click on it would; for a test's own
+		/// call only.</summary>
 		public static void ClickForTest(MonoBehaviour pTarget, string pText)
 		{
 			clicked = pText;
@@ -37,7 +38,7 @@ namespace UnityEngine
 
 		internal static bool IsClicked(string pText)
 		{
-			return pText == clicked;
+			return enabled && pText == clicked;
 		}
 
 		public static bool enabled { get; set; } = true;
@@ -74,7 +75,8 @@ namespace UnityEngine
 
 		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style)
 		{
-			return selected;
+			int index = System.Array.FindIndex(texts, IsClicked);
+			return index >= 0 ? index : selected;
 		}
 	}
 
