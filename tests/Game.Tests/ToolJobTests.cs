@@ -354,7 +354,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheMissionEditorSavesALoadedMissionWithABuildingCreatedAndOneDeleted()
+		public void TheMissionEditorSavesALoadedMissionWithABuildingCreatedAtItsTileAndOneDeleted()
 		{
 			string file = Path.Combine(Application.streamingAssetsPath, "GameData", "Xmls", "Dungen.xml");
 			string table = File.ReadAllText(file);
@@ -378,6 +378,9 @@ namespace Game.Tests
 				editor.menu.levelInput.value = "1";
 				editor.menu.OnCreateBuilding();
 				Frames.Until(() => new[] { 0, 1, 2, 3, 4 }.All(i => buildings.GetRegisteredBuildingEntity(i)?.SceneObject != null), 100);
+				// The new building stays where it was placed: its tile's middle is what a save writes (MissionEditorBuildingManager.cs:233-237).
+				BuildingEntity created = buildings.GetRegisteredBuildingEntity(4);
+				(ushort, ushort) tile = ((ushort)(created.TopLeftCoords.x + created.EntityData.Lattice2), (ushort)(created.TopLeftCoords.y + created.EntityData.Lattice2));
 				buildings.SetSelectedBuilding((PlayerBuildingEntity)buildings.GetRegisteredBuildingEntity(0));
 				Assert.StartsWith("Building Index 0\nBuilding ID 1\n", editor.menu.infoLabel.text);
 				editor.menu.OnDeleteBuilding();
@@ -392,7 +395,7 @@ namespace Game.Tests
 				scene = LoadScene("MissionEditor");
 				MissionData mission = MissionEditor.Instance.DungenData.GetMissionDataById(0, 1);
 				Assert.Equal(new[] { 6, 7, 9, 4 }, mission.buildingDatas.Select(b => b.BuildingId));
-				Assert.Equal(1, mission.buildingDatas[3].Level);
+				Assert.Equal((1, tile), (mission.buildingDatas[3].Level, (mission.buildingDatas[3].PosX, mission.buildingDatas[3].PosY)));
 			}
 			finally
 			{
