@@ -303,6 +303,13 @@ namespace Player
 					magic.MagicInfoUI = Add<MagicInfo>(Child(root, "MagicInfoUI")); // MagicSection.cs:41
 					magic.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // MagicSection.cs:43
 					magic.MagicItemPrefab = Prefab<MagicItem>(root, "MagicItem"); // MagicSection.cs:158
+					// MagicSection.cs:88-93: the owned-magic slots, one for each of the player's
+					// (MagicSharedData.cs:12).
+					magic.OwnedMagicArray = new OwnedMagic[JALVEDOR.CCMafia.SharedData.MagicSharedData.MAX_OWNED_SLOTS];
+					for (int i = 0; i < magic.OwnedMagicArray.Length; i++)
+					{
+						magic.OwnedMagicArray[i] = Add<OwnedMagic>(Child(root, "OwnedMagic" + i));
+					}
 				}
 			},
 			{ "Mission", root => // MissionSection.cs:20

@@ -10,6 +10,7 @@ using JALVEDOR.CCMafia.Soldier;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
+using JALVEDOR.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -352,19 +353,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ABoughtMagicFillsTheNextSlot()
+		public void TwoSpellsBoughtFromTheMagicWindowFillItsSlots()
 		{
 			RelicHall();
-			OnServer(u => u.Gold += 500);
-			int gold = OnServer(u => u.Gold);
-			int slots = OnServer(u => u.MagicSlots.Count);
-			// The magic item's body button (MagicItem.cs:146).
-			NotificationCenter.Instance.Notify<int>(MagicManagerNotification.MAGIC_BUY_MAGIC, 1);
-			Frames.UntilLive(() => Magic.GetSlotMagic(slots) == 1 && Player.Gold == gold - 500);
+			OnServer(u => u.Gold += 1100);
+			// The prompt checks the gold the HUD shows; a collection from the gold mine brings it
+			// (PlayerBaseResourceManager.cs:274).
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, First(BuildingDataBag.BuildingType.GoldMine).IndexId);
+			Frames.UntilLive(() => Player.Gold == OnServer(u => u.Gold));
+			int gold = Player.Gold;
+			// The relic hall menu's magic button (TargetFollowingMenuButtonFactory.cs:324).
+			MagicSection.OpenWindow(First(BuildingDataBag.BuildingType.RelicHall).Level);
+			MagicSection window = null;
+			Frames.Until(() => (window = UnityEngine.Object.FindObjectOfType<MagicSection>()) != null && window.ItemRoot.transform.childCount == 10);
+			// Each spell's body button (MagicItem.cs:144): the nurse patch for 500 gold, the roid rage for 600 (Magic.xml).
+			int[] spells = { 1, 2 };
+			for (int slot = 0; slot < spells.Length; slot++)
+			{
+				window.ItemRoot.GetComponentsInChildren<MagicItem>().Single(i => i.GetID() == spells[slot]).OnBodyButtonPress();
+				Frames.UntilLive(() => !window.OwnedMagicArray[slot].GetIsFree());
+			}
 
-			// The nurse patch costs 500 gold (Magic.xml).
-			Assert.Equal((1, gold - 500), (Magic.GetSlotMagic(slots), Player.Gold));
-			Assert.Equal((1, gold - 500), OnServer(u => (u.MagicSlots.Last(), u.Gold)));
+			Assert.Equal(new[] { "magic_nursepatch", "magic_roidrage" }, window.OwnedMagicArray.Take(2).Select(o => o.IconSprite.spriteName));
+			Assert.Equal((gold - 1100, gold - 1100), (Player.Gold, OnServer(u => u.Gold)));
+			Assert.Equal(spells, OnServer(u => u.MagicSlots.ToArray()));
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(2);
 		}
 
 		[Fact]
