@@ -70,6 +70,8 @@ namespace Player
 					Add<NewReportsScript>(Child(root, "NewReports")); // the reports button's new-report badge (NewReportsScript.cs:18-37)
 					Add<AvailibleBuildingIcon>(Child(root, "ShopButtonBadge")); // the shop button's count of buildings still to build
 					Overlays(root);
+					// BuildingMenu.cs:32-36,89-91: the selected wall row's buttons, made from its button prefab.
+					Add<BuildingMenu>(Child(root, "BuildingMenu")).MenuButtonPrefab = Prefab<BuildingMenuButton>(root, "BuildingMenuButton");
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}
 			},

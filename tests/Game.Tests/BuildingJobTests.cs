@@ -37,6 +37,12 @@ namespace Game.Tests
 			return row;
 		}
 
+		/// <summary>The selected row's menu button showing pIcon (BuildingMenuButton.cs:10-11).</summary>
+		static BuildingMenuButton RowButton(string pIcon)
+		{
+			return Object.FindObjectOfType<BuildingMenu>().GetComponentsInChildren<BuildingMenuButton>().Single(b => b.ButtonSprite.spriteName == pIcon);
+		}
+
 		[Fact]
 		public void WallsPlacedInAChainAreSelectedAsOneRow()
 		{
@@ -66,9 +72,8 @@ namespace Game.Tests
 			walls[1].SceneObject.SendMessage("OnPress", true);
 			typeof(BuildingEntityInput).GetMethod("OnEntityMoved", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(input, new object[] { row.TopLeftCoords, row.TopLeftCoords - new Point2D(20, 20) });
 			walls[1].SceneObject.SendMessage("OnPress", false);
-			// The menu's rotate button (TargetFollowingMenuButtonFactory.cs:179); the deselect sends each
-			// wall's move (WallRowEntity.UpdateManagerOfWallMoving).
-			NotificationCenter.Instance.Notify(WallRowManagerNotification.DO_ROTATE_WALL_ROW);
+			// The row menu's rotate button; the deselect sends each wall's move (WallRowEntity.UpdateManagerOfWallMoving).
+			RowButton("button_menu_rotate").gameObject.SendMessage("OnClick", null);
 			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
 			Func<PlayerBuildingEntity, bool> saved = w => OnServer(u => (u.Building(w.IndexId).PosX, u.Building(w.IndexId).PosY)) == (w.TopLeftCoords.x + w.EntityData.Lattice2, w.TopLeftCoords.y + w.EntityData.Lattice2);
 			Frames.UntilLive(() => row.WallEntities.All(saved));
@@ -96,8 +101,10 @@ namespace Game.Tests
 			int gold = Player.Gold;
 			bool raised = false;
 			NotificationCenter.Instance.AddSingleListener<WallRowManagerNotification.WallRowInfo>(WallRowManagerNotification.WALL_ROW_UPGRADED, pInfo => raised = true);
-			// The row level-up button (BuildingMenuButton.cs:76), then its prompt's confirm.
-			CostPromptPopup.OpenUpgradeWallSectionWindow(price);
+			// The row menu's level-up button, then its prompt's confirm.
+			BuildingMenuButton levelUp = RowButton("button_menu_levelup");
+			Assert.Equal(price.ToString("N0"), levelUp.ValueLabel.text);
+			levelUp.gameObject.SendMessage("OnClick", null);
 			CostPromptPopup prompt = null;
 			Frames.Until(() => (prompt = Object.FindObjectOfType<CostPromptPopup>()) != null);
 			prompt.OnConfirmButton();
