@@ -46,6 +46,7 @@ namespace Player
 					Add<JALVEDOR.CCMafia.Helpers.PlayerBaseSharedCameraSetup>(camera); // TargetFollowingUIManager.cs:29 follows buildings on it
 					GameObject ground = Child(root, "GroundCollider");
 					Add<GroundCollider>(ground);
+					DefendArea(root);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_LOADED");
 					Announce(ground, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
 				}
@@ -610,9 +611,19 @@ namespace Player
 			GameObject ground = Child(pRoot, "GroundCollider");
 			Add<GroundCollider>(ground);
 			Camera camera = Child(pRoot, "BattleCamera").AddComponent<Camera>();
+			DefendArea(pRoot);
 			Announce(pRoot, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_LOADED");
 			Announce(ground, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
 			Announce(camera, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_CAMERA_LOADED");
+		}
+
+		/// <summary>The ground's overlay of the defend area (GridGraphic.cs:10,24-30, posted by
+		/// BuildingManager.cs:161), drawn by its renderer's material.</summary>
+		static void DefendArea(GameObject pRoot)
+		{
+			GameObject grid = Child(pRoot, "GridGraphic");
+			grid.AddComponent<MeshRenderer>();
+			Add<GridGraphic>(grid);
 		}
 
 		/// <summary>The overlays over the base's buildings, made from the prefabs

@@ -119,10 +119,10 @@ namespace Game.Tests
 		[Fact]
 		public void TheDefendAreaShowsTheTilesTheBuildingsHold()
 		{
-			Texture2D area = null;
-			NotificationCenter.Instance.AddSingleListener<Texture2D, bool>(BuildingManagerNotification.SHOW_DEFEND_AREA, (pArea, pShow) => area = pArea);
+			GridGraphic overlay = GameObject.Find("PlayerBasePage").GetComponentInChildren<GridGraphic>();
 			// The battle's call when its base is laid out (PVPBattleManager.cs:512, MissionBattleManager.cs:373).
 			Buildings.ShowDefendArea(true);
+			Texture2D area = (Texture2D)overlay.renderer.material.GetTexture("_MapTex");
 
 			Assert.Equal((Buildings.Grid.Size.x, Buildings.Grid.Size.y), (area.width, area.height));
 			// A building holds its footprint and Lattice3 tiles around it (Grid.AddBuildingDefendArea).

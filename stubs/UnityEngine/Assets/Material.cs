@@ -32,9 +32,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				object texture;
-				properties.TryGetValue("_MainTex", out texture);
-				return texture as Texture;
+				return GetTexture("_MainTex");
 			}
 			set { SetTexture("_MainTex", value); }
 		}
@@ -42,6 +40,13 @@ namespace UnityEngine
 		public void SetTexture(string propertyName, Texture texture)
 		{
 			properties[propertyName] = texture;
+		}
+
+		public Texture GetTexture(string propertyName)
+		{
+			object texture;
+			properties.TryGetValue(propertyName, out texture);
+			return texture as Texture;
 		}
 
 		public void SetFloat(string propertyName, float value)
