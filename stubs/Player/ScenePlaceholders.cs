@@ -393,7 +393,20 @@ namespace Player
 					garrison.gameObjectHeroItemPrefab = Prefab<HeroConsumeItem>(root, "HeroConsumeItem"); // GarrisonSection.cs:310
 				}
 			},
-			{ "TowerSwap", root => Add<TowerTypeSwapSection>(root) }, // TowerTypeSwapSection.cs:181
+			{ "TowerSwap", root => // TowerTypeSwapSection.cs:181
+				{
+					// TowerTypeSwapSection.cs:229-233: the cards the window fills, one for each type a
+					// tower can take (TowerTypeSwapItem's ItemTowerType).
+					List<TowerTypeSwapItem> cards = new List<TowerTypeSwapItem>();
+					foreach (TowerTypeSwapSection.TowerType type in Enum.GetValues(typeof(TowerTypeSwapSection.TowerType)))
+					{
+						TowerTypeSwapItem card = Add<TowerTypeSwapItem>(Child(root, "Tower" + type));
+						Set(card, "ItemTowerType", type);
+						cards.Add(card);
+					}
+					Set(Add<TowerTypeSwapSection>(root), "Towers", cards.ToArray());
+				}
+			},
 			{ "TutorialInfo", root => Add<TutorialInfoWindow>(root) }, // TutorialInfoWindow.cs:16
 			{ "UnitInfo", root => Add<UnitInfoSection>(root) }, // UnitInfoSection.cs:16
 			{ "UnitUpgrade", root => // UnitUpgradeSection.cs:16

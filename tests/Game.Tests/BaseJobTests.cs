@@ -356,11 +356,7 @@ namespace Game.Tests
 		public void TwoSpellsBoughtFromTheMagicWindowFillItsSlots()
 		{
 			RelicHall();
-			OnServer(u => u.Gold += 1100);
-			// The prompt checks the gold the HUD shows; a collection from the gold mine brings it
-			// (PlayerBaseResourceManager.cs:274).
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, First(BuildingDataBag.BuildingType.GoldMine).IndexId);
-			Frames.UntilLive(() => Player.Gold == OnServer(u => u.Gold));
+			GiveGold(1100);
 			int gold = Player.Gold;
 			// The relic hall menu's magic button (TargetFollowingMenuButtonFactory.cs:324).
 			MagicSection.OpenWindow(First(BuildingDataBag.BuildingType.RelicHall).Level);
@@ -537,10 +533,13 @@ namespace Game.Tests
 			PlayerBuildingEntity tower = Place(BuildingDataBag.BuildingType.ArcherTower, u => u.Gold += 1000);
 			Boot.Servers.AdvanceClock(60);
 			Frames.UntilLive(() => tower.Level == 0);
-			OnServer(u => u.Gold += 1000);
-			int gold = OnServer(u => u.Gold);
-			// The swap item's confirm (TowerTypeSwapSection.cs:136).
-			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_TOWER_SWAP, new BuildingManagerNotification.TowerSwapInfo { BuildingInstanceId = tower.IndexId, DesiredTowerType = TowerTypeSwapSection.TowerType.BunkerTower });
+			GiveGold(1000);
+			int gold = Player.Gold;
+			// The tower's swap button opens the window; its bunker card's button (TowerTypeSwapItem.OnButtonClick).
+			TowerTypeSwapSection.OpenWindow(tower.IndexId, tower.EntityData.ID, tower.Level);
+			TowerTypeSwapItem[] cards = null;
+			Frames.Until(() => (cards = UnityEngine.Object.FindObjectsOfType<TowerTypeSwapItem>()).Length == 4);
+			cards.Single(c => c.name == "TowerBunkerTower").OnButtonClick();
 			Frames.UntilLive(() => tower.EntityData.ID == (int)BuildingDataBag.BuildingType.MagicTower && Player.Gold == gold - 1000);
 
 			// The magic tower's first level costs 1000 gold (Building.xml).

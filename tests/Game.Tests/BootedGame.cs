@@ -69,6 +69,15 @@ namespace Game.Tests
 			return (PlayerBuildingEntity)Buildings.GetRegisteredBuildingEntity(created.Value);
 		}
 
+		/// <summary>Gives the user pGold on the server; a collection from the gold mine brings it to the
+		/// gold the HUD shows (PlayerBaseResourceManager.cs:274), which the buttons' prompts check.</summary>
+		protected static void GiveGold(int pGold)
+		{
+			OnServer(u => u.Gold += pGold);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine).IndexId);
+			Frames.UntilLive(() => Player.Gold == OnServer(u => u.Gold));
+		}
+
 		/// <summary>The shard exchange's callback (HeroExchangeItem.cs:108) for the boss (hero 441), with its
 		/// 10 shards (ExchangeChip.xml) given first.</summary>
 		protected static int ExchangeForBoss()

@@ -93,11 +93,7 @@ namespace Game.Tests
 			// A wall's second level costs 500 gold (Building.xml); the row's level-up button shows the sum
 			// of the walls still below it (BuildingMenu.WallRowSelectHandler).
 			int price = 500 * levels.Count(l => l == 0);
-			OnServer(u => u.Gold += price);
-			// The prompt checks the gold the HUD shows; a collection from the gold mine brings it
-			// (PlayerBaseResourceManager.cs:274).
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.FACTORY_RESOURCES_COLLECTION_REQUEST, Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.GoldMine).IndexId);
-			Frames.UntilLive(() => Player.Gold == OnServer(u => u.Gold));
+			GiveGold(price);
 			int gold = Player.Gold;
 			bool raised = false;
 			NotificationCenter.Instance.AddSingleListener<WallRowManagerNotification.WallRowInfo>(WallRowManagerNotification.WALL_ROW_UPGRADED, pInfo => raised = true);
