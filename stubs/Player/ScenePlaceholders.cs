@@ -279,6 +279,12 @@ namespace Player
 					HeroConsumeSection consume = Add<HeroConsumeSection>(root);
 					consume.HeroItemMain = Add<HeroConsumeItem>(Child(root, "HeroItemMain")); // HeroConsumeSection.cs:132
 					consume.gameObjectHeroItemPrefab = Prefab<HeroConsumeItem>(root, "HeroConsumeItem"); // HeroConsumeSection.cs:163
+					// HeroConsumeSection.cs:28,272-278: the five chosen slots a pick fills.
+					consume.HeroBeConsumedList = new HeroConsumeItem[5];
+					for (int i = 0; i < consume.HeroBeConsumedList.Length; i++)
+					{
+						consume.HeroBeConsumedList[i] = Add<HeroConsumeItem>(Child(root, "HeroBeConsumed" + i));
+					}
 				}
 			},
 			{ "HeroInfo", root => // HeroInfoSection.cs:20

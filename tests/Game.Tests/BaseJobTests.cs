@@ -443,9 +443,18 @@ namespace Game.Tests
 		{
 			int hero = Hire(), food = Hire();
 			int exp = Heroes.GetHeroInfoByID(hero).SkillExp;
-			// The consume section's button (HeroConsumeSection.cs:313).
-			NotificationCenter.Instance.Notify<int, int[], int>(HeroManagerNotification.HERO_REQUEST_CONSUME_HERO, hero, new[] { food, 0, 0, 0, 0 }, 1);
+			// The hero info's consume button (HeroInfoSection.cs:276) opens the window; a press on the
+			// food's tile picks it into a slot, then the window's consume button.
+			HeroConsumeSection.OpenWindow(hero);
+			HeroConsumeSection window = null;
+			HeroConsumeItem tile = null;
+			Frames.Until(() => (window = UnityEngine.Object.FindObjectOfType<HeroConsumeSection>()) != null
+				&& (tile = window.consumeItemroot.GetComponentsInChildren<HeroConsumeItem>().SingleOrDefault(i => i.pMainHeroEntity.ServerIndexId == food)) != null);
+			tile.gameObject.SendMessage("OnClick", null);
+			Assert.Equal((true, "+" + tile.GetExperienceIfBeConsumed()), (window.HeroBeConsumedList[0].gameObject.activeSelf, window.labelConsumeHeroExperience.text));
+			window.OnButtonConsumeGetClick();
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(food) == null);
+			WindowManager.Instance.PopAllDialogs();
 
 			// The food's Exp (100 or 150, twice when it shares the hero's Mark, Hero.xml) goes to the hero's skill.
 			Assert.True(Heroes.GetHeroInfoByID(hero).SkillExp > exp);
