@@ -377,7 +377,12 @@ namespace Player
 					}
 					shop.ShopItemPrefab = Prefab<ShopItem>(root, "ShopItem"); // ShopSection.cs:231
 					shop.ShopPurchaseItemPrefab = Prefab<ShopPurchaseItem>(root, "ShopPurchaseItem"); // ShopSection.cs:237
-					shop.ShopPromotionItemPrefab = Prefab<ShopPromotionItem>(root, "ShopPromotionItem"); // ShopSection.cs:173
+					ShopPromotionItem pack;
+					shop.ShopPromotionItemPrefab = Prefab(root, "ShopPromotionItem", out pack); // ShopSection.cs:173
+					// ShopPromotionItem.cs:107-120 only turns the pack's discount and hot-sale badges on.
+					pack.ObjectNewPrice.SetActive(false);
+					pack.ObjectDiscount.SetActive(false);
+					pack.ObjectHotsale.SetActive(false);
 					// ShopSection.cs:45-48: the category menu's buttons, one a category.
 					shop.ChoiceButtons = new ShopChoiceButton[6];
 					for (int i = 0; i < 6; i++)

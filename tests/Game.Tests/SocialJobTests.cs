@@ -526,6 +526,8 @@ namespace Game.Tests
 			ShopPromotionItem[] packs = OpenStash(out shop);
 			// StoreAndroid.xml, the platform's game cards.
 			Assert.Equal(("100", SopGameProperty.Instance.CurrencyString + " 0.99"), (packs[0].labelPoints.text, packs[0].labelPrice.text));
+			// A plain pack shows neither the discount nor the hot-sale badge (ShopPromotionItem.UpdateUI).
+			Assert.Equal((false, false), (packs[0].ObjectDiscount.activeSelf, packs[0].ObjectHotsale.activeSelf));
 			int gems = Player.Gems;
 
 			packs[0].ButtonGetClick();
