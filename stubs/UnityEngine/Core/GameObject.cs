@@ -353,7 +353,8 @@ namespace UnityEngine
 				activeInHierarchyFlag = false;
 				BecameInactive();
 			}
-			foreach (Component c in components.ToArray())
+			// The behaviours go first, so their OnDestroy still finds the object's engine components, as in Unity.
+			foreach (Component c in components.OrderBy(c => c is MonoBehaviour ? 0 : 1).ToArray())
 			{
 				c.DestroyComponent();
 			}
