@@ -312,8 +312,7 @@ namespace Player
 					magic.MagicInfoUI = Add<MagicInfo>(Child(root, "MagicInfoUI")); // MagicSection.cs:41
 					magic.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // MagicSection.cs:43
 					magic.MagicItemPrefab = Prefab<MagicItem>(root, "MagicItem"); // MagicSection.cs:158
-					// MagicSection.cs:88-93: the owned-magic slots, one for each of the player's
-					// (MagicSharedData.cs:12).
+					// MagicSection.cs:88-93: the owned-magic slots, as many as a player has (MagicSharedData.cs:12).
 					magic.OwnedMagicArray = new OwnedMagic[JALVEDOR.CCMafia.SharedData.MagicSharedData.MAX_OWNED_SLOTS];
 					for (int i = 0; i < magic.OwnedMagicArray.Length; i++)
 					{
@@ -379,7 +378,7 @@ namespace Player
 					shop.ShopPurchaseItemPrefab = Prefab<ShopPurchaseItem>(root, "ShopPurchaseItem"); // ShopSection.cs:237
 					ShopPromotionItem pack;
 					shop.ShopPromotionItemPrefab = Prefab(root, "ShopPromotionItem", out pack); // ShopSection.cs:173
-					// ShopPromotionItem.cs:107-120 only turns the pack's discount and hot-sale badges on.
+					// ShopPromotionItem.cs:107-120 only turns the pack's new price, discount and hot-sale badges on.
 					pack.ObjectNewPrice.SetActive(false);
 					pack.ObjectDiscount.SetActive(false);
 					pack.ObjectHotsale.SetActive(false);
