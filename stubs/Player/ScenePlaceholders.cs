@@ -46,6 +46,7 @@ namespace Player
 					Add<JALVEDOR.CCMafia.Helpers.PlayerBaseSharedCameraSetup>(camera); // TargetFollowingUIManager.cs:29 follows buildings on it
 					GameObject ground = Child(root, "GroundCollider");
 					Add<GroundCollider>(ground);
+					DefendArea(root);
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_LOADED");
 					Announce(ground, "JALVEDOR.NC.Context.GameScene.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
 				}
@@ -70,6 +71,8 @@ namespace Player
 					Add<NewReportsScript>(Child(root, "NewReports")); // the reports button's new-report badge (NewReportsScript.cs:18-37)
 					Add<AvailibleBuildingIcon>(Child(root, "ShopButtonBadge")); // the shop button's count of buildings still to build
 					Overlays(root);
+					// BuildingMenu.cs:32-36,89-91: the selected wall row's buttons, made from its button prefab.
+					Add<BuildingMenu>(Child(root, "BuildingMenu")).MenuButtonPrefab = Prefab<BuildingMenuButton>(root, "BuildingMenuButton");
 					Announce(root, "JALVEDOR.NC.Context.GameScene.LOGIC_MAINMENU_LOADED");
 				}
 			},
@@ -284,6 +287,12 @@ namespace Player
 					HeroConsumeSection consume = Add<HeroConsumeSection>(root);
 					consume.HeroItemMain = Add<HeroConsumeItem>(Child(root, "HeroItemMain")); // HeroConsumeSection.cs:132
 					consume.gameObjectHeroItemPrefab = Prefab<HeroConsumeItem>(root, "HeroConsumeItem"); // HeroConsumeSection.cs:163
+					// HeroConsumeSection.cs:28,272-278: the five chosen slots a pick fills.
+					consume.HeroBeConsumedList = new HeroConsumeItem[5];
+					for (int i = 0; i < consume.HeroBeConsumedList.Length; i++)
+					{
+						consume.HeroBeConsumedList[i] = Add<HeroConsumeItem>(Child(root, "HeroBeConsumed" + i));
+					}
 				}
 			},
 			{ "HeroInfo", root => // HeroInfoSection.cs:20
@@ -317,6 +326,12 @@ namespace Player
 					magic.MagicInfoUI = Add<MagicInfo>(Child(root, "MagicInfoUI")); // MagicSection.cs:41
 					magic.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // MagicSection.cs:43
 					magic.MagicItemPrefab = Prefab<MagicItem>(root, "MagicItem"); // MagicSection.cs:158
+					// MagicSection.cs:88-93: the owned-magic slots, as many as a player has (MagicSharedData.cs:12).
+					magic.OwnedMagicArray = new OwnedMagic[JALVEDOR.CCMafia.SharedData.MagicSharedData.MAX_OWNED_SLOTS];
+					for (int i = 0; i < magic.OwnedMagicArray.Length; i++)
+					{
+						magic.OwnedMagicArray[i] = Add<OwnedMagic>(Child(root, "OwnedMagic" + i));
+					}
 				}
 			},
 			{ "Mission", root => // MissionSection.cs:20
@@ -375,7 +390,12 @@ namespace Player
 					}
 					shop.ShopItemPrefab = Prefab<ShopItem>(root, "ShopItem"); // ShopSection.cs:231
 					shop.ShopPurchaseItemPrefab = Prefab<ShopPurchaseItem>(root, "ShopPurchaseItem"); // ShopSection.cs:237
-					shop.ShopPromotionItemPrefab = Prefab<ShopPromotionItem>(root, "ShopPromotionItem"); // ShopSection.cs:173
+					ShopPromotionItem pack;
+					shop.ShopPromotionItemPrefab = Prefab(root, "ShopPromotionItem", out pack); // ShopSection.cs:173
+					// ShopPromotionItem.cs:107-120 only turns the pack's new price, discount and hot-sale badges on.
+					pack.ObjectNewPrice.SetActive(false);
+					pack.ObjectDiscount.SetActive(false);
+					pack.ObjectHotsale.SetActive(false);
 					// ShopSection.cs:45-48: the category menu's buttons, one a category.
 					shop.ChoiceButtons = new ShopChoiceButton[6];
 					for (int i = 0; i < 6; i++)
@@ -397,7 +417,20 @@ namespace Player
 					garrison.gameObjectHeroItemPrefab = Prefab<HeroConsumeItem>(root, "HeroConsumeItem"); // GarrisonSection.cs:310
 				}
 			},
-			{ "TowerSwap", root => Add<TowerTypeSwapSection>(root) }, // TowerTypeSwapSection.cs:181
+			{ "TowerSwap", root => // TowerTypeSwapSection.cs:181
+				{
+					// TowerTypeSwapSection.cs:229-233: the cards the window fills, one for each type a
+					// tower can take (TowerTypeSwapItem's ItemTowerType).
+					List<TowerTypeSwapItem> cards = new List<TowerTypeSwapItem>();
+					foreach (TowerTypeSwapSection.TowerType type in Enum.GetValues(typeof(TowerTypeSwapSection.TowerType)))
+					{
+						TowerTypeSwapItem card = Add<TowerTypeSwapItem>(Child(root, "Tower" + type));
+						Set(card, "ItemTowerType", type);
+						cards.Add(card);
+					}
+					Set(Add<TowerTypeSwapSection>(root), "Towers", cards.ToArray());
+				}
+			},
 			{ "TutorialInfo", root => Add<TutorialInfoWindow>(root) }, // TutorialInfoWindow.cs:16
 			{ "UnitInfo", root => Add<UnitInfoSection>(root) }, // UnitInfoSection.cs:16
 			{ "UnitUpgrade", root => // UnitUpgradeSection.cs:16
@@ -409,8 +442,15 @@ namespace Player
 			// The test scenes, each named after the behaviour it holds.
 			{ "BlobShadowPerformanceTest", root => Add<BlobShadowPerformanceTest>(root) }, // BlobShadowPerformanceTest.cs:4
 			{ "AssetManagerTest", root => Add<AssetManagerTest>(root) }, // AssetManagerTest.cs:4
-			// PerformanceTestScene.cs:40-44: the inspector's prefab, spawned four times.
-			{ "PerformanceTestScene", root => Set(Add<JALVEDOR.PerformanceTestScene>(root), "_numberToSpawn", 4) },
+			// PerformanceTestScene.cs:37-49: the inspector's prefab, spawned four times, with the
+			// scene's buttons on.
+			{ "PerformanceTestScene", root =>
+				{
+					JALVEDOR.PerformanceTestScene performance = Add<JALVEDOR.PerformanceTestScene>(root);
+					Set(performance, "_numberToSpawn", 4);
+					Set(performance, "_enableGUI", true);
+				}
+			},
 			// SkillTestScene.cs:41-45: the inspector's skill caster (SkillTestScene.cs:272), spawned
 			// four times, with the scene's buttons on.
 			{ "SkillTestScene", root =>
@@ -608,9 +648,19 @@ namespace Player
 			GameObject ground = Child(pRoot, "GroundCollider");
 			Add<GroundCollider>(ground);
 			Camera camera = Child(pRoot, "BattleCamera").AddComponent<Camera>();
+			DefendArea(pRoot);
 			Announce(pRoot, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_LOADED");
 			Announce(ground, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_GROUND_COLLIDER_LOADED");
 			Announce(camera, "JALVEDOR.NC.Context.BattleContext.LOGIC_SCENE_CAMERA_LOADED");
+		}
+
+		/// <summary>The ground's overlay of the defend area (GridGraphic.cs:10,24-30, posted by
+		/// BuildingManager.cs:161), drawn by its renderer's material.</summary>
+		static void DefendArea(GameObject pRoot)
+		{
+			GameObject grid = Child(pRoot, "GridGraphic");
+			grid.AddComponent<MeshRenderer>();
+			Add<GridGraphic>(grid);
 		}
 
 		/// <summary>The overlays over the base's buildings, made from the prefabs

@@ -10,6 +10,7 @@ using JALVEDOR.CCMafia.Soldier;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
+using JALVEDOR.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -367,19 +368,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ABoughtMagicFillsTheNextSlot()
+		public void TwoSpellsBoughtFromTheMagicWindowFillItsSlots()
 		{
 			RelicHall();
-			OnServer(u => u.Gold += 500);
-			int gold = OnServer(u => u.Gold);
-			int slots = OnServer(u => u.MagicSlots.Count);
-			// The magic item's body button (MagicItem.cs:146).
-			NotificationCenter.Instance.Notify<int>(MagicManagerNotification.MAGIC_BUY_MAGIC, 1);
-			Frames.UntilLive(() => Magic.GetSlotMagic(slots) == 1 && Player.Gold == gold - 500);
+			SetMoney(u => u.Gold += 1100);
+			int gold = Player.Gold;
+			// The relic hall menu's magic button (TargetFollowingMenuButtonFactory.cs:324).
+			MagicSection.OpenWindow(First(BuildingDataBag.BuildingType.RelicHall).Level);
+			MagicSection window = null;
+			Frames.Until(() => (window = UnityEngine.Object.FindObjectOfType<MagicSection>()) != null && window.ItemRoot.transform.childCount == 10);
+			// Each spell's body button (MagicItem.cs:144): the nurse patch for 500 gold, the roid rage for 600 (Magic.xml).
+			int[] spells = { 1, 2 };
+			for (int slot = 0; slot < spells.Length; slot++)
+			{
+				window.ItemRoot.GetComponentsInChildren<MagicItem>().Single(i => i.GetID() == spells[slot]).OnBodyButtonPress();
+				Frames.UntilLive(() => !window.OwnedMagicArray[slot].GetIsFree());
+			}
 
-			// The nurse patch costs 500 gold (Magic.xml).
-			Assert.Equal((1, gold - 500), (Magic.GetSlotMagic(slots), Player.Gold));
-			Assert.Equal((1, gold - 500), OnServer(u => (u.MagicSlots.Last(), u.Gold)));
+			Assert.Equal(new[] { "magic_nursepatch", "magic_roidrage" }, window.OwnedMagicArray.Take(2).Select(o => o.IconSprite.spriteName));
+			Assert.Equal((gold - 1100, gold - 1100), (Player.Gold, OnServer(u => u.Gold)));
+			Assert.Equal(spells, OnServer(u => u.MagicSlots.ToArray()));
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Run(2);
 		}
 
 		[Fact]
@@ -452,9 +462,18 @@ namespace Game.Tests
 		{
 			int hero = Hire(), food = Hire();
 			int exp = Heroes.GetHeroInfoByID(hero).SkillExp;
-			// The consume section's button (HeroConsumeSection.cs:313).
-			NotificationCenter.Instance.Notify<int, int[], int>(HeroManagerNotification.HERO_REQUEST_CONSUME_HERO, hero, new[] { food, 0, 0, 0, 0 }, 1);
+			// The hero info's consume button (HeroInfoSection.cs:276) opens the window; a press on the
+			// food's tile picks it into a slot, then the window's consume button.
+			HeroConsumeSection.OpenWindow(hero);
+			HeroConsumeSection window = null;
+			HeroConsumeItem tile = null;
+			Frames.Until(() => (window = UnityEngine.Object.FindObjectOfType<HeroConsumeSection>()) != null
+				&& (tile = window.consumeItemroot.GetComponentsInChildren<HeroConsumeItem>().SingleOrDefault(i => i.pMainHeroEntity.ServerIndexId == food)) != null);
+			tile.gameObject.SendMessage("OnClick", null);
+			Assert.Equal((true, "+" + tile.GetExperienceIfBeConsumed()), (window.HeroBeConsumedList[0].gameObject.activeSelf, window.labelConsumeHeroExperience.text));
+			window.OnButtonConsumeGetClick();
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(food) == null);
+			WindowManager.Instance.PopAllDialogs();
 
 			// The food's Exp (100 or 150, twice when it shares the hero's Mark, Hero.xml) goes to the hero's skill.
 			Assert.True(Heroes.GetHeroInfoByID(hero).SkillExp > exp);
@@ -535,20 +554,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheTowersMenuSwapButtonOpensTheSwapWindow()
+		public void ASwappedTowerBecomesTheChosenKind()
 		{
 			PlayerBuildingEntity tower = Place(BuildingDataBag.BuildingType.ArcherTower, u => u.Gold += 1000);
 			Boot.Servers.AdvanceClock(60);
 			Frames.UntilLive(() => tower.Level == 0);
-			// The tower's menu: info, level-up, then swap (Building.xml Button_Type 1,2,5,9).
-			PressMenuButton(tower, 2);
-			TowerTypeSwapSection window = null;
-			Frames.Until(() => (window = UnityEngine.Object.FindObjectOfType<TowerTypeSwapSection>()) != null);
+			SetMoney(u => u.Gold += 1000);
+			int gold = Player.Gold;
+			// The tower's menu's swap button (Building.xml Button_Type 5) opens the window; its bunker card's button (TowerTypeSwapItem.OnButtonClick).
+			Enter<TowerTypeSwapSection>(tower, "button_menu_upgrade");
+			TowerTypeSwapItem[] cards = null;
+			Frames.Until(() => (cards = UnityEngine.Object.FindObjectsOfType<TowerTypeSwapItem>()).Length == 4);
+			cards.Single(c => c.name == "TowerBunkerTower").OnButtonClick();
+			Frames.UntilLive(() => tower.EntityData.ID == (int)BuildingDataBag.BuildingType.MagicTower && Player.Gold == gold - 1000);
+			CloseAll();
 
-			Assert.NotNull(window);
-			JALVEDOR.UI.WindowManager.Instance.PopAllDialogs();
-			NotificationCenter.Instance.Notify(BuildingManagerNotification.DO_DESELECT);
-			Frames.Run(2);
+			// The magic tower's first level costs 1000 gold (Building.xml).
+			Assert.Equal(((int)BuildingDataBag.BuildingType.MagicTower, 0, gold - 1000), OnServer(u => (u.Building(tower.IndexId).BuildingId, u.Building(tower.IndexId).Level, u.Gold)));
 		}
 	}
 }
