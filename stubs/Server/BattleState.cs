@@ -12,6 +12,10 @@ namespace Server
 	{
 		public uint ReportId;
 		/// <summary>
+		/// Server time when the defending base was sent.
+		/// </summary>
+		public long Start;
+		/// <summary>
 		/// The attacked player; null in a mission.
 		/// </summary>
 		public UserState Defender;

@@ -4,16 +4,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.Mission;
 using JALVEDOR.CCMafia.Network;
+using JALVEDOR.CCMafia.PVP;
 
 namespace Server
 {
 	/// <summary>
 	/// An attack keeps what the client reports (buildings destroyed, loot, units lost, heroes
-	/// put in) and settles it on MSG_REQUEST_FINISHBATTLE: WinFlag is the share of buildings
+	/// put in) and settles it on MSG_REQUEST_FINISHBATTLE, or once the clock passes its
+	/// preparation and battle time (the client's total battle duration): WinFlag is the share of buildings
 	/// destroyed (walls not counted) in percent, plus 128 when the town hall fell, which the
 	/// client turns into stars; the loot moves from the defender to the attacker; a PVP defender
-	/// finds a report in the mailbox.
+	/// finds a report in the mailbox; each hero put in gains its Hero.xml Exp.
 	/// </summary>
 	public class Battles
 	{
@@ -50,6 +53,7 @@ namespace Server
 			pServer.On<MSG_REQUEST_GETBATTLERESOURCE>(OnGetBattleResource);
 			pServer.On<MSG_REQUEST_FINISHBATTLE>(OnFinishBattle);
 			pServer.OnTick(RefillMissions);
+			pServer.OnTick(EndAtTimeLimit);
 			pServer.OnInitOver(SendMissionStars);
 		}
 
@@ -114,7 +118,7 @@ namespace Server
 				return;
 			}
 			pUser.ProtectEnd = 0;
-			pUser.Battle = new BattleState { ReportId = state.NextReportId(), Defender = aDefender, RandomOpponent = pRequest.ObjUserId == -1, Buildings = aDefender.Buildings.Where(b => b.Level >= 0).ToList() };
+			pUser.Battle = new BattleState { ReportId = state.NextReportId(), Start = state.Clock, Defender = aDefender, RandomOpponent = pRequest.ObjUserId == -1, Buildings = aDefender.Buildings.Where(b => b.Level >= 0).ToList() };
 			aAnswer.ObjUserId = aDefender.UserId;
 			aAnswer.ReportId = pUser.Battle.ReportId;
 			server.Send(pUser, aAnswer);
@@ -144,7 +148,7 @@ namespace Server
 					pUser.MissionRefreshEnd = state.Clock + state.DungenData.CD;
 				}
 			}
-			pUser.Battle = new BattleState { ReportId = state.NextReportId(), MissionId = pRequest.EctypeId, Buildings = aBase };
+			pUser.Battle = new BattleState { ReportId = state.NextReportId(), Start = state.Clock, MissionId = pRequest.EctypeId, Buildings = aBase };
 			server.Send(pUser, MissionCount(pUser));
 			for (int aStart = 0; aStart < aBase.Count; )
 			{
@@ -258,10 +262,22 @@ namespace Server
 		}
 
 		/// <summary>
-		/// 1019: settles the attack. Answer 1020 with the result, then the attacker's money; an
-		/// online defender gets the money and the new report count.
+		/// 1019: settles the attack.
 		/// </summary>
 		private void OnFinishBattle(UserState pUser, MSG_REQUEST_FINISHBATTLE pRequest)
+		{
+			Finish(pUser);
+		}
+
+		#endregion
+
+		#region Private Methods
+
+		/// <summary>
+		/// Settles the user's attack. Answer 1020 with the result, then the attacker's money; an
+		/// online defender gets the money and the new report count.
+		/// </summary>
+		private void Finish(UserState pUser)
 		{
 			BattleState aBattle = pUser.Battle;
 			if (aBattle == null)
@@ -319,6 +335,9 @@ namespace Server
 			}
 			foreach (HeroState aHero in aBattle.LaidHeroes.Select(pUser.Hero).Where(h => h != null).Take(aAnswer.LayHeroIndexId.Length))
 			{
+				int aExp = state.HeroData.GetHeroData(aHero.HeroId).Exp;
+				aHero.Exp += (uint)aExp;
+				aAnswer.HeroExp += aExp;
 				aAnswer.LayHeroIndexId[aAnswer.LayHeroLen] = (byte)aHero.IndexId;
 				aAnswer.LayHeroExp[aAnswer.LayHeroLen++] = aHero.Exp;
 			}
@@ -331,9 +350,17 @@ namespace Server
 			server.OnBattleFinished(pUser, aDefender, aStars);
 		}
 
-		#endregion
-
-		#region Private Methods
+		/// <summary>
+		/// Settles an attack whose preparation and battle time (counted from its base being sent,
+		/// as the client counts its total duration from its opening) has passed.
+		/// </summary>
+		private void EndAtTimeLimit(UserState pUser)
+		{
+			if (pUser.Battle != null && state.Clock >= pUser.Battle.Start + (pUser.Battle.MissionId == -1 ? PVPConsts.PVP_BATTLE_TOTAL_DURATION : MissionBattleManager.MISSION_BATTLE_TOTAL_DURATION))
+			{
+				Finish(pUser);
+			}
+		}
 
 		/// <summary>
 		/// 0 when pUser can be attacked; 2 while online or under attack, 3 while shielded.

@@ -34,6 +34,7 @@ namespace Server
 			BuildingDataBag.BuildingType.Barrack,
 			BuildingDataBag.BuildingType.GoldMine,
 			BuildingDataBag.BuildingType.GoldVault,
+			BuildingDataBag.BuildingType.ManaVault,
 		};
 
 		public const int STARTER_GOLD = 1000;

@@ -101,6 +101,21 @@ namespace Server
 		}
 
 		/// <summary>
+		/// Whether the third-party account pBoundId, of any platform, is bound to an account.
+		/// </summary>
+		public bool IsBound(string pBoundId)
+		{
+			foreach (string aBound in idsByBoundAccount.Keys)
+			{
+				if (aBound.Substring(aBound.IndexOf(':') + 1) == pBoundId)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
 		/// Whether the login server lets pUserId in with pKey: a platform account needs its live
 		/// key; an id the platform never issued (a developer's fixed id, signed in with SOP off)
 		/// is let in as it is.

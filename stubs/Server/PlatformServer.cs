@@ -110,6 +110,7 @@ namespace Server
 				{ "guest_user_login_jalvedor", GuestLogin },
 				{ "get_iggid_by_key", IdByKey },
 				{ "BindToJalvedorByKey", BindByKey },
+				{ "CheckHasBind", CheckHasBind },
 				{ "get_game_card.php", GameCards },
 				{ "callback.php", PayNotify },
 			};
@@ -196,6 +197,19 @@ namespace Server
 			Dictionary<string, object> aResult = new Dictionary<string, object>
 			{
 				{ "0", new { @return = "1", iggid = aId.ToString(), access_key = pQuery["signed_key"] } },
+			};
+			return new { errCode = 0, errStr = string.Empty, result = aResult };
+		}
+
+		/// <summary>
+		/// Bind check (m_id): whether a third-party account m_id is bound to an account, "1" or
+		/// "0" in return.
+		/// </summary>
+		private object CheckHasBind(NameValueCollection pQuery)
+		{
+			Dictionary<string, object> aResult = new Dictionary<string, object>
+			{
+				{ "0", new { @return = accounts.IsBound(pQuery["m_id"] ?? string.Empty) ? "1" : "0" } },
 			};
 			return new { errCode = 0, errStr = string.Empty, result = aResult };
 		}

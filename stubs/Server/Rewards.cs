@@ -129,16 +129,22 @@ namespace Server
 		}
 
 		/// <summary>
-		/// 1912: the day's login award, once a day. Answer 1913 with the days logged in on end and
-		/// the award taken.
+		/// 1912: the day's login award, once a day: CashReward.xml's daily login Cash in gems.
+		/// Answer 1913 with the days logged in on end and LoginGainAward 1 (0 when refused, the
+		/// day's award already taken), then the gems.
 		/// </summary>
 		private void OnGainDailyAward(UserState pUser, MSG_REQUEST_GAINDAILYAWARD pRequest)
 		{
-			pUser.DailyAwardDay = state.Day;
 			MSG_RESP_GAINDAILYAWARD aAnswer = MsgFactory.Create<MSG_RESP_GAINDAILYAWARD>();
 			aAnswer.ContinueLoginDay = (byte)pUser.ContinueLoginDay;
-			aAnswer.LoginGainAward = 1;
+			if (pUser.DailyAwardDay != state.Day)
+			{
+				pUser.DailyAwardDay = state.Day;
+				pUser.Gems += state.CashRewardData.GetDataMap()[(int)ItemProductId.Login].Cash;
+				aAnswer.LoginGainAward = 1;
+			}
 			server.Send(pUser, aAnswer);
+			server.Money(pUser, MoneyType.Gems);
 		}
 
 		#endregion

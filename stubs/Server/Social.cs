@@ -207,7 +207,8 @@ namespace Server
 		}
 
 		/// <summary>
-		/// 1102: a page of MAX_EMAIL_COUNT reports, newest first (1103).
+		/// 1102: a page of MAX_EMAIL_COUNT reports, newest first, each DateTime the report's age
+		/// in seconds (1103).
 		/// </summary>
 		private void OnEmailInfo(UserState pUser, MSG_REQUEST_EMAILINFO pRequest)
 		{
@@ -216,7 +217,9 @@ namespace Server
 			aAnswer.EmailCount = pUser.Mails.Count;
 			foreach (Mail aMail in Enumerable.Reverse(pUser.Mails).Skip(Math.Max(0, pRequest.PageId) * aAnswer.Data.Length).Take(aAnswer.Data.Length))
 			{
-				aAnswer.Data[aAnswer.DataLen++] = aMail.Info;
+				MSG_RESP_EMAILINFO_TEMP aInfo = aMail.Info;
+				aInfo.DateTime = (uint)(state.Clock - aMail.Info.DateTime);
+				aAnswer.Data[aAnswer.DataLen++] = aInfo;
 			}
 			server.Send(pUser, aAnswer);
 		}
