@@ -116,6 +116,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AHeroPutInGainsItsExperienceShownOnTheResultsScreen()
+		{
+			int hero = HeroOnBase();
+			int exp = Heroes.GetHeroInfoByID(hero).Exp;
+			// The experience a hero of its type is worth (Exp in Hero.xml).
+			int gain = GameData.Instance.HeroData.GetHeroData(Heroes.GetHeroInfoByID(hero).HeroID).Exp;
+			Deploy(hero);
+			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
+			menu.OnEndBattleButtonPress();
+			BattleResutlsFX results = null;
+			Frames.UntilLive(() => (results = Object.FindObjectOfType<BattleResutlsFX>()) != null && results.LootDisplay.ExpLabel.text.StartsWith("Exp"));
+
+			Assert.Equal("Exp: " + gain.ToString("N0"), results.LootDisplay.ExpLabel.text);
+			Assert.Equal(exp + gain, Heroes.GetHeroInfoByID(hero).Exp);
+			Assert.Equal((uint)(exp + gain), OnServer(u => u.Hero(hero).Exp));
+			menu.OnExitButtonPress();
+			UntilBaseShown();
+		}
+
+		[Fact]
 		public void ADroppedConnectionFreezesTheBattleAndTheReconnectLeadsBackToTheBase()
 		{
 			HeroSharedBattleData data = Deploy(HeroOnBase());

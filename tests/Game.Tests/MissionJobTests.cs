@@ -91,6 +91,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMissionLeftAloneEndsAtItsTimeLimitAndTheGameReturnsToTheBase()
+		{
+			Attack(PickMission());
+
+			// Its four minutes, the preparation included (MissionBattleManager.cs:31), pass on the
+			// server's clock.
+			Boot.Servers.AdvanceClock(MissionBattleManager.MISSION_BATTLE_TOTAL_DURATION);
+			BackAtBase();
+
+			Assert.Null(GameContextManager.Instance.GetCurrentContext<MissionBattleGameContext>());
+			Assert.Null(OnServer(u => u.Battle));
+		}
+
+		[Fact]
 		public void TheDebugMenusDestroyControlWinsTheMissionWithAllItsStars()
 		{
 			Attack(PickMission());
@@ -176,6 +190,7 @@ namespace Game.Tests
 					mail.Info.SrcUserId = 77;
 					mail.Info.WinFlag = 60;
 					mail.Info.Money = 300;
+					mail.Info.DateTime = (uint)(Boot.Servers.State.Clock - 7200);
 					u.Mails.Add(mail);
 				}
 				return u.Mails.Count;
@@ -185,6 +200,8 @@ namespace Game.Tests
 			Frames.UntilLive(() => (reports = Object.FindObjectOfType<ReportsSection>()) != null && reports.pUIGrid.transform.childCount == 2);
 			BattleReportItem item = reports.pUIGrid.GetComponentsInChildren<BattleReportItem>()[0];
 			Assert.Equal("-300", item.labelMoney.text);
+			// Filed two hours ago.
+			Assert.Equal(TextHelper.GetFormatedText(1513, "2h"), item.labelTime.text);
 
 			item.ButtonShowBattleResultGetClick();
 			BattleMenu menu = null;

@@ -397,14 +397,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheDailyAwardReportsTheDaysLoggedInOnEnd()
+		public void TheDailyAwardPaysTheDaysGemsOnceADay()
 		{
+			OnServer(u => u.DailyAwardDay = -1);
+			int gems = Player.Gems;
 			// DailyLoginManager.cs:75, the award's public request.
 			DailyLoginManager.Instance.RequestGainDailyAward();
-			Frames.UntilLive(() => DailyLoginManager.Instance.CurDayLoginGainAwardFlag != -1);
+			Frames.UntilLive(() => DailyLoginManager.Instance.CurDayLoginGainAwardFlag == 1 && Player.Gems != gems);
 
-			Assert.Equal((OnServer(u => u.ContinueLoginDay), 1), (DailyLoginManager.Instance.ContinueLoginDay, DailyLoginManager.Instance.CurDayLoginGainAwardFlag));
-			Assert.Equal(Boot.Servers.State.Day, OnServer(u => u.DailyAwardDay));
+			// CashReward.xml: the daily login pays 10 gems.
+			Assert.Equal((OnServer(u => u.ContinueLoginDay), gems + 10), (DailyLoginManager.Instance.ContinueLoginDay, Player.Gems));
+			DailyLoginManager.Instance.RequestGainDailyAward();
+			Frames.UntilLive(() => DailyLoginManager.Instance.CurDayLoginGainAwardFlag == 0);
+			Assert.Equal((gems + 10, gems + 10), (Player.Gems, OnServer(u => u.Gems)));
 		}
 
 		[Fact]
