@@ -101,13 +101,15 @@ namespace Server
 		}
 
 		/// <summary>
-		/// 1510: a hero of ExchangeChip.xml for its shards. Answer 1511, then the shards.
+		/// 1510: a hero of ExchangeChip.xml for its shards. Answer 1511, then the shards; refused,
+		/// only the shards the user holds.
 		/// </summary>
 		private void OnExchangeHeroChip(UserState pUser, MSG_REQUEST_EXCHANGEHEROCHIP pRequest)
 		{
 			ExchangeChipData aData = state.ExchangeChipData.GetExchangeChipDataByID(pRequest.HeroId);
 			if (aData == null || !state.HeroData.HeroExists(pRequest.HeroId) || pUser.Shards < aData.HeroChipNum)
 			{
+				server.Money(pUser, MoneyType.Shards);
 				return;
 			}
 			pUser.Shards -= aData.HeroChipNum;
@@ -266,15 +268,14 @@ namespace Server
 
 		/// <summary>
 		/// 1512: one more hero place for Hero.xml's TakeHeroCash in gems, up to MaxChargeHeroNum.
-		/// Answer 1513 with the places bought, then the gems.
+		/// Answer 1513 with the places bought (as many as before when refused), then the gems.
 		/// </summary>
 		private void OnAddHeroGrid(UserState pUser, MSG_REQUEST_ADDHEROGRID pRequest)
 		{
-			if (pUser.ChargeHeroNum >= state.HeroData.MaxChargeHeroNum || !state.PayGems(pUser, state.HeroData.TakeHeroCash))
+			if (pUser.ChargeHeroNum < state.HeroData.MaxChargeHeroNum && state.PayGems(pUser, state.HeroData.TakeHeroCash))
 			{
-				return;
+				pUser.ChargeHeroNum++;
 			}
-			pUser.ChargeHeroNum++;
 			MSG_RESP_ADDHEROGRID aAnswer = MsgFactory.Create<MSG_RESP_ADDHEROGRID>();
 			aAnswer.ChargeHeroNum = pUser.ChargeHeroNum;
 			server.Send(pUser, aAnswer);

@@ -100,7 +100,8 @@ namespace Server
 		}
 
 		/// <summary>
-		/// 1605: the magic goes into a free slot. Answer 1606, then the money.
+		/// 1605: the magic goes into a free slot. Answer 1606, then the money; refused, the slots
+		/// as they are (1604).
 		/// </summary>
 		private void OnBuyMagicProps(UserState pUser, MSG_REQUEST_BUYMAGICPROPS pRequest)
 		{
@@ -109,6 +110,7 @@ namespace Server
 			if (aMagic == null || aHall == null || pUser.MagicSlots.Count >= Math.Min(MAX_SLOTS, aHall.MaxBuyMagicKind)
 				|| !state.Pay(pUser, BuildingUpgradeCost.CurrencyType.Gold, aMagic.GetItemByLevel(Level(pUser, pRequest.magicID) + 1).GetAttribute<int>(MagicDataItem.MagicAttribute.Gold), true))
 			{
+				SendMagicInfo(pUser);
 				return;
 			}
 			pUser.MagicSlots.Add(pRequest.magicID);

@@ -10,6 +10,8 @@ using JALVEDOR.CCMafia.Soldier;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Manager;
+using JALVEDOR.UI;
+using Server;
 using Xunit;
 
 namespace Game.Tests
@@ -501,6 +503,35 @@ namespace Game.Tests
 			// The boss (hero 441) costs 10 shards (ExchangeChip.xml).
 			Assert.Equal(441, Heroes.GetHeroInfoByID(got.Single()).HeroID);
 			Assert.Equal((441, shards - 10), OnServer(u => (u.Hero(got.Single()).HeroId, u.Shards)));
+		}
+
+		[Fact]
+		public void AShardExchangeTheServerRefusesShowsTheShardsHeld()
+		{
+			// The client counts the boss's 10 shards (ExchangeChip.xml), which the server no longer holds.
+			OnServer(u =>
+			{
+				u.Shards = 10;
+				Boot.Servers.Game.Money(u, MoneyType.Shards);
+				return u.Shards = 0;
+			});
+			Frames.UntilLive(() => Player.Shards == 10);
+			int heroes = Heroes.GetHeroCount();
+			HeroHireSection.OpenWindow(heroes + 1);
+			HeroHireSection hire = null;
+			Frames.Until(() => (hire = UnityEngine.Object.FindObjectOfType<HeroHireSection>()) != null && hire.HeroHireUIGrid.GetComponentInChildren<HeroExchangeItem>() != null);
+
+			// The boss's row, then its prompt's confirm button.
+			hire.HeroHireUIGrid.GetComponentInChildren<HeroExchangeItem>().gameObject.SendMessage("OnClick", null);
+			PromptPopup confirm = null;
+			Frames.Until(() => (confirm = UnityEngine.Object.FindObjectOfType<PromptPopup>()) != null);
+			confirm.OnConfirmButton();
+			Frames.UntilLive(() => Player.Shards == 0);
+
+			Assert.Equal("0", hire.PlayerCoinNumber.text);
+			Assert.Equal((heroes, heroes), (Heroes.GetHeroCount(), OnServer(u => u.Heroes.Count)));
+			WindowManager.Instance.PopAllDialogs();
+			Frames.Until(() => UnityEngine.Object.FindObjectOfType<HeroHireSection>() == null);
 		}
 
 		[Fact]
