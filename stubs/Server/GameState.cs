@@ -34,7 +34,6 @@ namespace Server
 			BuildingDataBag.BuildingType.Barrack,
 			BuildingDataBag.BuildingType.GoldMine,
 			BuildingDataBag.BuildingType.GoldVault,
-			BuildingDataBag.BuildingType.ManaVault,
 		};
 
 		public const int STARTER_GOLD = 1000;
