@@ -13,10 +13,10 @@ namespace Server
 	/// <summary>
 	/// An attack keeps what the client reports (buildings destroyed, loot, units lost, heroes
 	/// put in) and settles it on MSG_REQUEST_FINISHBATTLE, or once the clock passes its
-	/// preparation and battle time (the client's total battle duration): WinFlag is the share of buildings
-	/// destroyed (walls not counted) in percent, plus 128 when the town hall fell, which the
-	/// client turns into stars; the loot moves from the defender to the attacker; a PVP defender
-	/// finds a report in the mailbox; each hero put in gains its Hero.xml Exp.
+	/// preparation and battle time (the client's total battle duration): WinFlag is the share of
+	/// buildings destroyed (walls not counted) in percent, plus 128 when the town hall fell, which
+	/// the client turns into stars; the loot moves from the defender to the attacker; a PVP
+	/// defender finds a report in the mailbox; each hero put in gains its Hero.xml Exp.
 	/// </summary>
 	public class Battles
 	{
