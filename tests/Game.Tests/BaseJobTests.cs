@@ -539,6 +539,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AShardExchangeTheServerRefusesShowsTheShardsHeld()
+		{
+			// The client counts the boss's 10 shards (ExchangeChip.xml), which the server no longer holds.
+			SetMoney(u => u.Shards = 10);
+			OnServer(u => u.Shards = 0);
+			int heroes = Heroes.GetHeroCount();
+			HeroHireSection hire = HireWindow(b => b.OnExchangeShardsButtonPress());
+
+			// The boss's row, then its prompt's confirm button.
+			hire.HeroHireUIGrid.GetComponentInChildren<HeroExchangeItem>().gameObject.SendMessage("OnClick", null);
+			Window<PromptPopup>().OnConfirmButton();
+			Frames.UntilLive(() => Player.Shards == 0);
+
+			Assert.Equal("0", hire.PlayerCoinNumber.text);
+			Assert.Equal((heroes, heroes), (Heroes.GetHeroCount(), OnServer(u => u.Heroes.Count)));
+			CloseAll();
+		}
+
+		[Fact]
 		public void ARaisedStarMakesTheHeroItsNextStar()
 		{
 			int hero = ExchangeForBoss();
