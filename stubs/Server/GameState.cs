@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using JALVEDOR.CCMafia.Config;
 using JALVEDOR.CCMafia.Data;
@@ -26,7 +27,9 @@ namespace Server
 		public const int DAY = 24 * 60 * 60;
 
 		/// <summary>
-		/// The starter base's buildings, in the order they are laid out from the left.
+		/// The starter base's buildings, in the order they are laid out from the left: the row is
+		/// centred on the town hall, barrack, gold mine and gold vault, and the mana vault, which
+		/// stores the starter mana, stands at its right end.
 		/// </summary>
 		private static readonly BuildingDataBag.BuildingType[] STARTER_BUILDINGS =
 		{
@@ -34,6 +37,7 @@ namespace Server
 			BuildingDataBag.BuildingType.Barrack,
 			BuildingDataBag.BuildingType.GoldMine,
 			BuildingDataBag.BuildingType.GoldVault,
+			BuildingDataBag.BuildingType.ManaVault,
 		};
 
 		public const int STARTER_GOLD = 1000;
@@ -489,7 +493,7 @@ namespace Server
 			aUser.MissionCount = DungenData.DungenNum;
 
 			int aRowWidth = 0;
-			foreach (BuildingDataBag.BuildingType aType in STARTER_BUILDINGS)
+			foreach (BuildingDataBag.BuildingType aType in STARTER_BUILDINGS.Take(STARTER_BUILDINGS.Length - 1))
 			{
 				aRowWidth += Footprint(BuildingData.GetBaseBuildingDataById((int)aType)) + 1;
 			}

@@ -1,6 +1,7 @@
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.DebugMenu;
+using JALVEDOR.CCMafia.UI;
 using JALVEDOR.GameContext;
 using JALVEDOR.NC;
 using Server;
@@ -24,6 +25,8 @@ namespace Game.Tests
 			{
 				Assert.True(scene.BuildingManager.GetBuildingTypeCount(building.BuildingId) > 0);
 			}
+			// The HUD's mana storage is the starter mana vault's (Building.xml Resources_Stored).
+			Assert.NotEqual(TextHelper.GetText(1838) + " 0", MainMenu.Instance.ResourcesMenu.BoozeMaxLabel.text);
 		}
 
 		[Fact]
