@@ -521,7 +521,7 @@ public struct MSG_RESP_BUILDINFO_TEMP {
     public ushort PosY;
     public ushort IndexId;
     public byte BuildingId;
-    public byte LevelId;
+    public sbyte LevelId;
 }
 
 /// <summary>

@@ -70,13 +70,13 @@ namespace Server
 
 		/// <summary>
 		/// The buildings in parts of as many as a message holds, the last part marked by EndFlag;
-		/// the town hall, built first, leads the first part. A building still being built is left
-		/// out until done, as LevelId, a byte, cannot carry its level -1.
+		/// the town hall, built first, leads the first part. A building still being built (level -1)
+		/// goes only to its owner (pOwner); another player's view or attack leaves it out until done.
 		/// </summary>
-		public static List<MSG_RESP_BUILDINFO> BuildInfo(GameState pState, UserState pUser)
+		public static List<MSG_RESP_BUILDINFO> BuildInfo(GameState pState, UserState pUser, bool pOwner)
 		{
 			long aNow = pState.Clock;
-			List<BuildingState> aBuildings = pUser.Buildings.Where(b => b.Level >= 0).ToList();
+			List<BuildingState> aBuildings = pUser.Buildings.Where(b => pOwner || b.Level >= 0).ToList();
 			List<MSG_RESP_BUILDINFO> aParts = new List<MSG_RESP_BUILDINFO>();
 			int aStart = 0;
 			do
@@ -93,7 +93,7 @@ namespace Server
 					aMessage.Data[i].PosY = (ushort)aBuilding.PosY;
 					aMessage.Data[i].IndexId = (ushort)aBuilding.IndexId;
 					aMessage.Data[i].BuildingId = (byte)aBuilding.BuildingId;
-					aMessage.Data[i].LevelId = (byte)aBuilding.Level;
+					aMessage.Data[i].LevelId = (sbyte)aBuilding.Level;
 				}
 				aStart += aMessage.DataLen;
 				aMessage.EndFlag = aStart >= aBuildings.Count ? 1 : 0;
@@ -148,7 +148,7 @@ namespace Server
 		{
 			List<BaseMsg> aMessages = new List<BaseMsg>();
 			aMessages.Add(HeroInfo(pState, pUser));
-			aMessages.AddRange(BuildInfo(pState, pUser));
+			aMessages.AddRange(BuildInfo(pState, pUser, false));
 			aMessages.Add(SoldierLevel(pState, pUser));
 			foreach (BuildingState aBuilding in pUser.Buildings)
 			{

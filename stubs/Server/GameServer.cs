@@ -211,7 +211,7 @@ namespace Server
 			}
 			pSession.Send(BaseMessages.RoleInfo(State, aUser));
 			pSession.Send(BaseMessages.HeroInfo(State, aUser));
-			foreach (MSG_RESP_BUILDINFO aPart in BaseMessages.BuildInfo(State, aUser))
+			foreach (MSG_RESP_BUILDINFO aPart in BaseMessages.BuildInfo(State, aUser, true))
 			{
 				pSession.Send(aPart);
 			}

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using JALVEDOR.CCMafia.Authentication;
+using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.GameConnect;
 using JALVEDOR.CCMafia.Network;
 using JALVEDOR.CCMafia.UI;
@@ -234,6 +236,19 @@ namespace Game.Tests
 			OnServer(u => u.Name = name);
 			Reload();
 			Assert.Equal(name, PlayerManager.Instance.PlayerName);
+		}
+
+		[Fact]
+		public void ABuildingUnderConstructionIsBackAfterAReloadAndStillBuilding()
+		{
+			PlayerBuildingEntity altar = Place(BuildingDataBag.BuildingType.HeroAltar, u => u.Gold += 500);
+
+			Reload();
+
+			// Still being built, and its first level's hero slots (Building.xml) already count.
+			Assert.Equal((-1, true), (Buildings.GetRegisteredBuildingEntity(altar.IndexId).Level, Heroes.GetMaxHeroGridNumber() >= 3));
+			Boot.Servers.AdvanceClock(30);
+			Frames.UntilLive(() => Buildings.GetRegisteredBuildingEntity(altar.IndexId).Level == 0);
 		}
 
 		[Fact]

@@ -241,7 +241,8 @@ namespace JALVEDOR.CCMafia.Hero
             		else if (BuildingDataBag.GetBuildingType(buildingId) == BuildingDataBag.BuildingType.HeroAltar)
             		{
 
-                        var heroBuildingData = GameData.Instance.BuildingData.GetBuildingLevelData(pMsg.Data[i].BuildingId, pMsg.Data[i].LevelId);
+                        // An altar still being built (level -1) gives the slots of its first level.
+                        var heroBuildingData = GameData.Instance.BuildingData.GetBuildingLevelData(pMsg.Data[i].BuildingId, Math.Max(0, (int)pMsg.Data[i].LevelId));
                         if (heroBuildingData != null)
                         {
                             var heroAltarBuildingData = heroBuildingData as HeroAltarBuildingLevelData;
