@@ -423,9 +423,8 @@ namespace Game.Tests
 		public void AHerosInfoShowsItAndItsLockButtonLocksIt()
 		{
 			int hero = Hire();
-			// The hero's tile in the bag (HeroConsumeItem.OnClick), then the info's lock button (HeroInfoSection.cs:269).
-			HeroBag().HeroItemRoot.GetComponentsInChildren<HeroConsumeItem>().Single(i => i.pMainHeroEntity.ServerIndexId == hero).gameObject.SendMessage("OnClick", null);
-			HeroInfoSection info = Window<HeroInfoSection>();
+			// The hero's tile in the bag, then the info's lock button (HeroInfoSection.cs:269).
+			HeroInfoSection info = HeroInfo(hero);
 			Assert.Equal(TextHelper.GetText(GameData.Instance.HeroData.GetHeroData(Heroes.GetHeroInfoByID(hero).HeroID).NameId), info.HeroName.text);
 			info.OnButtonUnLockGetClick();
 			Frames.Run(1);
@@ -440,21 +439,18 @@ namespace Game.Tests
 		public void ARerolledTalentIsKeptWhenConfirmed()
 		{
 			int hero = Hire();
-			OnServer(u => u.Gems += 300);
-			int gems = OnServer(u => u.Gems);
-			int rolled = -1;
-			bool kept = false;
-			NotificationCenter.Instance.AddSingleListener<int, int, int>(HeroManagerNotification.HERO_RESPONSE_REROLL_TALENT, (pType, pHero, pTalent) => rolled = pTalent);
-			NotificationCenter.Instance.AddSingleListener<int, int, int>(HeroManagerNotification.HERO_RESPONSE_CONFIRM_REROLL_TALENT, (pType, pHero, pTalent) => kept = true);
-			// The reroll dialog's roll (HeroReRollConfirmSection.SetupDialog), then its keep button.
-			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_REROLL_TALENT, hero, 0);
-			Frames.UntilLive(() => rolled != -1 && Player.Gems == gems - 300);
-			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_CONFIRM_REROLL_TALENT, hero, 1);
-			Frames.UntilLive(() => kept);
+			int gems = Player.Gems;
+			HeroReRollConfirmSection window = RollZeal(hero);
+			// The rolled talent's name (HeroTalents.xml's NameId 31301), then the window's keep button.
+			Assert.Equal("Zeal", window.TalentName.text);
+			window.OnButtonOKWithThisTalentGetClick();
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).TalentId == 2);
 
-			// A roll costs 300 gems (Talent.xml's Cash), as the hero info asks (HeroReRollConfirmSection.HERO_REROLL_COST).
-			Assert.Equal(rolled, Heroes.GetHeroInfoByID(hero).TalentId);
-			Assert.Equal((rolled, gems - 300), OnServer(u => ((int)u.Hero(hero).TalentId, u.Gems)));
+			// The hero info shows the kept talent; each roll's 300 gems (Talent.xml's Cash, as the hero info
+			// asks: HeroReRollConfirmSection.HERO_REROLL_COST) were given first.
+			Assert.Equal("Zeal", Window<HeroInfoSection>().HeroTalentName.text);
+			Assert.Equal((2, gems), OnServer(u => ((int)u.Hero(hero).TalentId, u.Gems)));
+			CloseAll();
 		}
 
 		[Fact]
@@ -509,17 +505,18 @@ namespace Game.Tests
 		public void AHeroFallenInBattleIsRevivedForGems()
 		{
 			int hero = Hire();
-			SetOnHeroBase(hero);
+			PlayerHeroBaseBuildingEntity heroBase = SetOnHeroBase(hero);
 			// The battle's loss of the hero, on the server and as the battle posts it (MissionBattleManager.cs:261).
 			OnServer(u => u.Hero(hero).DeathEnd = Boot.Servers.State.Clock + 600);
 			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_KILLED, hero);
 			Frames.Run(1);
 			Assert.True(Heroes.GetHeroInfoByID(hero).DeathEndTime > 0);
-			OnServer(u => u.Gems += 10);
-			int gems = OnServer(u => u.Gems);
-			// The revive prompt's confirm (CostPromptPopup.cs:517).
-			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_REQUEST_REVIVE_HERO, hero);
+			SetMoney(u => u.Gems += 10);
+			int gems = Player.Gems;
+			// The hero base's menu's revive button (TargetFollowingMenu.cs:237), then its prompt's confirm (CostPromptPopup.cs:517).
+			Enter<CostPromptPopup>(heroBase, "button_menu_revive").OnConfirmButton();
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).DeathEndTime == 0 && Player.Gems == gems - 10);
+			CloseAll();
 
 			// A revive costs 10 gems (CostPromptPopup.OpenReviveWindow).
 			Assert.Equal((0L, gems - 10), OnServer(u => (u.Hero(hero).DeathEnd, u.Gems)));
@@ -562,13 +559,21 @@ namespace Game.Tests
 		{
 			int hero = ExchangeForBoss();
 			CloseAll();
-			OnServer(u => (u.Gold += 1000, u.Honor += 50, u.Hero(hero).Exp = 100));
-			(int gold, int honor) = OnServer(u => (u.Gold, u.Honor));
-			// The upgrade section's star button (HeroUpgradeSection.cs:222).
-			NotificationCenter.Instance.Notify<int>(HeroManagerNotification.HERO_REQUEST_UPGRADESTAR_HERO, hero);
+			// The hero list the server sends (HeroManager.cs:632) with the hero at its last level.
+			OnServer(u => u.Hero(hero).Exp = 3200);
+			HeroManager.Instance.RequestHeroInfo();
+			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).Lvl == 10);
+			SetMoney(u => (u.Gold, u.Honor) = (u.Gold + 1000, u.Honor + 50));
+			(int gold, int honor) = (Player.Gold, Player.Honor);
+			// The hero info's star button (HeroInfoSection.cs:279), offered at the hero's last level, then the upgrade window's (HeroUpgradeSection.cs:216).
+			HeroInfoSection info = HeroInfo(hero);
+			Assert.True(info.UpgradeButtonCollider.enabled);
+			info.OnButtonUpgradeHeroStarGetClick();
+			Window<HeroUpgradeSection>().OnButtonUpgradeGetClick();
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).HeroID == 443 && Player.Gold == gold - 1000);
+			CloseAll();
 
-			// Hero 441 at level 2 (100 experience, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
+			// Hero 441 at level 10 (3200 experience, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
 			Assert.Equal((443, gold - 1000, honor - 50), OnServer(u => (u.Hero(hero).HeroId, u.Gold, u.Honor)));
 		}
 

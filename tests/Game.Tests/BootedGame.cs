@@ -157,6 +157,40 @@ namespace Game.Tests
 			return Enter<HeroBagSection>(altar, "button_menu_enter");
 		}
 
+		/// <summary>The hero's tile in the hero bag (HeroBagSection.cs:85); gives the hero info it opens.</summary>
+		protected static HeroInfoSection HeroInfo(int pHero)
+		{
+			HeroBag().HeroItemRoot.GetComponentsInChildren<HeroConsumeItem>().Single(i => i.pMainHeroEntity.ServerIndexId == pHero).gameObject.SendMessage("OnClick", null);
+			return Window<HeroInfoSection>();
+		}
+
+		/// <summary>The hero info's reroll button (HeroInfoSection.cs:284) and its prompt's confirm open
+		/// the reroll window, whose opening rolls (HeroReRollConfirmSection.cs:63), then its reroll
+		/// button (HeroReRollConfirmSection.cs:134) until Zeal (server talent 2, Talent.xml) is rolled,
+		/// each roll's 300 gems (Talent.xml's Cash) given first; the windows stay open.</summary>
+		protected static HeroReRollConfirmSection RollZeal(int pHero)
+		{
+			HeroReRollConfirmSection window = null;
+			do
+			{
+				SetMoney(u => u.Gems += 300);
+				int gems = Player.Gems;
+				if (window == null)
+				{
+					HeroInfo(pHero).OnButtonReRollHeroGetClick();
+					Window<CostPromptPopup>().OnConfirmButton();
+					window = Window<HeroReRollConfirmSection>();
+				}
+				else
+				{
+					window.OnButtonReRollGetClick();
+				}
+				Frames.UntilLive(() => Player.Gems == gems - 300);
+			}
+			while (OnServer(u => u.Hero(pHero).NewTalentId) != 2);
+			return window;
+		}
+
 		/// <summary>A tap on the building (BuildingEntityInput.OnPress), then the press of its menu's
 		/// button at pIndex in the menu's order (TargetFollowingMenu.cs:96-207).</summary>
 		protected static void PressMenuButton(PlayerBuildingEntity pBuilding, int pIndex)

@@ -7,7 +7,6 @@ using JALVEDOR.CCMafia.UI;
 using JALVEDOR.DC;
 using JALVEDOR.NC;
 using JALVEDOR.NC.Battle;
-using JALVEDOR.NC.Manager;
 using Server;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -91,11 +90,11 @@ namespace Game.Tests
 		public void AHerosTalentFiresOnItsHitsForItsStatusBar()
 		{
 			int hero = HeroOnBase();
-			// The reroll dialog's keep button (HeroReRollConfirmSection.cs:125) for the talent the
-			// server rolled: Zeal (server talent 2, Talent.xml; talent 1 in HeroTalents.xml).
-			OnServer(u => u.Hero(hero).NewTalentId = 2);
-			NotificationCenter.Instance.Notify<int, int>(HeroManagerNotification.HERO_REQUEST_CONFIRM_REROLL_TALENT, hero, 1);
+			// The reroll window's keep button (HeroReRollConfirmSection.cs:121) for Zeal (server talent 2,
+			// Talent.xml; talent 1 in HeroTalents.xml).
+			RollZeal(hero).OnButtonOKWithThisTalentGetClick();
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).TalentId == 2);
+			CloseAll();
 			int unit = 0, talent = 0;
 			NotificationCenter.Instance.AddSingleListener<int, int>(BattleSystemNotification.HERO_FIRED_TALENT, (pUnit, pTalent) => (unit, talent) = (pUnit, pTalent));
 			HeroSharedBattleData data = Deploy(hero);
