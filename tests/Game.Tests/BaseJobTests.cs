@@ -575,6 +575,8 @@ namespace Game.Tests
 
 			// Hero 441 at level 10 (3200 experience, HeroLevels.xml) becomes 443 for 1000 gold and 50 honor (Hero.xml).
 			Assert.Equal((443, gold - 1000, honor - 50), OnServer(u => (u.Hero(hero).HeroId, u.Gold, u.Honor)));
+			// Back to its first level, below the heroes the arena tests give (ArenaJobTests.OwnHero).
+			OnServer(u => u.Hero(hero).Exp = 0);
 		}
 
 		[Fact]

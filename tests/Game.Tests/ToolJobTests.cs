@@ -197,7 +197,7 @@ namespace Game.Tests
 				Assert.Equal(12, effects("timedDamageEffect"));
 				Assert.Equal(1, effects("enhancementEffect"));
 				Object.Destroy(target().gameObject);
-				PickAndSpawn(scene.GetComponent<SkillTestScene>(), "boss(Id: 441 Lvl: 2)", "boss");
+				PickAndSpawn(scene.GetComponent<SkillTestScene>(), "boss(Id: 441 Lvl: 10)", "boss");
 			}
 			finally
 			{
