@@ -94,7 +94,7 @@ namespace Game.Tests
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_DELETE_BUILDING, pInfo => removing = true);
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => removed = true);
 			// The mine's menu: info, level-up, collect, then remove (Building.xml Button_Type 1,2,4,8,9).
-			PressMenuButton(mine, 3);
+			MenuButtons(mine)[3].ButtonClicked();
 			Frames.UntilLive(() => removing && Player.Gold != gold);
 
 			// Removing a mana mine costs its level's 150 gold and 10 s (Building.xml).
@@ -151,8 +151,7 @@ namespace Game.Tests
 			int price = int.Parse(row.CostLabel.text);
 			// The row's button, then its prompt's confirm (CostPromptPopup.OpenBuyCashWindow).
 			row.OnButtonClick();
-			CostPromptPopup prompt = null;
-			Frames.Until(() => (prompt = UnityEngine.Object.FindObjectOfType<CostPromptPopup>()) != null);
+			CostPromptPopup prompt = Window<CostPromptPopup>();
 			prompt.OnConfirmButton();
 			Frames.UntilLive(() => Player.Gold == gold + amount && Player.Gems != gems);
 

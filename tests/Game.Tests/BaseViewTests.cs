@@ -107,8 +107,7 @@ namespace Game.Tests
 			Tap(hall);
 			// The town hall's second button is its level-up (TargetFollowingMenu.cs:108).
 			Object.FindObjectOfType<TargetFollowingMenu>().GetComponentsInChildren<TargetFollowingMenuButton>()[1].ButtonClicked();
-			BuildingInfoSection window = null;
-			Frames.Until(() => (window = Object.FindObjectOfType<BuildingInfoSection>()) != null);
+			BuildingInfoSection window = Window<BuildingInfoSection>();
 
 			Assert.True(window.BuildingLevelUpDisplay.gameObject.activeSelf);
 			WindowManager.Instance.PopAllDialogs();

@@ -92,14 +92,21 @@ namespace Game.Tests
 			return window;
 		}
 
-		/// <summary>A tap on the building (BuildingEntityInput.OnPress), then its menu's button with the
-		/// icon pIcon (TargetFollowingMenuButtonFactory.cs:21-36); gives the window it opens.</summary>
-		protected static T Enter<T>(BuildingEntity pBuilding, string pIcon) where T : Component
+		/// <summary>A tap on the building (BuildingEntityInput.OnPress); gives its menu's buttons in the
+		/// menu's order (TargetFollowingMenu.cs:96-207).</summary>
+		protected static TargetFollowingMenuButton[] MenuButtons(BuildingEntity pBuilding)
 		{
 			pBuilding.SceneObject.SendMessage("OnPress", false);
 			Frames.Run(1);
+			return UnityEngine.Object.FindObjectOfType<TargetFollowingMenu>().GetComponentsInChildren<TargetFollowingMenuButton>();
+		}
+
+		/// <summary>The building's menu button with the icon pIcon (TargetFollowingMenuButtonFactory.cs:21-36);
+		/// gives the window it opens.</summary>
+		protected static T Enter<T>(BuildingEntity pBuilding, string pIcon) where T : Component
+		{
 			FieldInfo icon = typeof(TargetFollowingMenuButton).GetField("ButtonIcon", BindingFlags.NonPublic | BindingFlags.Instance);
-			UnityEngine.Object.FindObjectOfType<TargetFollowingMenu>().GetComponentsInChildren<TargetFollowingMenuButton>().Single(b => ((UISprite)icon.GetValue(b)).spriteName == pIcon).ButtonClicked();
+			MenuButtons(pBuilding).Single(b => ((UISprite)icon.GetValue(b)).spriteName == pIcon).ButtonClicked();
 			return Window<T>();
 		}
 
@@ -189,15 +196,6 @@ namespace Game.Tests
 			}
 			while (OnServer(u => u.Hero(pHero).NewTalentId) != 2);
 			return window;
-		}
-
-		/// <summary>A tap on the building (BuildingEntityInput.OnPress), then the press of its menu's
-		/// button at pIndex in the menu's order (TargetFollowingMenu.cs:96-207).</summary>
-		protected static void PressMenuButton(PlayerBuildingEntity pBuilding, int pIndex)
-		{
-			pBuilding.SceneObject.SendMessage("OnPress", false);
-			Frames.Run(1);
-			UnityEngine.Object.FindObjectOfType<TargetFollowingMenu>().GetComponentsInChildren<TargetFollowingMenuButton>()[pIndex].ButtonClicked();
 		}
 
 		/// <summary>The shard exchange's boss (hero 441) in the hire window (HeroExchangeItem.cs:83),

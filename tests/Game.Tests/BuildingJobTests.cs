@@ -101,8 +101,7 @@ namespace Game.Tests
 			BuildingMenuButton levelUp = RowButton("button_menu_levelup");
 			Assert.Equal(price.ToString("N0"), levelUp.ValueLabel.text);
 			levelUp.gameObject.SendMessage("OnClick", null);
-			CostPromptPopup prompt = null;
-			Frames.Until(() => (prompt = Object.FindObjectOfType<CostPromptPopup>()) != null);
+			CostPromptPopup prompt = Window<CostPromptPopup>();
 			prompt.OnConfirmButton();
 			Frames.UntilLive(() => raised && Player.Gold == gold - price);
 
@@ -120,11 +119,9 @@ namespace Game.Tests
 			// The menu's finish-now button (TargetFollowingMenuButtonFactory.cs:130) at one gem more
 			// than the player holds, then its prompt's confirm.
 			CostPromptPopup.OpenSpeedUpWindow(vault.IndexId, Player.Gems + 1);
-			CostPromptPopup prompt = null;
-			Frames.Until(() => (prompt = Object.FindObjectOfType<CostPromptPopup>()) != null);
+			CostPromptPopup prompt = Window<CostPromptPopup>();
 			prompt.OnConfirmButton();
-			PromptPopup shortOfGems = null;
-			Frames.Until(() => (shortOfGems = Object.FindObjectOfType<PromptPopup>()) != null);
+			PromptPopup shortOfGems = Window<PromptPopup>();
 
 			Assert.Equal("Not enough gems.", shortOfGems.ContentsLabel.text);
 			Assert.Equal(gems, OnServer(u => u.Gems));
@@ -156,9 +153,8 @@ namespace Game.Tests
 			bool sold = false;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => sold = pInfo.indexId == wall.IndexId);
 			// The wall's menu: info, full row, level-up, then sell (Building.xml Button_Type 1,2,7); then its prompt's confirm.
-			PressMenuButton(wall, 3);
-			PromptPopup prompt = null;
-			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
+			MenuButtons(wall)[3].ButtonClicked();
+			PromptPopup prompt = Window<PromptPopup>();
 			Assert.Equal("Sell this building?", prompt.ContentsLabel.text);
 			prompt.OnConfirmButton();
 			Frames.UntilLive(() => sold);

@@ -164,8 +164,7 @@ namespace Game.Tests
 			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_OPENED", pEnd => opened = true);
 			// The troops step starts while it is not completed (MainMenu.cs:197-199).
 			typeof(MainMenu).GetMethod("StartTutorial", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MainMenu.Instance, new object[] { TutorialManager.GameTutorial.TROOPS });
-			TutorialInfoWindow window = null;
-			Frames.Until(() => (window = Object.FindObjectOfType<TutorialInfoWindow>()) != null);
+			TutorialInfoWindow window = Window<TutorialInfoWindow>();
 
 			window.OnConfirmButton();
 			Frames.UntilLive(() => opened);
@@ -235,8 +234,7 @@ namespace Game.Tests
 			Assert.Equal(0, Missions.MissionCount);
 
 			PickMission().OnAttackButtonPress();
-			CostPromptPopup prompt = null;
-			Frames.Until(() => (prompt = Object.FindObjectOfType<CostPromptPopup>()) != null);
+			CostPromptPopup prompt = Window<CostPromptPopup>();
 			prompt.OnConfirmButton();
 			Frames.UntilLive(() => Missions.MissionCount > 0 && UIUtil.getPlayerGems() != gems);
 

@@ -15,8 +15,7 @@ namespace Game.Tests
 		public void AWindowOpensFromTheBaseWithItsParametersAndClosesAgain()
 		{
 			MainMenu.Instance.OnReputationButtonPress();
-			InfoPopup popup = null;
-			Frames.Until(() => (popup = Object.FindObjectOfType<InfoPopup>()) != null);
+			InfoPopup popup = Window<InfoPopup>();
 
 			Assert.Equal(TextHelper.GetText(164), popup.PopupFrame.TitleLabel.text);
 			Assert.Equal(TextHelper.GetText(117), popup.ContentsLabel.text);

@@ -290,8 +290,7 @@ namespace Game.Tests
 			RankingItem row = ranking.pUIGridRanking.GetComponentsInChildren<RankingItem>().First(r => r.Data.UserId != AuthManager.Instance.UserID);
 
 			row.OnButtonAttackGetClick();
-			PromptPopup prompt = null;
-			Frames.Until(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
+			PromptPopup prompt = Window<PromptPopup>();
 
 			// RankingSection.cs:301-308: without fighters the attack asks for them; with them, the shield's loss is told.
 			Assert.Equal(UIUtil.DoesPlayerHaveFighters() ? "Attacking now ends your shield. Attack anyway?" : "You need soldiers or heroes to attack.", prompt.ContentsLabel.text);
