@@ -33,8 +33,17 @@ namespace Server
 		private readonly Dictionary<string, long> idsByGuest = new Dictionary<string, long>();
 		private readonly Dictionary<long, string> keysById = new Dictionary<long, string>();
 		private readonly Dictionary<string, (long Id, long End)> keys = new Dictionary<string, (long Id, long End)>();
-		private readonly Dictionary<string, long> idsByBoundAccount = new Dictionary<string, long>();
 		private long lastId;
+
+		#endregion
+
+		#region Properties
+
+		/// <summary>
+		/// The account ids by the third-party account bound to them ("platform:account"). Lock the
+		/// state to change it while the server runs.
+		/// </summary>
+		public Dictionary<string, long> Bindings { get; } = new Dictionary<string, long>();
 
 		#endregion
 
@@ -99,11 +108,11 @@ namespace Server
 			long aId = IdOfKey(pKey);
 			string aBound = pType + ":" + pBoundId;
 			long aOwner;
-			if (aId == 0 || pBoundId.Length == 0 || (idsByBoundAccount.TryGetValue(aBound, out aOwner) && aOwner != aId))
+			if (aId == 0 || pBoundId.Length == 0 || (Bindings.TryGetValue(aBound, out aOwner) && aOwner != aId))
 			{
 				return 0;
 			}
-			idsByBoundAccount[aBound] = aId;
+			Bindings[aBound] = aId;
 			return aId;
 		}
 
@@ -112,7 +121,7 @@ namespace Server
 		/// </summary>
 		public bool IsBound(string pBoundId)
 		{
-			foreach (string aBound in idsByBoundAccount.Keys)
+			foreach (string aBound in Bindings.Keys)
 			{
 				if (aBound.Substring(aBound.IndexOf(':') + 1) == pBoundId)
 				{

@@ -150,8 +150,8 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Guest sign-in (m_guest, m_key, m_data, keep_time): the device's account id and a new
-		/// access key, or a refusal when the signature does not match.
+		/// Guest sign-in (m_guest, m_key, m_data, keep_time): the device's account id, a new access
+		/// key and whether the account is bound, or a refusal when the signature does not match.
 		/// </summary>
 		private object GuestLogin(NameValueCollection pQuery)
 		{
@@ -164,7 +164,7 @@ namespace Server
 			}
 			Dictionary<string, object> aResult = new Dictionary<string, object>
 			{
-				{ "0", new { login = "1", iggid = aId.ToString(), access_key = aKey, hasbind = "0" } },
+				{ "0", new { login = "1", iggid = aId.ToString(), access_key = aKey, hasbind = accounts.Bindings.ContainsValue(aId) ? "1" : "0" } },
 			};
 			return new { errCode = 0, errStr = string.Empty, result = aResult };
 		}

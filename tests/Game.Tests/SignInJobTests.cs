@@ -133,6 +133,28 @@ namespace Game.Tests
 			return ready.Value;
 		}
 
+		/// <summary>Binds the account to the Google account pAccount as the plugin reports the player's
+		/// choice (SopMessageNotification.cs:51) and runs pAction; then the platform drops the binding
+		/// and the device signs in as a guest again.</summary>
+		static void WithGoogleBound(string pAccount, Action pAction)
+		{
+			try
+			{
+				Assert.Equal(new[] { true }, BindResults(() => GameObject.Find("PushNotification").SendMessage("GooglePlayBindingLoginSucceeded", pAccount),
+					pResults => pResults.Count > 0));
+				pAction();
+			}
+			finally
+			{
+				lock (Boot.Servers.State)
+				{
+					Boot.Servers.Accounts.Bindings.Remove("googleplus:" + pAccount);
+				}
+				PlayerPrefs.SetString("ACCESSKEY", "stale");
+				SignIn();
+			}
+		}
+
 		/// <summary>The platform's account of a live key, or 0.</summary>
 		static long PlatformIdOf(string pKey)
 		{
@@ -351,6 +373,21 @@ namespace Game.Tests
 			Assert.Equal(new[] { false }, results);
 			Assert.False(AuthManager.Instance.IsBinded);
 			CloseWindows();
+		}
+
+		[Fact]
+		public void AnAccountBoundToGoogleReadsAsBoundAfterSwitchingToTheGuest()
+		{
+			WithGoogleBound("rook@example.com", () =>
+			{
+				string key = SopGameProperty.Instance.SignedKey;
+				Settings().OnGuestLogin();
+				Window<PromptPopup>().OnConfirmButton();
+				Frames.UntilLive(() => SopGameProperty.Instance.SignedKey != key);
+				Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
+
+				Assert.Equal((true, "1"), (AuthManager.Instance.IsBinded, PlayerPrefs.GetString("Bind")));
+			});
 		}
 
 		[Fact]

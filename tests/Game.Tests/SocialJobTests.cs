@@ -409,12 +409,16 @@ namespace Game.Tests
 			}
 			finally
 			{
-				// Unbound again for the sign-in tests (SopLoginAndBindHelper.cs:256-257, 294).
+				// Unbound again, on the client and the platform, for the sign-in tests (SopLoginAndBindHelper.cs:256-257, 294).
 				foreach ((string Field, object Value) unbound in new (string, object)[] { ("pBinded", "0"), ("pThirdPartAccountBinded", false) })
 				{
 					typeof(SopLoginAndBindHelper).GetField(unbound.Field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SopLoginAndBindHelper.Instance, unbound.Value);
 				}
 				UnityEngine.PlayerPrefs.DeleteKey("Bind");
+				lock (Boot.Servers.State)
+				{
+					Boot.Servers.Accounts.Bindings.Remove("googleplus:linked@example.com");
+				}
 				Close(box);
 			}
 		}
