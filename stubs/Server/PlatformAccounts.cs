@@ -66,14 +66,24 @@ namespace Server
 				aId = ++lastId;
 				idsByGuest[pGuest] = aId;
 			}
-			string aOldKey;
-			if (keysById.TryGetValue(aId, out aOldKey))
+			pKey = NewKey(aId, pKeepTime);
+			return aId;
+		}
+
+		/// <summary>
+		/// Signs in the account bound to the account pBoundId of the platform pType, signed as
+		/// md5(pGuest + LOGIN_PUBLIC_KEY + pSalt + pGameId): its id and a new key, or -1 with no key
+		/// when the signature does not match or no account is bound to pBoundId.
+		/// </summary>
+		public long SignInBound(string pBoundId, string pType, string pGuest, string pSalt, string pGameId, string pSignature, long pKeepTime, out string pKey)
+		{
+			pKey = null;
+			long aId;
+			if (Md5Hex(pGuest + LOGIN_PUBLIC_KEY + pSalt + pGameId) != pSignature || !Bindings.TryGetValue(pType + ":" + pBoundId, out aId))
 			{
-				keys.Remove(aOldKey);
+				return -1;
 			}
-			pKey = Guid.NewGuid().ToString("N");
-			keysById[aId] = pKey;
-			keys[pKey] = (aId, GameState.Now() + pKeepTime);
+			pKey = NewKey(aId, pKeepTime);
 			return aId;
 		}
 
@@ -144,6 +154,22 @@ namespace Server
 		#endregion
 
 		#region Private Methods
+
+		/// <summary>
+		/// A new key for the account pId, live for pKeepTime seconds; its previous key stops working.
+		/// </summary>
+		private string NewKey(long pId, long pKeepTime)
+		{
+			string aOldKey;
+			if (keysById.TryGetValue(pId, out aOldKey))
+			{
+				keys.Remove(aOldKey);
+			}
+			string aKey = Guid.NewGuid().ToString("N");
+			keysById[pId] = aKey;
+			keys[aKey] = (pId, GameState.Now() + pKeepTime);
+			return aKey;
+		}
 
 		private static string Md5Hex(string pText)
 		{

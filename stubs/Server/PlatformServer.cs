@@ -40,6 +40,11 @@ namespace Server
 		/// </summary>
 		public const int ORDER_UNKNOWN = 1000;
 
+		/// <summary>
+		/// s_type of a Google account's bind (SopLoginAndBindHelper.OnBindThirdPartAccountRequestWithName).
+		/// </summary>
+		public const string GOOGLE = "googleplus";
+
 		#endregion
 
 		#region Variables
@@ -108,6 +113,7 @@ namespace Server
 				{ "server_config", ServerConfig },
 				{ "event_config", EventConfig },
 				{ "guest_user_login_jalvedor", GuestLogin },
+				{ "google_plus_login_jalvedor", GoogleLogin },
 				{ "get_iggid_by_key", IdByKey },
 				{ "BindToJalvedorByKey", BindByKey },
 				{ "GuestBind3rdByKey", BindByThirdKey },
@@ -158,13 +164,35 @@ namespace Server
 			string aKey;
 			long aId = accounts.SignInGuest(pQuery["m_guest"] ?? string.Empty, pQuery["m_key"], pQuery["m_data"],
 				long.Parse(pQuery["keep_time"]), out aKey);
-			if (aId < 0)
+			return SignedIn(aId, aKey, "signature does not match");
+		}
+
+		/// <summary>
+		/// Google sign-in (m_google_plus_token: the Google account, m_guest, m_key, m_game_id, m_data,
+		/// keep_time): as the guest sign-in, for the account bound to that Google account, or a
+		/// refusal when none is or the signature does not match.
+		/// </summary>
+		private object GoogleLogin(NameValueCollection pQuery)
+		{
+			string aKey;
+			long aId = accounts.SignInBound(pQuery["m_google_plus_token"] ?? string.Empty, GOOGLE, pQuery["m_guest"] ?? string.Empty, pQuery["m_key"],
+				pQuery["m_game_id"], pQuery["m_data"], long.Parse(pQuery["keep_time"]), out aKey);
+			return SignedIn(aId, aKey, "no account bound or signature does not match");
+		}
+
+		/// <summary>
+		/// The answer to a sign-in: the account pId, its key pKey and whether it is bound, or the
+		/// refusal pRefusal when pId is below 0.
+		/// </summary>
+		private object SignedIn(long pId, string pKey, string pRefusal)
+		{
+			if (pId < 0)
 			{
-				return new { errCode = ERROR_REFUSED, errStr = "signature does not match" };
+				return new { errCode = ERROR_REFUSED, errStr = pRefusal };
 			}
 			Dictionary<string, object> aResult = new Dictionary<string, object>
 			{
-				{ "0", new { login = "1", iggid = aId.ToString(), access_key = aKey, hasbind = accounts.Bindings.ContainsValue(aId) ? "1" : "0" } },
+				{ "0", new { login = "1", iggid = pId.ToString(), access_key = pKey, hasbind = accounts.Bindings.ContainsValue(pId) ? "1" : "0" } },
 			};
 			return new { errCode = 0, errStr = string.Empty, result = aResult };
 		}

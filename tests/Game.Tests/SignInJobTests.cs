@@ -148,7 +148,7 @@ namespace Game.Tests
 			{
 				lock (Boot.Servers.State)
 				{
-					Boot.Servers.Accounts.Bindings.Remove("googleplus:" + pAccount);
+					Boot.Servers.Accounts.Bindings.Remove(PlatformServer.GOOGLE + ":" + pAccount);
 				}
 				PlayerPrefs.SetString("ACCESSKEY", "stale");
 				SignIn();
@@ -387,6 +387,30 @@ namespace Game.Tests
 				Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
 
 				Assert.Equal((true, "1"), (AuthManager.Instance.IsBinded, PlayerPrefs.GetString("Bind")));
+			});
+		}
+
+		[Fact]
+		public void GoogleSignInWithTheBoundAccountSignsInToItsAccountAndReloads()
+		{
+			string id = SopGameProperty.Instance.JalvedorId;
+			string key = SopGameProperty.Instance.SignedKey;
+			// The plugin reports the Google account the player signed in with (SopMessageNotification.cs:41);
+			// one bound to no account is refused.
+			GameObject.Find("PushNotification").SendMessage("GooglePlayLoginSucceeded", "knight@example.com");
+			Frames.UntilLive(() => Toast().StartsWith(TextHelper.GetText(34109)));
+			Assert.Equal(key, SopGameProperty.Instance.SignedKey);
+
+			WithGoogleBound("knight@example.com", () =>
+			{
+				key = SopGameProperty.Instance.SignedKey;
+				GameObject.Find("PushNotification").SendMessage("GooglePlayLoginSucceeded", "knight@example.com");
+				Frames.UntilLive(() => SopGameProperty.Instance.SignedKey != key);
+				Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
+
+				Assert.StartsWith(TextHelper.GetText(34115), Toast());
+				Assert.Equal((id, "2", true), (SopGameProperty.Instance.JalvedorId, PlayerPrefs.GetString("LoginType"), AuthManager.Instance.IsBinded));
+				Assert.Equal((long.Parse(id), long.Parse(id)), (PlatformIdOf(SopGameProperty.Instance.SignedKey), AuthManager.Instance.UserID));
 			});
 		}
 

@@ -417,7 +417,7 @@ namespace Game.Tests
 				UnityEngine.PlayerPrefs.DeleteKey("Bind");
 				lock (Boot.Servers.State)
 				{
-					Boot.Servers.Accounts.Bindings.Remove("googleplus:linked@example.com");
+					Boot.Servers.Accounts.Bindings.Remove(PlatformServer.GOOGLE + ":linked@example.com");
 				}
 				Close(box);
 			}
