@@ -70,6 +70,7 @@ namespace Player
 					resources.BoozeIcon.AddComponent<Animator>();
 					Add<NewReportsScript>(Child(root, "NewReports")); // the reports button's new-report badge (NewReportsScript.cs:18-37)
 					Add<AvailibleBuildingIcon>(Child(root, "ShopButtonBadge")); // the shop button's count of buildings still to build
+					Add<AwailableReward>(Child(root, "GiftBoxButtonBadge")); // the gift box button's count of rows to claim (AwailableReward.cs:25-35)
 					Overlays(root);
 					// BuildingMenu.cs:32-36,89-91: the selected wall row's buttons, made from its button prefab.
 					Add<BuildingMenu>(Child(root, "BuildingMenu")).MenuButtonPrefab = Prefab<BuildingMenuButton>(root, "BuildingMenuButton");

@@ -422,6 +422,7 @@ namespace Game.Tests
 		[Fact]
 		public void AWonAttackCompletesTheAttackTaskWhoseRewardIsClaimedFromTheGiftBox()
 		{
+			AwailableReward badge = Object.FindObjectOfType<AwailableReward>();
 			UserState rival;
 			lock (Boot.Servers.State)
 			{
@@ -430,13 +431,16 @@ namespace Game.Tests
 				me.Achievements[ATTACKS] = new AchievementTask { TaskId = ATTACKS, Num = 4 };
 				Boot.Servers.Game.OnBattleFinished(me, rival, 1);
 			}
+			// The HUD's gift box badge counts the task to claim.
+			Frames.UntilLive(() => badge.labelNumber.text == "1");
+			Assert.True(badge.pObjectBackground.activeSelf);
 			GiftBoxSection box = OpenGiftBox();
 			GiftBoxItem task = GiftRow(box, ATTACKS);
 			Frames.UntilLive(() => task.ButtonReward.isEnabled);
 			int gold = Player.Gold;
 
 			task.ButtonGetClick();
-			Frames.UntilLive(() => Player.Gold != gold);
+			Frames.UntilLive(() => Player.Gold != gold && !badge.pObjectBackground.activeSelf);
 
 			// Achievement.xml: five attacks won pay 500 gold; then twenty are asked for.
 			Assert.Equal(gold + 500, Player.Gold);
