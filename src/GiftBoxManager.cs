@@ -206,7 +206,6 @@ public class GiftBoxManager
                     // The target grows with might. For example, a level with Num 2 and might 500
                     // gets a MaxNum of 1000.
                     info.MaxNum = info.Num * (int)pMightValue;
-                    data.UpdateCurrentLevelInfo(info);
                 }
             }
             giftBoxData.UpdateExtendTaskSharedData(data);

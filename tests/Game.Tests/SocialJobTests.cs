@@ -437,6 +437,9 @@ namespace Game.Tests
 			GiftBoxSection box = OpenGiftBox();
 			GiftBoxItem task = GiftRow(box, ATTACKS);
 			Frames.UntilLive(() => task.ButtonReward.isEnabled);
+			// At level 0 the row shows its first level: five attacks won, the target scaled by might (GiftBoxManager.cs:208).
+			Assert.Equal(TextHelper.GetText(37101), task.lableTitle.text);
+			Assert.Equal(TextHelper.GetDividedText(5, (5 * Player.Might).ToString("N0")), task.labelCompletelyLabel.text);
 			int gold = Player.Gold;
 
 			task.ButtonGetClick();
