@@ -327,11 +327,16 @@ namespace Player
 					magic.MagicInfoUI = Add<MagicInfo>(Child(root, "MagicInfoUI")); // MagicSection.cs:41
 					magic.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // MagicSection.cs:43
 					magic.MagicItemPrefab = Prefab<MagicItem>(root, "MagicItem"); // MagicSection.cs:158
-					// MagicSection.cs:88-93: the owned-magic slots, as many as a player has (MagicSharedData.cs:12).
+					// MagicSection.cs:88-93: the owned-magic slots, as many as a player has (MagicSharedData.cs:12), each
+					// opening (OwnedMagic.cs:25) at the first relic hall level whose MaxBuyMagicKind (Building.xml)
+					// reaches it, or one past the last level.
+					MagicStoreBuildingLevelData[] levels = GameData.Instance.BuildingData.GetRelicHallhData().Levels;
 					magic.OwnedMagicArray = new OwnedMagic[JALVEDOR.CCMafia.SharedData.MagicSharedData.MAX_OWNED_SLOTS];
 					for (int i = 0; i < magic.OwnedMagicArray.Length; i++)
 					{
 						magic.OwnedMagicArray[i] = Add<OwnedMagic>(Child(root, "OwnedMagic" + i));
+						int opening = Array.FindIndex(levels, l => l.MaxBuyMagicKind > i);
+						magic.OwnedMagicArray[i].UnlockLevel = (opening < 0 ? levels.Length : opening) + 1;
 					}
 				}
 			},

@@ -370,12 +370,16 @@ namespace Game.Tests
 		public void TwoSpellsBoughtFromTheMagicWindowFillItsSlots()
 		{
 			RelicHall();
-			SetMoney(u => u.Gold += 1100);
+			// The two spells' 1100 gold, and 800 for the drive-by, so that only the slots stop its buy.
+			SetMoney(u => u.Gold += 1900);
 			int gold = Player.Gold;
 			// The relic hall menu's magic button (TargetFollowingMenuButtonFactory.cs:324).
 			MagicSection.OpenWindow(First(BuildingDataBag.BuildingType.RelicHall).Level);
 			MagicSection window = null;
 			Frames.Until(() => (window = UnityEngine.Object.FindObjectOfType<MagicSection>()) != null && window.ItemRoot.transform.childCount == 10);
+			// A level-1 hall holds two magics; the other slots show the levels that open them (Building.xml MaxBuyMagicKind).
+			Assert.Equal(new[] { true, true, false, false }, window.OwnedMagicArray.Select(o => o.GetIsFree()));
+			Assert.Equal(new[] { "", "", "2", "3" }, window.OwnedMagicArray.Select(o => o.LevelLabel.text));
 			// Each spell's body button (MagicItem.cs:144): the nurse patch for 500 gold, the roid rage for 600 (Magic.xml).
 			int[] spells = { 1, 2 };
 			for (int slot = 0; slot < spells.Length; slot++)
@@ -387,6 +391,13 @@ namespace Game.Tests
 			Assert.Equal(new[] { "magic_nursepatch", "magic_roidrage" }, window.OwnedMagicArray.Take(2).Select(o => o.IconSprite.spriteName));
 			Assert.Equal((gold - 1100, gold - 1100), (Player.Gold, OnServer(u => u.Gold)));
 			Assert.Equal(spells, OnServer(u => u.MagicSlots.ToArray()));
+			// With no slot free, the drive-by's button asks for no buy (MagicItem.cs:146).
+			bool asked = false;
+			NotifyDelegate<int> buy = pId => asked = true;
+			NotificationCenter.Instance.AddListener<int>("JALVEDOR.NC.Manager.Magic.MAGIC_BUY_MAGIC", buy);
+			window.ItemRoot.GetComponentsInChildren<MagicItem>().Single(i => i.GetID() == 0).OnBodyButtonPress();
+			NotificationCenter.Instance.RemoveListener<int>("JALVEDOR.NC.Manager.Magic.MAGIC_BUY_MAGIC", buy);
+			Assert.False(asked);
 			WindowManager.Instance.PopAllDialogs();
 			Frames.Run(2);
 		}
