@@ -541,9 +541,10 @@ namespace Player
 			// The gunman (Soldier.xml soldier 2) the same way; a battle pre-caches the army's soldiers
 			// before its loading is done (PlayerAttackingArmyManager.cs:72).
 			{ "Assets/Units/gunman_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
-			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
-			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
-			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48), with the player
+			// of its skills' effects (BattleHeroMobileUnit.cs:77, SkillTestScene.cs:341).
+			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); Add<MobileUnitSkillEffectPlayer>(prefab); } },
+			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); Add<MobileUnitSkillEffectPlayer>(prefab); } },
 			// A projectile (ProjectileAssetManager.cs:36) flies by its flyer (GenericProjectileEntity.cs:18,36),
 			// one that follows its target (DamageMediator.cs:393,414).
 			{ "Prefabs/Projectiles/arrow", prefab => Add<GuidedProjectileFlyer>(prefab) },

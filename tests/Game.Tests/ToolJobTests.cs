@@ -196,8 +196,14 @@ namespace Game.Tests
 				Frames.Run(30);
 				Assert.Equal(12, effects("timedDamageEffect"));
 				Assert.Equal(1, effects("enhancementEffect"));
-				Object.Destroy(target().gameObject);
-				PickAndSpawn(scene.GetComponent<SkillTestScene>(), "boss(Id: 441 Lvl: 10)", "boss");
+				// A hero's copies fire the skills the same way, at the same target (SkillTestScene.cs:341-343).
+				PickAndSpawn(scene.GetComponent<SkillTestScene>(), "boss(Id: 441 Lvl: 10)", "boss", () =>
+				{
+					GUI.ClickForTest(scene.GetComponent<SkillTestScene>(), "Spawn Skill");
+					Frames.Run(1);
+					Assert.Equal(2, effects("enhancementEffect"));
+					Object.Destroy(target().gameObject);
+				});
 			}
 			finally
 			{
@@ -207,8 +213,8 @@ namespace Game.Tests
 
 		/// <summary>The test scene's list button, then the asset's entry in its selection grid: the scene
 		/// swaps its copies for four of the asset, its summary tells of them and of the memory in use;
-		/// then the scene goes.</summary>
-		static void PickAndSpawn(MonoBehaviour pScene, string pEntry, string pAsset)
+		/// then pWith runs, if given, and the scene goes.</summary>
+		static void PickAndSpawn(MonoBehaviour pScene, string pEntry, string pAsset, System.Action pWith = null)
 		{
 			GUI.ClickForTest(pScene, "Select New Asset");
 			GUI.ClickForTest(pScene, pEntry);
@@ -219,6 +225,7 @@ namespace Game.Tests
 			string summary = pScene.GetComponentInChildren<GUIText>().text;
 			Assert.Contains("Spawning 4 of '" + pAsset + "'", summary);
 			Assert.Contains("MonoHeapSize:", summary);
+			pWith?.Invoke();
 			Object.Destroy(pScene.gameObject);
 			foreach (Transform copy in copies())
 			{
