@@ -70,6 +70,7 @@ namespace Player
 					resources.BoozeIcon.AddComponent<Animator>();
 					Add<NewReportsScript>(Child(root, "NewReports")); // the reports button's new-report badge (NewReportsScript.cs:18-37)
 					Add<AvailibleBuildingIcon>(Child(root, "ShopButtonBadge")); // the shop button's count of buildings still to build
+					Add<AwailableReward>(Child(root, "GiftBoxButtonBadge")); // the gift box button's count of rows to claim (AwailableReward.cs:25-35)
 					Overlays(root);
 					// BuildingMenu.cs:32-36,89-91: the selected wall row's buttons, made from its button prefab.
 					Add<BuildingMenu>(Child(root, "BuildingMenu")).MenuButtonPrefab = Prefab<BuildingMenuButton>(root, "BuildingMenuButton");
@@ -326,11 +327,16 @@ namespace Player
 					magic.MagicInfoUI = Add<MagicInfo>(Child(root, "MagicInfoUI")); // MagicSection.cs:41
 					magic.BackButton = Add<SubsectionBackButton>(Child(root, "BackButton")); // MagicSection.cs:43
 					magic.MagicItemPrefab = Prefab<MagicItem>(root, "MagicItem"); // MagicSection.cs:158
-					// MagicSection.cs:88-93: the owned-magic slots, as many as a player has (MagicSharedData.cs:12).
+					// MagicSection.cs:88-93: the owned-magic slots, as many as a player has (MagicSharedData.cs:12), each
+					// opening (OwnedMagic.cs:25) at the first relic hall level whose MaxBuyMagicKind (Building.xml)
+					// reaches it, or one past the last level.
+					MagicStoreBuildingLevelData[] levels = GameData.Instance.BuildingData.GetRelicHallhData().Levels;
 					magic.OwnedMagicArray = new OwnedMagic[JALVEDOR.CCMafia.SharedData.MagicSharedData.MAX_OWNED_SLOTS];
 					for (int i = 0; i < magic.OwnedMagicArray.Length; i++)
 					{
 						magic.OwnedMagicArray[i] = Add<OwnedMagic>(Child(root, "OwnedMagic" + i));
+						int opening = Array.FindIndex(levels, l => l.MaxBuyMagicKind > i);
+						magic.OwnedMagicArray[i].UnlockLevel = (opening < 0 ? levels.Length : opening) + 1;
 					}
 				}
 			},
@@ -535,9 +541,10 @@ namespace Player
 			// The gunman (Soldier.xml soldier 2) the same way; a battle pre-caches the army's soldiers
 			// before its loading is done (PlayerAttackingArmyManager.cs:72).
 			{ "Assets/Units/gunman_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
-			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48).
-			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
-			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); } },
+			// A hero the same way (HeroAssetManager.cs:47-51, HeroBaseUnitSpawner.cs:36-48), with the player
+			// of its skills' effects (BattleHeroMobileUnit.cs:77, SkillTestScene.cs:341).
+			{ "Assets/Units/boss_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); Add<MobileUnitSkillEffectPlayer>(prefab); } },
+			{ "Assets/Units/sniper_base_prefab.prefab", prefab => { Add<MeshAnimator>(prefab); Add<PathFollower>(prefab); Add<MobileUnitSkillEffectPlayer>(prefab); } },
 			// A projectile (ProjectileAssetManager.cs:36) flies by its flyer (GenericProjectileEntity.cs:18,36),
 			// one that follows its target (DamageMediator.cs:393,414).
 			{ "Prefabs/Projectiles/arrow", prefab => Add<GuidedProjectileFlyer>(prefab) },
