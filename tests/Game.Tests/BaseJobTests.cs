@@ -51,19 +51,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FinishingNowCompletesTheUpgradeForGems()
+		public void AnUpgradeFinishedNowForGemsReachesTheLastLevelWhoseMenuOffersNoLevelUp()
 		{
 			PlayerBuildingEntity vault = First(BuildingDataBag.BuildingType.GoldVault);
-			OnServer(u => u.Mana += 1200);
-			Upgrade(vault);
+			SetMoney(u => u.Mana += 1200);
+			// The vault's level-up button opens the upgrade window; its level-up button (BuildingLevelUpUI.cs:121).
+			Enter<BuildingInfoSection>(vault, "button_menu_levelup").BuildingLevelUpDisplay.OnLevelUpButtonPress();
+			Frames.UntilLive(() => vault.RemainingUpgradeTime > 0);
+			CloseAll();
 			int gems = Player.Gems;
-			// The finish-now prompt's confirm (CostPromptPopup.OnSpeedUpConfirm).
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_SPEED_BUILDING, vault.IndexId);
+			// The finish-now button, then its prompt's confirm.
+			Enter<CostPromptPopup>(vault, "button_menu_finish_now").OnConfirmButton();
 			Frames.UntilLive(() => vault.Level == 1 && Player.Gems != gems);
 
 			// 300 s left are worth 1 gem (UIUtil.ConvertBuildingTimeToGems).
 			Assert.Equal((0, gems - 1), (vault.RemainingUpgradeTime, Player.Gems));
 			Assert.Equal((1, gems - 1), OnServer(u => (u.Building(vault.IndexId).Level, u.Gems)));
+			// At its last level the vault's menu holds only its info button (Building.xml Button_Type 1,9),
+			// and a tap on the town hall still opens the hall's menu.
+			CloseAll();
+			Assert.Single(MenuButtons(vault));
+			Assert.NotEmpty(MenuButtons(First(BuildingDataBag.BuildingType.TownHall)));
+			CloseAll();
 		}
 
 		[Fact]
