@@ -525,6 +525,7 @@ namespace Player
 			{ "Assets/Buildings/magictower_base_prefab.prefab", Building },
 			{ "Assets/Buildings/cannontower_base_prefab.prefab", Building },
 			{ "Assets/Buildings/relichall_base_prefab.prefab", Building },
+			{ "Assets/Buildings/arena_base_prefab.prefab", Building },
 			{ "Assets/Buildings/wall_base_prefab.prefab", Wall },
 			{ "Assets/Buildings/herobase_base_prefab.prefab", Building },
 			{ "Assets/Buildings/trainingcenter_base_prefab.prefab", Building },

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Context;
+using JALVEDOR.CCMafia.Data;
 using JALVEDOR.CCMafia.FightClub;
 using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
@@ -18,7 +20,7 @@ using Result = JALVEDOR.CCMafia.FightClub.FightClubBattleResult;
 namespace Game.Tests
 {
 	/// <summary>The arena's jobs in the booted game: the lobby, a challenge and its fight, the
-	/// defence line-up, each started by the call its button or handler makes.</summary>
+	/// defence line-up, each reached through the arena building's menu.</summary>
 	public class ArenaJobTests : BootedGame
 	{
 		static FightClubData Arena
@@ -69,18 +71,67 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>The arena's window (TargetFollowingMenuButtonFactory.cs:201), once the server's
+		/// <summary>The arena's row in the shop's offence list (MainMenu.cs:363, the category's button),
+		/// then its buy button (ShopItem.cs:192).</summary>
+		static void BuyArena()
+		{
+			MainMenu.Instance.OnShopButtonPress();
+			ShopSection shop = null;
+			Frames.Until(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ChoiceMenuGameObject.activeSelf);
+			shop.ChoiceButtons.Single(b => b.ButtonType == ShopSection.ShopCatagoryType.Offence).gameObject.SendMessage("OnClick", null);
+			Frames.Run(1);
+			shop.ItemRoot.GetComponentsInChildren<ShopItem>().Single(i => i.NameLabel.text == TextHelper.GetText(10011)).OnBuyButton();
+		}
+
+		/// <summary>The arena (building 11), built once from the shop (2000 gold and 300 s in Building.xml,
+		/// which the town hall allows once); the shop asks a player with no role for one first
+		/// (ShopItem.cs:195), given in the role window (RoleSection.cs:89).</summary>
+		static PlayerBuildingEntity ArenaBuilding()
+		{
+			PlayerBuildingEntity arena = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.Arena);
+			if (arena != null)
+			{
+				return arena;
+			}
+			SetMoney(u => u.Gold += 2000);
+			if (!PlayerManager.Instance.IsPlayerRoleValid)
+			{
+				BuyArena();
+				RoleSection role = Window<RoleSection>();
+				role.nameInput.value = "Champ1";
+				role.OnConfirmName();
+				Frames.UntilLive(() => Object.FindObjectOfType<RoleSection>() == null);
+			}
+			arena = Place(BuyArena);
+			Boot.Servers.AdvanceClock(300);
+			Frames.UntilLive(() => arena.Level == 0);
+			return arena;
+		}
+
+		/// <summary>The arena's enter button (TargetFollowingMenuButtonFactory.cs:201), once the server's
 		/// answer is in.</summary>
 		static FightClubSection OpenLobby()
 		{
+			PlayerBuildingEntity arena = ArenaBuilding();
 			uint rank = 0;
 			DataContainer<FightClubData>.DataChangedDelegate answered = pData => rank = pData.RankingId;
 			DataCenter.Instance.GetData<FightClubData>("JALVEDOR.SharedData.FightClubData").OnDataChanged += answered;
-			FightClubSection.OpenWindow();
-			FightClubSection section = null;
-			Frames.UntilLive(() => rank != 0 && (section = Object.FindObjectOfType<FightClubSection>()) != null);
+			FightClubSection section = Enter<FightClubSection>(arena, "button_menu_enter");
+			Frames.UntilLive(() => rank != 0);
 			DataCenter.Instance.GetData<FightClubData>("JALVEDOR.SharedData.FightClubData").OnDataChanged -= answered;
 			return section;
+		}
+
+		/// <summary>The arena's defence button (TargetFollowingMenuButtonFactory.cs:211-215): its menu holds
+		/// info, defence, then enter (Building.xml Button_Type 1,3,9; TargetFollowingMenu.cs:133-141); until
+		/// the defence line-up is loaded.</summary>
+		static FightClubDefenseHud OpenDefence()
+		{
+			bool loaded = false;
+			NotificationCenter.Instance.AddSingleListener(FightClubContextNotification.LOADED, () => loaded = true);
+			MenuButtons(ArenaBuilding())[1].ButtonClicked();
+			Frames.UntilLive(() => loaded);
+			return Object.FindObjectOfType<FightClubDefenseHud>();
 		}
 
 		/// <summary>Selects the rival's tile and challenges it (FightClubItem.cs:28, FightClubSection.cs:320),
@@ -132,6 +183,8 @@ namespace Game.Tests
 			Assert.Equal((OnServer(u => Boot.Servers.State.Users[rival].Name), OnServer(u => Boot.Servers.State.Users[rival].ArenaRank.ToString())), (tile.labelName.text, tile.labelLevel.text));
 			Assert.Equal((OnServer(u => u.ArenaRank.ToString()), OnServer(u => u.RacingNum.ToString())), (section.labelRankingId.text, section.labelBattleChances.text));
 			Assert.NotEqual("", section.labelRacingRefreshTime.text);
+			// The server holds the arena built from the shop.
+			Assert.Equal(0, OnServer(u => u.Buildings.Single(b => b.BuildingId == (int)BuildingDataBag.BuildingType.Arena).Level));
 
 			WindowManager.Instance.PopDialog();
 			Frames.Until(() => section == null);
@@ -223,13 +276,7 @@ namespace Game.Tests
 		public void ASavedDefenceIsKeptByTheServerAndStandsAgainOnReturn()
 		{
 			int hero = OwnHero(442);
-			bool loaded = false;
-			NotificationCenter.Instance.AddSingleListener(FightClubContextNotification.LOADED, () => loaded = true);
-			// The defence button's handler (TargetFollowingMenuButtonFactory.cs:211-215).
-			NotificationCenter.Instance.Notify(FightClubContextNotification.REQUEST_RACING_INFO);
-			NotificationCenter.Instance.Notify(FightClubContextNotification.ENTER, -1L, 0U);
-			Frames.UntilLive(() => loaded);
-			FightClubDefenseHud hud = Object.FindObjectOfType<FightClubDefenseHud>();
+			FightClubDefenseHud hud = OpenDefence();
 			int units = Battle.HeroData.Count;
 			Deploy(hud.gameObject, hero, FightClubConsts.Team.Defender);
 
@@ -241,12 +288,9 @@ namespace Game.Tests
 			hud.ButtonExitGetClick();
 			UntilBaseShown();
 
-			loaded = false;
-			NotificationCenter.Instance.AddSingleListener(FightClubContextNotification.LOADED, () => loaded = true);
-			NotificationCenter.Instance.Notify(FightClubContextNotification.REQUEST_RACING_INFO);
-			NotificationCenter.Instance.Notify(FightClubContextNotification.ENTER, -1L, 0U);
-			Frames.UntilLive(() => loaded && Battle.HeroData.Count == units + 1);
-			Object.FindObjectOfType<FightClubDefenseHud>().ButtonExitGetClick();
+			hud = OpenDefence();
+			Frames.UntilLive(() => Battle.HeroData.Count == units + 1);
+			hud.ButtonExitGetClick();
 			UntilBaseShown();
 		}
 

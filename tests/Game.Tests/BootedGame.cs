@@ -60,11 +60,17 @@ namespace Game.Tests
 		protected static PlayerBuildingEntity Place(BuildingDataBag.BuildingType pType, Func<UserState, int> pGive)
 		{
 			OnServer(pGive);
+			return Place(() => NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)pType));
+		}
+
+		/// <summary>pBuy, which places a ghost, then the ghost's build button (TargetFollowingBuildButtons.cs:63).</summary>
+		protected static PlayerBuildingEntity Place(Action pBuy)
+		{
 			bool placing = false;
 			int? created = null;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.GhostBuildingInfo>(BuildingManagerNotification.GHOST_BUILDING_INSTANTIATED, pInfo => placing = true);
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_CREATE_BUILDING, pInfo => created = pInfo.indexId);
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CREATE_GHOST_BUILDING, (int)pType);
+			pBuy();
 			Frames.Until(() => placing);
 			UnityEngine.Object.FindObjectOfType<TargetFollowingBuildButtons>().OnConfirm();
 			Frames.UntilLive(() => created != null);
