@@ -221,6 +221,9 @@ namespace Game.Tests
 				}
 				BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
 
+				// The thug (Soldier.xml Move_Speed 200, 2 units a second: AbstractBattleMobileUnit.MOVING_SPEED_MULTIPLIER)
+				// reaches the nearest building and hits it within 30 s of the battle's 210 (PVPConsts).
+				Frames.Until(() => Battle.BuildingData.Values.Any(b => b.Health < b.MaxHealth), 30 * 30);
 				Frames.Until(() => Battle.DestructionPercent > 0, 30000);
 
 				Assert.Equal(TextHelper.AddPercentSign((int)(Battle.DestructionPercent * 100)), menu.BattleProgressPercentLabel.text);
