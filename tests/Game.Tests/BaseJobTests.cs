@@ -449,8 +449,19 @@ namespace Game.Tests
 			int hero = Hire();
 			int gems = Player.Gems;
 			HeroReRollConfirmSection window = RollZeal(hero);
-			// The rolled talent's name (HeroTalents.xml's NameId 31301), then the window's keep button.
+			// The rolled talent's name (HeroTalents.xml's NameId 31301).
 			Assert.Equal("Zeal", window.TalentName.text);
+			// More rolls, each shown as the server rolled it, never the Lvl-0 "None" (Talent.xml's chances).
+			for (int i = 0; i < 5; i++)
+			{
+				SetMoney(u => u.Gems += 300);
+				int before = Player.Gems;
+				window.OnButtonReRollGetClick();
+				Frames.UntilLive(() => Player.Gems == before - 300);
+				string rolled = OnServer(u => Boot.Servers.State.TalentData.TalentData.Single(t => t.Id == u.Hero(hero).NewTalentId).Name);
+				Assert.Equal(("Zeal", "Zeal"), (rolled, window.TalentName.text));
+			}
+			// The window's keep button.
 			window.OnButtonOKWithThisTalentGetClick();
 			Frames.UntilLive(() => Heroes.GetHeroInfoByID(hero).TalentId == 2);
 
