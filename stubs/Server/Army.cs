@@ -66,13 +66,21 @@ namespace Server
 		/// <summary>
 		/// 1403: SoldierNum soldiers join the barrack's queue (with those of their kind already
 		/// waiting); CreditFlag 1 pays the mana lacking in gems. Answer 1404 with their time, then
-		/// the money.
+		/// the money; past the barrack's troop space, refused with the queue (1409) and the mana
+		/// as they are.
 		/// </summary>
 		private void OnCreateSoldier(UserState pUser, MSG_REQUEST_CREATESOLDIER pRequest)
 		{
 			BuildingState aBarrack = Barrack(pUser, pRequest.BuildingIndexId);
-			if (aBarrack == null || pRequest.SoldierNum <= 0 || state.SoldierData.GetSoldierData(pRequest.SoldierId) == null)
+			SoldierData aSoldier = state.SoldierData.GetSoldierData(pRequest.SoldierId);
+			if (aBarrack == null || pRequest.SoldierNum <= 0 || aSoldier == null)
 			{
+				return;
+			}
+			if (Space(aBarrack) + aSoldier.Space * pRequest.SoldierNum > ((BarrackBuildingLevelData)state.LevelData(aBarrack.BuildingId, aBarrack.Level)).SoldiersTotalNumber)
+			{
+				SendTrainingQueue(pUser, aBarrack);
+				server.Money(pUser, MoneyType.Mana);
 				return;
 			}
 			SoldierLevelData aData = state.SoldierLevelData(pUser, pRequest.SoldierId);
@@ -220,23 +228,41 @@ namespace Server
 		#region Private Methods
 
 		/// <summary>
-		/// Each barrack's queue (1409), the first kind's time counting from its unit in training.
+		/// Each barrack's queue that holds soldiers (1409).
 		/// </summary>
 		private void SendTrainingQueues(UserState pUser)
 		{
 			foreach (BuildingState aBarrack in pUser.Buildings.Where(b => b.Training.Count > 0))
 			{
-				MSG_RESP_BUILDSOLDIERINFO aMessage = MsgFactory.Create<MSG_RESP_BUILDSOLDIERINFO>();
-				aMessage.BuildingIndexId = aBarrack.IndexId;
-				foreach (SoldierGroup aGroup in aBarrack.Training.Take(aMessage.Data.Length))
-				{
-					aMessage.Data[aMessage.DataLen].Id = (ushort)aGroup.SoldierId;
-					aMessage.Data[aMessage.DataLen].Num = (ushort)aGroup.Num;
-					aMessage.Data[aMessage.DataLen].NeedTime = (int)NeedTime(pUser, aBarrack, aGroup);
-					aMessage.DataLen++;
-				}
-				server.Send(pUser, aMessage);
+				SendTrainingQueue(pUser, aBarrack);
 			}
+		}
+
+		/// <summary>
+		/// The barrack's queue (1409), the first kind's time counting from its unit in training.
+		/// </summary>
+		private void SendTrainingQueue(UserState pUser, BuildingState pBarrack)
+		{
+			MSG_RESP_BUILDSOLDIERINFO aMessage = MsgFactory.Create<MSG_RESP_BUILDSOLDIERINFO>();
+			aMessage.BuildingIndexId = pBarrack.IndexId;
+			foreach (SoldierGroup aGroup in pBarrack.Training.Take(aMessage.Data.Length))
+			{
+				aMessage.Data[aMessage.DataLen].Id = (ushort)aGroup.SoldierId;
+				aMessage.Data[aMessage.DataLen].Num = (ushort)aGroup.Num;
+				aMessage.Data[aMessage.DataLen].NeedTime = (int)NeedTime(pUser, pBarrack, aGroup);
+				aMessage.DataLen++;
+			}
+			server.Send(pUser, aMessage);
+		}
+
+		/// <summary>
+		/// The troop space the barrack's soldiers take, trained and queued: each one's Soldier.xml
+		/// Space, as the client's camp meter counts it.
+		/// </summary>
+		private int Space(BuildingState pBarrack)
+		{
+			return pBarrack.Soldiers.Sum(s => state.SoldierData.GetSoldierData(s.Key).Space * s.Value)
+				+ pBarrack.Training.Sum(g => state.SoldierData.GetSoldierData(g.SoldierId).Space * g.Num);
 		}
 
 		/// <summary>

@@ -237,6 +237,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APressPastTheCampsTroopSpaceQueuesNothing()
+		{
+			DataContainer<ArmyCampSharedData> queue = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCreatingSoldierSharedDataId(Camp));
+			System.Func<int, int> space = pId => GameData.Instance.SoldierData.GetSoldierData(pId).Space;
+			// The camp's troop space (Building.xml Soldiers_Total_Number) less its soldiers', trained and queued (Soldier.xml Space).
+			int free = ((BarrackBuildingLevelData)GameData.Instance.BuildingData.GetBuildingLevelData((int)BuildingDataBag.BuildingType.Barrack, First(BuildingDataBag.BuildingType.Barrack).Level)).SoldiersTotalNumber
+				- Army.GetCompletedSoldiers().Sum(s => space(s.SoldierId) * s.Quantity) - queue.Data.GetCreatingSoldiers().Sum(s => space(s.SoldierId) * s.Quantity);
+			// A thug takes 1 and costs 25 mana (Soldier.xml); the mana of one more is given too.
+			SetMoney(u => u.Mana += 25 * (free + 1));
+			HireUnitSection window = TrainThugs(free);
+			int mana = Player.Mana, queued = queue.Data.GetCreatingSoldiers().Sum(s => s.Quantity);
+			bool answered = false;
+			DataContainer<ArmyCampSharedData>.DataChangedDelegate changed = pData => answered = true;
+			queue.OnDataChanged += changed;
+			// The thug once more; the server answers with the queue as it is (1409).
+			window.UnitItemRoot.GetComponentsInChildren<HireUnitItem>().Single(i => i.name == "01").gameObject.SendMessage("OnClick", null);
+			Frames.UntilLive(() => answered);
+			queue.OnDataChanged -= changed;
+
+			Assert.Equal((queued, mana), (queue.Data.GetCreatingSoldiers().Sum(s => s.Quantity), Player.Mana));
+			Assert.Equal((queued, mana), OnServer(u => (u.Building(Camp).Training.Sum(g => g.Num), u.Mana)));
+			// The thugs queued here leave the queue again, their mana paid back (CreatingUnitItem.OnClick).
+			for (int i = 0; i < free; i++)
+			{
+				Queued(window)[0].gameObject.SendMessage("OnClick", null);
+			}
+			Frames.UntilLive(() => queue.Data.GetCreatingSoldiers().Sum(s => s.Quantity) == queued - free);
+			SetMoney(u => u.Mana -= 25 * (free + 1));
+			CloseAll();
+		}
+
+		[Fact]
 		public void TrainingShortOfManaPaysTheRestInGems()
 		{
 			int mana = OnServer(u => u.Mana);
