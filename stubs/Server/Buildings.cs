@@ -14,7 +14,8 @@ namespace Server
 	/// A request flagged to use gems pays in gems what the player lacks of the price and, with
 	/// no builder free, frees the one whose work ends first by finishing it; a request with no
 	/// flag that the client also sends after its gem prompt (tower swap, walls) pays the lack in
-	/// gems too. What cannot be paid gets no answer, as the client has no refusal for it.
+	/// gems too. What cannot be paid gets no answer, as the client has no refusal for it; work
+	/// whose level row's Upgrade_Condition is unmet is refused with the money as it is.
 	/// </summary>
 	public class Buildings
 	{
@@ -60,8 +61,8 @@ namespace Server
 
 		/// <summary>
 		/// 1300: IndexId -1 builds BuildingId at PosX/PosY (level -1 until done), any other
-		/// upgrades that building; the price and time are the next level row's. Answer 1301 with
-		/// the time, then the money left.
+		/// upgrades that building; the price, time and condition are the next level row's. Answer
+		/// 1301 with the time, then the money left.
 		/// </summary>
 		private void OnCreateBuild(UserState pUser, MSG_REQUEST_CREATEBUILD pRequest)
 		{
@@ -71,6 +72,11 @@ namespace Server
 				return;
 			}
 			GeneralBuildingLevelData aData = aBuilding == null ? state.LevelData(pRequest.BuildingId, 0) : state.LevelData(aBuilding.BuildingId, aBuilding.Level + 1);
+			if (aData != null && !state.ConditionMet(pUser, aData))
+			{
+				server.Money(pUser, GameState.MoneyOf(aData.UpgradeCost.Currency), MoneyType.Gems);
+				return;
+			}
 			if (aData == null || !PayWork(pUser, aData.UpgradeCost, pRequest.QueueCreditFlag == 1))
 			{
 				return;
@@ -208,14 +214,17 @@ namespace Server
 
 		/// <summary>
 		/// 1333: a row of walls goes up one level at once, for the sum of their next levels'
-		/// prices. Answer 1334 with the walls raised, then the money.
+		/// prices, each wall whose next level's condition is met. Answer 1334 with the walls
+		/// raised, then the money; with none raised, only the money as it is.
 		/// </summary>
 		private void OnUpgradeWall(UserState pUser, MSG_REQUEST_UPGRADEWALL pRequest)
 		{
 			BuildingState[] aWalls = pRequest.Data.Take(pRequest.DataLen).Select(i => pUser.Building(i))
-				.Where(b => b != null && b.BuildingId == (int)BuildingDataBag.BuildingType.Wall && b.WorkEnd == 0 && state.LevelData(b.BuildingId, b.Level + 1) != null).ToArray();
+				.Where(b => b != null && b.BuildingId == (int)BuildingDataBag.BuildingType.Wall && b.WorkEnd == 0 && state.LevelData(b.BuildingId, b.Level + 1) != null
+					&& state.ConditionMet(pUser, state.LevelData(b.BuildingId, b.Level + 1))).ToArray();
 			if (aWalls.Length == 0)
 			{
+				server.Money(pUser, MoneyType.Gold, MoneyType.Gems);
 				return;
 			}
 			BuildingUpgradeCost aCost = state.LevelData(aWalls[0].BuildingId, aWalls[0].Level + 1).UpgradeCost;

@@ -228,6 +228,16 @@ namespace Server
 		}
 
 		/// <summary>
+		/// Whether the user meets a level row's Upgrade_Condition: a building of its kind at its
+		/// level or above (as the client's UIUtil.CheckBuildingUpgradeConditions reads it).
+		/// </summary>
+		public bool ConditionMet(UserState pUser, GeneralBuildingLevelData pData)
+		{
+			BuildingUpgradeCondition aCondition = pData.UpgradeCondition;
+			return aCondition == null || pUser.Buildings.Any(b => b.BuildingId == aCondition.BuildingId && b.Level >= aCondition.BuildingLevel);
+		}
+
+		/// <summary>
 		/// What the user's built vaults of pVaultType hold at most.
 		/// </summary>
 		public int MaxStorage(UserState pUser, BuildingDataBag.BuildingType pVaultType)

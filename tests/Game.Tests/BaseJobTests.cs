@@ -35,19 +35,21 @@ namespace Game.Tests
 		public void AnUpgradeRaisesTheLevelWhenItsTimeHasPassed()
 		{
 			PlayerBuildingEntity hall = First(BuildingDataBag.BuildingType.TownHall);
-			OnServer(u => u.Gold += 1000);
+			// The town hall's next level's price in gold and time (Building.xml), from the level it stands at (the wall row test raises it too).
+			int level = hall.Level;
+			GeneralBuildingLevelData next = GameData.Instance.BuildingData.GetBuildingLevelData(hall.EntityData.ID, level + 1);
+			OnServer(u => u.Gold += next.UpgradeCost.Amount);
 			int gold = OnServer(u => u.Gold);
 			bool completed = false;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, pInfo => completed = pInfo.indexId == hall.IndexId);
 			Upgrade(hall);
-			Frames.UntilLive(() => Player.Gold == gold - 1000);
+			Frames.UntilLive(() => Player.Gold == gold - next.UpgradeCost.Amount);
 
-			// The town hall's second level costs 1000 gold and takes 600 s (Building.xml).
-			Assert.Equal((0, 600), (hall.Level, hall.RemainingUpgradeTime));
-			Boot.Servers.AdvanceClock(600);
+			Assert.Equal((level, next.UpgradeTime), (hall.Level, hall.RemainingUpgradeTime));
+			Boot.Servers.AdvanceClock(next.UpgradeTime);
 			Frames.UntilLive(() => completed);
-			Assert.Equal((1, 0), (hall.Level, hall.RemainingUpgradeTime));
-			Assert.Equal((1, 0L, gold - 1000), OnServer(u => (u.Building(hall.IndexId).Level, u.Building(hall.IndexId).WorkEnd, u.Gold)));
+			Assert.Equal((level + 1, 0), (hall.Level, hall.RemainingUpgradeTime));
+			Assert.Equal((level + 1, 0L, gold - next.UpgradeCost.Amount), OnServer(u => (u.Building(hall.IndexId).Level, u.Building(hall.IndexId).WorkEnd, u.Gold)));
 		}
 
 		[Fact]
@@ -69,18 +71,30 @@ namespace Game.Tests
 		[Fact]
 		public void CancellingAnUpgradeStopsItAndPaysItsPriceBack()
 		{
-			PlayerBuildingEntity camp = First(BuildingDataBag.BuildingType.Barrack);
-			OnServer(u => u.Mana += 1000);
+			// The gold mine's second level (600 mana, Building.xml) requires no town hall level.
+			PlayerBuildingEntity mine = First(BuildingDataBag.BuildingType.GoldMine);
+			OnServer(u => u.Mana += 600);
 			int mana = OnServer(u => u.Mana);
 			bool cancelled = false;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_CANCELLED, pInfo => cancelled = true);
-			Upgrade(camp);
+			Upgrade(mine);
 			// The cancel prompt's callback (TargetFollowingMenuButtonFactory.cs:362).
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CANCEL_BUILDING, camp.IndexId);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CANCEL_BUILDING, mine.IndexId);
 			Frames.UntilLive(() => cancelled && Player.Mana == mana);
 
-			Assert.Equal((0, 0), (camp.Level, camp.RemainingUpgradeTime));
-			Assert.Equal((0, 0L, mana), OnServer(u => (u.Building(camp.IndexId).Level, u.Building(camp.IndexId).WorkEnd, u.Mana)));
+			Assert.Equal((0, 0), (mine.Level, mine.RemainingUpgradeTime));
+			Assert.Equal((0, 0L, mana), OnServer(u => (u.Building(mine.IndexId).Level, u.Building(mine.IndexId).WorkEnd, u.Mana)));
+		}
+
+		/// <summary>The mine's menu: info, level-up, collect, then remove (Building.xml Button_Type
+		/// 1,2,4,8,9), until the removal runs.</summary>
+		static void Remove(PlayerBuildingEntity pMine)
+		{
+			int gold = Player.Gold;
+			bool removing = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_DELETE_BUILDING, pInfo => removing = true);
+			MenuButtons(pMine)[3].ButtonClicked();
+			Frames.UntilLive(() => removing && Player.Gold != gold);
 		}
 
 		[Fact]

@@ -84,6 +84,19 @@ namespace Game.Tests
 			Assert.Single(row.WallEntities.Select(w => row.RowDirection == JALVEDOR.CCMafia.Buildings.Wall.RowDirection.Horizontal ? w.TopLeftCoords.y : w.TopLeftCoords.x).Distinct());
 		}
 
+		/// <summary>The selected row's level-up button, then its prompt's confirm, until the server's
+		/// money message is in.</summary>
+		static void RaiseRow()
+		{
+			bool answered = false;
+			DataContainer<PlayerData>.DataChangedDelegate money = pData => answered = true;
+			DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).OnDataChanged += money;
+			RowButton("button_menu_levelup").gameObject.SendMessage("OnClick", null);
+			Window<CostPromptPopup>().OnConfirmButton();
+			Frames.UntilLive(() => answered);
+			DataCenter.Instance.GetData<PlayerData>(PlayerData.PLAYER_DATA_ID).OnDataChanged -= money;
+		}
+
 		[Fact]
 		public void AWallRowIsRaisedALevelAtOnceForTheSumOfItsPrices()
 		{
@@ -95,14 +108,27 @@ namespace Game.Tests
 			int price = 500 * levels.Count(l => l == 0);
 			SetMoney(u => u.Gold += price);
 			int gold = Player.Gold;
+			Assert.Equal(price.ToString("N0"), RowButton("button_menu_levelup").ValueLabel.text);
+			// It requires the town hall's second level (Building.xml Upgrade_Condition), which the hall has not.
+			RaiseRow();
+
+			Assert.All(row.WallEntities, w => Assert.Equal(0, w.Level));
+			Assert.Equal((0, 0, gold), OnServer(u => (u.Building(walls[0].IndexId).Level, u.Building(walls[1].IndexId).Level, u.Gold)));
+			Assert.Equal(gold, Player.Gold);
+
+			// The town hall's level-up (its menu's second button, then the upgrade window's), 1000 gold and 600 s (Building.xml).
+			PlayerBuildingEntity hall = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.TownHall);
+			SetMoney(u => u.Gold += 1000);
+			CloseAll();
+			MenuButtons(hall)[1].ButtonClicked();
+			Window<BuildingInfoSection>().BuildingLevelUpDisplay.OnLevelUpButtonPress();
+			Frames.UntilLive(() => hall.RemainingUpgradeTime > 0);
+			Boot.Servers.AdvanceClock(600);
+			Frames.UntilLive(() => hall.Level == 1);
 			bool raised = false;
 			NotificationCenter.Instance.AddSingleListener<WallRowManagerNotification.WallRowInfo>(WallRowManagerNotification.WALL_ROW_UPGRADED, pInfo => raised = true);
-			// The row menu's level-up button, then its prompt's confirm.
-			BuildingMenuButton levelUp = RowButton("button_menu_levelup");
-			Assert.Equal(price.ToString("N0"), levelUp.ValueLabel.text);
-			levelUp.gameObject.SendMessage("OnClick", null);
-			CostPromptPopup prompt = Window<CostPromptPopup>();
-			prompt.OnConfirmButton();
+			row = SelectRow(walls[0], out levels);
+			RaiseRow();
 			Frames.UntilLive(() => raised && Player.Gold == gold - price);
 
 			Assert.All(row.WallEntities, w => Assert.Equal(1, w.Level));
