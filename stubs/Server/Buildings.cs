@@ -109,23 +109,24 @@ namespace Server
 		}
 
 		/// <summary>
-		/// 1305: stops a build or upgrade and pays its price back; a building never finished goes.
-		/// Answer 1306 (ErrorCode 1 when nothing runs there), then the money.
+		/// 1305: stops a build, upgrade or removal and pays its price back; a building never
+		/// finished goes. Answer 1306 (ErrorCode 1 when nothing runs there), then the money.
 		/// </summary>
 		private void OnCancelBuild(UserState pUser, MSG_REQUEST_CANCELBUILD pRequest)
 		{
 			BuildingState aBuilding = pUser.Building(pRequest.IndexId);
 			MSG_RESP_CANCELBUILD aAnswer = MsgFactory.Create<MSG_RESP_CANCELBUILD>();
 			aAnswer.IndexId = pRequest.IndexId;
-			if (aBuilding == null || aBuilding.WorkEnd == 0 || aBuilding.Removing)
+			if (aBuilding == null || aBuilding.WorkEnd == 0)
 			{
 				aAnswer.ErrorCode = 1;
 				server.Send(pUser, aAnswer);
 				return;
 			}
-			BuildingUpgradeCost aCost = state.LevelData(aBuilding.BuildingId, aBuilding.Level + 1).UpgradeCost;
+			BuildingUpgradeCost aCost = state.LevelData(aBuilding.BuildingId, aBuilding.Removing ? aBuilding.Level : aBuilding.Level + 1).UpgradeCost;
 			state.Give(pUser, aCost.Currency, aCost.Amount, true);
 			aBuilding.WorkEnd = 0;
+			aBuilding.Removing = false;
 			if (aBuilding.Level == -1)
 			{
 				pUser.Buildings.Remove(aBuilding);

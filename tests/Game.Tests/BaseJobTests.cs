@@ -98,21 +98,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ARemovedBuildingGoesWhenItsTimeHasPassed()
+		public void ACancelledRemovalPaysItsPriceBackAndARemovedBuildingGoesWhenItsTimeHasPassed()
 		{
 			PlayerBuildingEntity mine = Place(BuildingDataBag.BuildingType.ManaMine, u => u.Gold += 300);
 			Boot.Servers.AdvanceClock(10);
 			Frames.UntilLive(() => mine.Level == 0);
 			int gold = Player.Gold;
-			bool removing = false, removed = false;
-			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_DELETE_BUILDING, pInfo => removing = true);
-			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => removed = true);
-			// The mine's menu: info, level-up, collect, then remove (Building.xml Button_Type 1,2,4,8,9).
-			MenuButtons(mine)[3].ButtonClicked();
-			Frames.UntilLive(() => removing && Player.Gold != gold);
-
+			bool cancelled = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_CANCELLED, pInfo => cancelled = true);
+			Remove(mine);
 			// Removing a mana mine costs its level's 150 gold and 10 s (Building.xml).
 			Assert.Equal((10, gold - 150), (mine.RemainingUpgradeTime, Player.Gold));
+			// The menu's cancel button (TargetFollowingMenuButtonFactory.cs:136), then its prompt's confirm.
+			CloseAll();
+			Enter<PromptPopup>(mine, "button_menu_cancel").OnConfirmButton();
+			Frames.UntilLive(() => cancelled && Player.Gold == gold);
+
+			Assert.Equal(0, mine.RemainingUpgradeTime);
+			Assert.Equal((0L, false, gold), OnServer(u => (u.Building(mine.IndexId).WorkEnd, u.Building(mine.IndexId).Removing, u.Gold)));
+			CloseAll();
+			bool removed = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => removed = true);
+			Remove(mine);
 			Boot.Servers.AdvanceClock(10);
 			Frames.UntilLive(() => removed);
 			Frames.Run(1);
