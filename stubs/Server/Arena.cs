@@ -94,7 +94,8 @@ namespace Server
 		/// <summary>
 		/// 1704: a fight against ObjUserId, counted as won. Answer 1705 (ErrorCode 2 no such
 		/// opponent with a defence, 3 no fights left today), then the fights left (1713) and the
-		/// honor.
+		/// honor. A user with no hero (UIUtil.DoesPlayerHaveHeroes(true, true)) is refused with
+		/// only 1705 and no report, on which the client asks for a hero.
 		/// </summary>
 		private void OnRacingBattle(UserState pUser, MSG_REQUEST_RACINGBATTLE pRequest)
 		{
@@ -110,7 +111,7 @@ namespace Server
 			{
 				aAnswer.ErrorCode = 3;
 			}
-			if (aAnswer.ErrorCode != 0)
+			if (aAnswer.ErrorCode != 0 || pUser.Heroes.Count == 0)
 			{
 				server.Send(pUser, aAnswer);
 				return;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.FightClub;
@@ -267,6 +268,33 @@ namespace Game.Tests
 			OnServer(u => (u.RacingNum, u.RacingDay) = fights);
 			WindowManager.Instance.PopDialog();
 			Frames.Until(() => section == null);
+		}
+
+		[Fact]
+		public void AChallengeWithNoHeroAsksForOneAndCountsNothing()
+		{
+			long rival = Rival(441);
+			// The player's heroes are put aside, on the server and in the client's list.
+			List<HeroState> heroes = OnServer(u => { List<HeroState> all = u.Heroes.ToList(); u.Heroes.Clear(); return all; });
+			Dictionary<int, HeroEntity> entities = new Dictionary<int, HeroEntity>(Heroes.GetHeroMap());
+			Heroes.GetHeroMap().Clear();
+			FightClubSection section = OpenLobby();
+			(int, int, int, int, long) before = OnServer(u => (u.ArenaRank, u.Honor, u.RacingNum, u.ArenaReports.Count, u.ArenaOpponent));
+			section.gridPanel.GetComponentsInChildren<FightClubItem>().Single(i => i.Data.UserId == rival).gameObject.SendMessage("OnClick", null);
+
+			section.OnChallenge();
+			PromptPopup prompt = null;
+			Frames.UntilLive(() => (prompt = Object.FindObjectOfType<PromptPopup>()) != null);
+
+			Assert.Equal("You need a hero to fight in the arena.", prompt.ContentsLabel.text);
+			Assert.Equal(before, OnServer(u => (u.ArenaRank, u.Honor, u.RacingNum, u.ArenaReports.Count, u.ArenaOpponent)));
+			// The heroes come back, and the rival leaves the lobby's five places (MAX_RACINGENEMYNUM) to the other tests' rivals.
+			OnServer(u => { u.Heroes.AddRange(heroes); Boot.Servers.State.Users[rival].ArenaDefense.Clear(); return 0; });
+			foreach (KeyValuePair<int, HeroEntity> entity in entities)
+			{
+				Heroes.AddHeroEntity(entity.Key, entity.Value);
+			}
+			CloseAll();
 		}
 
 		[Fact]
