@@ -35,19 +35,21 @@ namespace Game.Tests
 		public void AnUpgradeRaisesTheLevelWhenItsTimeHasPassed()
 		{
 			PlayerBuildingEntity hall = First(BuildingDataBag.BuildingType.TownHall);
-			OnServer(u => u.Gold += 1000);
+			// The town hall's next level's price in gold and time (Building.xml), from the level it stands at (the wall row test raises it too).
+			int level = hall.Level;
+			GeneralBuildingLevelData next = GameData.Instance.BuildingData.GetBuildingLevelData(hall.EntityData.ID, level + 1);
+			OnServer(u => u.Gold += next.UpgradeCost.Amount);
 			int gold = OnServer(u => u.Gold);
 			bool completed = false;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_COMPLETED, pInfo => completed = pInfo.indexId == hall.IndexId);
 			Upgrade(hall);
-			Frames.UntilLive(() => Player.Gold == gold - 1000);
+			Frames.UntilLive(() => Player.Gold == gold - next.UpgradeCost.Amount);
 
-			// The town hall's second level costs 1000 gold and takes 600 s (Building.xml).
-			Assert.Equal((0, 600), (hall.Level, hall.RemainingUpgradeTime));
-			Boot.Servers.AdvanceClock(600);
+			Assert.Equal((level, next.UpgradeTime), (hall.Level, hall.RemainingUpgradeTime));
+			Boot.Servers.AdvanceClock(next.UpgradeTime);
 			Frames.UntilLive(() => completed);
-			Assert.Equal((1, 0), (hall.Level, hall.RemainingUpgradeTime));
-			Assert.Equal((1, 0L, gold - 1000), OnServer(u => (u.Building(hall.IndexId).Level, u.Building(hall.IndexId).WorkEnd, u.Gold)));
+			Assert.Equal((level + 1, 0), (hall.Level, hall.RemainingUpgradeTime));
+			Assert.Equal((level + 1, 0L, gold - next.UpgradeCost.Amount), OnServer(u => (u.Building(hall.IndexId).Level, u.Building(hall.IndexId).WorkEnd, u.Gold)));
 		}
 
 		[Fact]
@@ -78,36 +80,55 @@ namespace Game.Tests
 		[Fact]
 		public void CancellingAnUpgradeStopsItAndPaysItsPriceBack()
 		{
-			PlayerBuildingEntity camp = First(BuildingDataBag.BuildingType.Barrack);
-			OnServer(u => u.Mana += 1000);
+			// The gold mine's second level (600 mana, Building.xml) requires no town hall level.
+			PlayerBuildingEntity mine = First(BuildingDataBag.BuildingType.GoldMine);
+			OnServer(u => u.Mana += 600);
 			int mana = OnServer(u => u.Mana);
 			bool cancelled = false;
 			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_CANCELLED, pInfo => cancelled = true);
-			Upgrade(camp);
+			Upgrade(mine);
 			// The cancel prompt's callback (TargetFollowingMenuButtonFactory.cs:362).
-			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CANCEL_BUILDING, camp.IndexId);
+			NotificationCenter.Instance.Notify<int>(BuildingManagerNotification.DO_CANCEL_BUILDING, mine.IndexId);
 			Frames.UntilLive(() => cancelled && Player.Mana == mana);
 
-			Assert.Equal((0, 0), (camp.Level, camp.RemainingUpgradeTime));
-			Assert.Equal((0, 0L, mana), OnServer(u => (u.Building(camp.IndexId).Level, u.Building(camp.IndexId).WorkEnd, u.Mana)));
+			Assert.Equal((0, 0), (mine.Level, mine.RemainingUpgradeTime));
+			Assert.Equal((0, 0L, mana), OnServer(u => (u.Building(mine.IndexId).Level, u.Building(mine.IndexId).WorkEnd, u.Mana)));
+		}
+
+		/// <summary>The mine's menu: info, level-up, collect, then remove (Building.xml Button_Type
+		/// 1,2,4,8,9), until the removal runs.</summary>
+		static void Remove(PlayerBuildingEntity pMine)
+		{
+			int gold = Player.Gold;
+			bool removing = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_DELETE_BUILDING, pInfo => removing = true);
+			MenuButtons(pMine)[3].ButtonClicked();
+			Frames.UntilLive(() => removing && Player.Gold != gold);
 		}
 
 		[Fact]
-		public void ARemovedBuildingGoesWhenItsTimeHasPassed()
+		public void ACancelledRemovalPaysItsPriceBackAndARemovedBuildingGoesWhenItsTimeHasPassed()
 		{
 			PlayerBuildingEntity mine = Place(BuildingDataBag.BuildingType.ManaMine, u => u.Gold += 300);
 			Boot.Servers.AdvanceClock(10);
 			Frames.UntilLive(() => mine.Level == 0);
 			int gold = Player.Gold;
-			bool removing = false, removed = false;
-			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.REQUEST_DELETE_BUILDING, pInfo => removing = true);
-			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => removed = true);
-			// The mine's menu: info, level-up, collect, then remove (Building.xml Button_Type 1,2,4,8,9).
-			MenuButtons(mine)[3].ButtonClicked();
-			Frames.UntilLive(() => removing && Player.Gold != gold);
-
+			bool cancelled = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_CANCELLED, pInfo => cancelled = true);
+			Remove(mine);
 			// Removing a mana mine costs its level's 150 gold and 10 s (Building.xml).
 			Assert.Equal((10, gold - 150), (mine.RemainingUpgradeTime, Player.Gold));
+			// The menu's cancel button (TargetFollowingMenuButtonFactory.cs:136), then its prompt's confirm.
+			CloseAll();
+			Enter<PromptPopup>(mine, "button_menu_cancel").OnConfirmButton();
+			Frames.UntilLive(() => cancelled && Player.Gold == gold);
+
+			Assert.Equal(0, mine.RemainingUpgradeTime);
+			Assert.Equal((0L, false, gold), OnServer(u => (u.Building(mine.IndexId).WorkEnd, u.Building(mine.IndexId).Removing, u.Gold)));
+			CloseAll();
+			bool removed = false;
+			NotificationCenter.Instance.AddSingleListener<BuildingManagerNotification.BuildingInfo>(BuildingManagerNotification.BUILDING_DELETED, pInfo => removed = true);
+			Remove(mine);
 			Boot.Servers.AdvanceClock(10);
 			Frames.UntilLive(() => removed);
 			Frames.Run(1);
@@ -242,6 +263,38 @@ namespace Game.Tests
 			Frames.UntilLive(() => !Army.GetCreatingSoldiers().Any());
 			Assert.Empty(Queued(window));
 			Assert.Empty(OnServer(u => u.Building(Camp).Training));
+			CloseAll();
+		}
+
+		[Fact]
+		public void APressPastTheCampsTroopSpaceQueuesNothing()
+		{
+			DataContainer<ArmyCampSharedData> queue = DataCenter.Instance.GetData<ArmyCampSharedData>(ArmyCampSharedData.GetCreatingSoldierSharedDataId(Camp));
+			System.Func<int, int> space = pId => GameData.Instance.SoldierData.GetSoldierData(pId).Space;
+			// The camp's troop space (Building.xml Soldiers_Total_Number) less its soldiers', trained and queued (Soldier.xml Space).
+			int free = ((BarrackBuildingLevelData)GameData.Instance.BuildingData.GetBuildingLevelData((int)BuildingDataBag.BuildingType.Barrack, First(BuildingDataBag.BuildingType.Barrack).Level)).SoldiersTotalNumber
+				- Army.GetCompletedSoldiers().Sum(s => space(s.SoldierId) * s.Quantity) - queue.Data.GetCreatingSoldiers().Sum(s => space(s.SoldierId) * s.Quantity);
+			// A thug takes 1 and costs 25 mana (Soldier.xml); the mana of one more is given too.
+			SetMoney(u => u.Mana += 25 * (free + 1));
+			HireUnitSection window = TrainThugs(free);
+			int mana = Player.Mana, queued = queue.Data.GetCreatingSoldiers().Sum(s => s.Quantity);
+			bool answered = false;
+			DataContainer<ArmyCampSharedData>.DataChangedDelegate changed = pData => answered = true;
+			queue.OnDataChanged += changed;
+			// The thug once more; the server answers with the queue as it is (1409).
+			window.UnitItemRoot.GetComponentsInChildren<HireUnitItem>().Single(i => i.name == "01").gameObject.SendMessage("OnClick", null);
+			Frames.UntilLive(() => answered);
+			queue.OnDataChanged -= changed;
+
+			Assert.Equal((queued, mana), (queue.Data.GetCreatingSoldiers().Sum(s => s.Quantity), Player.Mana));
+			Assert.Equal((queued, mana), OnServer(u => (u.Building(Camp).Training.Sum(g => g.Num), u.Mana)));
+			// The thugs queued here leave the queue again, their mana paid back (CreatingUnitItem.OnClick).
+			for (int i = 0; i < free; i++)
+			{
+				Queued(window)[0].gameObject.SendMessage("OnClick", null);
+			}
+			Frames.UntilLive(() => queue.Data.GetCreatingSoldiers().Sum(s => s.Quantity) == queued - free);
+			SetMoney(u => u.Mana -= 25 * (free + 1));
 			CloseAll();
 		}
 
