@@ -72,16 +72,10 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>The arena's row in the shop's offence list (MainMenu.cs:363, the category's button),
-		/// then its buy button (ShopItem.cs:192).</summary>
+		/// <summary>The arena's row in the shop's offence list, then its buy button (ShopItem.cs:192).</summary>
 		static void BuyArena()
 		{
-			MainMenu.Instance.OnShopButtonPress();
-			ShopSection shop = null;
-			Frames.Until(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ChoiceMenuGameObject.activeSelf);
-			shop.ChoiceButtons.Single(b => b.ButtonType == ShopSection.ShopCatagoryType.Offence).gameObject.SendMessage("OnClick", null);
-			Frames.Run(1);
-			shop.ItemRoot.GetComponentsInChildren<ShopItem>().Single(i => i.NameLabel.text == TextHelper.GetText(10011)).OnBuyButton();
+			ShopCategory(ShopSection.ShopCatagoryType.Offence).ItemRoot.GetComponentsInChildren<ShopItem>().Single(i => i.NameLabel.text == TextHelper.GetText(10011)).OnBuyButton();
 		}
 
 		/// <summary>The arena (building 11), built once from the shop (2000 gold and 300 s in Building.xml,

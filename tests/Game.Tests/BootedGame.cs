@@ -90,6 +90,17 @@ namespace Game.Tests
 			Frames.UntilLive(() => OnServer(u => (u.Gold, u.Honor, u.Mana, u.Gems, u.Shards)) == (Player.Gold, Player.Honor, Player.Mana, Player.Gems, Player.Shards));
 		}
 
+		/// <summary>MainMenu's shop button (MainMenu.cs:363), then the category pType's button; gives the shop.</summary>
+		protected static ShopSection ShopCategory(ShopSection.ShopCatagoryType pType)
+		{
+			MainMenu.Instance.OnShopButtonPress();
+			ShopSection shop = null;
+			Frames.Until(() => (shop = UnityEngine.Object.FindObjectOfType<ShopSection>()) != null && shop.ChoiceMenuGameObject.activeSelf);
+			shop.ChoiceButtons.Single(b => b.ButtonType == pType).gameObject.SendMessage("OnClick", null);
+			Frames.Run(1);
+			return shop;
+		}
+
 		/// <summary>The window of type T, once it shows.</summary>
 		protected static T Window<T>() where T : Component
 		{

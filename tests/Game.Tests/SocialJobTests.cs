@@ -622,12 +622,7 @@ namespace Game.Tests
 		[Fact]
 		public void AShopCategoryListsItsBuildingsWithTheirPrices()
 		{
-			// MainMenu's shop button (MainMenu.cs:363), then the defence category's button.
-			MainMenu.Instance.OnShopButtonPress();
-			ShopSection shop = null;
-			Frames.Until(() => (shop = Object.FindObjectOfType<ShopSection>()) != null && shop.ChoiceMenuGameObject.activeSelf);
-			shop.ChoiceButtons.Single(b => b.ButtonType == ShopSection.ShopCatagoryType.Defence).gameObject.SendMessage("OnClick", null);
-			Frames.Run(1);
+			ShopSection shop = ShopCategory(ShopSection.ShopCatagoryType.Defence);
 
 			int[] ids = GameData.Instance.ShopData.getBuildingCatagoryBuildingIDS((int)ShopSection.ShopCatagoryType.Defence);
 			ShopItem[] rows = shop.ItemRoot.GetComponentsInChildren<ShopItem>();
