@@ -57,9 +57,7 @@ namespace Game.Tests
 		{
 			PlayerBuildingEntity vault = First(BuildingDataBag.BuildingType.GoldVault);
 			SetMoney(u => u.Mana += 1200);
-			// The vault's level-up button opens the upgrade window; its level-up button (BuildingLevelUpUI.cs:121).
-			Enter<BuildingInfoSection>(vault, "button_menu_levelup").BuildingLevelUpDisplay.OnLevelUpButtonPress();
-			Frames.UntilLive(() => vault.RemainingUpgradeTime > 0);
+			LevelUp(vault);
 			CloseAll();
 			int gems = Player.Gems;
 			// The finish-now button, then its prompt's confirm.

@@ -127,6 +127,14 @@ namespace Game.Tests
 			return Window<T>();
 		}
 
+		/// <summary>The building's level-up button, then the upgrade window's (BuildingLevelUpUI.cs:121), until
+		/// the upgrade runs.</summary>
+		protected static void LevelUp(PlayerBuildingEntity pBuilding)
+		{
+			Enter<BuildingInfoSection>(pBuilding, "button_menu_levelup").BuildingLevelUpDisplay.OnLevelUpButtonPress();
+			Frames.UntilLive(() => pBuilding.RemainingUpgradeTime > 0);
+		}
+
 		/// <summary>Closes every window and deselects the building.</summary>
 		protected static void CloseAll()
 		{

@@ -116,13 +116,11 @@ namespace Game.Tests
 			Assert.Equal((0, 0, gold), OnServer(u => (u.Building(walls[0].IndexId).Level, u.Building(walls[1].IndexId).Level, u.Gold)));
 			Assert.Equal(gold, Player.Gold);
 
-			// The town hall's level-up (its menu's second button, then the upgrade window's), 1000 gold and 600 s (Building.xml).
+			// The town hall's level-up, 1000 gold and 600 s (Building.xml).
 			PlayerBuildingEntity hall = (PlayerBuildingEntity)Buildings.GetFirstBuildingOfType(BuildingDataBag.BuildingType.TownHall);
 			SetMoney(u => u.Gold += 1000);
 			CloseAll();
-			MenuButtons(hall)[1].ButtonClicked();
-			Window<BuildingInfoSection>().BuildingLevelUpDisplay.OnLevelUpButtonPress();
-			Frames.UntilLive(() => hall.RemainingUpgradeTime > 0);
+			LevelUp(hall);
 			Boot.Servers.AdvanceClock(600);
 			Frames.UntilLive(() => hall.Level == 1);
 			bool raised = false;
