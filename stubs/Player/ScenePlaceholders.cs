@@ -104,8 +104,16 @@ namespace Player
 				}
 			},
 			// BattleMenu.cs:223,270,285 loads it; BattleResultsFX.cs:26-31 announces itself, and
-			// BattleResultsFX.cs:106 destroys the scene with it.
-			{ "BattleResultsFX", root => Add<BattleResutlsFX>(root).UIRoot = root },
+			// BattleResultsFX.cs:106 destroys the scene with it. The title's position tween waits
+			// for Play, and its end plays the second part (BattleResultsFX.cs:9-12,84).
+			{ "BattleResultsFX", root =>
+				{
+					BattleResutlsFX results = Add<BattleResutlsFX>(root);
+					results.UIRoot = root;
+					results.TitleAndBacking.TitlePositionTween.enabled = false;
+					results.TitleAndBacking.TitlePositionTween.onFinished.Add(new EventDelegate(results.PlayPart2));
+				}
+			},
 			// Another player's base: PlayerViewGameSceneContext.cs:166-173,207-211.
 			{ LevelName.PlayerViewHud, root =>
 				{

@@ -537,7 +537,7 @@ namespace Server
 					BuildingState aBuilding = new BuildingState();
 					aBuilding.IndexId = aBase.Count + 1;
 					aBuilding.BuildingId = XmlHelper.ReadIntegerAttribute(aRow, "BuildingID");
-					aBuilding.Level = XmlHelper.ReadIntegerAttribute(aRow, "Level");
+					aBuilding.Level = XmlHelper.ReadIntegerAttribute(aRow, "Level") - 1;
 					aBuilding.PosX = XmlHelper.ReadIntegerAttribute(aRow, "PosX");
 					aBuilding.PosY = XmlHelper.ReadIntegerAttribute(aRow, "PosY");
 					aBuilding.Storage = XmlHelper.ReadIntegerAttribute(aRow, "Storage", 0);

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using JALVEDOR.CCMafia.Audio;
 using JALVEDOR.CCMafia.Context;
 using JALVEDOR.CCMafia.Mission;
 using JALVEDOR.CCMafia.SharedData;
@@ -34,7 +35,7 @@ namespace Game.Tests
 
 		/// <summary>Leaves a battle that is still in preparation: the end button finishes it and the
 		/// game returns to the base (BattleMenu.cs:318-322).</summary>
-		static void LeaveBattle()
+		internal static void LeaveBattle()
 		{
 			Object.FindObjectOfType<BattleMenu>().OnEndBattleButtonPress();
 			BackAtBase();
@@ -52,7 +53,7 @@ namespace Game.Tests
 
 		/// <summary>Opens the mission window from the base, its first area, and there the mission
 		/// pMission (Dungen.xml).</summary>
-		static MissionRewardDisplay PickMission(int pMission = 1)
+		internal static MissionRewardDisplay PickMission(int pMission = 1)
 		{
 			HaveFighters();
 			MainMenu.Instance.OnBattleMissionButtonPress();
@@ -63,8 +64,15 @@ namespace Game.Tests
 			return section.RewardDisplay;
 		}
 
+		/// <summary>Waits until the music manager plays pMusic.</summary>
+		static void UntilMusic(Music pMusic)
+		{
+			UnityEngine.AudioSource music = UnityEngine.GameObject.Find("_MusicAudioSource").GetComponent<UnityEngine.AudioSource>();
+			Frames.UntilLive(() => music.clip.name == pMusic.ToString() && music.isPlaying);
+		}
+
 		/// <summary>Presses the attack button until the mission's battle has opened.</summary>
-		static void Attack(MissionRewardDisplay pDisplay)
+		internal static void Attack(MissionRewardDisplay pDisplay)
 		{
 			bool opened = false;
 			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_OPENED", pEnd => opened = true);
@@ -94,10 +102,16 @@ namespace Game.Tests
 		public void AMissionLeftAloneEndsAtItsTimeLimitAndTheGameReturnsToTheBase()
 		{
 			Attack(PickMission());
+			bool started = false;
+			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_STARTED", pEnd => started = true);
+			Frames.Until(() => started, 31 * 30);
 
 			// Its four minutes, the preparation included (MissionBattleManager.cs:31), pass on the
 			// server's clock.
 			Boot.Servers.AdvanceClock(MissionBattleManager.MISSION_BATTLE_TOTAL_DURATION);
+			// The results' title, once in place, plays the loss music (BattleResultsFX.cs:50-53,88).
+			UntilMusic(Music.BattleLoss);
+			Object.FindObjectOfType<BattleMenu>().OnExitButtonPress();
 			BackAtBase();
 
 			Assert.Null(GameContextManager.Instance.GetCurrentContext<MissionBattleGameContext>());
@@ -125,6 +139,7 @@ namespace Game.Tests
 			BattleMenu menu = Object.FindObjectOfType<BattleMenu>();
 			Assert.True(menu.BattleFinishedHUDRoot.activeSelf);
 			Assert.Equal("victory", Object.FindObjectOfType<BattleResutlsFX>().TitleAndBacking.TitleSprite.spriteName);
+			UntilMusic(Music.BattleWin);
 			menu.OnExitButtonPress();
 			BackAtBase();
 			// The mission window counts the stars won.

@@ -382,9 +382,11 @@ namespace Game.Tests
 				// selected as its tap does.
 				editor.menu.OnLoadMission();
 				editor.menu.buildingPopup.value = "GoldMine";
-				editor.menu.levelInput.value = "1";
+				editor.menu.levelInput.value = "2";
 				editor.menu.OnCreateBuilding();
 				Frames.Until(() => new[] { 0, 1, 2, 3, 4 }.All(i => buildings.GetRegisteredBuildingEntity(i)?.SceneObject != null), 100);
+				// Dungen.xml counts levels from 1, the entities from 0 (MissionEditorBuildingManager.cs:49-51).
+				Assert.Equal(new[] { 0, 0, 0, 0, 1 }, new[] { 0, 1, 2, 3, 4 }.Select(i => buildings.GetRegisteredBuildingEntity(i).Level));
 				// The new building stays where it was placed: its tile's middle is what a save writes (MissionEditorBuildingManager.cs:233-237).
 				BuildingEntity created = buildings.GetRegisteredBuildingEntity(4);
 				(ushort, ushort) tile = ((ushort)(created.TopLeftCoords.x + created.EntityData.Lattice2), (ushort)(created.TopLeftCoords.y + created.EntityData.Lattice2));
@@ -402,12 +404,29 @@ namespace Game.Tests
 				scene = LoadScene("MissionEditor");
 				MissionData mission = MissionEditor.Instance.DungenData.GetMissionDataById(0, 1);
 				Assert.Equal(new[] { 6, 7, 9, 4 }, mission.buildingDatas.Select(b => b.BuildingId));
-				Assert.Equal((1, tile), (mission.buildingDatas[3].Level, (mission.buildingDatas[3].PosX, mission.buildingDatas[3].PosY)));
+				Assert.Equal((2, tile), (mission.buildingDatas[3].Level, (mission.buildingDatas[3].PosX, mission.buildingDatas[3].PosY)));
+				Object.Destroy(scene);
+
+				// The server, started again on the saved table, plays the mine at its second level.
+				lock (Boot.Servers.State)
+				{
+					Boot.Servers.State.MissionBases[1] = new GameState(Path.GetDirectoryName(file)).MissionBases[1];
+				}
+				MissionJobTests.Attack(MissionJobTests.PickMission());
+				BattleData battle = DataCenter.Instance.GetData<BattleData>(BattleData.BATTLE_DATA_ID).Data;
+				Frames.Until(() => battle.BuildingData.ContainsKey(4));
+				// Building.xml: the gold mine's second level holds 450 HP, its first 400.
+				Assert.Equal(450f, battle.BuildingData[4].MaxHealth);
+				MissionJobTests.LeaveBattle();
 			}
 			finally
 			{
 				data.SetValue(null, loaded);
 				File.WriteAllText(file, table);
+				lock (Boot.Servers.State)
+				{
+					Boot.Servers.State.MissionBases[1] = new GameState(Path.GetDirectoryName(file)).MissionBases[1];
+				}
 				Object.Destroy(scene);
 				if (GameContextManager.Instance.GetCurrentContext<GameSceneContext>() == null)
 				{
