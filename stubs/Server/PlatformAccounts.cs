@@ -110,17 +110,21 @@ namespace Server
 
 		/// <summary>
 		/// Binds the account of the live key pKey to the account pBoundId of the platform pType:
-		/// the account id, or 0 when the key is not live, pBoundId is empty or already bound to
-		/// another account.
+		/// the account id, 0 when the key is not live or pBoundId is empty, or -1 when pBoundId is
+		/// already bound to another account.
 		/// </summary>
 		public long Bind(string pKey, string pBoundId, string pType)
 		{
 			long aId = IdOfKey(pKey);
 			string aBound = pType + ":" + pBoundId;
 			long aOwner;
-			if (aId == 0 || pBoundId.Length == 0 || (Bindings.TryGetValue(aBound, out aOwner) && aOwner != aId))
+			if (aId == 0 || pBoundId.Length == 0)
 			{
 				return 0;
+			}
+			if (Bindings.TryGetValue(aBound, out aOwner) && aOwner != aId)
+			{
+				return -1;
 			}
 			Bindings[aBound] = aId;
 			return aId;

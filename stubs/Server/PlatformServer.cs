@@ -35,6 +35,12 @@ namespace Server
 		public const int ERROR_REFUSED = 1;
 
 		/// <summary>
+		/// errCode of a bind to a third-party account bound to another account (the client's
+		/// SopLoginAndBindHelper.HandleBindJalvedorId).
+		/// </summary>
+		public const int ERROR_BOUND_ELSEWHERE = 10023;
+
+		/// <summary>
 		/// code of a pay notification for an order the platform does not know (the client's
 		/// SopBillManager.OnPayNotifyToJALVEDORFromSopServer).
 		/// </summary>
@@ -231,10 +237,15 @@ namespace Server
 		}
 
 		/// <summary>
-		/// The answer to a bind: the account pId bound, with its key pKey, or a refusal when pId is 0.
+		/// The answer to a bind: the account pId bound, with its key pKey, or a refusal when pId is 0,
+		/// or when it is -1, the third-party account being bound to another account.
 		/// </summary>
 		private static object Bound(long pId, string pKey)
 		{
+			if (pId == -1)
+			{
+				return new { errCode = ERROR_BOUND_ELSEWHERE, errStr = "bound to another account" };
+			}
 			if (pId == 0)
 			{
 				return new { errCode = ERROR_REFUSED, errStr = "nothing to bind" };

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using JALVEDOR.CCMafia.Authentication;
 using JALVEDOR.CCMafia.Buildings;
 using JALVEDOR.CCMafia.Data;
@@ -387,6 +388,38 @@ namespace Game.Tests
 				Frames.UntilLive(() => BaseLoaded() && OnServer(u => Boot.Servers.State.SessionOf(u.UserId)) != null);
 
 				Assert.Equal((true, "1"), (AuthManager.Instance.IsBinded, PlayerPrefs.GetString("Bind")));
+			});
+		}
+
+		[Fact]
+		public void AGoogleAccountBoundToAnotherPlayerStaysWithItAndTheBindSaysSo()
+		{
+			WithGoogleBound("bishop@example.com", () =>
+			{
+				long first = long.Parse(SopGameProperty.Instance.JalvedorId);
+				// A second device (SopLoginAndBindHelper.cs:936, SopMessageNotification.cs:131-136)
+				// signs in as a new guest and binds the same Google account.
+				FieldInfo device = typeof(SystemInfo).GetField("uniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static);
+				object firstDevice = device.GetValue(null);
+				try
+				{
+					device.SetValue(null, "second-device");
+					PlayerPrefs.SetString("ACCESSKEY", "stale");
+					SignIn();
+					Assert.NotEqual(first, long.Parse(SopGameProperty.Instance.JalvedorId));
+					Assert.Equal(new[] { false }, BindResults(() => GameObject.Find("PushNotification").SendMessage("GooglePlayBindingLoginSucceeded", "bishop@example.com"),
+						pResults => pResults.Count > 0));
+
+					Assert.StartsWith(TextHelper.GetText(34140), Toast());
+					lock (Boot.Servers.State)
+					{
+						Assert.Equal(first, Boot.Servers.Accounts.Bindings[PlatformServer.GOOGLE + ":bishop@example.com"]);
+					}
+				}
+				finally
+				{
+					device.SetValue(null, firstDevice);
+				}
 			});
 		}
 

@@ -365,6 +365,7 @@ namespace Game.Tests
 		{
 			string file = Path.Combine(Application.streamingAssetsPath, "GameData", "Xmls", "Dungen.xml");
 			string table = File.ReadAllText(file);
+			List<BuildingState> shipped = Boot.Servers.State.MissionBases[1];
 			// The editor is its own first scene, started before any game data loads
 			// (MissionEditor.cs:30-33): it gets game data not yet loaded, then the game's back.
 			FieldInfo data = typeof(GameData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
@@ -425,7 +426,7 @@ namespace Game.Tests
 				File.WriteAllText(file, table);
 				lock (Boot.Servers.State)
 				{
-					Boot.Servers.State.MissionBases[1] = new GameState(Path.GetDirectoryName(file)).MissionBases[1];
+					Boot.Servers.State.MissionBases[1] = shipped;
 				}
 				Object.Destroy(scene);
 				if (GameContextManager.Instance.GetCurrentContext<GameSceneContext>() == null)
