@@ -64,6 +64,16 @@ namespace Game.Tests
 			return section.RewardDisplay;
 		}
 
+		/// <summary>Attacks the first mission and runs its preparation's 30 s until the battle starts
+		/// (MissionBattleManager.cs:26).</summary>
+		static void AttackUntilStarted()
+		{
+			Attack(PickMission());
+			bool started = false;
+			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_STARTED", pEnd => started = true);
+			Frames.Until(() => started, 31 * 30);
+		}
+
 		/// <summary>Waits until the music manager plays pMusic.</summary>
 		static void UntilMusic(Music pMusic)
 		{
@@ -101,10 +111,7 @@ namespace Game.Tests
 		[Fact]
 		public void AMissionLeftAloneEndsAtItsTimeLimitAndTheGameReturnsToTheBase()
 		{
-			Attack(PickMission());
-			bool started = false;
-			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_STARTED", pEnd => started = true);
-			Frames.Until(() => started, 31 * 30);
+			AttackUntilStarted();
 
 			// Its four minutes, the preparation included (MissionBattleManager.cs:31), pass on the
 			// server's clock.
@@ -121,11 +128,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheDebugMenusDestroyControlWinsTheMissionWithAllItsStarsWhichOpenTheNext()
 		{
-			Attack(PickMission());
-			bool started = false;
-			NotificationCenter.Instance.AddSingleListener<int>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_STARTED", pEnd => started = true);
-			// The preparation ends after its 30 s (MissionBattleManager.cs:26).
-			Frames.Until(() => started, 31 * 30);
+			AttackUntilStarted();
 			BattleResultData result = null;
 			NotificationCenter.Instance.AddSingleListener<BattleResultData>("JALVEDOR.NC.Manager.MissionBattle.MISSION_BATTLE_HAS_FINISHED", pResult => result = pResult);
 
