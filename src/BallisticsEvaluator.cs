@@ -41,7 +41,7 @@ public struct BallisticsEvaluator
         float deltaXZ = displacement.magnitude;
 
         // The signed pGravity is passed here, while the stored gravity is its absolute value.
-        initialAngle = BallisticsEvaluator.CalculateRequiredLaunchIncline(pSpeed, pGravity, deltaXZ, deltaY, indirect);
+        initialAngle = BallisticsEvaluator.CalculateRequiredLaunchIncline(pSpeed, pGravity, deltaXZ, -deltaY, indirect);
         initialSpeedXZ = Mathf.Cos(Mathf.Deg2Rad * initialAngle) * initialSpeed;
         initialSpeedY = Mathf.Sin(Mathf.Deg2Rad * initialAngle) * initialSpeed;
     }
