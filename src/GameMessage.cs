@@ -397,7 +397,7 @@ public class MSG_REQUEST_COMPLETEACTIVETASK : BaseRequestMsg
 #region 客服端请求领取活跃任务奖励
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
 [NetworkMsgAttr(CCMafiaMsgTypeId = (ushort)NetworkMsgType.MSG_REQUEST_GAINACTIVETASKAWARD)]
-public class MSG_REQUEST_GAINACTIVETASKAWARD : BaseMsg
+public class MSG_REQUEST_GAINACTIVETASKAWARD : BaseRequestMsg
 {
   public int TaskId; 
 }
