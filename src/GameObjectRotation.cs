@@ -10,6 +10,7 @@ public class GameObjectRotation : MonoBehaviour {
 	public float 	Distance				= 1;
 	public float 	Timing					= 0.5f;
 	private float 	Yposition;
+	private Vector3 initialEuler;
 
 
 	private Transform cachedTransform;
@@ -19,6 +20,7 @@ public class GameObjectRotation : MonoBehaviour {
 		// store my initial y position
 		Yposition = transform.position.y;
 		cachedTransform = transform;
+		initialEuler = cachedTransform.rotation.eulerAngles;
 	}
 	
 	// Update is called once per frame
@@ -30,7 +32,7 @@ public class GameObjectRotation : MonoBehaviour {
 		if ( XAxis ) {
 			cachedTransform.Rotate(Vector3.right * Time.deltaTime * RotationSpeed);
 			// now set to axis 
-			cachedTransform.rotation =	Quaternion.Euler(new Vector3(Angle,cachedTransform.rotation.eulerAngles.y, cachedTransform.rotation.eulerAngles.z));
+			cachedTransform.rotation =	Quaternion.Euler(new Vector3(Angle,initialEuler.y, initialEuler.z));
 		} else if ( YAxis ) {
 			cachedTransform.rotation =	Quaternion.Euler(new Vector3(cachedTransform.rotation.eulerAngles.x,Angle, cachedTransform.rotation.eulerAngles.z));
 		} else if ( ZAxis ) {
