@@ -305,8 +305,9 @@ public class Grid
         randTile.x = Random.Range(0, Size.x - 1);
         randTile.y = Random.Range(0, Size.y - 1);
 
-        // Each retry jumps by a growing step in a random diagonal direction, clamped to the edges;
-        // the loop never ends if no walkable tile is reachable, including on a fully blocked grid.
+        // Each retry jumps by a step that grows up to the grid size and then starts again at 1, in
+        // a random diagonal direction, clamped to the edges; the loop never ends if no walkable
+        // tile is reachable, including on a fully blocked grid.
         int count = 2;
         while (!IsTileWalkable(randTile))
         {
@@ -315,6 +316,8 @@ public class Grid
             randTile.x = Mathf.Clamp(randTile.x, 0, Size.x - 1);
             randTile.y = Mathf.Clamp(randTile.y, 0, Size.y - 1);
             ++count;
+            if (count >= Mathf.Max(Size.x, Size.y))
+                count = 1;
         }
 
 		return randTile;
