@@ -25,10 +25,12 @@ public class GridGraphic : MonoBehaviour {
     {
         if (pIsShow)
         {
-            // Showing again resets alpha to full, but isStartFadeOut stays true once set, so from
-            // the second show the fade starts on the next frame.
+            // Showing again resets alpha to full and clears the fade flag, so the overlay stays
+            // until it is hidden again.
             renderer.material.SetTexture("_MapTex", pTexture);
             currentAlpha = 1.0f;
+            isStartFadeOut = false;
+            renderer.material.SetFloat("_MapAlpha", currentAlpha);
         }
         else
         {
