@@ -137,24 +137,24 @@ public static class GridUtil
 
         if (p_ApplyNavOffset)
         {
-            p_planePoint.x -= 0.5f * pGrid.TileSize.x;
+            p_planePoint.x += 0.5f * pGrid.TileSize.x;
         }
         // Clamp the value --> so because of the offset we cann't press any more out of grid cell 
         p_planePoint.x = Mathf.Clamp(p_planePoint.x, startPosition, endPosition);
         Point2D gridCoords = new Point2D();
         // The cast truncates toward zero; clamping keeps the value non-negative so this acts as
         // floor.
-        gridCoords.x = (int)((p_planePoint.x - startPosition) / pGrid.TileSize.x);
+        gridCoords.x = Mathf.Min((int)((p_planePoint.x - startPosition) / pGrid.TileSize.x), pGrid.Size.x - 1);
 
         // Z calculation
         startPosition = pOffset.z - (float)pGrid.Size.y * 0.5f * pGrid.TileSize.y;
         endPosition = pOffset.z + (float)pGrid.Size.y * 0.5f * pGrid.TileSize.y;
         if (p_ApplyNavOffset)
         {
-            p_planePoint.z -= 0.5f * pGrid.TileSize.y;
+            p_planePoint.z += 0.5f * pGrid.TileSize.y;
         }
         p_planePoint.z = Mathf.Clamp(p_planePoint.z, startPosition, endPosition);
-        gridCoords.y = (int)((p_planePoint.z - startPosition) / pGrid.TileSize.y);
+        gridCoords.y = Mathf.Min((int)((p_planePoint.z - startPosition) / pGrid.TileSize.y), pGrid.Size.y - 1);
         return gridCoords;
     }
 
