@@ -39,7 +39,7 @@ namespace JALVEDOR.CCMafia.Asset {
 		/// instance each time, or null if the load fails.
 		/// </summary>
 		public void GetBuilding(int pBuildingId, int pBuildingLevel, GameAssetContext pContext, Action<GameObject> pCallback) {
-			string prefabName = GetBuildingPrefabName(pBuildingId, pBuildingLevel, GameAssetContext.Base);
+			string prefabName = GetBuildingPrefabName(pBuildingId, pBuildingLevel, pContext);
 			if (cachedPrefabs.ContainsKey(prefabName)) {
 				GameObject prefabObject = UnityEngine.Object.Instantiate(cachedPrefabs[prefabName]) as GameObject;
 				pCallback(prefabObject);
