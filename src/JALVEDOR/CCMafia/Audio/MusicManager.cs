@@ -141,6 +141,7 @@ namespace JALVEDOR.CCMafia.Audio {
 		private void StopTween() {
 			if (tweenVolume != null) {
 				tweenVolume.enabled = false;
+				tweenVolume.onFinished.Clear();
 			}
 		}
 	}
