@@ -187,9 +187,8 @@ namespace JALVEDOR.CCMafia.Authentication
 				return;
 				
 			sopPlayerInfo.AccessKey = pAccessKey;
-			// Convert.ToInt32 throws on ids that are not numeric or that exceed the int range,
-			// even though IGGID is a long.
-			sopPlayerInfo.IGGID = Convert.ToInt32 (pJalvedorId);
+			// Convert.ToInt64 throws on ids that are not numeric or that exceed the long range.
+			sopPlayerInfo.IGGID = Convert.ToInt64 (pJalvedorId);
 			sopPlayerInfo.PlatformUid = pPlatformId;
 		}
 		private void JalvedorIdIsReady(string pJalvedorId, string pAccessKey, string pPlatformId)
@@ -198,7 +197,7 @@ namespace JALVEDOR.CCMafia.Authentication
 				return;
 
 			sopPlayerInfo.AccessKey = pAccessKey;
-			sopPlayerInfo.IGGID = Convert.ToInt32 (pJalvedorId);
+			sopPlayerInfo.IGGID = Convert.ToInt64 (pJalvedorId);
 			sopPlayerInfo.PlatformUid = pPlatformId;
 
 			SopLoginServerData loginServerData = SopGameProperty.Instance.GetLoginServerData();
@@ -254,7 +253,7 @@ namespace JALVEDOR.CCMafia.Authentication
 			if(SopManager.IsEnable)
 			{
 				sopPlayerInfo.AccessKey = SopGameProperty.Instance.SignedKey;
-				sopPlayerInfo.IGGID 	= Convert.ToInt32 (SopGameProperty.Instance.JalvedorId);
+				sopPlayerInfo.IGGID 	= Convert.ToInt64 (SopGameProperty.Instance.JalvedorId);
 			}
 			msg.UserId				= sopPlayerInfo.IGGID;
 			// The key's UTF-8 bytes are copied into the fixed SessionKey buffer. A key longer than
