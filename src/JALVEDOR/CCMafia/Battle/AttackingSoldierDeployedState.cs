@@ -147,7 +147,8 @@ namespace JALVEDOR.CCMafia.Battle
                         result = Controller.MobileUnitManager.GetClosestDefenderSoldier(Unit.CurrentPosition, UnitType.Air, out distance);
                     break;
                 case AttackPriority.GroundSoldier:
-                    result = Controller.MobileUnitManager.GetClosestDefenderSoldier(Unit.CurrentPosition, UnitType.Ground, out distance);
+                    if(Unit.AttackTargetType == UnitType.Ground || Unit.AttackTargetType == UnitType.Any)
+                        result = Controller.MobileUnitManager.GetClosestDefenderSoldier(Unit.CurrentPosition, UnitType.Ground, out distance);
                     break;
                 case AttackPriority.Hero:
                     result = Controller.MobileUnitManager.GetClosestDefenderHero(Unit.CurrentPosition, Unit.AttackTargetType, out distance);
