@@ -248,7 +248,7 @@ namespace JALVEDOR.CCMafia.Battle
                         heroUnit.Energy,
                         heroUnit.MaxEnergy,
                         heroUnit.SceneObject.transform,
-                        true,
+                        pTeam != FightClubConsts.Team.Defender,
                         pLevel,
                         heroUnit.TalentId);
 
@@ -264,9 +264,14 @@ namespace JALVEDOR.CCMafia.Battle
 
         public void AddDefenderHero(int pHeroBaseBuildingIndexId, int pHeroId, int pServerIndexId, int pLevel, int pSkillLevel, int pTalentId)
         {
-            // Unlike soldiers, a missing hero base is not checked here; the callback uses
-            // heroBaseEntity directly.
+            // As with soldiers, a missing hero base means no defender is spawned and no loading
+            // entry is added.
             var heroBaseEntity = this.BuildingManager.GetRegisteredBuildingEntity(pHeroBaseBuildingIndexId) as BattleHeroBaseBuildingEntity;
+            if (heroBaseEntity == null)
+            {
+                return;
+            }
+
             LoadingManager.Instance.AddAssetToLoading(LoadingAssetType.Hero);
             unitSpawner.SpawnDefenderHero(
                 pHeroId,
