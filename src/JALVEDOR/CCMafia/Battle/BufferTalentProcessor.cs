@@ -61,10 +61,10 @@ namespace JALVEDOR.CCMafia.Battle
         {
             float now = Time.GetCurrentTimeStampSec();
             bool result = false;
-            // Duration is compared raw against seconds here but multiplied by 0.001 below, so the
-            // same number acts as seconds for the throttle and milliseconds for the buff. A change
+            // Duration is in milliseconds and is converted to seconds for both the throttle and
+            // the buff. A change
             // of target always fires at once.
-            if (now - this.lastFiredTimestamp >= this.talentData.Duration || this.lastTarget != pTarget)
+            if (now - this.lastFiredTimestamp >= this.talentData.Duration * 0.001f || this.lastTarget != pTarget)
             {
                 this.lastFiredTimestamp = now;
                 this.lastTarget = pTarget;
