@@ -82,5 +82,24 @@ namespace Game.Tests
 				Assert.Equal(thug.MaxHealth - 40f * table.GetRatio((int)AttackType.Magic, (int)thug.DefenseType), thug.CurrentHealth, 3);
 			});
 		}
+
+		[Fact]
+		public void AProjectileHitsTheTargetItWasFiredAtWhenAnotherShotFollowsBeforeItLands()
+		{
+			Battle(37, (battle, altar, thug) =>
+			{
+				// A gunman (soldier 2) fires bullets (Soldier.xml); its second shot leaves before the first lands.
+				Point2D deployed = new Point2D(20, 20);
+				battle.MobileUnitManager.AddAttackerSoldier(deployed, 2, 1, 0);
+				float distance;
+				Frames.Until(() => battle.MobileUnitManager.GetClosestAttackerSoldier(deployed, UnitType.Any, out distance) != thug);
+				DamageMediator gun = DamageMediatorFactory.GetMediator((BattleSoldierMobileUnit)battle.MobileUnitManager.GetClosestAttackerSoldier(deployed, UnitType.Any, out distance));
+				gun.HitTarget(thug, new Damage(7f, UnitCategory.DefenseBuilding, AttackType.Magic, DamageType.Gun));
+				gun.HitTarget(altar, new Damage(5f, UnitCategory.DefenseBuilding, AttackType.Magic, DamageType.Gun));
+				Frames.Run(150);
+
+				Assert.Equal(thug.MaxHealth - 7f * GameData.Instance.AttackRatio.GetRatio((int)AttackType.Magic, (int)thug.DefenseType), thug.CurrentHealth, 3);
+			});
+		}
 	}
 }

@@ -212,8 +212,8 @@ namespace JALVEDOR.CCMafia.Battle
     }
     
     /// <summary>
-    /// Only the last target and damage are kept, so a second HitTarget before the first projectile
-    /// lands makes the earlier projectile hit the newer target.
+    /// Each projectile carries the target and damage it was fired with, so overlapping shots hit
+    /// their own targets.
     /// </summary>
     public class MobileUnitProjectileDamageMediator : DamageMediator
     {
@@ -232,22 +232,11 @@ namespace JALVEDOR.CCMafia.Battle
         private ProjectilePool projectilePool;
         private bool twoWeaponRotationCounter;
 
-        private IAttackableEntity targetEntity;
-        private Damage damagePayload;
-
-        private void ApplySingleTargetDamage(AbstractProjectileFlyer pProjectileFlyer)
-        {
-            targetEntity.ReceiveDamage(damagePayload);
-        }
-
         /// <summary>
-        /// Target and payload must be stored before firing because the arrival callback reads these
-        /// fields.
+        /// The arrival callback damages the target given to this call with its payload.
         /// </summary>
         public override void HitTarget(IAttackableEntity pTarget, Damage pDamage)
         {
-            targetEntity = pTarget;
-            damagePayload = pDamage;
             var projectileEntity = projectilePool.GetProjectileEntity();
             var targetTransform = 
                 BattleUtils.GetTransform(pTarget);
@@ -258,7 +247,7 @@ namespace JALVEDOR.CCMafia.Battle
             projectileEntity.FireProjectile(weaponTipTransform.position,
                                             weaponTipTransform.forward,
                                             targetTransform.position,
-                                            ApplySingleTargetDamage,
+                                            flyer => pTarget.ReceiveDamage(pDamage),
                                             targetTransform);
         }
 
@@ -318,7 +307,6 @@ namespace JALVEDOR.CCMafia.Battle
 
         private ProjectilePool projectilePool;
         private Damage projectileDamage;
-        private IAttackableEntity projectileFocusTarget;
         private BattleMobileUnitManager unitManager;
 
         private IGunTip[] gunTips;
@@ -369,11 +357,6 @@ namespace JALVEDOR.CCMafia.Battle
                 x => x.ReceiveDamage(projectileDamage));
         }
 
-        private void ApplyProjectileSingleDamage(AbstractProjectileFlyer pFlyer)
-        {
-            projectileFocusTarget.ReceiveDamage(projectileDamage);
-        }
-
         public AbstractProjectileFlyer GetSampleProjectileFlyer()
         {
             return projectilePool.GetSampleProjectileFlyer();
@@ -382,7 +365,6 @@ namespace JALVEDOR.CCMafia.Battle
         public override void HitTarget(IAttackableEntity pEntity, Damage pDamage)
         {
             projectileDamage = pDamage;
-            projectileFocusTarget = pEntity;
             var entity = projectilePool.GetProjectileEntity();
             var genericEntity = entity as GenericProjectileEntity;
 
@@ -413,7 +395,7 @@ namespace JALVEDOR.CCMafia.Battle
             else if (BuildingEntity.TowerLevelData.AOEType == AOEType.IndividualProjectiles)
             {
                 genericEntity.FireProjectile(originPosition, originDirection, destinationPosition.position,
-                    ApplyProjectileSingleDamage, destinationPosition);
+                    flyer => pEntity.ReceiveDamage(pDamage), destinationPosition);
             }
 
             // play muzzle flash
