@@ -33,10 +33,17 @@ namespace JALVEDOR.CCMafia.Battle
         // -----------------------------------------------------------------------------------------------------------------------
         public override void OnEnter()
         {
-            // Never removed in this class. The base OnExit only stops the unit and the job.
+            // Removed in OnExit. The base OnExit only stops the unit and the job.
             Unit.PathFollower.OnTargetReached += OnTargetReachedEventHandler;
 
             RecalculatePathToTarget(WaypointPosition);
+        }
+
+        // -----------------------------------------------------------------------------------------------------------------------
+        public override void OnExit()
+        {
+            Unit.PathFollower.OnTargetReached -= OnTargetReachedEventHandler;
+            base.OnExit();
         }
 
         // -----------------------------------------------------------------------------------------------------------------------
