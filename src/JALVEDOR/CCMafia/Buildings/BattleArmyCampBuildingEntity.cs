@@ -33,6 +33,7 @@ namespace JALVEDOR.CCMafia.Buildings
 
         public override void Update()
         {
+            base.Update();
             // "Attack Scans per second determines how fast traps trigger and cast spells. Tougher monsters and higher level monsters scan more frequently. "
 
             // we check for agressors on sight every 0.5s
