@@ -52,7 +52,7 @@ namespace JALVEDOR.CCMafia.Buildings
 
 			// A name that was never preloaded is skipped. A preloaded name whose asset has not
 			// arrived yet still holds null.
-			if (this.destroyedBuildingMap.ContainsKey(prefabName))
+			if (this.destroyedBuildingMap.ContainsKey(prefabName) && this.destroyedBuildingMap[prefabName] != null)
 			{
 				GameObject destroyedBuilding = BattlePool.Instance.Spawn(this.destroyedBuildingMap[prefabName]);
 				destroyedBuilding.transform.parent = this.battleController.ParentObject.transform;
