@@ -113,6 +113,10 @@ namespace JALVEDOR.CCMafia.Buildings
 				// The handler is attached only while the finger is down, so WasGestureDetected
 				// reflects just this press.
 				FingerGesturesController.GestureDetected += GestureDetectedHandler;
+
+				// ensure point is in topleft, matching the drag coords
+				lastTouchCoords.x -= lastTouchCoords.x & 0x1;
+				lastTouchCoords.y -= lastTouchCoords.y & 0x1;
 			}
 			else
 			{
