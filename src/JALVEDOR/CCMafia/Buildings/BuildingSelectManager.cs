@@ -254,6 +254,8 @@ namespace JALVEDOR.CCMafia.Buildings
 		{
 			buildingManager.BuildingSelectedEvent -= OnBuildingSelected;
 			buildingManager.BuildingDeselectedEvent -= OnBuildingDeselected;
+			MonoBehaviourUtility.Instance.OnLateUpdateEvent -= OnGridEntityMoved;
+			selectedEntity = null;
 			
 			// The arrow GameObjects are not destroyed here, only dropped from the list.
 			arrowGroup.Clear();
