@@ -86,7 +86,7 @@ namespace JALVEDOR.CCMafia.Buildings
 
 			// Post setup of player workers
 			DataContainer<PlayerData> playerData = DataCenter.Instance.GetData<PlayerData>( "JALVEDOR.SharedData.PlayerData" );
-			// The worker container is created only when player data is already initialized.
+			// The worker container is created here when player data is already initialized, otherwise on first use.
 			// UpdateWorkersAvailable writes through it.
 			if( playerData.IsInitialized )
 			{
@@ -280,6 +280,11 @@ namespace JALVEDOR.CCMafia.Buildings
 			// the asset arrives, so existing buildings stay clickable until then.
 			BuildingAssetManager.Instance.GetBuilding( pBuildingId, 0, GameAssetContext.Base, ( GameObject result ) => {
 				GameObject gob = result;
+				if( ghostBuilding != null )
+				{
+					// Destroy a ghost whose asset arrived in the meantime
+					CancelGhostBuilding();
+				}
 				ghostBuilding = new BuildingGhostEntity( -1, this, data, 0, pInitPoint, gob );
 
 				DeselectBuilding();
@@ -753,6 +758,10 @@ namespace JALVEDOR.CCMafia.Buildings
 			
 			// Workers are recounted from zero on every call. Each building with time remaining
 			// uses exactly one worker.
+			if( playerDataContainer == null )
+			{
+				playerDataContainer = DataCenter.Instance.CreateData( "JALVEDOR.SharedData.PLAYER_WORKERS_ID", DataCenter.Instance.GetData<PlayerData>( "JALVEDOR.SharedData.PlayerData" ).Data );
+			}
 			playerDataContainer.Data.WorkersUsed = 0;
 			PlayerBuildingEntity building;
 
