@@ -18,7 +18,7 @@ namespace JALVEDOR.CCMafia.Buildings {
         private Dictionary<int, PlayerHeroBaseBuildingEntity> heroBaseDictionary;
         /// <summary>
         /// Guards against sending a second set-base request while one is pending. It is cleared
-        /// only when a hero finishes spawning or the game connection drops.
+        /// when a hero finishes spawning, when the reply leads to no spawn, or the game connection drops.
         /// </summary>
         private bool isAlreadySpawningHero;
 
@@ -122,8 +122,12 @@ namespace JALVEDOR.CCMafia.Buildings {
                     // The spawn callback is what releases isAlreadySpawningHero.
                     buildingEntity.SpawnNewUnit(heroEntity.HeroID, OnNewHeroSpawned);
                 }
+                else {
+                    isAlreadySpawningHero = false;
+                }
             }
             else {
+                isAlreadySpawningHero = false;
                 //find previous hero in siteID, make it 0
                 heroEntity = HeroManager.Instance.getHeroEntityByHeroBaseId(response.BuildingIndexId);
                 if (heroEntity != null) {
@@ -165,10 +169,12 @@ namespace JALVEDOR.CCMafia.Buildings {
             // seconds.
             deadHeroEntity.DeathEndTime += Time.GetCurrentTimeStampSec();
             playerHeroDataContainer.NotifyChange();
-            // The indexer throws if the hero's site id is not a registered hero base, for example
-            // when the hero has no base (site id 0).
-            PlayerHeroBaseBuildingEntity buildingEntity = heroBaseDictionary[deadHeroEntity.HeroSiteID];
-            buildingEntity.UpdateHeroStatus();
+            // A hero whose site id is not a registered hero base, for example when the hero has
+            // no base (site id 0), has no building to update.
+            PlayerHeroBaseBuildingEntity buildingEntity;
+            if (heroBaseDictionary.TryGetValue(deadHeroEntity.HeroSiteID, out buildingEntity)) {
+                buildingEntity.UpdateHeroStatus();
+            }
         }
     }
 }
