@@ -66,11 +66,11 @@ namespace JALVEDOR.CCMafia.Buildings {
         /// given type. It is 0 when no vault has that id.
         /// </summary>
         public float MaxGoldStorage {
-            get { return GetMaxStorage(Data.BuildingDataBag.BuildingType.GoldMine); }
+            get { return GetMaxStorage(Data.BuildingDataBag.BuildingType.GoldVault); }
         }
 
         public float MaxCrystalStorage {
-            get { return GetMaxStorage(Data.BuildingDataBag.BuildingType.ManaMine); }
+            get { return GetMaxStorage(Data.BuildingDataBag.BuildingType.ManaVault); }
         }
 
         /// <summary>
