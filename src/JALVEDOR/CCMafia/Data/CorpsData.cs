@@ -45,9 +45,8 @@ namespace JALVEDOR.CCMafia.Data
 		
 		public CorpsDataItem GetCorpIDData(int pGroupID, int pLevel)
 		{
-			// A linear scan over the level map, so an item that shares a Level key with a later
-			// row has already been overwritten and cannot be found here.
-			foreach(var pair in this.levelCorpsMap)
+			// A linear scan over the ID map, so items that share a Level key can still be found here.
+			foreach(var pair in this.idCorpsMap)
 			{
 				var data = pair.Value;
 				
