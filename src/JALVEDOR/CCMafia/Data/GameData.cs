@@ -24,6 +24,10 @@ namespace JALVEDOR.CCMafia.Data
 			IsLoaded = false;
 		}
 
+		private class LoaderBehaviour : MonoBehaviour
+		{
+		}
+
 		public bool IsLoaded { get;  private set; }
 
 		private bool isReloaded = false;
@@ -99,7 +103,7 @@ public DestroyedBuildingBag DestroyedBuildingdata { get; protected set; }
 			// it is destroyed once loading finishes.
 			GameObject loaderGameObject = new GameObject("_gameDataLoader");
 			GameObject.DontDestroyOnLoad(loaderGameObject);
-			MonoBehaviour behaviour = loaderGameObject.AddComponent<MonoBehaviour>();
+			MonoBehaviour behaviour = loaderGameObject.AddComponent<LoaderBehaviour>();
 
 			behaviour.StartCoroutine(Load(behaviour, pOnLoadedCallback));
 		}
@@ -311,7 +315,7 @@ public void ReloadLanguageAsynchronous(Action pOnLoadedCallback = null)
 			isReloaded = false;
 			GameObject loaderGameObject = new GameObject("_languageDataLoader");
 			GameObject.DontDestroyOnLoad(loaderGameObject);
-			MonoBehaviour behaviour = loaderGameObject.AddComponent<MonoBehaviour>();
+			MonoBehaviour behaviour = loaderGameObject.AddComponent<LoaderBehaviour>();
 			behaviour.StartCoroutine(ReloadLanguage(behaviour, pOnLoadedCallback));
 		}
 
