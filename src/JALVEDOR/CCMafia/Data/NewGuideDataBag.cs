@@ -23,10 +23,8 @@ namespace JALVEDOR.CCMafia.Data
 			
 			XmlElement root = xmlDoc.DocumentElement;
 			
-			// The count matches names equal to "List" exactly, while the loop accepts any name
-			// starting with "List"; a name like "List2" therefore takes a slot beyond the counted
-			// size.
-			int numNotices = XmlHelper.CountChildElements( root, "List", XmlHelper.NameComparison.Equals );
+			// The count matches the same names the loop accepts: any name starting with "List".
+			int numNotices = XmlHelper.CountChildElements( root, "List", XmlHelper.NameComparison.StartsWith );
 			
 			newGuideDataArray = new NewGuideData[numNotices];
 			
