@@ -35,15 +35,15 @@ namespace JALVEDOR.CCMafia.Data
             protected set;
         }
         /// <summary>
-        /// The array is sized by the exact name "list" and filled by the "list" prefix, so both
-        /// rules must match the same children.
+        /// The array is sized and filled by the "list" prefix, so both rules must match the
+        /// same children.
         /// </summary>
         public void Load(XmlElement pElem)
         {
             Type = XmlHelper.ReadIntegerAttribute(pElem, "Type"); Img1 = XmlHelper.ReadStringAttribute(pElem, "Img1");
             NameId = XmlHelper.ReadIntegerAttribute(pElem, "NameId"); Text = XmlHelper.ReadStringAttribute(pElem, "Text");
             XmlNodeList children = pElem.ChildNodes;
-            int childReadCount = XmlHelper.CountChildElements(pElem, "list", XmlHelper.NameComparison.Equals);
+            int childReadCount = XmlHelper.CountChildElements(pElem, "list", XmlHelper.NameComparison.StartsWith);
             ShopItems = new PurchaseShopDataItem[childReadCount];
             int childConstructorIndex = 0;
             foreach(XmlNode child in children)
