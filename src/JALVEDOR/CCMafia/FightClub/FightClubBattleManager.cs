@@ -75,6 +75,7 @@ namespace JALVEDOR.CCMafia.FightClub
 			NotificationCenter.Instance.RemoveListener<FightClubBattleResult>("JALVEDOR.NC.Context.FightClubContext.END_BATTLE", OnRequestBattleEnd);
 			NotificationCenter.Instance.RemoveListener("JALVEDOR.NC.Context.FightClubContext.SAVE_DEPLOYMENT", OnSaveDefenseSetup);
 			NotificationCenter.Instance.RemoveListener("JALVEDOR.NC.Manager.GameConnectManagerNotification.MSG_GAME_DISCONNECT", OnGameDisconnect);
+			fightClubDataContainer.OnDataChanged -= OnFightClubDataGetChanged;
 			
 			base.Dispose();
 		}
