@@ -226,10 +226,12 @@ namespace JALVEDOR.CCMafia.FightClub {
             for (int i = 0; i < pMsg.EnemyLen; i++) {
                 RacingEnemyEntity racingEnenyEntity = new RacingEnemyEntity();
                 racingEnenyEntity.UserId = pMsg.EnemyData[i].UserId;
-                // No null check: an enemy whose head hero id is not in game data throws here.
+                // An enemy whose head hero id is not in game data keeps its default icons.
                 HeroData headHeroData = GameData.Instance.HeroData.GetHeroData((int)pMsg.EnemyData[i].HeadHeroid);
-                racingEnenyEntity.IconA = headHeroData.IconA;
-                racingEnenyEntity.IconS = headHeroData.IconS;
+                if (headHeroData != null) {
+                    racingEnenyEntity.IconA = headHeroData.IconA;
+                    racingEnenyEntity.IconS = headHeroData.IconS;
+                }
                 racingEnenyEntity.RankId = pMsg.EnemyData[i].RankId;
                 racingEnenyEntity.BattlePower = pMsg.EnemyData[i].BattlePower;
                 racingEnenyEntity.HeadHeroId = pMsg.EnemyData[i].HeadHeroid;
