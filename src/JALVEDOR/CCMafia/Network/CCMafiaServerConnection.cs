@@ -114,6 +114,11 @@ namespace JALVEDOR.CCMafia.Network
 						// survive scene changes.
 						DontDestroyOnLoad(instance.gameObject);
 					}
+					else
+					{
+						// An instance found in the scene is kept across scene loads as well.
+						DontDestroyOnLoad(instance.gameObject);
+					}
 				}
 				return instance;
 			}
