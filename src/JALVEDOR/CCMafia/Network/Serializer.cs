@@ -42,7 +42,7 @@ namespace JALVEDOR.CCMafia.Network
 
 		private static int SerializeGeneralObject(FieldInfo fInfo, object pObj, byte[] pBuffer, int pStart)
 		{
-			switch(Type.GetTypeCode(pObj.GetType()))
+			switch(pObj==null ? TypeCode.Empty : Type.GetTypeCode(pObj.GetType()))
 			{
 			case TypeCode.UInt16:
 				pStart=ByteArrayConverter.Convert((UInt16)pObj, pBuffer, pStart);
@@ -63,9 +63,9 @@ namespace JALVEDOR.CCMafia.Network
 				pStart=ByteArrayConverter.Convert((Double)pObj, pBuffer, pStart);
 				break;
 			case TypeCode.UInt64:
-				// The UInt64 value is written as a float, so it is packed in the float's size, not
-				// eight bytes.
-				pStart=ByteArrayConverter.Convert((float)(UInt64)pObj, pBuffer, pStart);
+				// The UInt64 value is written with the same bit pattern as an Int64, so it is
+				// packed in eight bytes.
+				pStart=ByteArrayConverter.Convert(unchecked((Int64)(UInt64)pObj), pBuffer, pStart);
 				break;
 			case TypeCode.Int64:
 				pStart=ByteArrayConverter.Convert((Int64)pObj, pBuffer, pStart);
@@ -154,9 +154,8 @@ namespace JALVEDOR.CCMafia.Network
 					case TypeCode.Int64:
 					case TypeCode.UInt64:
 					case TypeCode.Double:
-						// 64-bit types are counted as 4 bytes here, while LoopSetValue reads them
-						// as 8.
-						totalSize += 4;
+						// 64-bit types are counted as 8 bytes, as LoopSetValue reads them.
+						totalSize += 8;
 						break;
 					case TypeCode.SByte:
 					case TypeCode.Char:
@@ -300,6 +299,16 @@ namespace JALVEDOR.CCMafia.Network
 						fInfo.SetValue(thisBoxed, val10);
 						offset++;
 						break;
+					case TypeCode.Boolean:
+						Boolean val11=bytes[offset]!=0;
+						fInfo.SetValue(thisBoxed, val11);
+						offset++;
+						break;
+					case TypeCode.Char:
+						Char val12=(Char)bytes[offset];
+						fInfo.SetValue(thisBoxed, val12);
+						offset++;
+						break;
 					case TypeCode.String:
 						// String fields consume no bytes, so data after them is read as if the
 						// string were absent.
@@ -337,6 +346,7 @@ namespace JALVEDOR.CCMafia.Network
 				}
 				catch(Exception )
 				{
+					throw;
 				}
 			}
 			
