@@ -48,7 +48,7 @@ namespace JALVEDOR.CCMafia.PVP
 		protected override void OnStart ()
 		{
 			// A failure notice can arrive before the context starts. Setup is skipped then, so
-			// BattleManager stays null and OnFinish would reach it unset.
+			// BattleManager stays null, which OnFinish allows for.
 			if(pBattleFail || isExitingBattle) 
 			{
 				return;
@@ -89,7 +89,10 @@ namespace JALVEDOR.CCMafia.PVP
 			UnityEngine.Object.Destroy (ParentObject);
 			ParentObject = null;
 			
-			BattleManager.Dispose();
+			if(BattleManager != null)
+			{
+				BattleManager.Dispose();
+			}
 			
 			// Event Unlink
 			NotificationCenter.Instance.RemoveListener<int, int>("JALVEDOR.NC.Manager.PVPBattle.PVP_BATTLE_ATTACK_FAIL", BattleAttackFailedNotificationHandler);
