@@ -243,6 +243,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AReportFiledAnHourAgoShowsItsHour()
+		{
+			int id = OnServer(u =>
+			{
+				u.Mails.Clear();
+				Mail mail = new Mail { Content = "1,2;;;;" };
+				mail.Info.Init();
+				mail.Info.AutoId = (int)Boot.Servers.State.NextReportId();
+				mail.Info.SrcUserId = 77;
+				mail.Info.WinFlag = 60;
+				mail.Info.DateTime = (uint)(Boot.Servers.State.Clock - 3600);
+				u.Mails.Add(mail);
+				return mail.Info.AutoId;
+			});
+			MainMenu.Instance.OnReportsButtonPress();
+			BattleReportItem item = null;
+			Frames.UntilLive(() => (item = Object.FindObjectsOfType<BattleReportItem>().FirstOrDefault(i => i.GetEmailID() == id)) != null);
+
+			// The reports window gives a report's age in one unit (ReportsSection.cs:71).
+			Assert.Equal(TextHelper.GetFormatedText(1513, "1h"), item.labelTime.text);
+			WindowManager.Instance.PopAllDialogs();
+			OnServer(u => { u.Mails.Clear(); return 0; });
+		}
+
+		[Fact]
 		public void WithNoAttemptLeftTheAttackButtonSellsTheAttemptsForGems()
 		{
 			OnServer(u => u.MissionCount = 1);

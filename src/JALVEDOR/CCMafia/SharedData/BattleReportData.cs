@@ -118,12 +118,11 @@ namespace JALVEDOR.CCMafia.SharedData
 
 			// Units below the first nonzero one print as "00h" or "00m" instead of being skipped,
 			// so 86400 gives "1d00h00m00s".
-			if (time > 3600L)
+			if (time >= 3600L)
 			{
 				if (hour > 0L)
 				{
 					str = str + hour.ToString() + "h";
-					num++;
 				}
 				else
 				{
@@ -136,7 +135,7 @@ namespace JALVEDOR.CCMafia.SharedData
 				return str;
 			}
 
-			if (time > 60L)
+			if (time >= 60L)
 			{
 				if (minute > 0L)
 				{
