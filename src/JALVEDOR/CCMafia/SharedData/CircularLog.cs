@@ -21,6 +21,7 @@ namespace JALVEDOR.CCMafia.SharedData
 		public void Clear()
 		{
 			list.Clear();
+			startIndex = 0;
 		}
 
 		public int MaxLength { get; private set; }
