@@ -139,6 +139,11 @@ namespace JALVEDOR.CCMafia.SharedData
                 return ServerIndexId;
             }
 
+            public override bool Equals(UnitInfo obj)
+            {
+                return Equals((object)obj);
+            }
+
             public override UnitType GetUnitType()
             {
                 return UnitType.Hero;
