@@ -5,7 +5,7 @@ using UnityEngine;
 namespace JALVEDOR.CCMafia.Skill
 {
     /// <summary>
-    /// Holds up to three timed additive changes to one attribute together with their running sum.
+    /// Holds timed additive changes to one attribute together with their running sum.
     /// </summary>
     public class AttributeModifier
     {
@@ -38,7 +38,7 @@ namespace JALVEDOR.CCMafia.Skill
         }
 
         /// <summary>
-        /// A fourth active modifier overflows the array in AddModification.
+        /// Initial capacity of the modifier array; AddModification grows it when full.
         /// </summary>
         private const int MAX_MODIFIER_COUNT = 3;
 
@@ -82,8 +82,9 @@ namespace JALVEDOR.CCMafia.Skill
 
         public void AddModification(float pModification, float pExpireTime)
         {
-            // There is no capacity check; with three active modifiers this throws
-            // IndexOutOfRangeException.
+            // Grow the array when every slot holds an active modifier.
+            if (modifierCount == modifiers.Length)
+                Array.Resize(ref modifiers, modifiers.Length * 2);
             modifiers[modifierCount] = new Modifier(pModification, pExpireTime);
             ++modifierCount;
 
