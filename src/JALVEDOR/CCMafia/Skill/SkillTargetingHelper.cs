@@ -287,8 +287,8 @@ namespace JALVEDOR.CCMafia.Skill
 		}
 
 		/// <summary>
-		/// Sorts the whole output list by current health in ascending order and keeps the first
-		/// pCount entries. Example: health 50, 10, 30 with pCount 2 leaves 10 and 30.
+		/// Appends up to pCount candidates in range with the lowest current health, in ascending
+		/// order. Example: health 50, 10, 30 with pCount 2 appends 10 and 30.
 		/// </summary>
 		private void GatherUnitsWithLowestHP(List<IAttackableEntity> pTargetsOutput, int pRange, int pCount, bool pIsAlly, SkillTargetValidator pTargetValidator)
 		{
@@ -306,16 +306,21 @@ namespace JALVEDOR.CCMafia.Skill
 			}
 			
 			auxiliarGenericList.Clear();
-			CopyUnits(auxiliarUnitList, pTargetsOutput);
+			CopyUnits(auxiliarUnitList, auxiliarGenericList);
 			RemoveInvalidBuildingTargets(auxiliarBuildingList, pTargetValidator);
-			CopyBuildings(auxiliarBuildingList, pTargetsOutput);
+			CopyBuildings(auxiliarBuildingList, auxiliarGenericList);
 			
-			// List.Sort is not stable, so entities with equal health can come out in any order.
-			pTargetsOutput.Sort(CompareByCurrentHealth);
-			
-			// If pCount is at least the list size, the list is left untouched.
-			if ( pCount < pTargetsOutput.Count ) {
-				pTargetsOutput.RemoveRange(pCount, pTargetsOutput.Count - pCount);
+			// Entities with equal health can come out in any order.
+			while ( pCount > 0 && auxiliarGenericList.Count > 0 ) {
+				int lowestIndex = 0;
+				for ( int i = 1; i < auxiliarGenericList.Count; ++i ) {
+					if ( CompareByCurrentHealth(auxiliarGenericList[i], auxiliarGenericList[lowestIndex]) < 0 ) {
+						lowestIndex = i;
+					}
+				}
+				pTargetsOutput.Add(auxiliarGenericList[lowestIndex]);
+				auxiliarGenericList.RemoveAtIgnoreOrdering(lowestIndex);
+				pCount -= 1;
 			}
 		}
 	}
