@@ -89,10 +89,17 @@ namespace JALVEDOR.CCMafia.Tools.MissionEditor
 
         public BuildingData CreateBuildingData(int pBuildingId, int pBuildingLevel)
         {
-            // IndexId is the current count and the new building is not added to the list. After a
-            // deletion the count can repeat an existing IndexId, and GetBuildingDataByIndex then
-            // returns the first match.
-            return new BuildingData() {BuildingId = pBuildingId, Level = pBuildingLevel, IndexId = buildingDatas.Count};
+            // IndexId is one past the highest existing IndexId and the new building is not added
+            // to the list.
+            int indexId = 0;
+            foreach (BuildingData data in buildingDatas)
+            {
+                if (data.IndexId >= indexId)
+                {
+                    indexId = data.IndexId + 1;
+                }
+            }
+            return new BuildingData() {BuildingId = pBuildingId, Level = pBuildingLevel, IndexId = indexId};
         }
     }
 
