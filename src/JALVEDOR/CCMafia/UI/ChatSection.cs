@@ -244,6 +244,10 @@ namespace JALVEDOR.CCMafia.UI
 
         protected override void ShowAnimationFinished()
         {
+            Tab currentTab = GetCurrentTab();
+            worldTaggle.value = currentTab == Tab.World;
+            privateTaggle.value = currentTab == Tab.Private;
+            friendsTaggle.value = currentTab == Tab.Friends;
             if (lastSetTabAction != null)
             {
                 lastSetTabAction();
