@@ -397,6 +397,15 @@ namespace JALVEDOR.CCMafia.UI{
 		
 		}
 
+		void OnDestroy () {
+			if (playerHeroDataContainer != null) {
+				playerHeroDataContainer.OnDataChanged -= OnHeroMapDataChangleHandler;
+			}
+			if (buildingBindHeroDataContainer != null) {
+				buildingBindHeroDataContainer.OnDataChanged -= OnBuildingBindHeroesDataChangleHandler;
+			}
+		}
+
 		public void OnButtonCloseGetClick()
 		{
 			WindowManager.Instance.PopAllDialogs ();
