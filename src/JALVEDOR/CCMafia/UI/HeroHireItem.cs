@@ -43,10 +43,13 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			// Each effect material is copied so that setting its texture does not change the
 			// shared asset; at least two are needed because entries 0 and 1 are used below.
-			legendaryPortraitMaterial = new Material[UIFXMaterial.Length];
-			for (int i = 0; i < legendaryPortraitMaterial.Length; i++)
+			if (legendaryPortraitMaterial == null)
 			{
-				legendaryPortraitMaterial[i] = new Material(UIFXMaterial[i]);
+				legendaryPortraitMaterial = new Material[UIFXMaterial.Length];
+				for (int i = 0; i < legendaryPortraitMaterial.Length; i++)
+				{
+					legendaryPortraitMaterial[i] = new Material(UIFXMaterial[i]);
+				}
 			}
 
 			SetParticleRendererMaterials(iconMaterialParticles,			legendaryPortraitMaterial[0]);
@@ -75,6 +78,11 @@ namespace JALVEDOR.CCMafia.UI
 			if(lQuality == HeroQuality.Purple)
 			{
 				NGUITools.SetActive(HeroTexture.gameObject, false);
+
+				if (legendaryPortraitMaterial == null)
+				{
+					Start();
+				}
 
 				for (int i = 0; i < legendaryPortraitMaterial.Length; i++)
 				{
