@@ -442,9 +442,9 @@ namespace JALVEDOR.CCMafia.UI
 
 		public void OnFinishButtonPress ()
 		{
-			// The remaining time is not clamped here, so a stamp of 0 or one in the past gives
-			// zero or a negative time.
-			int remainingTime = upgradingTimeStamp-Time.GetCurrentTimeStampSec();
+			// The remaining time is clamped at zero, so a stamp of 0 or one in the past gives
+			// zero.
+			int remainingTime = Mathf.Max(0, upgradingTimeStamp-Time.GetCurrentTimeStampSec());
 			CostPromptPopup.OpenFinishMagicUpgradeWindow(UIUtil.ConvertSoldierTimeToGems(remainingTime));
 		}
 		#endregion
