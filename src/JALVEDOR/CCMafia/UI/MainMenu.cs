@@ -168,7 +168,7 @@ namespace JALVEDOR.CCMafia.UI
 		
 		private void OnCheckTutorialNotificationHandler()
 		{
-			this.CheckNewbieTutorialProgress();
+			this.CheckNewbieTutorialProgress(this.gameScene);
 		}
 
 		private void OnGameSceneStarted(GameObject pGameScene)
@@ -437,6 +437,7 @@ namespace JALVEDOR.CCMafia.UI
             NotificationCenter.Instance.RemoveListener("JALVEDOR.NC.Manager.Player.ANDROID_DEVICE_MENU", OnGameMenuMenuNotificationHandler);
             NotificationCenter.Instance.RemoveListener("JALVEDOR.NC.Manager.UI.POPUP_EXIT", PopUpExitNotificationHandlerCancel);
             NotificationCenter.Instance.RemoveListener("JALVEDOR.NC.Manager.Tutorial.TUTORIAL_CHECK_MAIN_GUIDE", OnCheckTutorialNotificationHandler);
+			NotificationCenter.Instance.RemoveListener<GameObject>("JALVEDOR.NC.Context.GameScene.STARTED", OnGameSceneStarted);
 			
 		}
 	}
