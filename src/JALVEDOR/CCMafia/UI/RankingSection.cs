@@ -149,7 +149,7 @@ namespace JALVEDOR.CCMafia.UI
 				NGUITools.SetActive(objectFightClubButton, true);
 			}
 
-			// Any type other than Ranking is drawn as arena data.
+			// Any type other than Ranking is drawn as arena rows; guild rows go to the guild grid.
 			if(pRankingData.DataType == RankingDataType.Ranking)
 			{
 				UpdateRankingData(pRankingData);
@@ -227,6 +227,10 @@ namespace JALVEDOR.CCMafia.UI
 
 		private void UpdateArenaData(RankingData pRankingData)
 		{
+			bool bGuild = pRankingData.DataType == RankingDataType.Guild;
+			List<RankingItem> pItemList = bGuild ? GuildItemList : ArenaItemList;
+			UIGrid pGrid = bGuild ? pUIGridGuild : pUIGridArena;
+
 			currentPage = pRankingData.nCurPage+1;
 			labelPage.text = TextHelper.GetDividedText(currentPage, pRankingData.nSumPage);
 			
@@ -250,7 +254,7 @@ namespace JALVEDOR.CCMafia.UI
 					labelPlayerRankingID.text   = pRanking.ToString();
 				}
 				
-				RankingItem pItem = UIUtil.GetItem(ArenaItemList, i, pUIGridArena.gameObject, gameObjectRankingItemPrefab);
+				RankingItem pItem = UIUtil.GetItem(pItemList, i, pGrid.gameObject, gameObjectRankingItemPrefab);
 
 				// Order  index.
 				pItem.name = "RankingItem" + pRanking.ToString("D10");
@@ -261,9 +265,9 @@ namespace JALVEDOR.CCMafia.UI
 			}
 			
 			// Hide remains items.
-			for (int i = 0; i < ArenaItemList.Count; ++i)
+			for (int i = 0; i < pItemList.Count; ++i)
 			{
-				ArenaItemList[i].gameObject.SetActive(i < pRankingData.nDataLen);
+				pItemList[i].gameObject.SetActive(i < pRankingData.nDataLen);
 			}
 			
 			UIGridResetPosition();
