@@ -39,6 +39,7 @@ namespace JALVEDOR.CCMafia.UI
 		private DataContainer<PlayerData> playerResourceDataContainer;
 		private PurchaseShopDataItem itemData;
 		private Dictionary<UILabel, Color> labels;
+		private Vector3 costLabelBasePosition;
 
 		private void Awake()
 		{
@@ -63,6 +64,7 @@ namespace JALVEDOR.CCMafia.UI
 			if (labels == null)
 			{
 				labels = new Dictionary<UILabel, Color>();
+				costLabelBasePosition = CostLabel.transform.localPosition;
 				var allLabels = gameObject.GetComponentsInChildren<UILabel>(true);
 				foreach (var label in allLabels)
 				{
@@ -120,9 +122,9 @@ namespace JALVEDOR.CCMafia.UI
 				ValueLabel.text = pItem.Amount.ToString("N0");
 				NGUITools.SetActive(CurrencyIcon.gameObject, false);
 				CostLabel.text = pItem.Cost.ToString("N2");
-				// This shift is applied on every SetData call, and data changes call SetData
-				// again, so the gems cost label moves another 20 units left each time.
-				CostLabel.transform.localPosition += new Vector3(-20f, 0, 0);
+				// The shift is taken from the authored position, so repeated SetData calls
+				// keep the gems cost label 20 units left of it.
+				CostLabel.transform.localPosition = costLabelBasePosition + new Vector3(-20f, 0, 0);
 				SetClock(false);
 				break;
 			}
