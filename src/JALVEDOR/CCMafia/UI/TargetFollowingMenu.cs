@@ -362,8 +362,8 @@ namespace JALVEDOR.CCMafia.UI
 
         private void Dispose()
         {
-            // Unsubscribing happens here rather than in OnDestroy, so destroying the object any
-            // other way leaves these listeners registered.
+            // Unsubscribing happens here; OnDestroy also calls this so destroying the object any
+            // other way releases these listeners too.
             JALVEDOR.NC.NotificationCenter.Instance.RemoveListener<BuildingInfo>("JALVEDOR.NC.Manager.Building.REQUEST_UPGRADE_BUILDING", new NotifyDelegate<BuildingInfo>(BuildingUpdateSelectedHandler));
             JALVEDOR.NC.NotificationCenter.Instance.RemoveListener<BuildingInfo>("JALVEDOR.NC.Manager.Building.REQUEST_CREATE_BUILDING", new NotifyDelegate<BuildingInfo>(BuildingUpdateSelectedHandler));
             JALVEDOR.NC.NotificationCenter.Instance.RemoveListener<BuildingInfo>("JALVEDOR.NC.Manager.Building.BUILDING_COMPLETED", new NotifyDelegate<BuildingInfo>(BuildingUpdateSelectedHandler));
@@ -389,6 +389,7 @@ namespace JALVEDOR.CCMafia.UI
 
         protected override void OnDestroy()
         {
+            Dispose();
             base.OnDestroy();
         }
     }
