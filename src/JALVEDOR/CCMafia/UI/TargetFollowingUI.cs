@@ -84,9 +84,9 @@ namespace JALVEDOR.CCMafia.UI
                 // A scale of s gives a HUD height of 2s, and the width follows the UI camera's
                 // aspect.
                 hudHeight = pUIScale * 2;
-                // Both pixel sizes are ints, so this is integer division and the aspect drops its
-                // fraction, e.g. 1920/1080 gives 1.
-                hudWidth = hudHeight * (pUICamera.pixelWidth / pUICamera.pixelHeight);
+                // Both pixel sizes are ints, so one is cast to float and the aspect keeps its
+                // fraction, e.g. 1920/1080 gives about 1.78.
+                hudWidth = hudHeight * ((float)pUICamera.pixelWidth / pUICamera.pixelHeight);
             }
 
             public void SetOffsets(float pX3D, float pY3D, float pZ3d, float pX2D, float pY2D)
