@@ -110,7 +110,7 @@ namespace JALVEDOR.CCMafia.UI
 				nextLevelData = null;
 			}
 
-			FullCharaterTexture.alpha =  (pLevel <= 0) ? 1.0f : 0.49803922f;
+			FullCharaterTexture.alpha =  (pLevel <= 0) ? 0.49803922f : 1.0f;
 
 			SetStar(pLevel);
 			SetBasicInfo(soldierData, levelData, nextLevelData);
