@@ -17,8 +17,7 @@ public class ContextTest : MonoBehaviour {
 		// test the GameContextManager
 		if(Input.GetKeyDown(KeyCode.Q))
 		{
-			// A request made while the manager is busy is logged but still overrides the pending
-			// operation.
+			// A push or replace requested while the manager is busy is logged and refused.
 			GameContextManager.Instance.PushContext(new PrintContext("1"));
 		}
 		if(Input.GetKeyDown(KeyCode.W))

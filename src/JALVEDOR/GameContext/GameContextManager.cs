@@ -79,11 +79,11 @@ namespace JALVEDOR.GameContext
 		{
 			lock(lockObj)
 			{
-				// The busy case is only logged, not rejected. The code continues and overwrites
-				// the in-progress request.
+				// The busy case is logged and rejected, leaving the in-progress request intact.
 				if(mainState != InternalState.Idle)
 				{
 					Debug.LogException(new Exception("Cannot push context now. GameContextManager is busy!"));
+					return;
 				}
 				
 				contextToPush = pContext;
@@ -106,6 +106,7 @@ namespace JALVEDOR.GameContext
 				if(mainState != InternalState.Idle)
 				{
 					Debug.LogException(new Exception("Cannot replace context now. GameContextManager is busy!"));
+					return;
 				}
 				
 				contextToPush = pContext;
