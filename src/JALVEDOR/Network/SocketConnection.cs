@@ -54,7 +54,7 @@ namespace JALVEDOR.Network
         }
 
         /// <summary>
-        /// Connect moves Invalid, Disconnected or DisconnectedWithError to ConnectionStarted, and
+        /// Connect moves Invalid, Disconnected, DisconnectedWithError or ConnectionTimeout to ConnectionStarted, and
         /// ConnectCallback moves that to Connected. Disconnect gives Disconnected, the timer gives
         /// ConnectionTimeout, and any other failure gives DisconnectedWithError.
         /// </summary>
@@ -227,7 +227,8 @@ namespace JALVEDOR.Network
                             bytesSent = 0;  // Because the socket is closed we just report that is enqueue zero bytes
                         }
                     }
-                    state.ReadDone = true;
+                    if (bytesSent <= 0)
+                        state.ReadDone = true;
                 }
 
                 // Zero, from an empty read or a failed EndRead, queues nothing and raises no
@@ -239,6 +240,7 @@ namespace JALVEDOR.Network
                     {
                         NetworkSettings.Logger.Log(DebugTag.NET_DATA, COMPONENT_NAME, "Data Received\n", BitConverter.ToString(state.connection.readBuffer, 0, bytesSent));
                     }
+                    state.ReadDone = true;
 
                     state.connection.OnDataReceivedCallback(bytesSent);
                 }
@@ -457,7 +459,8 @@ namespace JALVEDOR.Network
                 {
                     if (this.ConnectionState == State.Invalid
                         || this.ConnectionState == State.Disconnected
-                        || this.ConnectionState == State.DisconnectedWithError)
+                        || this.ConnectionState == State.DisconnectedWithError
+                        || this.ConnectionState == State.ConnectionTimeout)
                     {
                         // Save the server IP and port
                         this.ServerPort = pPort;
@@ -497,7 +500,7 @@ namespace JALVEDOR.Network
                     }
                 }
 
-                // Reached when a connection exists or the state is not one of the three above. The
+                // Reached when a connection exists or the state is not one of the four above. The
                 // current connection is closed and reported as an error mapped to
                 // ErrorType.Unkown.
                 this.CleanUp(StateData);
