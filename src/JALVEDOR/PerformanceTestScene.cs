@@ -209,7 +209,7 @@ namespace JALVEDOR {
 			int numWide = Mathf.FloorToInt(sqrt);
 			// Width rounds down and height up, so 10 gives 3 by 4 slots; the count check below
 			// stops at _numberToSpawn.
-			int numTall = Mathf.CeilToInt(sqrt);
+			int numTall = Mathf.CeilToInt((float)_numberToSpawn / Mathf.Max(numWide, 1));
 			
 			// this is a weird thing to do...
 			maxTileSize.z = maxTileSize.y;
