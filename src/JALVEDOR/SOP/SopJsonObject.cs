@@ -182,6 +182,11 @@ namespace JALVEDOR.SOP
 		/// </summary>
 		void StartTimer()
 		{
+			if(timer == null)
+			{
+				timer = new JALVEDOR.Timers.Timer(pTimeOut);
+				timer.Elapsed += new JALVEDOR.Timers.Timer.TimerElapsed(OnTimeout);
+			}
 			timer.Stop();
 			timer.Start();
 		}
