@@ -404,7 +404,7 @@ namespace JALVEDOR.SOP
 			if(strAccount == string.Empty)
 			{
 				//first ,try last 
-				strAccount = GetLoaclSaveString("GooglePlayId");
+				strAccount = GetLoaclSaveString("GooglePlayID");
 				if(strAccount == string.Empty)
 				{
 					DebugLog("you can't login by thirdpart account because it did't find any third part id");
@@ -1026,6 +1026,8 @@ namespace JALVEDOR.SOP
 				else
 				{
 					DebugLog("SOPLoginAndBindHelper.HandleAnonymousLogin(): failed~~~~~~~~ sop server is dead:" + pString);
+					GameConnectManager.Instance.DisconnectionNotice( ReconnectAgain , ReconnectCancelOnHandleAnonymousLogin);
+					GameConnectManager.Instance.gameConnectPopup.SetUIToReconnect();
 				}
 				
 			}
@@ -1033,6 +1035,8 @@ namespace JALVEDOR.SOP
 			{
 				string errStr = (string)toplevel["errStr"];
 				DebugLog("sop server is dead guest login Got errcode :" +string.Empty+ (int)errorCode + ": " +  errStr );				
+				GameConnectManager.Instance.DisconnectionNotice( ReconnectAgain , ReconnectCancelOnHandleAnonymousLogin);
+				GameConnectManager.Instance.gameConnectPopup.SetUIToReconnect();
 			}
 		}
 
