@@ -211,7 +211,7 @@ namespace JALVEDOR.SOP
 		public string getPromotionInfoUrl()
 		{
 			string result = string.Empty;
-			result = "http://pay.gamehost.example/api/get_game_card.php?g_id="+m_gameId+"&amp;p_name=android";
+			result = "http://pay.gamehost.example/api/get_game_card.php?g_id="+m_gameId+"&p_name=android";
 			return result;
 		}
 		public string getNewsUrl()
@@ -248,7 +248,7 @@ namespace JALVEDOR.SOP
 		}
 		public string getBindGuestToGoogleUrl(long iggid,string googleToken)
 		{
-			string accessKey = string.Empty;
+			string accessKey = SopGameProperty.Instance.SignedKey;
 			return string.Format("http://cgi.gamehost.example:9000/public/GuestBind3rdByKey?access_key={0}&3rd_access_key={1}&s_type=GooglePlus&m_game_id={2}", accessKey, googleToken, m_gameId);
 		}
 		public string getJalvedorRegisterUrl(String pUserName, String pPass, String pPass2,string pEmail)
