@@ -259,8 +259,8 @@ namespace JALVEDOR.UI
 		
 		public static int ConvertResourceToGems(int pAmount, JALVEDOR.CCMafia.Data.BuildingUpgradeCost.CurrencyType pResourceType)
 		{
-			// Any currency other than Crystal or Gold leaves maxStorage at 0, so the percentage
-			// below divides by zero.
+			// Any currency other than Crystal or Gold leaves maxStorage at 0, which the conversion
+			// below treats as full storage.
 			int maxStorage = 0;
 			DataContainer<PlayerData> playerData = DataCenter.Instance.GetData<PlayerData>("JALVEDOR.SharedData.PlayerData");
 			if(pResourceType == BuildingUpgradeCost.CurrencyType.Crystal)
@@ -279,9 +279,9 @@ namespace JALVEDOR.UI
 		{
 			float percentage = 0;
 			int retval = 0;
-			// A zero maximum makes the percentage infinite (or NaN when the amount is also 0). A
+			// A zero maximum is priced as full storage, a percentage of 1. A
 			// zero amount with a non-zero maximum skips both formulas, and the result is 1.
-			percentage = (pAmount*1f/pMaxStorage);
+			percentage = pMaxStorage != 0 ? (pAmount*1f/pMaxStorage) : 1f;
 			if (percentage != 0)
 			{
 				if (percentage > 1)
