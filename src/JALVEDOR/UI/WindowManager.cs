@@ -168,6 +168,7 @@ namespace JALVEDOR.UI
                 if (dInfo.type == DialogInfo.DialogType.Fixed)
                 {
                     dInfo.dialogSceneController.ActivateWindow(false);
+                    lFadeCallback();
                 }
                 else
                 {
