@@ -63,10 +63,10 @@ namespace JALVEDOR.Util
 			{			
 				if (callbackList != null)
 				{
-					// If a callback throws, later ones are skipped and the whole queue stays for
-					// the next frame.
-					callbackList();
+					// If a callback throws, later ones in this batch are skipped.
+					System.Action pendingCallbacks = callbackList;
 					callbackList = null;
+					pendingCallbacks();
 				}
 			}
 		}
