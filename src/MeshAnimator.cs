@@ -110,8 +110,8 @@ public class MeshAnimator : MonoBehaviour, IUpdatableMonoBehaviour
 
 	public void Play (string pAnimName, bool pRepeat = false)
 	{
-		CurrentAnimation = AnimationGroup.GetAnimation(pAnimName);
-		if(CurrentAnimation != null) {
+		MeshAnimation animation = AnimationGroup.GetAnimation(pAnimName);
+		if(animation != null) {
 			int startFrame = 0;
 			PlayRange(pAnimName, pRepeat, startFrame);
 		}
@@ -146,6 +146,7 @@ public class MeshAnimator : MonoBehaviour, IUpdatableMonoBehaviour
 			animationSpecificSpeedFactor = 1.0f / GetAnimationSpeedFactor(pAnimName);				
 			frameInterval = 1 / AnimationGroup.Fps;
            	nextUpdate = Time.time + frameInterval * SpeedFactor *  animationSpecificSpeedFactor;
+			lastUsedAnimationTime = Time.time;
 			CurrentFrame = startFrame;
 			
 			// Guards the division for an animation with no frames.

@@ -135,6 +135,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnAttackPlayedAgainAfterAPauseStartsFromItsFirstFrames()
+		{
+			GameObject unit = null;
+			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
+			Frames.Until(() => unit != null);
+			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
+
+			// A unit attacks, stands a second, then attacks again (WeaponAttackSynchronizer.cs:70).
+			animator.Play("Attack");
+			Frames.Run(15 + 30);
+			animator.Play("Attack");
+			Frames.Run(3);
+
+			Assert.True(animator.IsPlaying);
+			Assert.InRange(animator.CurrentFrame, 1, 5);
+			Object.Destroy(unit);
+		}
+
+		[Fact]
 		public void TheAssetManagerTestLoadsItsCoreBundlesThenItsPrefab()
 		{
 			GameObject scene = LoadScene("AssetManagerTest");
