@@ -172,7 +172,7 @@ public class SkillTestScene : MonoBehaviour
     }
 
     /// <summary>
-    /// Lays out up to _numberToSpawn instances in floor(sqrt n) rows of ceil(sqrt n) columns. For n
+    /// Lays out up to _numberToSpawn instances in rows of ceil(sqrt n) columns, as many as needed. For n
     /// = 10: root 3.16, so 3 rows of 4 slots, stopping after the tenth.
     /// </summary>
     void SpawnInGrid()
@@ -183,7 +183,6 @@ public class SkillTestScene : MonoBehaviour
         unitGrid *= _spawnInAsset.size * 2f;
         _grid = new Grid(new Point2D(84, 84), unitGrid, Vector3.zero);
         float rootOfInstances = Mathf.Sqrt(_numberToSpawn);
-        int floorOfInstances = Mathf.FloorToInt(rootOfInstances);
         int ceilOfInstances = Mathf.CeilToInt(rootOfInstances);
 
         // The grid cell is in x/y, but world placement uses x/z, so y is moved into z before the
@@ -197,7 +196,7 @@ public class SkillTestScene : MonoBehaviour
         float startTime = Time.realtimeSinceStartup;
         int spawnedInstances = 0;
 
-        for (int y = 0; y < floorOfInstances; ++y)
+        for (int y = 0; y < ceilOfInstances; ++y)
         {
             for (int x = 0; x < ceilOfInstances; ++x)
             {
