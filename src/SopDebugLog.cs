@@ -226,6 +226,10 @@ public class SopDebugLog : MonoBehaviour
 
     public void Close()
     {
+        if (gameObjectText == null)
+        {
+            return;
+        }
         gameObjectText.SetActive(!gameObjectText.gameObject.activeSelf);
         FingerGesturesController.Instance.enabled = !gameObjectText.activeSelf;
     }
