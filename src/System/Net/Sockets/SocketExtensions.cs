@@ -47,7 +47,7 @@ namespace System.Net.Sockets
 				byte[] outValue = BitConverter.GetBytes(0);
 
 				// Write SIO_VALS to Socket IOControl
-				socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.KeepAlive, true);
+				socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
 				socket.IOControl(IOControlCode.KeepAliveValues, inValue, outValue);
 			}
 			catch (SocketException e)
