@@ -12,7 +12,7 @@ public class TurretVerticalConstrainedJointRotator : TurretVerticalJointRotator 
 
 	public override void UpdateAim(Vector3 pTarget, float pDeltaTime, float pPercentMaxRotationRate, AimingAlgorithm pAimAlgorithm) {
 		pDeltaTime *= pPercentMaxRotationRate;
-		float normalizedXDegrees = originalInheritedOrientation.eulerAngles.x;
+		float normalizedXDegrees = Mathf.DeltaAngle(0f, originalInheritedOrientation.eulerAngles.x);
 		Vector3 aimVector = pAimAlgorithm(cachedJointTransform.position, pTarget);
 		Vector2 horizVect = new Vector2(aimVector.x, aimVector.z);
 		// 57.29578 is 180/π, converting radians to degrees. y is negated because a positive x
