@@ -109,11 +109,11 @@ public class WorldCameraController : MonoBehaviour
             // Starts the zoom target at the current zoom position so the first frame does not
             // jump.
             zoomInputAccumulated = TransformZoom.localPosition.z;
+            wasCameraAwakened = true;
             if (cameraSetup != null)
             {
                 SetupCamera(cameraSetup);
             }
-            wasCameraAwakened = true;
         }
     }
 
@@ -183,9 +183,14 @@ public class WorldCameraController : MonoBehaviour
 
     private bool IsCameraSetup(WorldCameraSetup pSetup)
     {
+        // Target position is held to the same zoom-dependent area that MovementLimitCheck applies.
+        var limit = Mathf.Max(0.0f, TransformZoom.localPosition.z - cameraSoftLimitFar) * CameraMovementAreaSizeParameter;
+        var targetPosition = pSetup.transformMovementPosition;
+        targetPosition.x = Mathf.Clamp(targetPosition.x, -limit, limit);
+        targetPosition.z = Mathf.Clamp(targetPosition.z, -limit, limit);
         // Position is compared by squared distance, so 0.01 means within 0.1 units.
         return (Mathf.Abs(pSetup.cameraTiltCurrentValue - cameraTiltCurrentValue) < 0.001f &&
-            ((pSetup.transformMovementPosition - TransformMovement.position).sqrMagnitude < 0.01f &&
+            ((targetPosition - TransformMovement.position).sqrMagnitude < 0.01f &&
             (Mathf.Abs(pSetup.zoomInputAccumulated - zoomInputAccumulated) < 0.001f &&
             Mathf.Abs(pSetup.cameraHorizontalRotation - cameraHorizontalRotation) < 0.001f)));
     }
