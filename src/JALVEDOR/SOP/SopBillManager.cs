@@ -268,6 +268,10 @@ namespace JALVEDOR.SOP
             return pStoreItemList;
         }
 
+        private class XmlLoaderBehaviour : MonoBehaviour
+        {
+        }
+
         //this function will be called that load xml complete when inited
         private void LoadXmlSynchronousFinished()
         {
@@ -280,7 +284,7 @@ namespace JALVEDOR.SOP
         {
             GameObject gameObject = new GameObject("_StoreManagerLoadXml");
             DontDestroyOnLoad(gameObject);
-            MonoBehaviour behaviour = gameObject.AddComponent<MonoBehaviour>();
+            MonoBehaviour behaviour = gameObject.AddComponent<XmlLoaderBehaviour>();
             behaviour.StartCoroutine(this.LoadXmlSynchronous(behaviour, new Action(this.LoadXmlSynchronousFinished)));
         }
 
