@@ -32,7 +32,7 @@ namespace JALVEDOR.CCMafia.Data
 			
 			XmlElement root = xmlDoc.DocumentElement;
 			
-			int numNotices = XmlHelper.CountChildElements( root, "List", XmlHelper.NameComparison.Equals );
+			int numNotices = XmlHelper.CountChildElements( root, "List", XmlHelper.NameComparison.StartsWith );
 			
 			RewardData = new RacingRewardData[numNotices];
 			
@@ -97,7 +97,7 @@ namespace JALVEDOR.CCMafia.Data
 		{
 			this.Type = XmlHelper.ReadIntegerAttribute( pXmlElem, "Type" );
 			
-			int dataCount = XmlHelper.CountChildElements( pXmlElem, "List", XmlHelper.NameComparison.Equals );
+			int dataCount = XmlHelper.CountChildElements( pXmlElem, "List", XmlHelper.NameComparison.StartsWith );
 			
 			Items = new RacingRewardDataItem[dataCount];
 			
@@ -116,8 +116,6 @@ namespace JALVEDOR.CCMafia.Data
 						RacingRewardDataItem newGuideData = new RacingRewardDataItem();
 						newGuideData.Load( childElem );
 						
-						// The array size comes from names equal to "List", but names that only
-						// start with "List" are also stored, which can overrun the array.
 						Items[index] = newGuideData;	
 						index++;
 					}

@@ -35,16 +35,14 @@ namespace JALVEDOR.CCMafia.Data
             protected set;
         }
         /// <summary>
-        /// Sizes the item array from the count of children named exactly "list", but fills it from
-        /// children whose names start with "list". The two rules must agree, or items are left null
-        /// or the index runs past the array.
+        /// Sizes and fills the item array from the children whose names start with "list".
         /// </summary>
         public void Load(XmlElement pElem)
         {
             Type = XmlHelper.ReadIntegerAttribute(pElem, "Type"); Img1 = XmlHelper.ReadStringAttribute(pElem, "Img1");
             NameId = XmlHelper.ReadIntegerAttribute(pElem, "NameId"); Text = XmlHelper.ReadStringAttribute(pElem, "Text");
             XmlNodeList children = pElem.ChildNodes;
-            int childReadCount = XmlHelper.CountChildElements(pElem, "list", XmlHelper.NameComparison.Equals);
+            int childReadCount = XmlHelper.CountChildElements(pElem, "list", XmlHelper.NameComparison.StartsWith);
             ShopItems = new RegularShopDataItem[childReadCount];
             int childConstructorIndex = 0;
             foreach(XmlNode child in children)

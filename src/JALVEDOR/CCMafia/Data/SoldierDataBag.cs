@@ -58,9 +58,8 @@ namespace JALVEDOR.CCMafia.Data
             doc.XmlResolver = null;
             doc.LoadXml(pXmlString);
             XmlElement dataElem     = doc.DocumentElement;
-            // The array and map are sized by the exact name "List", but children are picked by the
-            // "List" prefix.
-            int childReadCount      = XmlHelper.CountChildElements(dataElem, "List", XmlHelper.NameComparison.Equals);
+            // The array and map are sized and filled by the "List" prefix.
+            int childReadCount      = XmlHelper.CountChildElements(dataElem, "List", XmlHelper.NameComparison.StartsWith);
             SoldierData             = new SoldierData[childReadCount];
             soldierDataMap          = new Dictionary<int, SoldierData>(childReadCount);
             XmlNodeList children    = dataElem.ChildNodes;
@@ -328,7 +327,7 @@ namespace JALVEDOR.CCMafia.Data
             Damage_Type         = (DamageType)XmlHelper.ReadIntegerAttribute(pXmlElem, "Damage_Type", -1);
             WeaponSynchronization  = (WeaponFireSync)XmlHelper.ReadIntegerAttribute(pXmlElem, "Weapon_Sync", 0);
             ProjectileAsset   = XmlHelper.ReadStringAttribute(pXmlElem, "Projectile", string.Empty);
-            int childReadCount  = XmlHelper.CountChildElements(pXmlElem, "List", XmlHelper.NameComparison.Equals);
+            int childReadCount  = XmlHelper.CountChildElements(pXmlElem, "List", XmlHelper.NameComparison.StartsWith);
 
             // NeedLvl holds "soldierId|level". Without it, the dependency is (-1, -1), meaning
             // nothing is needed to unlock. A single value makes the index throw.
@@ -341,8 +340,6 @@ namespace JALVEDOR.CCMafia.Data
             {
                 SoldierDependency = new Dependency(-1, -1);
             }
-            // The count covers only level children named exactly "List", while the loop accepts
-            // any name starting with "List".
             LevelData           = new SoldierLevelData[childReadCount];
             XmlNodeList children  = pXmlElem.ChildNodes;
             foreach(XmlNode child in children)
