@@ -179,5 +179,11 @@ namespace JALVEDOR.CCMafia.UI
 
             GameObject.Destroy(gameObject);
         }
+
+        protected override void OnDestroy()
+        {
+            Remove();
+            base.OnDestroy();
+        }
     }
 }
