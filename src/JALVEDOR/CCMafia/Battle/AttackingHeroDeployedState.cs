@@ -226,7 +226,10 @@ namespace JALVEDOR.CCMafia.Battle
                     }
                     break;
                 case AttackPriority.GroundSoldier:
-                    result = Controller.MobileUnitManager.GetClosestDefenderSoldier(Unit.CurrentPosition, UnitType.Ground, out pDistanceToUnitSquared);
+                    if (Unit.AttackTargetType == UnitType.Ground || Unit.AttackTargetType == UnitType.Any)
+                    {
+                        result = Controller.MobileUnitManager.GetClosestDefenderSoldier(Unit.CurrentPosition, UnitType.Ground, out pDistanceToUnitSquared);
+                    }
                     break;
                 case AttackPriority.Hero:
                     result = Controller.MobileUnitManager.GetClosestDefenderHero(Unit.CurrentPosition, Unit.AttackTargetType, out pDistanceToUnitSquared);
