@@ -38,6 +38,7 @@ namespace JALVEDOR.CCMafia.Buildings
         /// </summary>
         public override void Update()
         {
+            base.Update();
             float timestamp = UnityEngine.Time.realtimeSinceStartup;
             if(timestamp - this.attackersCheckedTimestamp > BattleDefensiveBuildingEntity.ATTACKERS_CHECK_INTERVAL)
             {
