@@ -1,5 +1,8 @@
 namespace JALVEDOR.CCMafia.Skill
 {
+    /// <summary>
+    /// Gives attribute values; GetAvailableAttributes lists the ones it supports.
+    /// </summary>
     public interface IAttributeProvider
     {
         /// <summary>
