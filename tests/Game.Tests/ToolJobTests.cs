@@ -255,7 +255,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABuildingsSoundPlaysOnItsChannelAndCutsTheSoundBeforeOnIt()
 		{
-			// A building's sound player as its prefab sets it (src/SoundFXManager.cs:8-23, BuildingEntityGraphics.cs:117).
+			// A building's sound player as its prefab sets it (src/BuildingSoundFXPlayer.cs:8-23, BuildingEntityGraphics.cs:117).
 			BuildingSoundFXPlayer building = new GameObject("Building").AddComponent<BuildingSoundFXPlayer>();
 			building.soundEvents = new List<BuildingInputSoundFXEvent>
 			{
