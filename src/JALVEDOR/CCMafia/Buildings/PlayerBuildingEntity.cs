@@ -99,7 +99,7 @@ namespace JALVEDOR.CCMafia.Buildings {
 				EntityInput.BehaveAsSelected(IsSelected);
 				if (IsSelected) {
 					// Set the required variables.
-					if (CurrentGrid.CanPlaceGridEntity(this, 2)) {
+					if (CurrentGrid.CanPlaceGridEntity(this, BuildingConsts.NO_BUILD_BORDER)) {
 						lastValidCoords = TopLeftCoords;
 					}
 
@@ -154,7 +154,7 @@ namespace JALVEDOR.CCMafia.Buildings {
 			// sound.
 			UpdateGraphics();
 			if (Graphics.SoundFXPlayer != null) {
-				if (CurrentGrid.CanPlaceGridEntity(this, 2)) {
+				if (CurrentGrid.CanPlaceGridEntity(this, BuildingConsts.NO_BUILD_BORDER)) {
 					Graphics.SoundFXPlayer.PlaySoundForEvent(BuildingInputTrigger.OnValidMove);
 				} else {
 					Graphics.SoundFXPlayer.PlaySoundForEvent(BuildingInputTrigger.OnInvalidMove);
@@ -170,7 +170,7 @@ namespace JALVEDOR.CCMafia.Buildings {
 		}
 
 		private void EntityPickedEventHandler() {
-			if (CurrentGrid.CanPlaceGridEntity(this, 2)) {
+			if (CurrentGrid.CanPlaceGridEntity(this, BuildingConsts.NO_BUILD_BORDER)) {
 				lastValidCoords = TopLeftCoords;
 			}
 			IsPicked = true;
@@ -179,8 +179,8 @@ namespace JALVEDOR.CCMafia.Buildings {
 		}
 
 		private void EntityDroppedEventHandler() {
-			if (CurrentGrid.CanPlaceGridEntity(this, 2)) {
-				if (CurrentGrid.CanPlaceGridEntity(this, 2)) {
+			if (CurrentGrid.CanPlaceGridEntity(this, BuildingConsts.NO_BUILD_BORDER)) {
+				if (CurrentGrid.CanPlaceGridEntity(this, BuildingConsts.NO_BUILD_BORDER)) {
 					lastValidCoords = TopLeftCoords;
 				}
 			} else {
@@ -227,12 +227,12 @@ namespace JALVEDOR.CCMafia.Buildings {
 
 		private void UpdateGraphicsSelection() {
 			if (SelectableGraphics != null) {
-				SelectableGraphics.UpdateSelection(IsSelected, CurrentGrid.CanPlaceGridEntity(this, 2));
+				SelectableGraphics.UpdateSelection(IsSelected, CurrentGrid.CanPlaceGridEntity(this, BuildingConsts.NO_BUILD_BORDER));
 			}
 		}
 
 		private void UpdateGraphicsGroundPlane() {
-			Graphics.UpdateGroundPlane(IsPicked, CurrentGrid.CanPlaceGridEntity(this, 2));
+			Graphics.UpdateGroundPlane(IsPicked, CurrentGrid.CanPlaceGridEntity(this, BuildingConsts.NO_BUILD_BORDER));
 		}
 
 		/* *** Update handlers *** */

@@ -12,25 +12,24 @@ namespace JALVEDOR.CCMafia.Buildings {
     /// </summary>
     public class WallManager {
 
-        private const int WALL_GRID_TYPE = 2;
         private const string AVAILABLE_STORE_BUILDINGS = "JALVEDOR.CCMafia.SharedData.BuildingManagerData.AVAILABLE_STORE_BUILDINGS";
 
-        protected BuildingManager hs;
+        protected BuildingManager ownerBuildingManager;
         protected BuildingEntity lastWall = null;
         protected WallAdjacency lastAdjacency;
 
         public WallManager(BuildingManager pBuildingManager) {
-            hs = pBuildingManager;
+            ownerBuildingManager = pBuildingManager;
         }
 
         public virtual void Init() {
             NotificationCenter.Instance.AddListener<int, Transform>(NC.Manager.BuildingManagerNotification.BUILDING_MODEL_CHANGED, ModelChangeHandler);
-            hs.BuildingCreatedEvent += OnBuildingCreated;
+            ownerBuildingManager.BuildingCreatedEvent += OnBuildingCreated;
         }
 
         public virtual void Dispose() {
             NotificationCenter.Instance.RemoveListener<int, Transform>(NC.Manager.BuildingManagerNotification.BUILDING_MODEL_CHANGED, ModelChangeHandler);
-            hs.BuildingCreatedEvent -= OnBuildingCreated;
+            ownerBuildingManager.BuildingCreatedEvent -= OnBuildingCreated;
         }
 
         protected virtual void OnBuildingCreated(object pSender, BuildingManagerEventArgs pEventArgs) {
@@ -85,7 +84,7 @@ namespace JALVEDOR.CCMafia.Buildings {
                 case WallAdjacency.South: pos.y += pEntity.Size.y; break;
             }
 
-            BuildingEntity adjacentWall = hs.Grid.GetEntityAtPosition(pos) as BuildingEntity;
+            BuildingEntity adjacentWall = ownerBuildingManager.Grid.GetEntityAtPosition(pos) as BuildingEntity;
             // Any non-wall entity in the cell counts as no neighbour.
             if (adjacentWall != null && !adjacentWall.IsWall()) {
                 adjacentWall = null;
@@ -114,7 +113,7 @@ namespace JALVEDOR.CCMafia.Buildings {
             Point2D newPoint = GetNewPointByAdjacency(pEntity, lastAdjacency);
 
             // Move placement by adjacency until open spot woll found.
-            bool spaceAvailable = hs.Grid.CanPlaceGridEntity(newPoint, pEntity.Size, WALL_GRID_TYPE);
+            bool spaceAvailable = ownerBuildingManager.Grid.CanPlaceGridEntity(newPoint, pEntity.Size, BuildingConsts.NO_BUILD_BORDER);
 
             if (spaceAvailable) {
                 NotificationCenter.Instance.Notify(NC.Manager.BuildingManagerNotification.DO_CREATE_GHOST_BUILDING_WITH_POSITION, pEntity.EntityData.ID, newPoint);
@@ -124,7 +123,7 @@ namespace JALVEDOR.CCMafia.Buildings {
                 foreach (var adjacency in (WallAdjacency[])Enum.GetValues(typeof(WallAdjacency))) {
                     if (adjacency != lastAdjacency) {
                         newPoint = GetNewPointByAdjacency(pEntity, adjacency);
-                        spaceAvailable = hs.Grid.CanPlaceGridEntity(newPoint, pEntity.Size, WALL_GRID_TYPE);
+                        spaceAvailable = ownerBuildingManager.Grid.CanPlaceGridEntity(newPoint, pEntity.Size, BuildingConsts.NO_BUILD_BORDER);
                         if (spaceAvailable) {
                             lastAdjacency = adjacency;
                             NotificationCenter.Instance.Notify(NC.Manager.BuildingManagerNotification.DO_CREATE_GHOST_BUILDING_WITH_POSITION, pEntity.EntityData.ID, newPoint);
@@ -148,7 +147,7 @@ namespace JALVEDOR.CCMafia.Buildings {
         }
 
         protected virtual void ModelChangeHandler(int pUniqueID, Transform pSceneObjectTransform) {
-            BuildingEntity entity = hs.GetRegisteredBuildingEntity(pUniqueID);
+            BuildingEntity entity = ownerBuildingManager.GetRegisteredBuildingEntity(pUniqueID);
             // A viewed base hears the own base's changes too, for ids it may not hold.
             if (entity != null && entity.IsWall()) {
                 UpdateWallMeshes(entity);

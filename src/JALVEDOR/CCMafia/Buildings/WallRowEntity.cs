@@ -529,7 +529,7 @@ namespace JALVEDOR.CCMafia.Buildings
             bool canPlace = true;
             foreach (PlayerBuildingEntity wallEntity in wallEntities)
             {
-                canPlace &= Grid.CanPlaceGridEntity(wallEntity, 2);
+                canPlace &= Grid.CanPlaceGridEntity(wallEntity, BuildingConsts.NO_BUILD_BORDER);
                 if (!canPlace)
                 {
                     break;
