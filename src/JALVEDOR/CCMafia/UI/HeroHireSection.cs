@@ -249,10 +249,10 @@ namespace JALVEDOR.CCMafia.UI
                     if (count == 1)
                     {
                         pHeroId = lHireHeroList[0];
-                        HeroEntity heroInfoByID = heroDataContainer.Data.GetHeroInfoByID(pHeroId);
-                        if (heroInfoByID != null)
+                        HeroEntity heroEntity = heroDataContainer.Data.GetHeroInfoByID(pHeroId);
+                        if (heroEntity != null)
                         {
-                            HeroData heroData = GameData.Instance.HeroData.GetHeroData(heroInfoByID.HeroID);
+                            HeroData heroData = GameData.Instance.HeroData.GetHeroData(heroEntity.HeroID);
                             if (heroData != null)
                             {
                                 PromptPopup.OpenWindow(TextHelper.GetText(1815), TextHelper.GetFormatedText(1850, heroData.Name), TextHelper.GetText(1));
@@ -268,8 +268,8 @@ namespace JALVEDOR.CCMafia.UI
                     {
                         HireHeroItemPlace ePlace = HireHeroItemPlace.center;
                         pHeroId = lHireHeroList[0];
-                        HeroEntity heroInfoByID2 = heroDataContainer.Data.GetHeroInfoByID(pHeroId);
-                        UpdateHireHeroItem(heroInfoByID2, ePlace);
+                        HeroEntity heroEntity = heroDataContainer.Data.GetHeroInfoByID(pHeroId);
+                        UpdateHireHeroItem(heroEntity, ePlace);
                         return;
                     }
                     // Moves the first Purple hero found at an index other than 1 into index 1,
@@ -280,8 +280,8 @@ namespace JALVEDOR.CCMafia.UI
                     for (int i = 0; i < count; i++)
                     {
                         pHeroId = lHireHeroList[i];
-                        HeroEntity heroInfoByID3 = heroDataContainer.Data.GetHeroInfoByID(pHeroId);
-                        HeroQuality quality = GameData.Instance.HeroData.GetHeroData(heroInfoByID3.HeroID).Quality;
+                        HeroEntity heroEntity = heroDataContainer.Data.GetHeroInfoByID(pHeroId);
+                        HeroQuality quality = GameData.Instance.HeroData.GetHeroData(heroEntity.HeroID).Quality;
                         if (quality == HeroQuality.Purple && i != 1)
                         {
                             lHireHeroList[i] = lHireHeroList[1];
@@ -292,14 +292,14 @@ namespace JALVEDOR.CCMafia.UI
                     for (int j = 0; j < count; j++)
                     {
                         pHeroId = lHireHeroList[j];
-                        HeroEntity heroInfoByID4 = heroDataContainer.Data.GetHeroInfoByID(pHeroId);
-                        HireHeroItemPlace ePlace2 = HireHeroItemPlace.center;
+                        HeroEntity heroEntity = heroDataContainer.Data.GetHeroInfoByID(pHeroId);
+                        HireHeroItemPlace ePlace = HireHeroItemPlace.center;
                         // The slot comes from casting the list index to HireHeroItemPlace. Results
                         // therefore depend on the enum's underlying values. An index with no entry
                         // in PlaceHireHeroItemMap makes UpdateHireHeroItem throw
                         // KeyNotFoundException.
-                        ePlace2 = (HireHeroItemPlace)j;
-                        UpdateHireHeroItem(heroInfoByID4, ePlace2);
+                        ePlace = (HireHeroItemPlace)j;
+                        UpdateHireHeroItem(heroEntity, ePlace);
                     }
                 }
             }

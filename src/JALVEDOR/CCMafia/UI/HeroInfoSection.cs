@@ -187,10 +187,10 @@ namespace JALVEDOR.CCMafia.UI
             this.gameObjectUnLock.SetActive(!pHeroEntity.Lock);
             // Star upgrade is offered only at max level and when the row has a next form. A NextId
             // of -1 marks the final form.
-            bool flag = pHeroEntity.Lvl >= this.HeroData.MaxLvl && this.HeroData.NextId != -1;
-            this.UpgradeSpriteBacking.IsGrayscaled = !flag;
-            this.UpgradeButtonCollider.enabled = flag;
-            if (flag)
+            bool canUpgradeStar = pHeroEntity.Lvl >= this.HeroData.MaxLvl && this.HeroData.NextId != -1;
+            this.UpgradeSpriteBacking.IsGrayscaled = !canUpgradeStar;
+            this.UpgradeButtonCollider.enabled = canUpgradeStar;
+            if (canUpgradeStar)
             {
                 this.StarPulseUIFX.Play();
             }
@@ -247,10 +247,10 @@ namespace JALVEDOR.CCMafia.UI
             this.HeroSkillComment.text = GameData.Instance.Textdata.GetTextEntry(skillData.TextId).Text;
             this.HeroSkillLevel.text = TextHelper.GetDividedText(skillLevel, GameData.Instance.HeroSkillData.GetSkillLevelCountForMark(skillData.Mark));
             this.HeroSkillName.text = GameData.Instance.Textdata.GetTextEntry(skillData.NameId).Text;
-            int num = UIUtil.GetSkillDisplayMaxXP(skillLevel, pHeroData.Quality);
-            int num2 = UIUtil.GetSkillDisplayXP(pHeroEntity.SkillExp, pHeroData.Quality);
-            this.HeroSkillExp.text = TextHelper.GetDividedText(num2, num);
-            this.SkillExpProgress.value = (float)num2 / (float)num;
+            int displayMaxSkillXP = UIUtil.GetSkillDisplayMaxXP(skillLevel, pHeroData.Quality);
+            int displaySkillXP = UIUtil.GetSkillDisplayXP(pHeroEntity.SkillExp, pHeroData.Quality);
+            this.HeroSkillExp.text = TextHelper.GetDividedText(displaySkillXP, displayMaxSkillXP);
+            this.SkillExpProgress.value = (float)displaySkillXP / displayMaxSkillXP;
             // Heroes with UnFight == 1 hide the talent, skill progress, stats and bottom button
             // areas.
             NGUITools.SetActive(this.TalentContentsRoot, pHeroData.UnFight != 1);
@@ -286,15 +286,15 @@ namespace JALVEDOR.CCMafia.UI
             // The cost shown to the player comes from the confirm section's constant, so the
             // prompt and the confirm screen's gem check use the same 300.
             int talentRerollCost = HeroReRollConfirmSection.HERO_REROLL_COST;
-            string text = TextHelper.GetText(68);
-            string text2 = TextHelper.GetFormatedText(1674, new object[]
+            string title = TextHelper.GetText(68);
+            string contents = TextHelper.GetFormatedText(1674, new object[]
                                                       {
                                                           talentRerollCost
                                                       });
             // The asset type code passed to the prompt decides which currency the cost is checked
             // against.
             int assetType = 2;
-            CostPromptPopup.OpenWindow(text, text2, talentRerollCost, assetType, new CostPromptPopup.ClickCallback(this.callbackForReRollHeroTalent));
+            CostPromptPopup.OpenWindow(title, contents, talentRerollCost, assetType, new CostPromptPopup.ClickCallback(this.callbackForReRollHeroTalent));
         }
 
         private void callbackForReRollHeroTalent(bool hasEnoughCurrency)

@@ -184,15 +184,15 @@ namespace JALVEDOR.CCMafia.UI
         {
             this.canUpgrade = true;
             // Level must equal NeedLvl exactly, not just reach it.
-            bool flag = pLevel == pHeroData.NeedLvl;
-            bool flag2 = pHeroData.NeedGold <= pPlayerData.Gold;
-            bool flag3 = pHeroData.NeedHonor <= pPlayerData.Honor;
+            bool hasRequiredLevel = pLevel == pHeroData.NeedLvl;
+            bool hasEnoughGold = pHeroData.NeedGold <= pPlayerData.Gold;
+            bool hasEnoughHonor = pHeroData.NeedHonor <= pPlayerData.Honor;
             // Cost lines turn red only for gold, honor and flames. An unmet level greys the button
             // without any red text.
-            bool flag4 = pHeroData.DungeonStar <= this.getFlameCount(pMissionData);
+            bool hasEnoughFlames = pHeroData.DungeonStar <= this.getFlameCount(pMissionData);
             this.CostLabelSet.Set(pHeroData.NeedGold, pHeroData.NeedHonor, pHeroData.DungeonStar);
-            this.CostLabelSet.SetColor((!flag2) ? Color.red : Color.white, (!flag3) ? Color.red : Color.white, (!flag4) ? Color.red : Color.white);
-            this.canUpgrade = (flag && flag2 && flag3 && flag4);
+            this.CostLabelSet.SetColor((!hasEnoughGold) ? Color.red : Color.white, (!hasEnoughHonor) ? Color.red : Color.white, (!hasEnoughFlames) ? Color.red : Color.white);
+            this.canUpgrade = (hasRequiredLevel && hasEnoughGold && hasEnoughHonor && hasEnoughFlames);
             this.ButtonSprite.IsGrayscaled = !this.canUpgrade;
         }
 
@@ -202,15 +202,15 @@ namespace JALVEDOR.CCMafia.UI
         /// </summary>
         private int getFlameCount(MissionSharedData pMissionData)
         {
-            int num = 0;
-            foreach (int num2 in pMissionData.GetPassedMissions())
+            int flameCount = 0;
+            foreach (int missionId in pMissionData.GetPassedMissions())
             {
-                if (num2 > 0)
+                if (missionId > 0)
                 {
-                    num += pMissionData.GetStarCount(num2);
+                    flameCount += pMissionData.GetStarCount(missionId);
                 }
             }
-            return num;
+            return flameCount;
         }
 
         public void OnButtonUpgradeGetClick()
