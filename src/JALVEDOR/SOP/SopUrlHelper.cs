@@ -329,7 +329,7 @@ namespace JALVEDOR.SOP
 			string accessKey = string.Empty;
 			return string.Format("http://goto.gamehost.example/game/forum/{0}?signed_key={1}", m_gameId, accessKey);
 		}
-		public string getTermsOfFackgookUrl()
+		public string getTermsOfFacebookUrl()
 		{
 			return "https://www.facebook.com/ExampleGamePage";
 		}

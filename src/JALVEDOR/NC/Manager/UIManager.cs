@@ -116,7 +116,7 @@ namespace JALVEDOR.NC.Manager
         {
 			// All five collections are replaced before parsing, so results from an earlier battle
 			// never carry over, even when the input is empty.
-			string CraptyString = string.Empty;
+			string contentsString = string.Empty;
             DefenderSoldierLost = new Dictionary<int, int>();
             AttackerSoldierLost = new Dictionary<int, int>();
             DefenderHeroLost = new Dictionary<int, int>();
@@ -127,11 +127,11 @@ namespace JALVEDOR.NC.Manager
             // straight to a char, so only single-byte characters survive as they are.
             foreach(sbyte sb in pContents)
             {
-                if ((char)(ushort)sb == '\0')
+                if ((char)sb == '\0')
                 {
                     break;
                 }
-                CraptyString += (char)sb;
+                contentsString += (char)sb;
             }
 			
 			/// Each field is separated by semi-colons. There are five fields:
@@ -140,7 +140,7 @@ namespace JALVEDOR.NC.Manager
 			/// AttackerMagicUsed
 			/// DefenderHeroesLost
 			/// AttackerHeroesLost
-			string[] fields = CraptyString.Split(";".ToCharArray());
+			string[] fields = contentsString.Split(";".ToCharArray());
 			
 			/// Each _entry_ is separated by a #. The first number is the Id of the unit
 			/// and the second is how many units were lost.
