@@ -336,7 +336,7 @@ public class MSG_RESP_ACTIVETASKINFO : BaseMsg
 public class MSG_RESP_ACTIVETASKCOMMENT_TEMP
 {
   [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)] public Byte[] Name; 
-  [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)] public Byte[] Comment; 
+  [MarshalAs(UnmanagedType.ByValArray, SizeConst = CCMafiaMsgConstants.ACTIVETASKCOMMENT_LENGTH)] public Byte[] Comment; 
   public UInt32 MaxNum; 
   public UInt32 Credit; 
   public UInt32 HeroChip; 
@@ -360,7 +360,7 @@ public class MSG_RESP_ACTIVETASKCOMMENT_TEMP
   public MSG_RESP_ACTIVETASKCOMMENT_TEMP()
   {
     Name = new byte[32];
-    Comment = new byte[128];
+    Comment = new byte[CCMafiaMsgConstants.ACTIVETASKCOMMENT_LENGTH];
     Reserve = new byte[20];
   }
 }
@@ -376,11 +376,11 @@ public class MSG_RESP_ACTIVETASKCOMMENT : BaseMsg
   /// Five 200-byte entries make 1000 bytes after DataLen, and all five are sent whatever DataLen
   /// holds.
   /// </summary>
-  [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)] public MSG_RESP_ACTIVETASKCOMMENT_TEMP[] Data; 
+  [MarshalAs(UnmanagedType.ByValArray, SizeConst = CCMafiaMsgConstants.MSG_RESP_ACTIVETASKCOMMENT_TEMP_COUNT)] public MSG_RESP_ACTIVETASKCOMMENT_TEMP[] Data; 
 
   public MSG_RESP_ACTIVETASKCOMMENT()
   {
-    Data = new MSG_RESP_ACTIVETASKCOMMENT_TEMP[5];
+    Data = new MSG_RESP_ACTIVETASKCOMMENT_TEMP[CCMafiaMsgConstants.MSG_RESP_ACTIVETASKCOMMENT_TEMP_COUNT];
   }
 }
 #endregion

@@ -152,7 +152,7 @@ namespace JALVEDOR.CCMafia.FightClub
             // At most six player heroes may be deployed. deployedHeroCount only rises in the spawn
             // callback, so deploys that have not finished spawning are not counted against this
             // cap.
-            if(deployedHeroCount >= 6)
+            if(deployedHeroCount >= FightClubConsts.HERO_LIMIT_PER_SIDE)
             {
                 OverScreenText.Push(TextHelper.GetText(1871));
                 return;

@@ -22,7 +22,7 @@ namespace JALVEDOR.CCMafia.FightClub
             this.isDefender = pTeam == FightClubConsts.Team.Defender;
             // Health is doubled before talents run their initialization check and before the
             // refill, so the unit starts at the doubled maximum.
-            this.MaxHealth *= 2f; // double all hero's health
+            this.MaxHealth *= FightClubConsts.HERO_HEALTH_MULTIPLIER; // double all hero's health
             
             this.TalentController.TalentProcessor.CheckOnInitialization();
             RefillHealth();
@@ -37,44 +37,44 @@ namespace JALVEDOR.CCMafia.FightClub
             
             // Id 0 is the start state and id 1 is the move-to-building state; AddTargetHero and
             // InitTargetWaypoint cast these ids to those types, so they must keep these ids.
-            this.StateMachine.AddState(0, new FightClubUnitDeployedState(
+            this.StateMachine.AddState((int)BattleState.AttackerState.Deployed, new FightClubUnitDeployedState(
                     BattleController,
                     this,
                     this.StateMachine,
                     pTargetBuilding));
-            this.StateMachine.AddState(400, new UnitDeadState(
+            this.StateMachine.AddState((int)BattleState.AttackerState.Dead, new UnitDeadState(
                     BattleController,
                     this,
                     this.StateMachine));
-            this.StateMachine.AddState(500, new IdleState(
+            this.StateMachine.AddState((int)BattleState.AttackerState.Idle, new IdleState(
                     BattleController,
                     this,
                     this.StateMachine));
-            this.StateMachine.AddState(300, new UnitDyingState(
+            this.StateMachine.AddState((int)BattleState.AttackerState.Dying, new UnitDyingState(
                     BattleController,
                     this,
                     this.StateMachine));
-            this.StateMachine.AddState(102, new FightClubUnitHittingBuildingState(
+            this.StateMachine.AddState((int)BattleState.AttackerState.AttackingBuilding, new FightClubUnitHittingBuildingState(
                     BattleController,
                     this,
                     this.StateMachine));
-            this.StateMachine.AddState(1, new FightClubMovingToBuildingState(
+            this.StateMachine.AddState((int)BattleState.AttackerState.MovingToBuilding, new FightClubMovingToBuildingState(
                     BattleController,
                     this,
                     this.StateMachine));
-            this.StateMachine.AddState(200, new UnitHittingUnitState(
+            this.StateMachine.AddState((int)BattleState.AttackerState.AttackingUnit, new UnitHittingUnitState(
                     BattleController,
                     this,
                     this.StateMachine));
-            this.StateMachine.AddState(100, new UnitMovingToUnitState(
+            this.StateMachine.AddState((int)BattleState.AttackerState.MovingToUnit, new UnitMovingToUnitState(
                     BattleController,
                     this,
                     this.StateMachine));
-            this.StateMachine.AddState(101, new UnitMovingToWaypointState(
+            this.StateMachine.AddState((int)BattleState.AttackerState.MovingToWaypoint, new UnitMovingToWaypointState(
                     BattleController,
                     this,
                     this.StateMachine));
-			this.StateMachine.AddState(600, new ComaState(
+			this.StateMachine.AddState((int)BattleState.AttackerState.Coma, new ComaState(
 					BattleController, 
 					this,
 					this.StateMachine));

@@ -280,8 +280,8 @@ namespace JALVEDOR.CCMafia.UI
             BattleReadyTimeCount = 0;
 
             // Durations are fixed here, in seconds; pData is not read.
-            BattleTime          = 180;
-            BattleReadyTime     = 30;
+            BattleTime          = (int)FightClubBattleHudData.ARENA_BATTLE_TIME;
+            BattleReadyTime     = (int)FightClubBattleHudData.ARENA_BATTLE_READY;
             SetTime(BattleReadyTime, 1);
         }
 

@@ -1,4 +1,5 @@
 using JALVEDOR.CCMafia.Data;
+using JALVEDOR.CCMafia.Hero;
 using JALVEDOR.CCMafia.SharedData;
 using JALVEDOR.CCMafia.Tutorial;
 
@@ -25,7 +26,7 @@ namespace JALVEDOR.CCMafia.UI
 
 		private int HeroIndexID;
 		//吞噬武将的容器
-		private int[] DevourHeroIDs = new int[5];
+		private int[] DevourHeroIDs = new int[HeroConsts.MAX_DEVOURS_HERO_NUM];
 		private int DevourHeroExperience;
 
 		//监听武将数据变化
@@ -226,7 +227,7 @@ namespace JALVEDOR.CCMafia.UI
 		/// </summary>
 		private void DelegateHeroItemSelectedGetClick(HeroConsumeItem pHeroConsumeItem)
 		{
-			for (int i = 0; i < 5; i++) 
+			for (int i = 0; i < HeroConsts.MAX_DEVOURS_HERO_NUM; i++) 
 			{
 				if (this.DevourHeroIDs [i] == pHeroConsumeItem.pMainHeroEntity.ServerIndexId) 
 				{
@@ -251,7 +252,7 @@ namespace JALVEDOR.CCMafia.UI
 		{
 			if (pHeroConsumeItem.IsSelected()) 
 			{
-				for (int i = 0; i < 5; i++) 
+				for (int i = 0; i < HeroConsts.MAX_DEVOURS_HERO_NUM; i++) 
 				{
 					if (this.DevourHeroIDs [i] == pHeroConsumeItem.pMainHeroEntity.ServerIndexId) 
 					{
@@ -269,7 +270,7 @@ namespace JALVEDOR.CCMafia.UI
 			} 
 			else 
 			{
-				for (int i = 0; i < 5; i++) 
+				for (int i = 0; i < HeroConsts.MAX_DEVOURS_HERO_NUM; i++) 
 				{
 					if (this.DevourHeroIDs [i] == 0) 
 					{
@@ -291,7 +292,7 @@ namespace JALVEDOR.CCMafia.UI
 		private void callbackForConsumeHero()
 		{
 			int num = 0;
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < HeroConsts.MAX_DEVOURS_HERO_NUM; i++)
 			{
 				if (this.DevourHeroIDs[i] != 0)
 				{
@@ -306,7 +307,7 @@ namespace JALVEDOR.CCMafia.UI
 		//消耗武将
 		public void OnButtonConsumeGetClick()
 		{
-			for (int i = 0; i < 5; i++) {
+			for (int i = 0; i < HeroConsts.MAX_DEVOURS_HERO_NUM; i++) {
 				HeroEntity lHeroEntity = playerHeroDataContainer.Data.GetHeroInfoByID (this.DevourHeroIDs [i]);
 				if (lHeroEntity == null)
 				{
@@ -325,7 +326,7 @@ namespace JALVEDOR.CCMafia.UI
 				}
 			}
 			int num = 0;
-			for (int i = 0; i < 5; i++) {
+			for (int i = 0; i < HeroConsts.MAX_DEVOURS_HERO_NUM; i++) {
 				if (this.DevourHeroIDs [i] != 0) {
 					num++;
 				}

@@ -16,8 +16,8 @@ namespace JALVEDOR.CCMafia.UI
     public class HeroReRollConfirmSection : Subsection
     {
         /// <summary>
-        /// Gem price of one reroll. It is also read by the info section for its prompt, and the
-        /// reroll button checks against the literal 300.
+        /// Gem price of one reroll, which the reroll button checks against. It is also read by the
+        /// info section for its prompt.
         /// </summary>
         public const int HERO_REROLL_COST = 300;
 
@@ -136,7 +136,7 @@ namespace JALVEDOR.CCMafia.UI
             DataContainer<PlayerData> data = DataCenter.Instance.GetData<PlayerData>("JALVEDOR.SharedData.PlayerData");
             // This is a local gem check against the player data. If it passes, the request is sent
             // and the effect plays before any response.
-            if (data.Data.Gems < 300)
+            if (data.Data.Gems < HERO_REROLL_COST)
             {
                 PromptPopup.OpenYouNeedMoreGemsWindow();
             }
