@@ -663,7 +663,7 @@ public class GiftBoxManager
                 {
                     TaskLevelInfo levelInfo = new TaskLevelInfo();
                     levelInfo.BuildID = buildinglevelinfo[i].BuildId;
-                    levelInfo.BuildLevel = (int)buildinglevelinfo[i].BuildLevel;
+                    levelInfo.BuildLevel = buildinglevelinfo[i].BuildLevel;
                     levelInfo.SkillID = 0;
                     levelInfo.RewardAmount = buildinglevelinfo[i].Reward.Amount;
                     // A building level whose reward has the default currency shows the star icon.
@@ -693,7 +693,7 @@ public class GiftBoxManager
                     TaskLevelInfo levelInfo = new TaskLevelInfo();
                     levelInfo.BuildID = 0;
                     levelInfo.BuildLevel = 0;
-                    levelInfo.SkillID = (int)valuelevelinfo[i].SkillId;
+                    levelInfo.SkillID = valuelevelinfo[i].SkillId;
                     levelInfo.RewardAmount = valuelevelinfo[i].Reward.Amount;
                     if (valuelevelinfo[i].Reward.Currency == AchievementReward.CurrencyType.Honor)
                     {

@@ -75,7 +75,7 @@ namespace Server
 		/// </summary>
 		public void On<T>(Action<UserState, T> pHandler) where T : BaseMsg
 		{
-			Handlers[(ushort)MsgRegistry.GetTypeId(typeof(T))] = (Session pSession, IMessage pMessage) =>
+			Handlers[MsgRegistry.GetTypeId(typeof(T))] = (Session pSession, IMessage pMessage) =>
 			{
 				UserState aUser;
 				if (pSession.UserId != 0 && State.Users.TryGetValue(pSession.UserId, out aUser))

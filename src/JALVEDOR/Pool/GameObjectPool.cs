@@ -117,7 +117,7 @@ namespace JALVEDOR.Pool
 
 		private GameObject CreateCopy(GameObject pPrefab)
 		{
-			GameObject copy = (GameObject)Object.Instantiate(pPrefab);
+			GameObject copy = Object.Instantiate(pPrefab);
 			prefabOfCopy[copy] = pPrefab;
 			return copy;
 		}

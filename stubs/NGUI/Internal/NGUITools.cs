@@ -32,7 +32,7 @@ public static class NGUITools
 	/// <summary>An instance of pPrefab placed under pParent at its local origin.</summary>
 	public static GameObject AddChild(GameObject pParent, GameObject pPrefab)
 	{
-		GameObject aChild = (GameObject)Object.Instantiate(pPrefab);
+		GameObject aChild = Object.Instantiate(pPrefab);
 		aChild.name = pPrefab.name;
 		Attach(aChild, pParent);
 		return aChild;

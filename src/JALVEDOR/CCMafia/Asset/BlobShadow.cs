@@ -27,7 +27,7 @@ namespace JALVEDOR.CCMafia.Asset
 		public void Init(GameObject pParent, ShadowType pShadowType, Action<GameObject> pCallback)
 		{
 			Renderer shadowPrefab = Resources.Load<Renderer>(SHADOW_PREFAB_PATH + pShadowType);
-			ShadowObject = ((Renderer)Instantiate(shadowPrefab)).gameObject;
+			ShadowObject = Instantiate(shadowPrefab).gameObject;
 			ShadowObject.transform.parent = pParent.transform;
 			ShadowObject.transform.localPosition = Vector3.zero;
 

@@ -580,7 +580,7 @@ namespace JALVEDOR.CCMafia.Hero
 						HeroEntity tHeroEntity = PlayerHeroData.GetHeroInfoByID(tInfo.HeroIndexId[i]);
 						// HeroTowerID holds the building's index id. A value of 0 means the hero
 						// is unbound.
-						tHeroEntity.HeroTowerID = (ushort)tInfo.BuildingIndexId;
+						tHeroEntity.HeroTowerID = tInfo.BuildingIndexId;
 						PlayerHeroData.ModifyHeroEntity(tInfo.HeroIndexId[i],tHeroEntity);
 					}
 				}
