@@ -5,6 +5,7 @@ using UnityEngine;
 
 using JALVEDOR.AI;
 using JALVEDOR.CCMafia.Buildings;
+using JALVEDOR.CCMafia.Data;
 
 namespace JALVEDOR.CCMafia.AI
 {
@@ -401,8 +402,7 @@ namespace JALVEDOR.CCMafia.AI
 			{
 				BuildingEntity buildingEntityBelow = entityBelow as BuildingEntity;
 
-				// Only a building whose entity ID is 13 counts as a wall.
-				if (buildingEntityBelow != null && buildingEntityBelow.EntityData.ID == 13)
+				if (buildingEntityBelow != null && buildingEntityBelow.EntityData.ID == (int)BuildingDataBag.BuildingType.Wall)
 				{
 					isWall = true;
 				}

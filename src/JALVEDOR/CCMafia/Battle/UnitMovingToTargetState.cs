@@ -154,7 +154,8 @@ namespace JALVEDOR.CCMafia.Battle
         private void CheckForWall()
         {
             int indexOfWall = IndexOfWall(this.cachedPath, Unit.NavEnvironment.Grid);
-            // Index 0 is the starting tile, so a wall under the unit itself does not divert it.
+            // The path runs from the target back to the unit, so index 0 is the target's tile: a wall
+            // that is the target itself does not divert the unit.
             if (indexOfWall > 0)
             {
                 BattleBuildingEntity wallBuilding = Unit.NavEnvironment.Grid.GetEntityAtPosition(this.cachedPath[indexOfWall]) as BattleBuildingEntity;
@@ -172,7 +173,7 @@ namespace JALVEDOR.CCMafia.Battle
         private int IndexOfWall(IList<Point2D> pPath, Grid pGrid)
         {
             int result = -1;
-            // Scans from the end, so the wall found is the one nearest the destination.
+            // Scans from the end, the unit's tile, so the wall found is the first one on its way.
             for (int i = pPath.Count - 1; i >= 0; i--)
             {
                 Point2D pathPoint = pPath[i];
@@ -180,8 +181,7 @@ namespace JALVEDOR.CCMafia.Battle
                 if (entity != null)
                 {
                     BattleBuildingEntity building = entity as BattleBuildingEntity;
-                    // Walls are identified by entity data ID 13.
-                    if (building != null && building.EntityData.ID == 13)
+                    if (building != null && building.EntityData.ID == (int)BuildingDataBag.BuildingType.Wall)
                     {
                         result = i;
                         break;

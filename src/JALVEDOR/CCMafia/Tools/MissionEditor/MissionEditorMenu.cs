@@ -72,8 +72,8 @@ namespace JALVEDOR.CCMafia.Tools.MissionEditor
             UpdateBuildingInfo(pInfo);
             deleteBuildingButton.gameObject.SetActive(true);
 
-            // Building ID 13 is the only one that turns on the full-row button.
-            if (pInfo.data.ID == 13)
+            // A wall is the only building that turns on the full-row button.
+            if (pInfo.data.ID == (int)BuildingDataBag.BuildingType.Wall)
             {
                 fullRowButton.gameObject.SetActive(true);
             }
