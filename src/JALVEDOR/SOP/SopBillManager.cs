@@ -10,6 +10,7 @@ using System.IO;
 using System.Xml.Serialization;
 
 using JALVEDOR.CCMafia.UI;
+using JALVEDOR.Util;
 
 
 namespace JALVEDOR.SOP
@@ -268,10 +269,6 @@ namespace JALVEDOR.SOP
             return pStoreItemList;
         }
 
-        private class XmlLoaderBehaviour : MonoBehaviour
-        {
-        }
-
         //this function will be called that load xml complete when inited
         private void LoadXmlSynchronousFinished()
         {
@@ -284,7 +281,7 @@ namespace JALVEDOR.SOP
         {
             GameObject gameObject = new GameObject("_StoreManagerLoadXml");
             DontDestroyOnLoad(gameObject);
-            MonoBehaviour behaviour = gameObject.AddComponent<XmlLoaderBehaviour>();
+            MonoBehaviour behaviour = gameObject.AddComponent<CoroutineHost>();
             behaviour.StartCoroutine(this.LoadXmlSynchronous(behaviour, new Action(this.LoadXmlSynchronousFinished)));
         }
 

@@ -1,5 +1,6 @@
 using JALVEDOR.Asset;
 using JALVEDOR.CCMafia.UI;
+using JALVEDOR.Util;
 using System;
 using System.Collections;
 using System.Text;
@@ -22,10 +23,6 @@ namespace JALVEDOR.CCMafia.Data
 		private GameData()
 		{
 			IsLoaded = false;
-		}
-
-		private class LoaderBehaviour : MonoBehaviour
-		{
 		}
 
 		public bool IsLoaded { get;  private set; }
@@ -103,7 +100,7 @@ public DestroyedBuildingBag DestroyedBuildingdata { get; protected set; }
 			// it is destroyed once loading finishes.
 			GameObject loaderGameObject = new GameObject("_gameDataLoader");
 			GameObject.DontDestroyOnLoad(loaderGameObject);
-			MonoBehaviour behaviour = loaderGameObject.AddComponent<LoaderBehaviour>();
+			MonoBehaviour behaviour = loaderGameObject.AddComponent<CoroutineHost>();
 
 			behaviour.StartCoroutine(Load(behaviour, pOnLoadedCallback));
 		}
@@ -315,7 +312,7 @@ public void ReloadLanguageAsynchronous(Action pOnLoadedCallback = null)
 			isReloaded = false;
 			GameObject loaderGameObject = new GameObject("_languageDataLoader");
 			GameObject.DontDestroyOnLoad(loaderGameObject);
-			MonoBehaviour behaviour = loaderGameObject.AddComponent<LoaderBehaviour>();
+			MonoBehaviour behaviour = loaderGameObject.AddComponent<CoroutineHost>();
 			behaviour.StartCoroutine(ReloadLanguage(behaviour, pOnLoadedCallback));
 		}
 
