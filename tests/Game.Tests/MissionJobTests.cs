@@ -197,6 +197,21 @@ namespace Game.Tests
 			Assert.True(TutorialManager.Instance.IsStepCompleted(TutorialManager.GameTutorial.TROOPS));
 		}
 
+		/// <summary>
+		/// A defence report filed pAge seconds ago, as the server files one (Battles.Report).
+		/// </summary>
+		static Mail FileReport(UserState pUser, long pAge)
+		{
+			Mail mail = new Mail { Content = "1,2;;;;" };
+			mail.Info.Init();
+			mail.Info.AutoId = (int)Boot.Servers.State.NextReportId();
+			mail.Info.SrcUserId = 77;
+			mail.Info.WinFlag = 60;
+			mail.Info.DateTime = (uint)(Boot.Servers.State.Clock - pAge);
+			pUser.Mails.Add(mail);
+			return mail;
+		}
+
 		[Fact]
 		public void TheReportsWindowListsTheDefenceReportsAndShowsOnesResult()
 		{
@@ -206,14 +221,7 @@ namespace Game.Tests
 				u.Mails.Clear();
 				for (int i = 0; i < 2; i++)
 				{
-					Mail mail = new Mail { Content = "1,2;;;;" };
-					mail.Info.Init();
-					mail.Info.AutoId = (int)Boot.Servers.State.NextReportId();
-					mail.Info.SrcUserId = 77;
-					mail.Info.WinFlag = 60;
-					mail.Info.Money = 300;
-					mail.Info.DateTime = (uint)(Boot.Servers.State.Clock - 7200);
-					u.Mails.Add(mail);
+					FileReport(u, 7200).Info.Money = 300;
 				}
 				return u.Mails.Count;
 			});
@@ -248,14 +256,7 @@ namespace Game.Tests
 			int id = OnServer(u =>
 			{
 				u.Mails.Clear();
-				Mail mail = new Mail { Content = "1,2;;;;" };
-				mail.Info.Init();
-				mail.Info.AutoId = (int)Boot.Servers.State.NextReportId();
-				mail.Info.SrcUserId = 77;
-				mail.Info.WinFlag = 60;
-				mail.Info.DateTime = (uint)(Boot.Servers.State.Clock - 3600);
-				u.Mails.Add(mail);
-				return mail.Info.AutoId;
+				return FileReport(u, 3600).Info.AutoId;
 			});
 			MainMenu.Instance.OnReportsButtonPress();
 			BattleReportItem item = null;

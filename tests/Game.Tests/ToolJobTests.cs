@@ -79,13 +79,21 @@ namespace Game.Tests
 			player.NotifyChange();
 		}
 
+		/// <summary>
+		/// The first soldier at its first level, fetched as the soldier spawners do (SkillTestScene.cs:157, 235).
+		/// </summary>
+		static GameObject FetchSoldier()
+		{
+			GameObject unit = null;
+			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
+			Frames.Until(() => unit != null);
+			return unit;
+		}
+
 		[Fact]
 		public void AFetchedSoldierStandsIdleWithItsShadow()
 		{
-			GameObject unit = null;
-			// The soldier spawners' call (SkillTestScene.cs:157, 235).
-			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
-			Frames.Until(() => unit != null);
+			GameObject unit = FetchSoldier();
 
 			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
 			Assert.Equal("Idle", animator.CurrentAnimation.Name);
@@ -112,9 +120,7 @@ namespace Game.Tests
 		[Fact]
 		public void AUnitsAnimationLoopsWhenRepeatedAndElseHoldsItsLastFrame()
 		{
-			GameObject unit = null;
-			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
-			Frames.Until(() => unit != null);
+			GameObject unit = FetchSoldier();
 			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
 			Frames.Run(1);
 			int loops = 0;
@@ -137,9 +143,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnAttackPlayedAgainAfterAPauseStartsFromItsFirstFrames()
 		{
-			GameObject unit = null;
-			SoldierAssetManager.Instance.GetSoldier(1, 1, GameAssetContext.Base, (pUnit, pInfo) => unit = pUnit);
-			Frames.Until(() => unit != null);
+			GameObject unit = FetchSoldier();
 			MeshAnimator animator = unit.GetComponent<MeshAnimator>();
 
 			// A unit attacks, stands a second, then attacks again (WeaponAttackSynchronizer.cs:70).
