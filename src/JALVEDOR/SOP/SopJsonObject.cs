@@ -70,7 +70,7 @@ namespace JALVEDOR.SOP
 	
 		public SopJsonObject(string pUrl, byte[] pByte, Hashtable pHashtable, int pId, string messageId, 
 		                     System.Action<int, string,  string> pJsonObjectCallBack ,
-		                     MonoBehaviour pMonoBehaviour )
+		                     MonoBehaviour pMonoBehaviour ) : this()
 		{
 		
 		
@@ -87,7 +87,7 @@ namespace JALVEDOR.SOP
 		
 		public SopJsonObject(WWWForm form, int pId, string pUrl, string messageId,
 		                     System.Action<int, string, string> pJsonObjectCallBack,
-		                     MonoBehaviour pMonoBehaviour )
+		                     MonoBehaviour pMonoBehaviour ) : this()
 		{
 
 			m_pMonoBehaviour = pMonoBehaviour;
@@ -182,11 +182,6 @@ namespace JALVEDOR.SOP
 		/// </summary>
 		void StartTimer()
 		{
-			if(timer == null)
-			{
-				timer = new JALVEDOR.Timers.Timer(pTimeOut);
-				timer.Elapsed += new JALVEDOR.Timers.Timer.TimerElapsed(OnTimeout);
-			}
 			timer.Stop();
 			timer.Start();
 		}
