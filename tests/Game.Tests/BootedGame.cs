@@ -211,7 +211,8 @@ namespace Game.Tests
 				{
 					HeroInfo(pHero).OnButtonReRollHeroGetClick();
 					Window<CostPromptPopup>().OnConfirmButton();
-					window = Window<HeroReRollConfirmSection>();
+					// The reroll window shows once the server's first roll has come back.
+					Frames.UntilLive(() => (window = UnityEngine.Object.FindObjectOfType<HeroReRollConfirmSection>()) != null);
 				}
 				else
 				{
