@@ -453,11 +453,13 @@ namespace JALVEDOR.NC {
                 // queued.
                 if (this.delegateCount > 0) {
                     // Queued calls run in the order they were added, all in one frame. The queue
-                    // is cleared only after all of them return.
-                    this.MainThreadDelegates();
-
-                    this.MainThreadDelegates = null;
-                    this.delegateCount = 0;
+                    // is cleared after them even when one throws, so none of them runs twice.
+                    try {
+                        this.MainThreadDelegates();
+                    } finally {
+                        this.MainThreadDelegates = null;
+                        this.delegateCount = 0;
+                    }
                 }
             }
         }
