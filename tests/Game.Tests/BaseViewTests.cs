@@ -208,13 +208,11 @@ namespace Game.Tests
 		public void AnotherPlayersBaseIsVisitedAndLeftBackHome()
 		{
 			UserState rival;
-			int buildings;
 			lock (Boot.Servers.State)
 			{
 				rival = Boot.Servers.State.GenerateUser();
 				rival.Buildings.First(b => b.BuildingId == (int)BuildingDataBag.BuildingType.Barrack).Soldiers[1] = 2;
 				rival.Buildings.Add(new BuildingState { IndexId = rival.NextIndexId(), BuildingId = (int)BuildingDataBag.BuildingType.HeroBase, PosX = 10, PosY = 10, Storage = Boot.Servers.State.AddHero(rival, 441).IndexId });
-				buildings = rival.Buildings.Count;
 			}
 			Transform baseCamera = GameContextManager.Instance.GetCurrentContext<GameSceneContext>().CameraController.transform;
 			// A chat line's view button (ChatSection.cs:201).
@@ -224,7 +222,8 @@ namespace Game.Tests
 			Frames.UntilLive(() => (menu = Object.FindObjectOfType<PlayerViewMenu>()) != null && menu.labelPlayerViewName.text == rival.Name && Object.FindObjectOfType<LoadingSection>() == null);
 
 			PlayerViewGameSceneContext view = GameContextManager.Instance.GetCurrentContext<PlayerViewGameSceneContext>();
-			Assert.Equal(buildings, view.ViewedManager.BuildingManager.BuildingCreatedCount);
+			// Every building of the server's reply has come in, so they were batched.
+			Assert.Equal(0, view.ViewedManager.BuildingManager.BuildingCreatedCount);
 			// The barrack's two soldiers and the hero base's hero walk there.
 			Assert.Equal(3, view.ParentObject.GetComponentsInChildren<PathFollower>(true).Length);
 			// The own base's camera stops hearing gestures while it is covered (GameSceneContext.cs:95).

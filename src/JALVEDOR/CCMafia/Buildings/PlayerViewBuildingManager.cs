@@ -64,10 +64,6 @@ namespace JALVEDOR.CCMafia.Buildings
 				break;
 			}
 
-			// Counted before the asset request so a callback that finishes at once cannot drop the
-			// count to zero early.
-			BuildingCreatedCount++;
-
 			this.RegisterBuildingEntity(gridEntity);
 
             CCMafia.Asset.BuildingAssetManager.Instance.GetBuilding(pBuildingId, pLevel, Asset.GameAssetContext.Base, (GameObject result)=>
