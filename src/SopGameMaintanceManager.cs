@@ -409,16 +409,16 @@ public class SopGameMaintanceManager : MonoBehaviour {
 		int clientMax = SopGameProperty.Instance.VersionStrToInt(this.pSopGameData.VersionPrompt);
 		int clientCurrent = SopGameProperty.Instance.VersionInt;
 
-		// The VersionPrompt value is checked first and gives the Update message; the Version value
-		// gives UpdatePop.
-		if(clientMax > clientCurrent)
+		// Below the Version value the update is forced (Update); below the VersionPrompt value it
+		// is offered (UpdatePop).
+		if(clientMin > clientCurrent)
 		{
 			SendMaintenanceMessage(GameMaintenanceType.Update, this.pSopGameData.ContentUpdate, this.pSopGameData.UrlUpdate);
 			
 			return;
 		}
 
-		if(clientMin > clientCurrent)
+		if(clientMax > clientCurrent)
 		{
 			SendMaintenanceMessage(GameMaintenanceType.UpdatePop, this.pSopGameData.ContentUpdate, this.pSopGameData.UrlUpdate);
 			

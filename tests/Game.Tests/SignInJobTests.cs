@@ -516,7 +516,7 @@ namespace Game.Tests
 		[Fact]
 		public void AForcedUpdateSendsThePlayerToTheStore()
 		{
-			GameConnectPop popup = Gate(("version_prompt", "1.0.29"), ("content", "New heroes"), ("url", "market://details?id=game"));
+			GameConnectPop popup = Gate(("version", "1.0.29"), ("content", "New heroes"), ("url", "market://details?id=game"));
 
 			Assert.Equal((GameMaintenanceType.Update, "New heroes"), (popup.pPopType, popup.labelMaintenanceContext.text));
 			Assert.False(popup.objectExit.activeSelf);
@@ -534,7 +534,7 @@ namespace Game.Tests
 			NotificationCenter.Instance.AddListener(SopManagerNotification.MSG_SOP_GAMEDATA_ISREADY, listener);
 			try
 			{
-				GameConnectPop popup = Gate(("version", "1.0.29"));
+				GameConnectPop popup = Gate(("version_prompt", "1.0.29"));
 				Assert.Equal(GameMaintenanceType.UpdatePop, popup.pPopType);
 				popup.OnButtonClose();
 				Assert.Equal((false, true), (popup.gameObject.activeSelf, ready));
