@@ -440,6 +440,8 @@ namespace Game.Tests
 			// A level-1 hall holds two magics; the other slots show the levels that open them (Building.xml MaxBuyMagicKind).
 			Assert.Equal(new[] { true, true, false, false }, window.OwnedMagicArray.Select(o => o.GetIsFree()));
 			Assert.Equal(new[] { "", "", "2", "3" }, window.OwnedMagicArray.Select(o => o.LevelLabel.text));
+			// A spell that the hall has not opened shows the hall level that opens it (Magic.xml's UpgradeBuildLevel).
+			Assert.Equal(TextHelper.GetFormatedText(34016, new object[] { 2 }), window.ItemRoot.GetComponentsInChildren<MagicItem>().Single(i => i.GetID() == 9).NeedLabel.text);
 			// Each spell's body button (MagicItem.cs:144): the nurse patch for 500 gold, the roid rage for 600 (Magic.xml).
 			int[] spells = { 1, 2 };
 			for (int slot = 0; slot < spells.Length; slot++)

@@ -57,6 +57,7 @@ namespace JALVEDOR.CCMafia.UI
 			this.MagicIcon.spriteName = theData.ImageIcon;
 			this.LevelLabel.text = TextHelper.GetText(1804) + Mathf.Max(1, pMagicLevel);
 			this.NameLabel.text = TextHelper.GetText(theDataItem.GetAttribute<int>(MagicDataItem.MagicAttribute.NameId));
+			NeedLabel.text = TextHelper.GetText(1859);
 
 			if (pMagicLevel > 0)
 			{
@@ -81,8 +82,6 @@ namespace JALVEDOR.CCMafia.UI
 			// The GameObject name is built from the id, the name and the level, each number padded
 			// to two digits.
 			name = magicID.ToString("D2")+"_"+NameLabel.text+"_"+magicLevel.ToString("D2");
-
-			NeedLabel.text = TextHelper.GetText(1859);
 		}
 
 		/// <summary>
