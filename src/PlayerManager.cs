@@ -145,12 +145,12 @@ public class PlayerManager
         }
 
 
-        NotificationCenter.Instance.Notify<byte>("JALVEDOR.NC.Manager.Player.CREATE_ROLE_RESPONSE", (byte)msg.ErrorCode);
-
 		// Decodes only up to the C-string length, so the zero padding after the name is dropped.
 		string playerName = System.Text.Encoding.UTF8.GetString(msg.Name, 0, JALVEDOR.Text.GetCStringSize(msg.Name));
 		PlayerName = playerName;
         playerDataContainer.NotifyChange();
+
+        NotificationCenter.Instance.Notify<byte>("JALVEDOR.NC.Manager.Player.CREATE_ROLE_RESPONSE", (byte)msg.ErrorCode);
 	}
 
 	private void IncreaseWorkers()

@@ -250,10 +250,14 @@ namespace Game.Tests
 			RoleSection.OpenWindow();
 			RoleSection role = Window<RoleSection>();
 			role.nameInput.value = "Rook7";
+			string named = null;
+			NotificationCenter.Instance.AddSingleListener<byte>(PlayerManagerNotification.CREATE_ROLE_RESPONSE, pCode => named = PlayerManager.Instance.PlayerName);
 			role.OnConfirmName();
 			Frames.UntilLive(() => PlayerManager.Instance.PlayerName == "Rook7");
 			Frames.Until(() => Object.FindObjectOfType<RoleSection>() == null);
 
+			// The answer is announced once the name is in.
+			Assert.Equal("Rook7", named);
 			Assert.True(PlayerManager.Instance.IsPlayerRoleValid);
 			Assert.Equal("Rook7", OnServer(u => u.Name));
 			OnServer(u => u.Name = name);
