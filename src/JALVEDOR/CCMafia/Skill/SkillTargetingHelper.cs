@@ -125,7 +125,7 @@ namespace JALVEDOR.CCMafia.Skill
 		
 		/// <summary>
 		/// Returns the nearest of the best soldier, hero and building on the chosen side, or null
-		/// if none exist. Ties keep the earlier candidate in the order soldier, then hero, then
+		/// if none is within pRange. Ties keep the earlier candidate in the order soldier, then hero, then
 		/// building.
 		/// </summary>
 		private IAttackableEntity GatherClosestUnit(int pRange, bool pIsAlly, SkillTargetValidator pTargetValidator)
@@ -179,6 +179,11 @@ namespace JALVEDOR.CCMafia.Skill
 				entity = closestBuilding;
 				shortestDistance = closestBuildingDistance;
 				
+			}
+			
+			// The distances are squared; as in the other selections, the range bound is exclusive.
+			if ( shortestDistance >= pRange * pRange ) {
+				entity = null;
 			}
 			
 			return entity;
