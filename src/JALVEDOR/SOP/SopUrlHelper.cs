@@ -253,14 +253,14 @@ namespace JALVEDOR.SOP
 		}
 		public string getJalvedorRegisterUrl(String pUserName, String pPass, String pPass2,string pEmail)
 		{
-			return string.Format("http://cgi.gamehost.example:9000/public/jalvedor_register?m_name={0}&m_pass={1}&m_pass2={2}&email={3}", pUserName, pPass, pPass2, pEmail);
+			return string.Format("http://cgi.gamehost.example:9000/public/jalvedor_register?m_name={0}&m_pass={1}&m_pass2={2}&email={3}", Uri.EscapeDataString(pUserName), Uri.EscapeDataString(pPass), Uri.EscapeDataString(pPass2), Uri.EscapeDataString(pEmail));
 		}
 		/// <summary>
 		/// IGG账户登录获取iggid
 		/// </summary>
 		public string getJalvedorLoginUrl(String pUserName, String pPass)
 		{
-			return string.Format("http://cgi.gamehost.example:9000/public/jalvedor_login?m_name={0}&m_pass={1}&m_game_id={2}", pUserName, pPass, m_gameId);
+			return string.Format("http://cgi.gamehost.example:9000/public/jalvedor_login?m_name={0}&m_pass={1}&m_game_id={2}", Uri.EscapeDataString(pUserName), Uri.EscapeDataString(pPass), m_gameId);
 		}
 		/// <summary>
 		/// get jalvedor_guest attributes for login
