@@ -143,13 +143,16 @@ namespace Game.Tests
 
 		/// <summary>The HUD tile of the hero pHero, then a spawn spot of the team in the
 		/// centre lane (FightClubDeployItem.cs:28, SpawnLocation.cs:38), until the hero stands there.</summary>
-		static void Deploy(UnityEngine.GameObject pHud, int pHero, FightClubConsts.Team pTeam)
+		static void Deploy(UnityEngine.GameObject pHud, int pHero, FightClubConsts.Team pTeam, bool pUntilStanding = true)
 		{
 			int units = Battle.HeroData.Count;
 			System.Reflection.FieldInfo data = typeof(FightClubDeployItem).GetField("Data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 			pHud.GetComponentsInChildren<FightClubDeployItem>().Single(i => ((FightClubBattleHeroEntity)data.GetValue(i)).Id == pHero).gameObject.SendMessage("OnClick", null);
 			Object.FindObjectsOfType<SpawnLocation>().First(l => l.GetTeam() == pTeam && l.GetLane() == FightClubConsts.DeploymentPosition.Center).gameObject.SendMessage("OnClick", null);
-			Frames.UntilLive(() => Battle.HeroData.Count == units + 1);
+			if (pUntilStanding)
+			{
+				Frames.UntilLive(() => Battle.HeroData.Count == units + 1);
+			}
 		}
 
 		/// <summary>The line the floating text shows (OverScreenText.cs:20).</summary>
@@ -243,6 +246,27 @@ namespace Game.Tests
 			LeaveResult(popup);
 			Assert.Equal(OnServer(u => (uint)u.ArenaRank), Arena.RankingId);
 			Assert.True(OnServer(u => u.ArenaRank < Boot.Servers.State.Users[rival].ArenaRank));
+		}
+
+		[Fact]
+		public void AHeroDeployedJustBeforeTheStartFightsInTheBattle()
+		{
+			int hero = OwnHero(441);
+			long rival = Rival(442);
+			FightClubBattleHud hud = Challenge(OpenLobby(), rival);
+			// The start is pressed before the deployed hero has come in.
+			Deploy(hud.gameObject, hero, FightClubConsts.Team.Attacker, false);
+			Result? result = null;
+			NotificationCenter.Instance.AddSingleListener<Result>(FightClubContextNotification.END_BATTLE, pResult => result = pResult);
+			hud.ButtonStartGetClick();
+			Frames.Until(() => result != null, 180 * 30);
+			JALVEDOR.CCMafia.UI.FightClubBattleResult popup = null;
+			Frames.Until(() => (popup = Object.FindObjectOfType<JALVEDOR.CCMafia.UI.FightClubBattleResult>()) != null);
+
+			Assert.Equal(Result.Won, result);
+			LeaveResult(popup);
+			// The rival leaves the lobby's five places to the other tests' rivals.
+			OnServer(u => { Boot.Servers.State.Users[rival].ArenaDefense.Clear(); return 0; });
 		}
 
 		[Fact]

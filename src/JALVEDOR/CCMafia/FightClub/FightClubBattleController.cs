@@ -28,6 +28,8 @@ namespace JALVEDOR.CCMafia.FightClub
         private int[,,] pendingHeroCountBySpawnLocation;
         private List<FightClubHeroesData> playerHeroInfo;
         private int deployedHeroCount;
+        private int spawningHeroCount;
+        private bool isStartWaitingForSpawns;
         private int totalAliveHeroCount = 0;
         private BattleBuildingEntity firstDestroyedBase = null;
 
@@ -150,9 +152,8 @@ namespace JALVEDOR.CCMafia.FightClub
         private void OnHeroDeploy(int pIndexId, FightClubConsts.DeploymentPosition pPosition, FightClubConsts.SubPosition pDepth)
         {
             // At most six player heroes may be deployed. deployedHeroCount only rises in the spawn
-            // callback, so deploys that have not finished spawning are not counted against this
-            // cap.
-            if(deployedHeroCount >= FightClubConsts.HERO_LIMIT_PER_SIDE)
+            // callback, so the heroes still spawning are counted against this cap as well.
+            if(deployedHeroCount + spawningHeroCount >= FightClubConsts.HERO_LIMIT_PER_SIDE)
             {
                 OverScreenText.Push(TextHelper.GetText(1871));
                 return;
@@ -218,6 +219,7 @@ namespace JALVEDOR.CCMafia.FightClub
             BattleBuildingEntity opponentBase = GetOpponentBase(pTeam);
             // The hero is added to its slot list only in this callback, when the unit has actually
             // spawned. Counts and lists lag behind the request until then.
+            spawningHeroCount++;
             MobileUnitManager.AddFightClubHero(spawnCoord, pHeroInfo.Id, pHeroInfo.ServerIndexId, pHeroInfo.Level,
                 pHeroInfo.SkillLevel, pHeroInfo.TalentId, opponentBase, pTeam, (hero) =>
                 {
@@ -238,14 +240,27 @@ namespace JALVEDOR.CCMafia.FightClub
                         deployedHeroCount++;
                     }
                     battleSharedDataContainer.NotifyChange();
+
+                    // A start asked for while heroes were spawning runs once the last one is in.
+                    spawningHeroCount--;
+                    if (isStartWaitingForSpawns && spawningHeroCount == 0)
+                    {
+                        isStartWaitingForSpawns = false;
+                        StartBattle();
+                    }
                 });
         }
 
 
         public override void StartBattle()
         {
-            // Opposing heroes in a lane are linked only here, so heroes that spawn after this
-            // point have no targets and are not counted as alive.
+            // Opposing heroes in a lane are linked only here, so the start waits for the heroes
+            // still spawning; the last spawn callback calls it again.
+            if (spawningHeroCount > 0)
+            {
+                isStartWaitingForSpawns = true;
+                return;
+            }
             StartAi();
             // This must run after every spawn callback has filled heroUnitsBySpawnLocation. It
             // must also run before ClearSetupObjects, and while buildingBases is filled by the
