@@ -155,6 +155,20 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The HUD's start button (FightClubBattleHud.cs:401), until the fight's result and its
+		/// popup are in.</summary>
+		static Result? Fight(FightClubBattleHud pHud, out JALVEDOR.CCMafia.UI.FightClubBattleResult pPopup)
+		{
+			Result? result = null;
+			NotificationCenter.Instance.AddSingleListener<Result>(FightClubContextNotification.END_BATTLE, pResult => result = pResult);
+			pHud.ButtonStartGetClick();
+			Frames.Until(() => result != null, 180 * 30);
+			JALVEDOR.CCMafia.UI.FightClubBattleResult popup = null;
+			Frames.Until(() => (popup = Object.FindObjectOfType<JALVEDOR.CCMafia.UI.FightClubBattleResult>()) != null);
+			pPopup = popup;
+			return result;
+		}
+
 		/// <summary>The line the floating text shows (OverScreenText.cs:20).</summary>
 		static bool Shown(int pTextId)
 		{
@@ -234,12 +248,8 @@ namespace Game.Tests
 			Assert.Equal(OnServer(u => Boot.Servers.State.Users[rival].Name), hud.labelEnemyName.text);
 			Assert.Equal(fights - 1, Arena.BattleChances);
 			Deploy(hud.gameObject, hero, FightClubConsts.Team.Attacker);
-			Result? result = null;
-			NotificationCenter.Instance.AddSingleListener<Result>(FightClubContextNotification.END_BATTLE, pResult => result = pResult);
-			hud.ButtonStartGetClick();
-			Frames.Until(() => result != null, 180 * 30);
-			JALVEDOR.CCMafia.UI.FightClubBattleResult popup = null;
-			Frames.Until(() => (popup = Object.FindObjectOfType<JALVEDOR.CCMafia.UI.FightClubBattleResult>()) != null);
+			JALVEDOR.CCMafia.UI.FightClubBattleResult popup;
+			Result? result = Fight(hud, out popup);
 
 			Assert.Equal(Result.Won, result);
 			Assert.Equal(("victory", "1", Boot.Servers.State.ArenaRoadData.Winhonor.ToString()), (popup.spriteWinFlag.spriteName, popup.labelUp.text, popup.labelChanged.text));
@@ -256,12 +266,8 @@ namespace Game.Tests
 			FightClubBattleHud hud = Challenge(OpenLobby(), rival);
 			// The start is pressed before the deployed hero has come in.
 			Deploy(hud.gameObject, hero, FightClubConsts.Team.Attacker, false);
-			Result? result = null;
-			NotificationCenter.Instance.AddSingleListener<Result>(FightClubContextNotification.END_BATTLE, pResult => result = pResult);
-			hud.ButtonStartGetClick();
-			Frames.Until(() => result != null, 180 * 30);
-			JALVEDOR.CCMafia.UI.FightClubBattleResult popup = null;
-			Frames.Until(() => (popup = Object.FindObjectOfType<JALVEDOR.CCMafia.UI.FightClubBattleResult>()) != null);
+			JALVEDOR.CCMafia.UI.FightClubBattleResult popup;
+			Result? result = Fight(hud, out popup);
 
 			Assert.Equal(Result.Won, result);
 			LeaveResult(popup);

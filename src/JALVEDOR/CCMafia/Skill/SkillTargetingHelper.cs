@@ -125,8 +125,8 @@ namespace JALVEDOR.CCMafia.Skill
 		
 		/// <summary>
 		/// Returns the nearest of the best soldier, hero and building on the chosen side, or null
-		/// if none is within pRange. Ties keep the earlier candidate in the order soldier, then hero, then
-		/// building.
+		/// if none is within pRange. Ties keep the earlier candidate in the order soldier, then
+		/// hero, then building.
 		/// </summary>
 		private IAttackableEntity GatherClosestUnit(int pRange, bool pIsAlly, SkillTargetValidator pTargetValidator)
 		{
